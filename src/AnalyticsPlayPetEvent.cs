@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class AnalyticsPlayPetEvent : AnalyticsEvent
+{
+    /// <summary>
+    /// Parameterless event recorded by name only.
+    /// </summary>
+    public AnalyticsPlayPetEvent()
+    {
+        EventName = "playPet";
+    }
+}

@@ -1,0 +1,50 @@
+//is toggled twice when World artist deletes placeables -> if tries to delete object in start place where is a spider, spider will be unspawned and deleted
+//on BuildMode exit placeables are still in animation and will jump to their original place, if enter and exit build mode when still in animation of jumping -> placeable will jump again to original place
+public class BuildModeChangedEvent
+{
+    public BuildModeState Mode;
+    public bool SoundOff;
+}
+
+public class BuildModeCategoryChangedEvent
+{
+    public CategoryObject Category;
+}
+
+/// <summary>
+/// Exit and Cancel are separate states, so listeners can tell a kept layout from a discarded one.
+/// </summary>
+public enum BuildModeState
+{
+    Enter,
+    Exit,
+    Cancel,
+    Buy,
+    Deleting
+}
+
+/// <summary>
+/// IsBeingDragged false marks the end of a drag; IsCanceling tells a cancel apart from a normal
+/// drop.
+/// </summary>
+public class PlaceableDragEvent
+{
+    public bool IsBeingDragged;
+    public Placeable Placable;
+    public ItemID[] CompatibleBuildings; // DEPRECATED
+    public bool PrepareToUse;
+    public bool IsCanceling;
+}
+
+//use inventory / underwater building / buy menu / in build mode press RMB (also toggles event IsBeingDragged to false)
+public class CancelDragEvent
+{
+}
+
+public class DemolishEvent
+{
+    public Placeable Placable;
+}
+
+//its called when enter expand in build mode
+public class PreparePlaceableToUseEvent { }

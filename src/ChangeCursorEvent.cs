@@ -1,0 +1,4 @@
+public class ChangeCursorEvent
+{
+   public CursorType Cursor;
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty behaviour with no state.
+/// </summary>
+public class DiseaseSkinPose : MonoBehaviour
+{
+    [SerializeField] void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Marker signal with no payload.
+/// </summary>
+public class ForceSmoothPositionEvent { }

@@ -1,0 +1,15 @@
+/// <summary>
+/// Pills are given through the eat-from-hand animation and its state.
+/// </summary>
+public class GivePillsAction : AnimationAction, IUsableByAnimal
+{
+    protected override void PlayAnimation(AnimalAI animalAi)
+    {
+        animalAi.Behaviour.EatFromHand();
+    }
+
+    protected override bool AnimationIsPlaying(AnimalAI animalAi)
+    {
+        return animalAi.Behaviour.Animation.IsInState("EatFromHand");
+    }
+}

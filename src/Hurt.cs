@@ -1,0 +1,4 @@
+/// <summary>
+/// Uses the base behaviour unchanged.
+/// </summary>
+public class Hurt : Disease { }

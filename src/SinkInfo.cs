@@ -1,0 +1,6 @@
+/// <summary>
+/// Carries no behaviour of its own beyond Interactable.
+/// </summary>
+public class SinkInfo : Interactable
+{
+}

@@ -1,0 +1,4 @@
+public class ToggleCloudsEvent
+{
+    public bool Enable;
+}

@@ -1,0 +1,4 @@
+public class ToggleCursorUIEvent
+{
+   public bool EnableCursor;
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Enable turns player focus on, false turns it off.
+/// </summary>
+public class ToggleFocusEvent
+{
+   public bool Enable;
+}

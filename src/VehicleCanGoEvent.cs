@@ -1,0 +1,7 @@
+using UnityEngine;
+using Zenject;
+
+/// <summary>
+/// Marker signal with no payload.
+/// </summary>
+public class VehicleCanGoEvent{}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Has no payload; listeners only learn that a vet building was built.
+/// </summary>
+public class VetBuildEvent
+{
+}
