@@ -18,7 +18,7 @@ public class AchievmentAction
 
     /// <summary>
     /// Unlocks when the action matches and, if an item is required, the ID and type match;
-    /// ItemID.None or ItemType.none means that part is not checked.
+    /// ItemID.UNASSIGNED or ItemType.None means that part is not checked.
     /// </summary>
     public void ActionPerformed(PassActionEvent actionEvent, SteamCommunicator steamCommunicator)
     {
@@ -29,7 +29,7 @@ public class AchievmentAction
 
         if(_requiresItem)
         {
-            if(_requieredItem != ItemID.None)
+            if(_requieredItem != ItemID.UNASSIGNED)
             {
                 if(_requieredItem != actionEvent.Id)
                 {
@@ -37,7 +37,7 @@ public class AchievmentAction
                 }
             }
 
-            if(_requiredType != ItemType.none)
+            if(_requiredType != ItemType.None)
             {
                 if(_requiredType != actionEvent.ItemType)
                 {

@@ -295,7 +295,7 @@ public class AdoptionSummary : MonoBehaviour
         reputationPoints += TotalBonusPoints(matchInfo);
 
         // Every animal type other than a horse counts toward the dog shelter.
-        ShelterName shelterName = matchInfo.AnimalInfo.Type == AnimalType.Horse ? ShelterName.Horse : ShelterName.Dog;
+        ShelterName shelterName = matchInfo.AnimalInfo.Type == AnimalType.Horse ? ShelterName.Horses : ShelterName.Main;
         var changeReputationEvent = new ChangeReputationEvent() {ReputationChange = reputationPoints, ShelterName = shelterName};
         _signalBus.Fire(changeReputationEvent);
     }
@@ -332,7 +332,7 @@ public class AdoptionSummary : MonoBehaviour
                 ContentParameters = parameters.ToArray(),
                 TopicParameters = parameters.ToArray()
             });
-            _fundsManager.ChangeFunds((int)funds, isFromHuman: true);
+            _fundsManager.ChangeFunds((int)funds, received: true);
         }
     }
 
@@ -435,12 +435,12 @@ public class AdoptionSummary : MonoBehaviour
             int points = _animalSetting.AdoptionNotMatchedNegativePerk;
 
             TraitSummaryPanel traitSummaryPanel = CreatePanel(_humanNotDesiredLayout);
-            traitSummaryPanel.Initialize(p.Name, containsAnimalPerk, contains: false);
+            traitSummaryPanel.Initialize(p.Name, containsAnimalPerk, positiveTrait: false);
             traitSummaryPanel.PlaySound();
             if (containsAnimalPerk)
             {
                 TraitSummaryPanel animalPanel = CreatePanel(_animalPanelLayout);
-                animalPanel.Initialize(p.Name, containsAnimalPerk, contains: false);
+                animalPanel.Initialize(p.Name, containsAnimalPerk, positiveTrait: false);
                 animalPanel.PlaySound();
                 animalPerksToLateSpawn.Remove(p);
                 StartCoroutine(AnimatePanel(animalPanel, delay));
@@ -547,7 +547,7 @@ public class AdoptionSummary : MonoBehaviour
 
     private IEnumerator CheckForRanking(MatchInfo matchInfo, float time)
     {
-        ShelterName shelterName = matchInfo.AnimalInfo.Type == AnimalType.Horse ? ShelterName.Horse : ShelterName.Dog;
+        ShelterName shelterName = matchInfo.AnimalInfo.Type == AnimalType.Horse ? ShelterName.Horses : ShelterName.Main;
         
         int receivedReputationPoints = ReceivedReputationPoints(_currSatisfaction, MinSatisfactionPoints(matchInfo), MaxSatisfactionPoints(matchInfo));
         receivedReputationPoints += TotalBonusPoints(matchInfo);

@@ -26,7 +26,7 @@ public class AnalyticsManager : MonoBehaviour
         }
     }
 
-    public void SendEvent(AnalyticsEvent analyticsEvent, bool sendInstantly)
+    public void SendEvent(AnalyticsEvent analyticsEvent, bool sendInstantly = true)
     {
         // Silently ignore events sent before or without successful initialization.
         if (!_isInitialized)

@@ -318,7 +318,7 @@ public class AnimalAI : MonoBehaviour
         
         // Starting an action charges the animal the same impatience amount that CanStartAction
         // required it to have.
-        AnimalInfo.InternalState.ModifyStatus(-CurrentImpatienceForAction(_currentAction));
+        AnimalInfo.InternalState.ModifyStatus(-CurrentImpatienceForAction(_currentAction), 0f, AnimalNeedType.Impatience);
         _currentAction.OnStartAction(this);
         _stopAction = false;
     }

@@ -441,7 +441,7 @@ public class AnimalBehaviourController : MonoBehaviour
     /// Each call pushes the stop back to 1 second away, so sounds continue only while this is
     /// called repeatedly.
     /// </summary>
-    public void MakeMouthSoundRandomly(float minRandomTime, float maxRandomTime)
+    public void MakeMouthSoundRandomly(float minRandomTime = 5f, float maxRandomTime = 14f)
     {
         CancelInvoke(nameof(StopMouthSoundRandomly));
         Invoke(nameof(StopMouthSoundRandomly), 1f);
@@ -590,7 +590,7 @@ public class AnimalBehaviourController : MonoBehaviour
     /// <summary>
     /// After the delay, only the direct children change layer; the root keeps its own layer.
     /// </summary>
-    protected IEnumerator SetLayerForPoop(GameObject obj, float delayTime)
+    protected IEnumerator SetLayerForPoop(GameObject obj, float delayTime = 1f)
     {
         yield return new WaitForSeconds(delayTime);
 
@@ -686,7 +686,7 @@ public class AnimalBehaviourController : MonoBehaviour
         return true;
     }
 
-    public void ForceMoveToPoint(Vector3 target, float speed)
+    public void ForceMoveToPoint(Vector3 target, float speed = 5f)
     {
         // Keeps the current height so the move stays in the horizontal plane.
         target.y = _agent.transform.position.y;
@@ -1132,7 +1132,7 @@ public class AnimalBehaviourController : MonoBehaviour
     /// True while the animal is still moving, turning toward the target, or playing a turn blend,
     /// so a caller can wait for all three.
     /// </summary>
-    public bool IsAnimalMovingOrRotatingTo(Transform target, float angleInaccurarcy, float rotatingSpeed = 0)
+    public bool IsAnimalMovingOrRotatingTo(Transform target, float angleInaccurarcy = 0, float rotatingSpeed = 0)
     {
         if (_agent.velocity.magnitude > 0)
         {

@@ -105,7 +105,7 @@ public class AnimalCustomRigController : MonoBehaviour
 
         switch (HeadAiming)
         {
-            case LookingAtTarget.Never:
+            case LookingAtTarget.Off:
                 if (IsInvoking("ChangeHeadAimWeight"))
                     CancelInvoke("ChangeHeadAimWeight");
                 _headAimValue = 0;

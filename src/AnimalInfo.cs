@@ -18,6 +18,8 @@ public enum AnimalType
   Rabbit,
   Horse,
   Fish,
+  Kitten,
+  Puppy,
 }
 
 public enum AnimalsBreed

@@ -683,7 +683,7 @@ public class AnimalParameters : MonoBehaviour
     {
         // Horses take their difficulty from the stable's reputation; all other animals use the
         // shelter's.
-        ShelterName name = _animalInfo.Type == AnimalType.Horse ? ShelterName.Stajnia : ShelterName.Schronisko;
+        ShelterName name = _animalInfo.Type == AnimalType.Horse ? ShelterName.Horses : ShelterName.Main;
 
         AnimalPerk[] traits = _perksDataBase.GetRandomTraits(_animalsToTake.GetDifficulty(_reputationManager.GetReputationLevel(name)).RandomPerksAmount, _animalInfo.Type);
 

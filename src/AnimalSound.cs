@@ -285,7 +285,7 @@ public class AnimalSound : MonoBehaviour
     public void PlayAngrySound()
     {
         // Only puppies, cats and animals with an unassigned type can sound angry.
-        if (_animalInfo.Type != AnimalType.Puppy && _animalInfo.Type != AnimalType.UNASSIGNED 
+        if (_animalInfo.Type != AnimalType.Puppy && _animalInfo.Type != AnimalType.None 
                                                  && _animalInfo.Type != AnimalType.Cat)
             return;
 
@@ -295,7 +295,7 @@ public class AnimalSound : MonoBehaviour
 
     public void PlayCry()
     {
-        if (_animalInfo.Type != AnimalType.UNASSIGNED
+        if (_animalInfo.Type != AnimalType.None
             && _animalInfo.Type != AnimalType.Puppy
             && _animalInfo.Type != AnimalType.Cat)
             return;

@@ -155,11 +155,11 @@ public class AnimalTakenAwaySummary : MonoBehaviour
         {
             return true;
         }
-        if (_buildMode.BuildModeState != BuildModeState.Closed)
+        if (_buildMode.BuildModeState != BuildModeState.Off)
         {
             return true;
         }
-        if (_input.ActionMap != ActionMap.General)
+        if (_input.ActionMap != ActionMap.Player)
         {
             return true;
         }

@@ -112,7 +112,7 @@ public class AnimalsToTake : MonoBehaviour
         // For a version 10 save started with no animals, fires two unlock events for the pet
         // types. Each unlock also runs the random fill, so this can add animals before the saved
         // list replaces the queue below.
-        if(_saveLoadManager.SaveData.Version == 10 && _gameplaySettings.AnimalOnStart == StartingGameMode.Nothing)
+        if(_saveLoadManager.SaveData.Version == 10 && _gameplaySettings.AnimalOnStart == AnimalType.None)
         {
             _signalBus.Fire(new ToggleLockRandomAnimalsToTakeEvent(false, new AnimalType[] 
                 {AnimalType.Cat, AnimalType.Dog, AnimalType.Puppy, AnimalType.Kitten}));
@@ -287,7 +287,7 @@ public class AnimalsToTake : MonoBehaviour
             return null;
         }
 
-        AnimalType randType = _animalTypeRandomizer.RandomizeAnimalType(lockedAnimalTypes: lockedAnimals.ToList());
+        AnimalType randType = _animalTypeRandomizer.RandomizeAnimalType(lockedTypes: lockedAnimals.ToList());
 
         if (randType == AnimalType.None)
         {
@@ -356,7 +356,7 @@ public class AnimalsToTake : MonoBehaviour
         AnimalToTakeInfo animalToTake = new AnimalToTakeInfo();
         // Difficulty comes from the reputation of the horse shelter for horses and from Saba's for
         // every other type.
-        ShelterName shelterName = type != AnimalType.Horse ? ShelterName.Saba : ShelterName.HappyHorseShelter;
+        ShelterName shelterName = type != AnimalType.Horse ? ShelterName.Main : ShelterName.Horses;
 
         AnimalsToTakeDifficultySetting difficulty =
             _difficultySettings.GetDifficulty(_reputation.GetReputationLevel(shelterName));

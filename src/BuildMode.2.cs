@@ -12,15 +12,14 @@ public class BuildModeCategoryChangedEvent
 }
 
 /// <summary>
-/// Exit and Cancel are separate states, so listeners can tell a kept layout from a discarded one.
+/// Off = 0 is normal play, so a default event reads as build mode closed. Furnishing is the mode
+/// BuildMode opens with; Buildings is the buildings category, fired by SetBuildModeState.
 /// </summary>
 public enum BuildModeState
 {
-    Enter,
-    Exit,
-    Cancel,
-    Buy,
-    Deleting
+    Off,
+    Furnishing,
+    Buildings
 }
 
 /// <summary>

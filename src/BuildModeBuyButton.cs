@@ -208,7 +208,7 @@ public class BuildModeBuyButton : MonoBehaviour
         {
             ItemID moduleID = _buildModeCategoryManager.LockedModulesList[i];
 
-            if (moduleID == ItemID.None)
+            if (moduleID == ItemID.UNASSIGNED)
             {
                 continue;
             }
@@ -374,7 +374,7 @@ public class BuildModeBuyButton : MonoBehaviour
     {
         if (_info == null)
         {
-            return ((int)FurnitureFunction.None);
+            return ((int)ModuleFunctionType.Default);
         }
         return ((int)_info.Function);
     }
@@ -492,7 +492,7 @@ public class BuildModeBuyButton : MonoBehaviour
             // Skips placeholder IDs whose names contain "unused" and the general markers handled
             // above.
             if (buildingID.ToString().ToLower().Contains("unused") ||
-                buildingID == ItemID.None ||
+                buildingID == ItemID.UNASSIGNED ||
                 buildingID == ItemID.ANY ||
                 buildingID == ItemID.Outside ||
                 buildingID == ItemID.OutsideDecor)

@@ -157,7 +157,7 @@ public class BuildModeCategoryManager : MonoBehaviour
     
     private void ToggleMissionHint(ToggleHighlightBuyButtonEvent myEvent)
     {
-        ToggledHighlightBuyButton = myEvent.EnableHighlight ? myEvent.ID : ItemID.None;
+        ToggledHighlightBuyButton = myEvent.EnableHighlight ? myEvent.ID : ItemID.UNASSIGNED;
     }
 
     /// <summary>

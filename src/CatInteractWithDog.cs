@@ -81,7 +81,7 @@ public class CatInteractWithDog : MonoBehaviour, IUsableByAnimal {
         _potentialThreatDogs.Clear();
         // Rebuilt every call, so dogs that leave or enter the location are picked up each frame.
         foreach (var adoptedAnimalInfo in _animalDatabase.GetAnimals()) {
-            if (adoptedAnimalInfo.AnimalInfo.Type == AnimalType.dog) {
+            if (adoptedAnimalInfo.AnimalInfo.Type == AnimalType.Dog) {
                 if (adoptedAnimalInfo.AnimalInfo.LocationChecker.ObjectOfLocation == animalAi.AnimalInfo.LocationChecker.ObjectOfLocation) {
                     _potentialThreatDogs.Add(adoptedAnimalInfo.AnimalInfo);
                 }

@@ -167,7 +167,7 @@ public class ComputerInfoAnimalShelter : MonoBehaviour
             return;
         }
 
-        if (type == ModuleFunctionType.None) return;
+        if (type == ModuleFunctionType.Default) return;
 
         if (myEvent.Built)
         {

@@ -239,7 +239,7 @@ public class ComputerManager : Interactable
         if (_useAsInteractable && GetItemInfo() != null)
         {
             var textPhrase = $"STOPPED using Computer: \"{GetItemInfo().name}\"";
-            if (GetItemInfo().LocationChecker.CurrentLocation != LocationTypes.None)
+            if (GetItemInfo().LocationChecker.CurrentLocation != LocationType.None)
             {
                 textPhrase += $" at \"{GetItemInfo().LocationChecker.CurrentLocation}\"";
                 if (GetItemInfo().LocationChecker.ObjectOfLocation != null)
@@ -329,7 +329,7 @@ public class ComputerManager : Interactable
         if (GetItemInfo() != null)
         {
             var textPhrase = $"STARTED using Computer: \"{GetItemInfo().name}\"";
-            if (GetItemInfo().LocationChecker.CurrentLocation != LocationTypes.None)
+            if (GetItemInfo().LocationChecker.CurrentLocation != LocationType.None)
             {
                 textPhrase += $" at \"{GetItemInfo().LocationChecker.CurrentLocation}\"";
                 if (GetItemInfo().LocationChecker.ObjectOfLocation != null)
@@ -429,7 +429,7 @@ public class ComputerManager : Interactable
         if (ReferenceEquals(_buildMode.ComputerInUse, this) == false)
             return;
 
-        if (myEvent.Mode != BuildModeState.Enabled)
+        if (myEvent.Mode == BuildModeState.Off)
             return;
         
         if(_usePlayerTeleport)

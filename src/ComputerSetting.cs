@@ -85,7 +85,7 @@ public class ComputerSetting : MonoBehaviour
     private void SetShopFilter(ShowHideItemsByIDInShopEvent myEvent)
     {
         // NONE carries no request and leaves the filter untouched.
-        if (myEvent.ID == ItemID.NONE)
+        if (myEvent.ID == ItemID.UNASSIGNED)
         {
             return;
         }

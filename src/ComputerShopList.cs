@@ -64,7 +64,7 @@ public class ComputerShopList : MonoBehaviour
 
     private void SetFilter(ShowHideItemsByIDInShopEvent myEvent)
     {
-        if (myEvent.ID == ItemID.NONE)
+        if (myEvent.ID == ItemID.UNASSIGNED)
         {
             return;
         }
@@ -215,7 +215,7 @@ public class ComputerShopList : MonoBehaviour
 
         // Sorted by translated name, so order follows the current language.
         List<Item> items = _itemsDatabase.GetListOfAllItemsOfType(type)
-            .OrderBy(item => TranslationKeys.Translate(TranslationKeys.GetItemNameKeyFromID(item.Id), null)).ToList();
+            .OrderBy(item => TranslationKeys.Translate(TranslationKeys.GetItemNameKeyFromID(item.Id))).ToList();
 
         List<Item> availableItems = new List<Item>();
         List<Item> unavailableItems = new List<Item>();

@@ -333,7 +333,7 @@ public class CreamForSkinDisease : Interactable
             {
                 InteractionOfType(InteractableTypes.Animal).ActionForbidden = true;
 
-                tooltipHandler.ShowInfo(TooltipType.Warning, TranslationKeys.NeedSth, Color.red, new(TranslationKeys.ItemKey, TranslationKeys.GetItemNameKeyFromID(ItemID.Medical_SurgeryTable)));
+                tooltipHandler.ShowInfo(TooltipType.Warning, TranslationKeys.NeedSth, Color.red, new TranslationParameter(TranslationKeys.ItemKey, TranslationKeys.GetItemNameKeyFromID(ItemID.Medical_SurgeryTable)));
 
                 tooltipHandler.ShowCursor(CursorType.NoInteraction);
                 interactable.OnEnterNoInteraction();

@@ -19,7 +19,7 @@ public class DestructibleItem : MonoBehaviour
 
     public void ChangeToTrash()
     {
-        GameObject trashPrefab = _items.GetPrefab(_smallTrash ? ItemID.SmallTrashPile : ItemID.TrashPile);
+        GameObject trashPrefab = _items.GetPrefab(_smallTrash ? ItemID.SmallTrash : ItemID.BigTrash);
 
         if (trashPrefab == null)
         {

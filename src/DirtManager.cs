@@ -103,7 +103,7 @@ public class DirtManager : MonoBehaviour
                 return DLCName.Horses;
         }
 
-        return DLCName.None;
+        return DLCName.Basic;
     }
 
     /// <summary>

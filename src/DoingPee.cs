@@ -78,7 +78,7 @@ public class DoingPee : MonoBehaviour, IUsableByAnimal
             animalAi.Behaviour.StartPeeing();
 
             // On break only Standard animals get the pee particles; DoActions also covers Puppy.
-            if (animalAi.AnimalInfo.Type == AnimalType.Standard)
+            if (animalAi.AnimalInfo.Type == AnimalType.Dog)
                 Animal.AnimalInfo.AnimalVisualEffect.GetParticleEffect(AnimalVisualEffectsType.Pee).Play();
 
             _peeing = true;
@@ -96,7 +96,7 @@ public class DoingPee : MonoBehaviour, IUsableByAnimal
             
             animalAi.Behaviour.CreateUrine(urine);
             
-            if (animalAi.AnimalInfo.Type == AnimalType.Standard)
+            if (animalAi.AnimalInfo.Type == AnimalType.Dog)
                 Animal.AnimalInfo.AnimalVisualEffect.GetParticleEffect(AnimalVisualEffectsType.Pee).Stop();
             
             return true;
@@ -117,7 +117,7 @@ public class DoingPee : MonoBehaviour, IUsableByAnimal
             {
                 animalAi.Behaviour.StartPeeing();
 
-                if (animalAi.AnimalInfo.Type == AnimalType.Standard || animalAi.AnimalInfo.Type == AnimalType.Puppy)
+                if (animalAi.AnimalInfo.Type == AnimalType.Dog || animalAi.AnimalInfo.Type == AnimalType.Puppy)
                     Animal.AnimalInfo.AnimalVisualEffect.GetParticleEffect(AnimalVisualEffectsType.Pee).Play();
                 
                 _peeing = true;
@@ -134,7 +134,7 @@ public class DoingPee : MonoBehaviour, IUsableByAnimal
 
                 animalAi.Behaviour.CreateUrine(urine);
 
-                if (animalAi.AnimalInfo.Type == AnimalType.Standard ||
+                if (animalAi.AnimalInfo.Type == AnimalType.Dog ||
                     animalAi.AnimalInfo.Type == AnimalType.Puppy)
                     Animal.AnimalInfo.AnimalVisualEffect.GetParticleEffect(AnimalVisualEffectsType.Pee).Stop();
                 
@@ -162,7 +162,7 @@ public class DoingPee : MonoBehaviour, IUsableByAnimal
             return;
         
         // Only Standard animals have their emission rate shaped.
-        if (Animal.AnimalInfo.Type != AnimalType.Standard)
+        if (Animal.AnimalInfo.Type != AnimalType.Dog)
             return;
         
         if (Animal.AnimalInfo.AnimalVisualEffect == null)

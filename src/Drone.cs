@@ -106,7 +106,7 @@ public class Drone : MonoBehaviour
 
     private void ChangeBuildMode(BuildModeChangedEvent myEvent)
     {
-        ChangeBuildMode(myEvent.Mode != BuildMode.Mode.Off);
+        ChangeBuildMode(myEvent.Mode != BuildModeState.Off);
     }
 
     private void ChangeBuildMode(bool enabled)

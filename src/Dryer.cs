@@ -128,7 +128,7 @@ public class Dryer : Interactable
         _currentAnimal.ShaderController.MakeDryOnPoint(_player.FocusedPoint(), strength * Time.fixedDeltaTime, _scaledDrySize);
 
         if (horse)
-            _currentAnimal.ShaderController.MakeDryOnPoint(_player.FocusedTexturePoint(), strength * Time.fixedDeltaTime, _textureDrySize);
+            _currentAnimal.ShaderController.MakeDryOnPoint((Vector2)_player.FocusedTexturePoint(), strength * Time.fixedDeltaTime, _textureDrySize);
     }
 
     public override void ShowInteractInfoWithOtherObject(Interactable interactable)

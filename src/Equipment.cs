@@ -361,7 +361,7 @@ public class Equipment : MonoBehaviour
         {
             return false;
         }
-        if (_inputData.ActionMap != ActionMapType.NORMAL)
+        if (_inputData.ActionMap != ActionMap.Player)
         {
             return false;
         }

@@ -63,7 +63,7 @@ public class ExpandSystemController : MonoBehaviour
          }
       }
 
-      return ShelterName.NONE;
+      return ShelterName.None;
    }
 
    /// <summary>

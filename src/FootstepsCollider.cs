@@ -46,9 +46,9 @@ public class FootstepsCollider : MonoBehaviour
 
         if (_footstepsController.IsCollidingWithGroundLayer(collision.collider, out var groundLayerMask))
         {
-            // Contacts with an INVALID terrain material are ignored entirely and don't mark the
+            // Contacts with an Unknown terrain material are ignored entirely and don't mark the
             // foot as grounded.
-            if (_terrainChecker.GetTerrainMaterialType(collision.collider.transform) == TerrainMaterialType.INVALID)
+            if (_terrainChecker.GetTerrainMaterialType(collision.collider.transform) == TerrainMaterialType.Unknown)
             {
                 return;
             }

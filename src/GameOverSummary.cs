@@ -123,7 +123,7 @@ public class GameOverSummary : MonoBehaviour
 
         if (_buildMode.BuildModeState != BuildModeState.Off) return true;
 
-        if (_input.ActionMap != ActionMap.Gameplay) return true;
+        if (_input.ActionMap != ActionMap.Player) return true;
 
         return false;
     }
@@ -142,7 +142,7 @@ public class GameOverSummary : MonoBehaviour
     {
         if (_keysBlocked) return;
 
-        if (_input.ActionMap != ActionMap.Gameplay) return;
+        if (_input.ActionMap != ActionMap.Player) return;
 
         if (Keyboard.current.gKey.wasPressedThisFrame)
         {

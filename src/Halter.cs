@@ -47,7 +47,7 @@ public  class Halter : BaseLeash
             if (!animalBehaviour.GoToTarget(.01f,
                                             false,   
                                             _assignedWashingPlace.transform, 
-                                            speed: SpeedAccordingToDistance(_assignedWashingPlace.transform.position))) 
+                                            customSpeed: SpeedAccordingToDistance(_assignedWashingPlace.transform.position))) 
                 return;
 
             animalBehaviour.Animation.ForceMovementAnimation(0);
@@ -58,7 +58,7 @@ public  class Halter : BaseLeash
             if (!animalBehaviour.GoToTarget(.01f,
                                             false,
                                             _assignedPhotoStation.AnimalPosition,   
-                                            speed: SpeedAccordingToDistance(_assignedPhotoStation.transform.position)))
+                                            customSpeed: SpeedAccordingToDistance(_assignedPhotoStation.transform.position)))
                 return;
             
 

@@ -75,7 +75,10 @@ public class HandMove : MoveAutonomously
         EndMovingAutonomously();
     }
 
-    public void DisableMoveTimely(float time)
+    /// <summary>
+    /// The default second is about one bite of a puppy, the one caller that gives no time.
+    /// </summary>
+    public void DisableMoveTimely(float time = 1f)
     {
         // Nothing happens if autonomous movement is already off, so no restart is scheduled.
         if (!_moveAutonomously) return;

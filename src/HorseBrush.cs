@@ -81,7 +81,7 @@ public class HorseBrush : BrushingTool
         if (animal.Type != AnimalType.Horse)
         {
             interaction.ActionForbidden = true;
-            interaction.SetInfo(Translations.Empty, TranslationKeys.NotForPuppiesAndKittens, Color.red);
+            interaction.SetInfo(TranslationKeys.Empty, TranslationKeys.NotForPuppiesAndKittens, Color.red);
             return;
         }
 
@@ -89,12 +89,12 @@ public class HorseBrush : BrushingTool
         if (animal.WashAnimal != null && !animal.WashAnimal.AllowToBrush())
         {
             interaction.ActionForbidden = true;
-            interaction.SetInfo(Translations.Empty, TranslationKeys.TooDirty, Color.red);
+            interaction.SetInfo(TranslationKeys.Empty, TranslationKeys.TooDirty, Color.red);
             return;
         }
 
         interaction.ActionForbidden = false;
-        interaction.SetInfo(TranslationKeys.Hold, Translations.Empty, default);
+        interaction.SetInfo(TranslationKeys.Hold, TranslationKeys.Empty, default);
     }
 
     protected override void BrushingBenefits()

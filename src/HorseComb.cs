@@ -60,12 +60,12 @@ public class HorseComb : BrushingTool
         if (animal.Type != AnimalType.Horse)
         {
             interaction.ActionForbidden = true;
-            interaction.SetInfo(Translations.Empty, TranslationKeys.NotForPuppiesAndKittens, Color.red);
+            interaction.SetInfo(TranslationKeys.Empty, TranslationKeys.NotForPuppiesAndKittens, Color.red);
             return;
         }
 
         interaction.ActionForbidden = false;
-        interaction.SetInfo(TranslationKeys.Hold, Translations.Empty, default);
+        interaction.SetInfo(TranslationKeys.Hold, TranslationKeys.Empty, default);
     }
 
     protected override void BrushingBenefits()

@@ -24,7 +24,7 @@ public class HorseLitter : Interactable
             if (cage.CageDirtiness.HasExcrementInside())
             {
                 interaction.ActionForbidden = true;
-                interaction.LeftTooltip = Translations.Empty;
+                interaction.LeftTooltip = TranslationKeys.Empty;
                 interaction.Warning = TranslationKeys.CleanUp;
                 interaction.WarningColor = Color.red;
             }
@@ -32,7 +32,7 @@ public class HorseLitter : Interactable
             {
                 interaction.ActionForbidden = false;
                 interaction.LeftTooltip = TranslationKeys.Click;
-                interaction.Warning = Translations.Empty;
+                interaction.Warning = TranslationKeys.Empty;
             }
         }
 

@@ -86,7 +86,7 @@ public class Hose : MonoBehaviour
 
     private void OnChangeBuildMode(BuildModeChangedEvent myEvent)
     {
-        if(myEvent.Mode != BuildMode.Normal)
+        if(myEvent.Mode != BuildModeState.Off)
         {
             return;
         }

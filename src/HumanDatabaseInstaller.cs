@@ -1,11 +1,8 @@
 using UnityEngine;
 using Zenject;
 
-/// <summary>
-/// The generic argument is a different installer type from this class.
-/// </summary>
 [CreateAssetMenu(fileName = "HumanDatabaseInstaller", menuName = "Installers/HumanDatabaseInstaller")]
-public class HumanDatabaseInstaller : ScriptableObjectInstaller<AchievmentsInstaller>
+public class HumanDatabaseInstaller : ScriptableObjectInstaller<HumanDatabaseInstaller>
 {
     /// <summary>
     /// Both fields are assigned in the inspector. Either can be null if left unset.

@@ -1008,8 +1008,8 @@ public class HumansDatabase : MonoBehaviour
             _humanConditionManager.GetConditionsForHuman(human.AnimalType, human.PositivePerks);
     }
 
-    public AdWithAnimal AddAnimal(AdoptedAnimalInfo animal, int attractiveness, string description,
-        PhotoInfo photo)
+    public AdWithAnimal AddAnimal(AdoptedAnimalInfo animal, int attractiveness, string description = "",
+        PhotoInfo photo = null)
     {
         // Only one advert per animal key; a duplicate returns null and fires no update.
         if (CheckIfAnimalIsAdded(animal))

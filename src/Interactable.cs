@@ -1189,7 +1189,7 @@ public class Interactable : MonoBehaviour
 
     private void OnToggleBuildMode(BuildModeChangedEvent myEvent)
     {
-        OnToggleBuildMode(myEvent.Mode != BuildModeType.Off);
+        OnToggleBuildMode(myEvent.Mode != BuildModeState.Off);
     }
 
     public virtual void OnToggleBuildMode(bool enabled)

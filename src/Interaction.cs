@@ -40,7 +40,7 @@ public class Interaction
 	/// The default colour is black with zero alpha; ItemTooltipHandler.ShowInfo changes such a
 	/// value to white, but this method keeps it as given.
 	/// </summary>
-	public void SetInfo(string leftTooltip, string warning = "", Color warningColor = default(Color))
+	public void SetInfo(string leftTooltip = "", string warning = "", Color warningColor = default(Color))
 	{
 		LeftTooltip = leftTooltip;
 		Warning = warning;

@@ -95,7 +95,7 @@ public class InteriorDisabler : MonoBehaviour
     private void ToggleBuildMode(BuildModeChangedEvent myEvent)
     {
         // Every build-mode event except exiting counts as build mode being on.
-        ToggleBuildMode(myEvent.Mode != BuildModeEvent.ExitBuildMode);
+        ToggleBuildMode(myEvent.Mode != BuildModeState.Off);
     }
 
     private void ToggleBuildMode(bool enabled)

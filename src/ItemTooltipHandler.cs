@@ -146,7 +146,7 @@ public class ItemTooltipHandler : MonoBehaviour
 		_signalBus.Fire(new SetTooltipEvent(TooltipType.Name, _translationKey));
 	}
 
-	public void ShowInfo(TooltipType type, string text, Color color = default(Color),
+	public void ShowInfo(TooltipType type, string text = "", Color color = default(Color),
 		params TranslationParameter[] translationParameters)
 	{
 		// The default Color is transparent black, used to mean no colour given; it becomes white.
@@ -227,7 +227,7 @@ public class ItemTooltipHandler : MonoBehaviour
 		_signalBus.Fire(new SetTooltipEvent(TooltipType.AdditionalInfo, ""));
 	}
 
-	public void SetProgressBar(float progress, bool show = false, bool useMyTarget = true)
+	public void SetProgressBar(float progress = -1f, bool show = false, bool useMyTarget = true)
 	{
 		// Always stored, so the next ShowInfo() shows it even if show is false.
 		_progress = progress;
@@ -262,6 +262,14 @@ public class ItemTooltipHandler : MonoBehaviour
 		_warning = warning;
 		_warningColor = color;
 		_warningTranslationParams = parameters;
+	}
+
+	/// <summary>
+	/// Without a colour the warning is white, as with the uncoloured SetTooltipEvent.
+	/// </summary>
+	public void SetWarningOnOver(string warning, params TranslationParameter[] parameters)
+	{
+		SetWarningOnOver(warning, Color.white, parameters);
 	}
 
 	public void ChangeName(string newName)

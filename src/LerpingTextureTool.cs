@@ -50,7 +50,7 @@ public class LerpingTextureTool : MonoBehaviour
   {
     GetSkinnedMesh();
 
-    AnimalTextures animalTextures = _gameSettings.AnimalTexturesAndMasks;
+    TextureDatabase animalTextures = _gameSettings.AnimalTexturesAndMasks;
     // The three IDs are copied into serialized fields so a good result can be kept and applied
     // again through UseLerpingIDs.
     _lerpingIDs = animalTextures.RandomizeLerpingIDs(_breed, _variation);
@@ -91,7 +91,7 @@ public class LerpingTextureTool : MonoBehaviour
     _lerpingIDs.MasksID = _masksID;
     _lerpingIDs.MaskTextureID = _maskTexturesID;
 
-    AnimalTextures animalTextures = _gameSettings.AnimalTexturesAndMasks;
+    TextureDatabase animalTextures = _gameSettings.AnimalTexturesAndMasks;
 
     if (_mat == null)
     {

@@ -60,7 +60,7 @@ public class MainMenuMusicController : MonoBehaviour
         // The last entry of AvailableDLCs is taken as the newest one.
         _actualDLC = _dlcManager.AvailableDLCs[^1].DLCName;
         
-        if (_actualDLC == DLCName.Base)
+        if (_actualDLC == DLCName.Basic)
         {
             _dlcMusicIndex = 0;
             return;

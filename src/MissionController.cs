@@ -605,12 +605,12 @@ public class MissionController : MonoBehaviour
             if (task.Group != _mission.Tasks[_mission.TaskIndex].Group) continue;
             // Tasks with no item, no tracked object and no required action are skipped here,
             // because they can only complete through CustomCondition or SkipTask.
-            if (task.ItemID < ItemID.NULL_Cat && task.TrackedObject == null && task.RequiredAction == ActionID.NULL)
+            if (task.ItemID < ItemID.CleaningTools_Broom && task.TrackedObject == null && task.RequiredAction == PlayerAction.NULL)
                 continue;
 
-            // Only item IDs at or above NULL_Cat are compared. IDs below it mean the task does not
-            // filter by item.
-            if (task.ItemID >= ItemID.NULL_Cat && myEvent.Id != task.ItemID) continue; // ID Check.
+            // Only item IDs from CleaningTools_Broom, the first real item, up are compared. IDs below it
+            // mean the task does not filter by item.
+            if (task.ItemID >= ItemID.CleaningTools_Broom && myEvent.Id != task.ItemID) continue; // ID Check.
             if (task.TrackedObject != null &&
                 myEvent.Caller != task.TrackedObject) continue; // Object Check, the event needs to be fired by this object.
 

@@ -162,7 +162,7 @@ public class Parcell : MonoBehaviour, IBuildModeSelectable
     {
         // The expand marker shows outside Shelter mode only for unowned plots flagged as
         // expandable.
-        bool active = myEvent.Mode != BuildMode.Shelter && !Owned && AbleToExpand;
+        bool active = myEvent.Mode != BuildModeState.Off && !Owned && AbleToExpand;
         // Skips the material lookup when visibility already matches.
         if (_ableToExpand.activeInHierarchy == active)
             return;

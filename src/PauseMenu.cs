@@ -64,7 +64,7 @@ public class PauseMenu : MonoBehaviour
 
     private void OnBuildModeChanged(BuildModeChangedEvent buildModeChangedEvent)
     {
-        _inBuildMode = buildModeChangedEvent.Mode != BuildMode.None;
+        _inBuildMode = buildModeChangedEvent.Mode != BuildModeState.Off;
     }
     
     private void OnComputerModeChanged(OnComputerModeChangedEvent onComputerModeChangedEvent)

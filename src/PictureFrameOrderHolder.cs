@@ -3,21 +3,6 @@ using UnityEngine;
 using Zenject;
 
 /// <summary>
-/// Serialized form of the queue: one entry per photo, in queue order.
-/// </summary>
-public class FrameOrderSave
-{
-    [System.Serializable]
-    public struct FrameOrderSaveInfo
-    {
-        public int FrameID;
-        public string PhotoKey;
-    }
-    
-    public FrameOrderSaveInfo[] FrameOrderList;
-}
-
-/// <summary>
 /// Queues photos per frame type, so frames spawned later can take the photos meant for them, first
 /// in first out.
 /// </summary>

@@ -58,7 +58,7 @@ public class Pillow : Interactable, IUsableByAnimal
     public override void OnFocus()
     {
         base.OnFocus();
-        TooltipsHandler.SetLeftTooltip((Animal ? TranslationKeys.Translate(TranslationKeys.TakeOutOfDogHouse, null) : ""));
+        TooltipsHandler.SetLeftTooltip((Animal ? TranslationKeys.Translate(TranslationKeys.TakeOutOfDogHouse) : ""));
     }
 
     public override void Use()

@@ -61,7 +61,7 @@ public class PlayWithOtherHorseAction : MonoBehaviour
         // waits instead of starting alone.
         if (_foundAnimal.GetActions()[0] != _horsePlayingWithAnimalAction)
         {
-            animalBehaviour.GoToTarget(1f, true, _foundAnimal.transform, reusePath: true, closeToPoint: true);
+            animalBehaviour.GoToTarget(1f, true, _foundAnimal.transform, forceStopOnFinish: true, forceAnimation: true);
             return false;
         }
 

@@ -65,7 +65,7 @@ public class PlayWithOtherKittyAction : MonoBehaviour
         // to it and the step is not advanced.
         if (_foundAnimal.GetActions()[0] != _dogPlayingWithAnimalAction)
         {
-            animalBehaviour.GoToTarget(1f, true, _foundAnimal.transform, reusePath: true, closeToPoint: true);
+            animalBehaviour.GoToTarget(1f, true, _foundAnimal.transform, forceStopOnFinish: true, forceAnimation: true);
             return false;
         }
 

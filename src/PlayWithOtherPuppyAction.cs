@@ -72,7 +72,7 @@ public class PlayWithOtherPuppyAction : MonoBehaviour, IUsableByAnimal
         // meanwhile it walks to the partner.
         if (_foundAnimal.GetActions()[0] != _dogPlayingWithAnimalAction)
         {
-            animalBehaviour.GoToTarget(1f, true, _foundAnimal.transform, reusePath: true, closeToPoint: true);
+            animalBehaviour.GoToTarget(1f, true, _foundAnimal.transform, forceStopOnFinish: true, forceAnimation: true);
             return false;
         }
 

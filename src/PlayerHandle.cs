@@ -360,7 +360,7 @@ public class PlayerHandle : MonoBehaviour
             _signalBus.Fire(new PassActionEvent
             {
                 Caller = gameObject,
-                Id = itemInfo ? itemInfo.ID : ItemID.None,
+                Id = itemInfo ? itemInfo.ID : ItemID.UNASSIGNED,
                 Action = PlayerAction.PickUp,
                 ItemType = itemInfo ? itemInfo.Type : ItemType.None
             });
@@ -582,7 +582,7 @@ public class PlayerHandle : MonoBehaviour
         _signalBus.Fire(new PassActionEvent
         {
             Caller = gameObject,
-            Id = itemInfo ? itemInfo.ID : ItemID.None,
+            Id = itemInfo ? itemInfo.ID : ItemID.UNASSIGNED,
             Action = PlayerAction.Drop,
             ItemType = itemInfo ? itemInfo.Type : ItemType.None,
         });
@@ -888,7 +888,7 @@ public class PlayerHandle : MonoBehaviour
                       $"(InteractableType: {interactable.InteractableType})";
 
                 if (animal.AnimalInfo.LocationChecker != null &&
-                    animal.AnimalInfo.LocationChecker.CurrentLocation != LocationTypes.None)
+                    animal.AnimalInfo.LocationChecker.CurrentLocation != LocationType.None)
                 {
                     msg += $" at {animal.AnimalInfo.LocationChecker.CurrentLocation}";
 
@@ -913,7 +913,7 @@ public class PlayerHandle : MonoBehaviour
                       $" at {interactable.GetItemInfo().LocationChecker.CurrentLocation} " +
                       $"({interactable.GetItemInfo().LocationChecker.ObjectOfLocation.name})";
             }
-            else if (interactable.GetItemInfo().LocationChecker.CurrentLocation == LocationTypes.None)
+            else if (interactable.GetItemInfo().LocationChecker.CurrentLocation == LocationType.None)
             {
                 if (interactable.GetComponentInParent<Building>())
                 {
@@ -990,7 +990,7 @@ public class PlayerHandle : MonoBehaviour
                           $" at {focus.GetItemInfo().LocationChecker.CurrentLocation} " +
                           $"({focus.GetItemInfo().LocationChecker.ObjectOfLocation.name})";
                 }
-                else if (focus.GetItemInfo().LocationChecker.CurrentLocation == LocationTypes.None)
+                else if (focus.GetItemInfo().LocationChecker.CurrentLocation == LocationType.None)
                 {
                     if (focus.transform.GetComponentInParent<Building>())
                     {

@@ -149,7 +149,7 @@ public class PlayerSound : MonoBehaviour
         if (myEvent.SoundOff)
             return;
 
-        if (myEvent.Mode == BuildMode.Off)
+        if (myEvent.Mode == BuildModeState.Off)
             _audioSource.PlayOneShot(_audioClipDataBase.GetClip(SoundID.UI_Exit_Build_Mode));
         else
             _audioSource.PlayOneShot(_audioClipDataBase.GetClip(SoundID.UI_Enter_Build_Mode));

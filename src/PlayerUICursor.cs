@@ -171,7 +171,7 @@ public class PlayerUICursor : MonoBehaviour
         }
 
         // Windowed mode leaves the cursor free; any fullscreen mode confines it to the window.
-        if (_gameSetting.CurrentSetting.ScreenMode == FullScreenMode.Windowed)
+        if ((FullScreenMode)_gameSetting.CurrentSetting.ScreenMode == FullScreenMode.Windowed)
         {
             Cursor.lockState = CursorLockMode.None;
         }

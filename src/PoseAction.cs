@@ -76,7 +76,7 @@ public class PoseAction : MonoBehaviour, IUsableByAnimal
     {
         Animal = animalAi;
         
-        animalAi.Behaviour.ToggleAgent(enable: false);
+        animalAi.Behaviour.ToggleAgent(toggle: false);
         Invoke(nameof(SetUsableByPlayer), 0.1f);
         // Plays the first pose right away, independent of the 0.1 s interaction delay.
         SetPose();

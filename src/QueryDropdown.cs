@@ -107,17 +107,17 @@ public class QueryDropdown : MonoBehaviour
         {
             if (none)
             {
-                query.ToggleSelected(selected: false);
+                query.ToggleSelected(toggle: false);
             }
             else if (query == seletedItem)
             {
-                query.ToggleSelected(selected: true);
+                query.ToggleSelected(toggle: true);
                 // The dropdown label follows the chosen item's localization term.
                 _label.Term = query.Label.Term;
             }
             else
             {
-                query.ToggleSelected(selected: false);
+                query.ToggleSelected(toggle: false);
             }
         }
 
@@ -128,7 +128,7 @@ public class QueryDropdown : MonoBehaviour
                 Debug.Log("Assign none option to this dropdown!", this);
                 return;
             }
-            _noneItem.ToggleSelected(selected: true);
+            _noneItem.ToggleSelected(toggle: true);
             ClearLabel();
         }
     }

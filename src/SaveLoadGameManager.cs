@@ -7,11 +7,9 @@ using Assets.Scripts.AreaManaging;
 using CityResources;
 using DG.Tweening;
 using GameMechanics.ScreenNotificationSubsystem;
-using Helpers;
 using UnityEngine;
 using Zenject;
 using LogType = UnityEngine.LogType;
-using Logger = Helpers.Logger;
 
 public class SaveLoadGameManager
 {

@@ -107,7 +107,7 @@ public class SaveLoadPhotosManager
     /// <summary>
     /// Builds photos from PNG files in a folder named after the save file.
     /// </summary>
-    public List<PhotoInfo> LoadPhotos(PhotoInfoSave[] photos, string photoFileName, MyAnimalsDataBase myAnimalsDataBase)
+    public List<PhotoInfo> LoadPhotos(PhotoInfoSave[] photos, string photoFileName, MyAnimalsDataBase myAnimalsDataBase = null)
     {
         List<PhotoInfo> loadedData = new List<PhotoInfo>();
         if (photos == null)

@@ -328,7 +328,7 @@ public class ShelterDatabase : MonoBehaviour
     /// &amp;&amp; binds tighter than ||, so this counts max-level buildings when the flag is set,
     /// plus any module whose level equals the argument.
     /// </summary>
-    public int GetAmountOfBuildingsOfLevel(int level, bool includeMaxLevelBuilding)
+    public int GetAmountOfBuildingsOfLevel(int level, bool includeMaxLevelBuilding = false)
     {
         int counter = 0;
 

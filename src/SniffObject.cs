@@ -45,7 +45,7 @@ public class SniffObject : MonoBehaviour, IUsableByAnimal
         
         // Only Standard and Puppy types may sniff; case 2 casts the animation controller to
         // DogAnimationController.
-        if (!(animalAi.AnimalInfo.Type == AnimalType.Standard || animalAi.AnimalInfo.Type == AnimalType.Puppy))
+        if (!(animalAi.AnimalInfo.Type == AnimalType.Dog || animalAi.AnimalInfo.Type == AnimalType.Puppy))
             return false;
 
         return true;

@@ -18,7 +18,7 @@ public class Trash : Interactable
     public override bool AbleToPickup()
     {
         // SmallTrash picks the mini rubbish prefab instead of the regular one.
-        var tmp = _container.InstantiatePrefab(_items.GetPrefab(SmallTrash ? ItemID.Rubbish_Mini_Trash : ItemID.Rubbish_Trash), transform.position, transform.rotation, null).GetComponent<Interactable>();
+        var tmp = _container.InstantiatePrefab(_items.GetPrefab(SmallTrash ? ItemID.SmallTrash : ItemID.BigTrash), transform.position, transform.rotation, null).GetComponent<Interactable>();
         _signalBus.Fire(new ForceToPickUpObjectEvent {Object = tmp, Smooth = true});
         Destroy(gameObject);
         // Returning false stops the normal pickup, since this object is destroyed and the new one

@@ -101,7 +101,7 @@ public class TutorialArrow : MonoBehaviour
             ) {
             Toggle(tutorialArrowEvent.Show);
         }
-        else if(!tutorialArrowEvent.Target && tutorialArrowEvent.itemID == ItemID.Error && !tutorialArrowEvent.Show)
+        else if(!tutorialArrowEvent.Target && tutorialArrowEvent.itemID == ItemID.UNASSIGNED && !tutorialArrowEvent.Show)
         {
             Toggle(false); 
         }

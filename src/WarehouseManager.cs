@@ -52,7 +52,7 @@ public class WarehouseManager : MonoBehaviour
 		UpdateListByFilter();
 		RefreshSlots();
 		TogglePanel(true);
-		_hudController.EnterMoreInfoMode();
+		_hudController.EnterMoreInfoMode(false);
 	}
 
 	private void LoadObj(PutItemInWarehouseEvent myEvent)

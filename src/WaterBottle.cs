@@ -614,7 +614,7 @@ public class WaterBottle : Interactable, ISaveLoad, ILimitedUsageItem
             ResetTooltips();
         }
 
-        TooltipsHandler.SetProgressBar((float)_amount / (float)_maxAmount, onChange: true);
+        TooltipsHandler.SetProgressBar((float)_amount / (float)_maxAmount, show: true);
     }
 
     /// <summary>

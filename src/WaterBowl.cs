@@ -163,7 +163,7 @@ public class WaterBowl : Interactable, IUsableByAnimal, ISaveLoad
     public virtual void Fill(int value)
     {
         _water += value;
-        TooltipsHandler.SetProgressBar((float)_water / (float)_maxWater, onChange: true);
+        TooltipsHandler.SetProgressBar((float)_water / (float)_maxWater, show: true);
         HideSelf();
 
         _signalBus.Fire(new SetAdditionalStatusEvent { Value = _water, MaxValue = _maxWater, Target = transform });

@@ -54,11 +54,11 @@ public class WateringTroughSlot : MonoBehaviour, IUsableByAnimal
         {
             case 0:
                 CurrentlyUsed = true;
-                if (animalBehaviour.GoToTarget(space:0.1f,
-                    ignoreY: false, 
+                if (animalBehaviour.GoToTarget(minDist:0.1f,
+                    running: false, 
                     target: _goToTransform, 
-                    stopImmediately: true,
-                    useMeshArea: true))
+                    forceStopOnFinish: true,
+                    forceAnimation: true))
                     animalAi.ActionIndex++;
                 break;
             case 1:
@@ -90,7 +90,7 @@ public class WateringTroughSlot : MonoBehaviour, IUsableByAnimal
                 break;
             case 3: 
                 if (animalBehaviour.GoToPoint(animalBehaviour.SafeDistance, false, _pointAfterDrinking,
-                    stopImmediately: true))
+                    forceStopOnFinish: true))
                 {
                     return true;
                 }

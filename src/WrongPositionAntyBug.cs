@@ -77,7 +77,7 @@ public class WrongPositionAntyBug : MonoBehaviour, IInitializable
     {
         // Only the Buying mode change refreshes the bounds, since buying can enlarge the shelter
         // area.
-        if (buildModeEvent.Mode != BuildingModule.BuildingMode.Buying)
+        if (buildModeEvent.Mode != BuildModeState.Off)
             return;
         SetNewShelter(_playerInfo.LocationChecker.ShelterName);
     }

@@ -32,6 +32,8 @@ namespace Game.Databases.Upgrades
         HorseBox,
         HorseRun,
         Stable,
-        Park
+        Park,
+        Building,
+        Room
     }
 }

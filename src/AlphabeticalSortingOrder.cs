@@ -1,0 +1,5 @@
+public enum AlphabeticalSortingOrder
+{
+    Alphabetical,
+    ReverseAlphabetical
+}

@@ -1,0 +1,6 @@
+public enum AnimalCharacteristic
+{
+    OverallSpeed,
+    StaminaModifier,
+    FoodFulfillment
+}

@@ -1,0 +1,5 @@
+public enum AnimalCharacteristicToggles
+{
+    NeverRun,
+    DoesNotPlay
+}

@@ -1,0 +1,7 @@
+public enum AnimalNeedState
+{
+    Good,
+    Normal,
+    Bad,
+    Critical
+}

@@ -1,0 +1,6 @@
+public enum AnimalState
+{
+    Free,
+    Busy,
+    VeryBusy
+}

@@ -1,0 +1,8 @@
+public enum AnimalVisualEffectsType
+{
+    Heart,
+    Pee,
+    Fur,
+    Minuses,
+    Crosses
+}

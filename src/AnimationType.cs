@@ -1,0 +1,10 @@
+public enum AnimationType
+{
+    PutOffTheDog,
+    PutOffTheDogOnTheTable,
+    GivePills,
+    GiveSpoon,
+    Injection,
+    TakeSaliva,
+    CleanEars
+}

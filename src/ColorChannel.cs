@@ -1,0 +1,8 @@
+public enum ColorChannel
+{
+    Red,
+    Green,
+    Blue,
+    Alpha,
+    Every
+}

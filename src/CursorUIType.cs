@@ -1,0 +1,8 @@
+public enum CursorUIType
+{
+    Hidden,
+    Normal,
+    Click,
+    Move,
+    Sell
+}

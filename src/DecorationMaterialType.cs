@@ -1,0 +1,5 @@
+public enum DecorationMaterialType
+{
+    Background,
+    Table
+}

@@ -1,0 +1,7 @@
+public enum Device
+{
+    None,
+    KeyboardMouse,
+    Gamepad,
+    Other
+}

@@ -1,0 +1,8 @@
+public enum DirtType
+{
+    Dirt,
+    Poop,
+    Urine,
+    Puddle,
+    Rubbish
+}

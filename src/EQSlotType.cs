@@ -1,0 +1,6 @@
+public enum EQSlotType
+{
+    Backpack,
+    Scrollable,
+    Warehouse
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Saved by name (EmailsDatabase).
+/// </summary>
+public enum EmailAnswerType
+{
+    Positive,
+    Negative
+}

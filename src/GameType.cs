@@ -1,0 +1,7 @@
+public enum GameType
+{
+    Full,
+    Prologue,
+    Demo,
+    Beta
+}

@@ -1,0 +1,5 @@
+public enum HealingBreakState
+{
+    Broken,
+    Bandaged
+}

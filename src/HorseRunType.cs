@@ -1,0 +1,7 @@
+public enum HorseRunType
+{
+    Walk,
+    Trot,
+    Canter,
+    Gallop
+}

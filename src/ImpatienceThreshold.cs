@@ -1,0 +1,6 @@
+public enum ImpatienceThreshold
+{
+    Low,
+    Medium,
+    High
+}

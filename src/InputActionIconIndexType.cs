@@ -1,0 +1,6 @@
+public enum InputActionIconIndexType
+{
+    Interaction,
+    Moving,
+    RotateLeftRight
+}

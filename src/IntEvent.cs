@@ -1,0 +1,1 @@
+public delegate void IntEvent(int value);

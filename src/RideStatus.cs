@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class RideStatus
+{
+    public SaddleUIStatus Status;
+    public Sprite Sprite;
+}

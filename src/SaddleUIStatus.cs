@@ -1,0 +1,5 @@
+public enum SaddleUIStatus
+{
+    Standing,
+    Jump
+}

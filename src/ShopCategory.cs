@@ -1,0 +1,11 @@
+public enum ShopCategory
+{
+    None,
+    Food,
+    Medical,
+    Higiene,
+    Toy,
+    Decoration,
+    Other,
+    ExtensionTicket
+}

@@ -1,0 +1,7 @@
+public enum TerrainMaterialType
+{
+    Unknown,
+    UnityTerrain,
+    NormalMaterial,
+    LayeredMaterial
+}

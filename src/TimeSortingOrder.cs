@@ -1,0 +1,5 @@
+public enum TimeSortingOrder
+{
+    NewestFirst,
+    OldestFirst
+}

@@ -1,0 +1,13 @@
+public enum TooltipType
+{
+    Name,
+    Left,
+    Right,
+    LeftAdditional,
+    MiddleAdditional,
+    RightAdditional,
+    AdditionalInfo,
+    Warning,
+    AnimalStatus,
+    Icon
+}

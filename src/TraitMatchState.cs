@@ -1,0 +1,9 @@
+public enum TraitMatchState
+{
+    Neutral,
+    NotMentioned,
+    VeryCorrect,
+    Correct,
+    Incorrect,
+    VeryIncorrect
+}

@@ -1,0 +1,8 @@
+public enum WashState
+{
+    NotWashing,
+    Dirty,
+    Soaped,
+    WashedOff,
+    Clean
+}

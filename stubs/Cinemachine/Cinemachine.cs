@@ -1,0 +1,38 @@
+// Stand-in for Cinemachine (Unity camera package): virtual cameras keep their settings, impulses are counted; nothing moves the camera.
+using UnityEngine;
+
+namespace Cinemachine
+{
+    [System.Serializable]
+    public struct LensSettings
+    {
+        public static LensSettings Default => new LensSettings { FieldOfView = 40f, NearClipPlane = 0.1f, FarClipPlane = 5000f };
+
+        public float FieldOfView;
+        public float NearClipPlane;
+        public float FarClipPlane;
+    }
+
+    public class CinemachineVirtualCamera : MonoBehaviour
+    {
+        [SerializeField] private int m_Priority = 10;
+
+        public LensSettings m_Lens = LensSettings.Default;
+
+        public int Priority
+        {
+            get => m_Priority;
+            set => m_Priority = value;
+        }
+    }
+
+    public class CinemachineImpulseSource : MonoBehaviour
+    {
+        public int ImpulseCount { get; private set; }
+
+        public void GenerateImpulse()
+        {
+            ImpulseCount++;
+        }
+    }
+}

@@ -1,0 +1,260 @@
+// Stand-in for UnityEngine.AI.NavMeshAgent and NavMeshObstacle (Unity engine): the agent walks straight toward its destination at its speed each frame.
+namespace UnityEngine.AI
+{
+    public class NavMeshAgent : Behaviour
+    {
+        private NavMeshPath _path = new NavMeshPath();
+        private Vector3 _destination;
+        private Vector3 _velocity;
+        private Vector3 _desiredVelocity;
+        private Vector3 _nextPosition;
+        private bool _hasPath;
+        private bool _isStopped;
+        private bool _positionKnown;
+
+        public float speed { get; set; } = 3.5f;
+        public float angularSpeed { get; set; } = 120f;
+        public float acceleration { get; set; } = 8f;
+        public float stoppingDistance { get; set; }
+        public bool autoBraking { get; set; } = true;
+        public bool autoRepath { get; set; } = true;
+        public bool autoTraverseOffMeshLink { get; set; } = true;
+        private bool _updatePosition = true;
+
+        /// <summary>When turned back on, the transform snaps to nextPosition, as in Unity.</summary>
+        public bool updatePosition
+        {
+            get => _updatePosition;
+            set
+            {
+                if (value && !_updatePosition && _positionKnown)
+                {
+                    transform.position = _nextPosition;
+                }
+                _updatePosition = value;
+            }
+        }
+        public bool updateRotation { get; set; } = true;
+        public bool updateUpAxis { get; set; } = true;
+        public int areaMask { get; set; } = NavMesh.AllAreas;
+        public int agentTypeID { get; set; }
+        public float baseOffset { get; set; }
+        public float radius { get; set; } = 0.5f;
+        public float height { get; set; } = 2f;
+        public int avoidancePriority { get; set; } = 50;
+        public ObstacleAvoidanceType obstacleAvoidanceType { get; set; } = ObstacleAvoidanceType.HighQualityObstacleAvoidance;
+
+        public bool pathPending => false;
+        public bool isOnNavMesh => enabled && gameObject.activeInHierarchy;
+        public bool isOnOffMeshLink => false;
+        public bool isPathStale => false;
+        public OffMeshLinkData currentOffMeshLinkData => default;
+        public OffMeshLinkData nextOffMeshLinkData => default;
+        public NavMeshPathStatus pathStatus => _hasPath ? _path.status : NavMeshPathStatus.PathInvalid;
+        public bool hasPath => _hasPath;
+        public Vector3 desiredVelocity => _desiredVelocity;
+        public Vector3 steeringTarget => _hasPath ? _destination : Position;
+        public Vector3 pathEndPosition => _hasPath ? _destination : Position;
+
+        public bool isStopped
+        {
+            get => _isStopped;
+            set
+            {
+                _isStopped = value;
+                if (value)
+                {
+                    _velocity = Vector3.zero;
+                    _desiredVelocity = Vector3.zero;
+                }
+            }
+        }
+
+        public Vector3 velocity
+        {
+            get => _velocity;
+            set => _velocity = value;
+        }
+
+        public Vector3 destination
+        {
+            get => _hasPath ? _destination : (_positionKnown ? _destination : Position);
+            set => SetDestination(value);
+        }
+
+        /// <summary>The simulated position; the transform follows it when updatePosition is on.</summary>
+        public Vector3 nextPosition
+        {
+            get => Position;
+            set
+            {
+                _nextPosition = value;
+                _positionKnown = true;
+                if (updatePosition)
+                {
+                    transform.position = value;
+                }
+            }
+        }
+
+        public float remainingDistance => _hasPath ? Vector3.Distance(Position, _destination) : 0f;
+
+        public NavMeshPath path
+        {
+            get => _path.Copy();
+            set => SetPath(value);
+        }
+
+        private Vector3 Position
+        {
+            get
+            {
+                if (updatePosition || !_positionKnown)
+                {
+                    _nextPosition = transform.position;
+                    _positionKnown = true;
+                }
+                return _nextPosition;
+            }
+        }
+
+        public bool SetDestination(Vector3 target)
+        {
+            _destination = target;
+            _path.SetStraight(Position, target);
+            _hasPath = true;
+            return true;
+        }
+
+        public bool CalculatePath(Vector3 targetPosition, NavMeshPath path)
+        {
+            path.SetStraight(Position, targetPosition);
+            return true;
+        }
+
+        public bool SetPath(NavMeshPath path)
+        {
+            var corners = path?.corners;
+            if (corners == null || corners.Length == 0 || path.status == NavMeshPathStatus.PathInvalid)
+            {
+                ResetPath();
+                return false;
+            }
+            _destination = corners[corners.Length - 1];
+            _path.SetStraight(Position, _destination);
+            _hasPath = true;
+            return true;
+        }
+
+        public void ResetPath()
+        {
+            _hasPath = false;
+            _path.ClearCorners();
+            _velocity = Vector3.zero;
+            _desiredVelocity = Vector3.zero;
+        }
+
+        public bool Warp(Vector3 newPosition)
+        {
+            ResetPath();
+            _nextPosition = newPosition;
+            _positionKnown = true;
+            transform.position = newPosition;
+            return true;
+        }
+
+        public void Move(Vector3 offset) => nextPosition = Position + offset;
+
+        public void CompleteOffMeshLink()
+        {
+        }
+
+        public void ActivateCurrentOffMeshLink(bool activated)
+        {
+        }
+
+        public bool SamplePathPosition(int areaMask, float maxDistance, out NavMeshHit hit)
+        {
+            hit = new NavMeshHit { position = Position, normal = Vector3.up, mask = 1, hit = false };
+            return false;
+        }
+
+        public bool Raycast(Vector3 targetPosition, out NavMeshHit hit) => NavMesh.Raycast(Position, targetPosition, out hit, areaMask);
+
+        public bool FindClosestEdge(out NavMeshHit hit) => NavMesh.FindClosestEdge(Position, out hit, areaMask);
+
+        public float GetAreaCost(int areaIndex) => NavMesh.GetAreaCost(areaIndex);
+
+        public void SetAreaCost(int areaIndex, float areaCost)
+        {
+        }
+
+        private void Update()
+        {
+            float dt = Time.deltaTime;
+            if (!_hasPath || _isStopped || dt <= 0f)
+            {
+                if (!_hasPath || _isStopped)
+                {
+                    _velocity = Vector3.zero;
+                    _desiredVelocity = Vector3.zero;
+                }
+                return;
+            }
+
+            Vector3 position = Position;
+            Vector3 toTarget = _destination - position;
+            float distance = toTarget.magnitude;
+            float stopAt = Mathf.Max(stoppingDistance, 0f);
+            if (distance <= stopAt || distance < 1e-4f)
+            {
+                _velocity = Vector3.zero;
+                _desiredVelocity = Vector3.zero;
+                return;
+            }
+
+            Vector3 direction = toTarget / distance;
+            float step = Mathf.Min(speed * dt, distance - (stopAt > 0f ? stopAt : 0f));
+            if (step < 0f)
+            {
+                step = 0f;
+            }
+            _desiredVelocity = direction * speed;
+            _velocity = direction * (step / dt);
+
+            Vector3 next = position + direction * step;
+            _nextPosition = next;
+            _positionKnown = true;
+            if (updatePosition)
+            {
+                transform.position = next;
+            }
+
+            if (updateRotation)
+            {
+                Vector3 flat = new Vector3(direction.x, 0f, direction.z);
+                if (flat.sqrMagnitude > 1e-8f)
+                {
+                    Quaternion look = Quaternion.LookRotation(flat);
+                    transform.rotation = angularSpeed > 0f
+                        ? Quaternion.RotateTowards(transform.rotation, look, angularSpeed * dt)
+                        : look;
+                }
+            }
+        }
+    }
+
+    public class NavMeshObstacle : Behaviour
+    {
+        public bool carving { get; set; }
+        public bool carveOnlyStationary { get; set; } = true;
+        public float carvingMoveThreshold { get; set; } = 0.1f;
+        public float carvingTimeToStationary { get; set; } = 0.5f;
+        public NavMeshObstacleShape shape { get; set; } = NavMeshObstacleShape.Box;
+        public Vector3 center { get; set; }
+        public Vector3 size { get; set; } = Vector3.one;
+        public float radius { get; set; } = 0.5f;
+        public float height { get; set; } = 1f;
+        public Vector3 velocity { get; set; }
+    }
+}

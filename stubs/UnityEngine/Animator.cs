@@ -1,0 +1,388 @@
+// Stand-in for UnityEngine.Animator (Unity engine): keeps parameters, layer weights and the last played state; animates nothing.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum AnimatorControllerParameterType
+    {
+        Float = 1,
+        Int = 3,
+        Bool = 4,
+        Trigger = 9
+    }
+
+    public enum AnimatorUpdateMode
+    {
+        Normal = 0,
+        AnimatePhysics = 1,
+        UnscaledTime = 2
+    }
+
+    public enum AnimatorCullingMode
+    {
+        AlwaysAnimate = 0,
+        CullUpdateTransforms = 1,
+        CullCompletely = 2
+    }
+
+    public class AnimatorControllerParameter
+    {
+        public string name = "";
+        public AnimatorControllerParameterType type;
+        public float defaultFloat;
+        public int defaultInt;
+        public bool defaultBool;
+
+        public int nameHash => Animator.StringToHash(name);
+    }
+
+    /// <summary>What an animator controller asset declares: layers, parameters and states (all optional).</summary>
+    public class RuntimeAnimatorController : Object
+    {
+        public List<string> layerNames = new List<string> { "Base Layer" };
+        public List<AnimatorControllerParameter> parameters = new List<AnimatorControllerParameter>();
+        public List<string> stateNames = new List<string>();
+        public AnimationClip[] animationClips = new AnimationClip[0];
+    }
+
+    public struct AnimatorStateInfo
+    {
+        private readonly string _layerName;
+        private readonly string _stateName;
+
+        internal AnimatorStateInfo(string layerName, string stateName, float normalizedTime, float speed, float length)
+        {
+            _layerName = layerName ?? "";
+            _stateName = stateName ?? "";
+            this.normalizedTime = normalizedTime;
+            this.speed = speed;
+            this.length = length;
+        }
+
+        public float normalizedTime { get; }
+        public float speed { get; }
+        public float length { get; }
+        public bool loop => false;
+        public int shortNameHash => Animator.StringToHash(_stateName ?? "");
+        public int fullPathHash => Animator.StringToHash((_layerName ?? "") + "." + (_stateName ?? ""));
+        public int nameHash => fullPathHash;
+        public int tagHash => 0;
+
+        public bool IsName(string name)
+        {
+            if (string.IsNullOrEmpty(_stateName) || name == null)
+            {
+                return false;
+            }
+            return name == _stateName || name == _layerName + "." + _stateName;
+        }
+
+        public bool IsTag(string tag) => false;
+    }
+
+    public struct AnimatorClipInfo
+    {
+        public AnimationClip clip { get; internal set; }
+        public float weight { get; internal set; }
+    }
+
+    public class Animator : Behaviour
+    {
+        private static readonly Dictionary<int, string> s_hashNames = new Dictionary<int, string>();
+
+        private State _state;
+        private RuntimeAnimatorController _controller;
+
+        /// <summary>
+        /// Runtime state, owned by one animator. Instantiate copies fields shallowly for engine types, so a clone
+        /// that finds another animator's state takes a copy of it on first use.
+        /// </summary>
+        private sealed class State
+        {
+            public Animator Owner;
+            public Dictionary<int, AnimatorControllerParameter> Parameters = new Dictionary<int, AnimatorControllerParameter>();
+            public List<AnimatorControllerParameter> ParameterOrder = new List<AnimatorControllerParameter>();
+            public Dictionary<int, float> Floats = new Dictionary<int, float>();
+            public Dictionary<int, int> Ints = new Dictionary<int, int>();
+            public Dictionary<int, bool> Bools = new Dictionary<int, bool>();
+            public List<string> LayerNames = new List<string> { "Base Layer" };
+            public List<float> LayerWeights = new List<float> { 1f };
+            public Dictionary<int, string> CurrentStates = new Dictionary<int, string>();
+            public Dictionary<int, float> CurrentTimes = new Dictionary<int, float>();
+
+            public State CopyFor(Animator owner)
+            {
+                var copy = new State { Owner = owner };
+                foreach (var p in ParameterOrder)
+                {
+                    var q = new AnimatorControllerParameter { name = p.name, type = p.type, defaultBool = p.defaultBool, defaultFloat = p.defaultFloat, defaultInt = p.defaultInt };
+                    copy.ParameterOrder.Add(q);
+                    copy.Parameters[q.nameHash] = q;
+                }
+                copy.Floats = new Dictionary<int, float>(Floats);
+                copy.Ints = new Dictionary<int, int>(Ints);
+                copy.Bools = new Dictionary<int, bool>(Bools);
+                copy.LayerNames = new List<string>(LayerNames);
+                copy.LayerWeights = new List<float>(LayerWeights);
+                copy.CurrentStates = new Dictionary<int, string>(CurrentStates);
+                copy.CurrentTimes = new Dictionary<int, float>(CurrentTimes);
+                return copy;
+            }
+        }
+
+        private State S
+        {
+            get
+            {
+                if (_state == null)
+                {
+                    _state = new State { Owner = this };
+                }
+                else if (!ReferenceEquals(_state.Owner, this))
+                {
+                    _state = _state.CopyFor(this);
+                }
+                return _state;
+            }
+        }
+
+        private Dictionary<int, AnimatorControllerParameter> _parameters => S.Parameters;
+        private List<AnimatorControllerParameter> _parameterOrder => S.ParameterOrder;
+        private Dictionary<int, float> _floats => S.Floats;
+        private Dictionary<int, int> _ints => S.Ints;
+        private Dictionary<int, bool> _bools => S.Bools;
+        private List<string> _layerNames => S.LayerNames;
+        private List<float> _layerWeights => S.LayerWeights;
+        private Dictionary<int, string> _currentStates => S.CurrentStates;
+        private Dictionary<int, float> _currentTimes => S.CurrentTimes;
+
+        public float speed { get; set; } = 1f;
+        public AnimatorUpdateMode updateMode { get; set; }
+        public AnimatorCullingMode cullingMode { get; set; }
+        public bool applyRootMotion { get; set; }
+        public bool keepAnimatorStateOnDisable { get; set; }
+        public bool fireEvents { get; set; } = true;
+        public Avatar avatar { get; set; }
+        public bool isInitialized => true;
+        public bool hasBoundPlayables => false;
+        public int layerCount => _layerNames.Count;
+        public int parameterCount => _parameterOrder.Count;
+
+        public RuntimeAnimatorController runtimeAnimatorController
+        {
+            get => _controller;
+            set
+            {
+                _controller = value;
+                if (value == null)
+                {
+                    return;
+                }
+                foreach (var layer in value.layerNames)
+                {
+                    if (!_layerNames.Contains(layer))
+                    {
+                        _layerNames.Add(layer);
+                        _layerWeights.Add(0f);
+                    }
+                }
+                foreach (var parameter in value.parameters)
+                {
+                    Declare(parameter.name, parameter.type);
+                }
+            }
+        }
+
+        public AnimatorControllerParameter[] parameters => _parameterOrder.ToArray();
+
+        public static int StringToHash(string name)
+        {
+            // FNV-1a over the UTF-16 code units: stable across runs, like Unity's hash.
+            unchecked
+            {
+                uint hash = 2166136261;
+                foreach (char c in name ?? "")
+                {
+                    hash ^= c;
+                    hash *= 16777619;
+                }
+                int result = (int)hash;
+                lock (s_hashNames)
+                {
+                    s_hashNames[result] = name ?? "";
+                }
+                return result;
+            }
+        }
+
+        private static string NameOf(int hash)
+        {
+            lock (s_hashNames)
+            {
+                return s_hashNames.TryGetValue(hash, out var name) ? name : hash.ToString();
+            }
+        }
+
+        private AnimatorControllerParameter Declare(string name, AnimatorControllerParameterType type)
+        {
+            int hash = StringToHash(name);
+            if (!_parameters.TryGetValue(hash, out var parameter))
+            {
+                parameter = new AnimatorControllerParameter { name = name, type = type };
+                _parameters[hash] = parameter;
+                _parameterOrder.Add(parameter);
+            }
+            return parameter;
+        }
+
+        public AnimatorControllerParameter GetParameter(int index) => _parameterOrder[index];
+
+        public void SetFloat(string name, float value) => SetFloat(Declare(name, AnimatorControllerParameterType.Float).nameHash, value);
+        public void SetFloat(int id, float value) { EnsureDeclared(id, AnimatorControllerParameterType.Float); _floats[id] = value; }
+        public void SetFloat(string name, float value, float dampTime, float deltaTime) => SetFloat(name, value);
+        public void SetFloat(int id, float value, float dampTime, float deltaTime) => SetFloat(id, value);
+        public float GetFloat(string name) => GetFloat(StringToHash(name));
+        public float GetFloat(int id) => _floats.TryGetValue(id, out var v) ? v : 0f;
+
+        public void SetInteger(string name, int value) => SetInteger(Declare(name, AnimatorControllerParameterType.Int).nameHash, value);
+        public void SetInteger(int id, int value) { EnsureDeclared(id, AnimatorControllerParameterType.Int); _ints[id] = value; }
+        public int GetInteger(string name) => GetInteger(StringToHash(name));
+        public int GetInteger(int id) => _ints.TryGetValue(id, out var v) ? v : 0;
+
+        public void SetBool(string name, bool value) => SetBool(Declare(name, AnimatorControllerParameterType.Bool).nameHash, value);
+        public void SetBool(int id, bool value) { EnsureDeclared(id, AnimatorControllerParameterType.Bool); _bools[id] = value; }
+        public bool GetBool(string name) => GetBool(StringToHash(name));
+        public bool GetBool(int id) => _bools.TryGetValue(id, out var v) && v;
+
+        public void SetTrigger(string name) => SetTrigger(Declare(name, AnimatorControllerParameterType.Trigger).nameHash);
+        public void SetTrigger(int id) { EnsureDeclared(id, AnimatorControllerParameterType.Trigger); _bools[id] = true; }
+        public void ResetTrigger(string name) => ResetTrigger(Declare(name, AnimatorControllerParameterType.Trigger).nameHash);
+        public void ResetTrigger(int id) { EnsureDeclared(id, AnimatorControllerParameterType.Trigger); _bools[id] = false; }
+
+        /// <summary>True while a trigger is set (nothing consumes triggers here).</summary>
+        public bool IsTriggerSet(string name) => GetBool(name);
+
+        public bool IsParameterControlledByCurve(string name) => false;
+
+        private void EnsureDeclared(int id, AnimatorControllerParameterType type)
+        {
+            if (!_parameters.ContainsKey(id))
+            {
+                Declare(NameOf(id), type);
+            }
+        }
+
+        public int GetLayerIndex(string layerName)
+        {
+            int index = _layerNames.IndexOf(layerName);
+            if (index < 0)
+            {
+                _layerNames.Add(layerName);
+                _layerWeights.Add(0f);
+                index = _layerNames.Count - 1;
+            }
+            return index;
+        }
+
+        public string GetLayerName(int layerIndex) => layerIndex >= 0 && layerIndex < _layerNames.Count ? _layerNames[layerIndex] : "";
+
+        public float GetLayerWeight(int layerIndex) => layerIndex >= 0 && layerIndex < _layerWeights.Count ? _layerWeights[layerIndex] : 0f;
+
+        public void SetLayerWeight(int layerIndex, float weight)
+        {
+            if (layerIndex >= 0 && layerIndex < _layerWeights.Count)
+            {
+                _layerWeights[layerIndex] = weight;
+            }
+        }
+
+        public void Play(string stateName) => Play(stateName, -1, float.NegativeInfinity);
+        public void Play(string stateName, int layer) => Play(stateName, layer, float.NegativeInfinity);
+
+        public void Play(string stateName, int layer, float normalizedTime)
+        {
+            int layerIndex = layer < 0 ? 0 : layer;
+            string state = stateName ?? "";
+            string prefix = GetLayerName(layerIndex) + ".";
+            if (state.StartsWith(prefix, StringComparison.Ordinal))
+            {
+                state = state.Substring(prefix.Length);
+            }
+            _currentStates[layerIndex] = state;
+            _currentTimes[layerIndex] = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
+        }
+
+        public void Play(int stateNameHash) => Play(NameOf(stateNameHash));
+        public void Play(int stateNameHash, int layer) => Play(NameOf(stateNameHash), layer);
+        public void Play(int stateNameHash, int layer, float normalizedTime) => Play(NameOf(stateNameHash), layer, normalizedTime);
+
+        public void PlayInFixedTime(string stateName) => Play(stateName);
+        public void PlayInFixedTime(string stateName, int layer) => Play(stateName, layer);
+        public void PlayInFixedTime(string stateName, int layer, float fixedTime) => Play(stateName, layer);
+        public void PlayInFixedTime(int stateNameHash) => Play(stateNameHash);
+
+        public void CrossFade(string stateName, float normalizedTransitionDuration) => Play(stateName);
+        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer) => Play(stateName, layer);
+        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer, float normalizedTimeOffset) => Play(stateName, layer, normalizedTimeOffset);
+        public void CrossFade(int stateHashName, float normalizedTransitionDuration) => Play(stateHashName);
+        public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer) => Play(stateHashName, layer);
+        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration) => Play(stateName);
+        public void CrossFadeInFixedTime(int stateHashName, float fixedTransitionDuration) => Play(stateHashName);
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            _currentStates.TryGetValue(layerIndex, out var state);
+            _currentTimes.TryGetValue(layerIndex, out var time);
+            return new AnimatorStateInfo(GetLayerName(layerIndex), state, time, speed, 1f);
+        }
+
+        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(GetLayerName(layerIndex), null, 0f, speed, 0f);
+
+        public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) => new AnimatorClipInfo[0];
+
+        public bool IsInTransition(int layerIndex) => false;
+
+        public bool HasState(int layerIndex, int stateID)
+        {
+            string layerName = GetLayerName(layerIndex);
+            if (_currentStates.TryGetValue(layerIndex, out var current)
+                && (StringToHash(current) == stateID || StringToHash(layerName + "." + current) == stateID))
+            {
+                return true;
+            }
+            if (_controller == null)
+            {
+                return false;
+            }
+            foreach (var state in _controller.stateNames)
+            {
+                if (StringToHash(state) == stateID || StringToHash(layerName + "." + state) == stateID)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        public void StopPlayback()
+        {
+        }
+
+        public void StartPlayback()
+        {
+        }
+
+        public void Rebind()
+        {
+            _currentStates.Clear();
+            _currentTimes.Clear();
+        }
+    }
+
+    public class Avatar : Object
+    {
+        public bool isValid => true;
+        public bool isHuman => false;
+    }
+}

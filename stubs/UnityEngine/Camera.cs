@@ -1,0 +1,191 @@
+// Stand-in for UnityEngine.Camera (Unity engine): keeps its settings and does plain perspective math from its transform; renders nothing.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum CameraClearFlags
+    {
+        Skybox = 1,
+        Color = 2,
+        SolidColor = 2,
+        Depth = 3,
+        Nothing = 4
+    }
+
+    public class Camera : Behaviour
+    {
+        private static readonly List<Camera> s_cameras = new List<Camera>();
+
+        private float? _aspect;
+
+        public Camera()
+        {
+            lock (s_cameras)
+            {
+                s_cameras.Add(this);
+            }
+        }
+
+        /// <summary>The first enabled camera on an active object tagged "MainCamera".</summary>
+        public static Camera main
+        {
+            get
+            {
+                foreach (var camera in Live())
+                {
+                    if (camera.isActiveAndEnabled && camera.CompareTag("MainCamera"))
+                    {
+                        return camera;
+                    }
+                }
+                return null;
+            }
+        }
+
+        public static Camera current => main;
+
+        public static Camera[] allCameras
+        {
+            get
+            {
+                var result = new List<Camera>();
+                foreach (var camera in Live())
+                {
+                    if (camera.isActiveAndEnabled)
+                    {
+                        result.Add(camera);
+                    }
+                }
+                return result.ToArray();
+            }
+        }
+
+        public static int allCamerasCount => allCameras.Length;
+
+        private static List<Camera> Live()
+        {
+            lock (s_cameras)
+            {
+                s_cameras.RemoveAll(c => c is null || c._destroyed);
+                return new List<Camera>(s_cameras);
+            }
+        }
+
+        public float fieldOfView { get; set; } = 60f;
+        public float nearClipPlane { get; set; } = 0.3f;
+        public float farClipPlane { get; set; } = 1000f;
+        public bool orthographic { get; set; }
+        public float orthographicSize { get; set; } = 5f;
+        public float depth { get; set; }
+        public int cullingMask { get; set; } = -1;
+        public int eventMask { get; set; } = -1;
+        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
+        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
+        public RenderTexture targetTexture { get; set; }
+        public int targetDisplay { get; set; }
+        public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
+        public bool useOcclusionCulling { get; set; } = true;
+        public bool allowHDR { get; set; } = true;
+        public bool allowMSAA { get; set; } = true;
+        public DepthTextureMode depthTextureMode { get; set; }
+
+        public int pixelWidth => targetTexture != null ? targetTexture.width : Mathf.Max(1, Mathf.RoundToInt(Screen.width * rect.width));
+        public int pixelHeight => targetTexture != null ? targetTexture.height : Mathf.Max(1, Mathf.RoundToInt(Screen.height * rect.height));
+        public Rect pixelRect => new Rect(0f, 0f, pixelWidth, pixelHeight);
+        public int scaledPixelWidth => pixelWidth;
+        public int scaledPixelHeight => pixelHeight;
+
+        public float aspect
+        {
+            get => _aspect ?? (float)pixelWidth / pixelHeight;
+            set => _aspect = value;
+        }
+
+        public void ResetAspect() => _aspect = null;
+
+        public void Render()
+        {
+        }
+
+        public void RenderWithShader(Shader shader, string replacementTag)
+        {
+        }
+
+        // ---- projection math (camera looks along its transform's forward) ----
+
+        private float TanHalfFov => Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+
+        /// <summary>Point in the camera's own axes (x right, y up, z forward), ignoring scale.</summary>
+        private Vector3 ToCameraSpace(Vector3 world) => Quaternion.Inverse(transform.rotation) * (world - transform.position);
+
+        private Vector3 FromCameraSpace(Vector3 local) => transform.position + transform.rotation * local;
+
+        public Vector3 WorldToViewportPoint(Vector3 position)
+        {
+            Vector3 local = ToCameraSpace(position);
+            if (orthographic)
+            {
+                return new Vector3(
+                    local.x / (2f * orthographicSize * aspect) + 0.5f,
+                    local.y / (2f * orthographicSize) + 0.5f,
+                    local.z);
+            }
+            float z = Mathf.Abs(local.z) < 1e-6f ? 1e-6f : local.z;
+            float tan = TanHalfFov;
+            return new Vector3(
+                (local.x / (z * tan * aspect)) * 0.5f + 0.5f,
+                (local.y / (z * tan)) * 0.5f + 0.5f,
+                local.z);
+        }
+
+        public Vector3 ViewportToWorldPoint(Vector3 position)
+        {
+            float nx = position.x * 2f - 1f;
+            float ny = position.y * 2f - 1f;
+            if (orthographic)
+            {
+                return FromCameraSpace(new Vector3(nx * orthographicSize * aspect, ny * orthographicSize, position.z));
+            }
+            float tan = TanHalfFov;
+            return FromCameraSpace(new Vector3(nx * tan * aspect * position.z, ny * tan * position.z, position.z));
+        }
+
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            Vector3 v = WorldToViewportPoint(position);
+            return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
+        }
+
+        public Vector3 ScreenToWorldPoint(Vector3 position) =>
+            ViewportToWorldPoint(new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z));
+
+        public Vector3 ScreenToViewportPoint(Vector3 position) => new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z);
+
+        public Vector3 ViewportToScreenPoint(Vector3 position) => new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z);
+
+        public Ray ViewportPointToRay(Vector3 position)
+        {
+            float nx = position.x * 2f - 1f;
+            float ny = position.y * 2f - 1f;
+            if (orthographic)
+            {
+                Vector3 origin = FromCameraSpace(new Vector3(nx * orthographicSize * aspect, ny * orthographicSize, nearClipPlane));
+                return new Ray(origin, transform.rotation * Vector3.forward);
+            }
+            float tan = TanHalfFov;
+            Vector3 local = new Vector3(nx * tan * aspect, ny * tan, 1f);
+            return new Ray(FromCameraSpace(local * nearClipPlane), transform.rotation * local.normalized);
+        }
+
+        public Ray ScreenPointToRay(Vector3 position) => ViewportPointToRay(ScreenToViewportPoint(position));
+    }
+
+    [System.Flags]
+    public enum DepthTextureMode
+    {
+        None = 0,
+        Depth = 1,
+        DepthNormals = 2,
+        MotionVectors = 4
+    }
+}

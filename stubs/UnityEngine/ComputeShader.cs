@@ -1,0 +1,171 @@
+// Stand-in for UnityEngine.ComputeShader and ComputeBuffer (Unity engine): a shader keeps the values bound to it and dispatches nothing; a buffer keeps the bytes it is given.
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+
+namespace UnityEngine
+{
+    public enum ComputeBufferType
+    {
+        Default = 0,
+        Raw = 1,
+        Append = 2,
+        Counter = 4,
+        Constant = 8,
+        Structured = 16,
+        IndirectArguments = 256
+    }
+
+    public class ComputeShader : Object
+    {
+        private readonly List<string> _kernels = new List<string>();
+        private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
+
+        /// <summary>How many times Dispatch was called, for checks.</summary>
+        public int dispatchCount { get; private set; }
+
+        /// <summary>Kernel index by name; kernels are numbered in the order they are first asked for.</summary>
+        public int FindKernel(string name)
+        {
+            int index = _kernels.IndexOf(name);
+            if (index < 0)
+            {
+                _kernels.Add(name);
+                index = _kernels.Count - 1;
+            }
+            return index;
+        }
+
+        public bool HasKernel(string name) => _kernels.Contains(name);
+
+        public void GetKernelThreadGroupSizes(int kernelIndex, out uint x, out uint y, out uint z)
+        {
+            x = 8;
+            y = 8;
+            z = 1;
+        }
+
+        public void SetInt(string name, int val) => _values[name] = val;
+        public void SetInt(int nameID, int val) => _values[Shader.NameOfId(nameID)] = val;
+        public void SetInts(string name, params int[] values) => _values[name] = (int[])values.Clone();
+        public void SetFloat(string name, float val) => _values[name] = val;
+        public void SetFloat(int nameID, float val) => _values[Shader.NameOfId(nameID)] = val;
+        public void SetFloats(string name, params float[] values) => _values[name] = (float[])values.Clone();
+        public void SetBool(string name, bool val) => _values[name] = val;
+        public void SetVector(string name, Vector4 val) => _values[name] = val;
+        public void SetVector(int nameID, Vector4 val) => _values[Shader.NameOfId(nameID)] = val;
+        public void SetVectorArray(string name, Vector4[] values) => _values[name] = (Vector4[])values.Clone();
+        public void SetTexture(int kernelIndex, string name, Texture texture) => _values[kernelIndex + ":" + name] = texture;
+        public void SetTexture(int kernelIndex, int nameID, Texture texture) => SetTexture(kernelIndex, Shader.NameOfId(nameID), texture);
+        public void SetBuffer(int kernelIndex, string name, ComputeBuffer buffer) => _values[kernelIndex + ":" + name] = buffer;
+        public void SetBuffer(int kernelIndex, int nameID, ComputeBuffer buffer) => SetBuffer(kernelIndex, Shader.NameOfId(nameID), buffer);
+
+        /// <summary>The value last bound under a name (textures and buffers under "kernel:name").</summary>
+        public object GetBoundValue(string name) => _values.TryGetValue(name, out var v) ? v : null;
+
+        public void Dispatch(int kernelIndex, int threadGroupsX, int threadGroupsY, int threadGroupsZ) => dispatchCount++;
+
+        public void EnableKeyword(string keyword)
+        {
+        }
+
+        public void DisableKeyword(string keyword)
+        {
+        }
+    }
+
+    public class ComputeBuffer : IDisposable
+    {
+        private byte[] _data;
+
+        public ComputeBuffer(int count, int stride) : this(count, stride, ComputeBufferType.Default)
+        {
+        }
+
+        public ComputeBuffer(int count, int stride, ComputeBufferType type)
+        {
+            if (count <= 0 || stride <= 0)
+            {
+                throw new ArgumentException("ComputeBuffer count and stride must be positive");
+            }
+            this.count = count;
+            this.stride = stride;
+            bufferType = type;
+            _data = new byte[count * stride];
+        }
+
+        public int count { get; }
+        public int stride { get; }
+        public ComputeBufferType bufferType { get; }
+        public string name { get; set; }
+
+        public bool IsValid() => _data != null;
+
+        public void SetData(Array data) => SetData(data, 0, 0, data.Length);
+
+        public void SetData<T>(List<T> data) where T : struct => SetData(data.ToArray());
+
+        public void SetData(Array data, int managedBufferStartIndex, int computeBufferStartIndex, int count)
+        {
+            CheckValid();
+            int elementSize = Marshal.SizeOf(data.GetType().GetElementType());
+            Copy(data, managedBufferStartIndex * elementSize, computeBufferStartIndex * stride, count * elementSize, toBuffer: true);
+        }
+
+        public void GetData(Array data) => GetData(data, 0, 0, data.Length);
+
+        public void GetData(Array data, int managedBufferStartIndex, int computeBufferStartIndex, int count)
+        {
+            CheckValid();
+            int elementSize = Marshal.SizeOf(data.GetType().GetElementType());
+            Copy(data, managedBufferStartIndex * elementSize, computeBufferStartIndex * stride, count * elementSize, toBuffer: false);
+        }
+
+        /// <summary>A copy of the buffer's bytes, for readbacks.</summary>
+        internal byte[] GetBytes()
+        {
+            CheckValid();
+            return (byte[])_data.Clone();
+        }
+
+        private void Copy(Array managed, int managedByteOffset, int bufferByteOffset, int byteCount, bool toBuffer)
+        {
+            int length = Math.Min(byteCount, _data.Length - bufferByteOffset);
+            if (length <= 0)
+            {
+                return;
+            }
+            GCHandle handle = GCHandle.Alloc(managed, GCHandleType.Pinned);
+            try
+            {
+                IntPtr start = handle.AddrOfPinnedObject() + managedByteOffset;
+                if (toBuffer)
+                {
+                    Marshal.Copy(start, _data, bufferByteOffset, length);
+                }
+                else
+                {
+                    Marshal.Copy(_data, bufferByteOffset, start, length);
+                }
+            }
+            finally
+            {
+                handle.Free();
+            }
+        }
+
+        private void CheckValid()
+        {
+            if (_data == null)
+            {
+                throw new ObjectDisposedException(nameof(ComputeBuffer), "The compute buffer has been released.");
+            }
+        }
+
+        public void Release() => _data = null;
+
+        public void Dispose() => Release();
+
+        // Compared with == null in the game; a released buffer stays a live C# object, as in Unity.
+    }
+}

@@ -1,0 +1,34 @@
+// Stand-in for UnityEngine.Cursor, CursorMode and CursorLockMode (Unity engine): keeps the cursor state it is given.
+namespace UnityEngine
+{
+    public enum CursorMode
+    {
+        Auto = 0,
+        ForceSoftware = 1
+    }
+
+    public enum CursorLockMode
+    {
+        None = 0,
+        Locked = 1,
+        Confined = 2
+    }
+
+    public static class Cursor
+    {
+        private static Texture2D _texture;
+        private static Vector2 _hotspot;
+        private static CursorMode _mode;
+
+        public static bool visible { get; set; } = true;
+
+        public static CursorLockMode lockState { get; set; } = CursorLockMode.None;
+
+        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode)
+        {
+            _texture = texture;
+            _hotspot = hotspot;
+            _mode = cursorMode;
+        }
+    }
+}

@@ -1,0 +1,835 @@
+// Stand-in for UnityEngine.InputSystem.InputAction (Unity Input System): an action bound to control paths; its phase, value and callbacks follow the controls.
+using System;
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine.InputSystem.Controls;
+using UnityEngine.InputSystem.Utilities;
+
+namespace UnityEngine.InputSystem
+{
+    // Not [Serializable]: an instantiated component shares the action instead of a detached copy.
+    public sealed class InputAction : IDisposable
+    {
+        internal InputActionMap _map;
+
+        private InputActionPhase _phase = InputActionPhase.Disabled;
+        private bool _enabled;
+        private object _value;
+        private InputControl _activeControl;
+        private int _pressFrame = int.MinValue;
+        private int _releaseFrame = int.MinValue;
+        private int _performFrame = int.MinValue;
+        private double _startTime;
+        private object _simulatedValue;
+        private float _simulatedMagnitude;
+
+        public InputAction(string name = null, InputActionType type = default, string binding = null, string interactions = null, string processors = null, string expectedControlType = null)
+        {
+            this.name = name;
+            this.type = type;
+            this.interactions = interactions;
+            this.processors = processors;
+            this.expectedControlType = expectedControlType;
+            id = InputActionAsset.MakeId("action", name);
+            if (binding != null)
+            {
+                this.AddBinding(binding);
+            }
+        }
+
+        public string name { get; internal set; }
+
+        public InputActionType type { get; internal set; }
+
+        public Guid id { get; internal set; }
+
+        public string expectedControlType { get; set; }
+
+        public string interactions { get; internal set; }
+
+        public string processors { get; internal set; }
+
+        /// <summary>
+        /// The map the action belongs to; null for an action that stands alone.
+        /// </summary>
+        public InputActionMap actionMap => _map != null && !_map.isHidden ? _map : null;
+
+        public bool enabled => _enabled;
+
+        public InputActionPhase phase => _enabled ? _phase : InputActionPhase.Disabled;
+
+        public bool inProgress => _enabled && (_phase == InputActionPhase.Started || _phase == InputActionPhase.Performed);
+
+        public bool triggered => WasPerformedThisFrame();
+
+        public InputControl activeControl => _activeControl;
+
+        public ReadOnlyArray<InputBinding> bindings => new ReadOnlyArray<InputBinding>(GetOrCreateMap().GetBindingsOf(this).ToArray());
+
+        /// <summary>
+        /// The controls the action's bindings resolve to on the devices in scope, in binding order.
+        /// </summary>
+        public ReadOnlyArray<InputControl> controls
+        {
+            get
+            {
+                var result = new List<InputControl>();
+                foreach (var entry in ResolveBindings())
+                {
+                    foreach (var control in entry.Controls)
+                    {
+                        if (!result.Contains(control))
+                        {
+                            result.Add(control);
+                        }
+                    }
+                }
+                return new ReadOnlyArray<InputControl>(result.ToArray());
+            }
+        }
+
+        public event Action<CallbackContext> started;
+
+        public event Action<CallbackContext> performed;
+
+        public event Action<CallbackContext> canceled;
+
+        public void Enable()
+        {
+            if (_enabled)
+            {
+                return;
+            }
+            _enabled = true;
+            _phase = InputActionPhase.Waiting;
+            InputSystem.RegisterEnabled(this);
+            if (type != InputActionType.Button)
+            {
+                // As in Unity, a Value action whose control is already actuated fires on the next
+                // input update rather than in the middle of Enable.
+                InputSystem.RequestInitialStateCheck(this);
+            }
+        }
+
+        public void Disable()
+        {
+            if (!_enabled)
+            {
+                return;
+            }
+            if (_phase == InputActionPhase.Started || _phase == InputActionPhase.Performed)
+            {
+                _value = null;
+                Fire(InputActionPhase.Canceled, InputActionPhase.Waiting);
+            }
+            _enabled = false;
+            _phase = InputActionPhase.Disabled;
+            _value = null;
+            _activeControl = null;
+            InputSystem.UnregisterEnabled(this);
+        }
+
+        public void Dispose()
+        {
+            Disable();
+        }
+
+        public TValue ReadValue<TValue>() where TValue : struct
+        {
+            return ConvertValue<TValue>(ReadValueAsObject(), this, _activeControl);
+        }
+
+        public object ReadValueAsObject()
+        {
+            if (!_enabled)
+            {
+                return null;
+            }
+            if (type == InputActionType.PassThrough || _phase == InputActionPhase.Started || _phase == InputActionPhase.Performed)
+            {
+                return _value;
+            }
+            return null;
+        }
+
+        public bool IsPressed()
+        {
+            return _enabled && _activeControl != null && Magnitude(_value) >= PressPoint(_activeControl);
+        }
+
+        public bool IsInProgress()
+        {
+            return inProgress;
+        }
+
+        public bool WasPressedThisFrame()
+        {
+            return _enabled && _pressFrame == InputSystem.stampFrame;
+        }
+
+        public bool WasReleasedThisFrame()
+        {
+            return _enabled && _releaseFrame == InputSystem.stampFrame;
+        }
+
+        public bool WasPerformedThisFrame()
+        {
+            return _enabled && _performFrame == InputSystem.stampFrame;
+        }
+
+        public override string ToString()
+        {
+            var builder = new StringBuilder();
+            if (actionMap != null)
+            {
+                builder.Append(actionMap.name).Append('/');
+            }
+            builder.Append(name);
+            var actionBindings = GetOrCreateMap().GetBindingsOf(this);
+            if (actionBindings.Count > 0)
+            {
+                builder.Append('[');
+                for (var i = 0; i < actionBindings.Count; i++)
+                {
+                    if (i > 0)
+                    {
+                        builder.Append(',');
+                    }
+                    builder.Append(actionBindings[i].effectivePath);
+                }
+                builder.Append(']');
+            }
+            return builder.ToString();
+        }
+
+        #region Bindings and overrides
+
+        /// <summary>
+        /// Index into bindings of the first binding that resolves to the control, or -1.
+        /// </summary>
+        public int GetBindingIndexForControl(InputControl control)
+        {
+            if (control == null)
+            {
+                throw new ArgumentNullException(nameof(control));
+            }
+            var actionBindings = GetOrCreateMap().GetBindingsOf(this);
+            var devices = GetOrCreateMap().devicesInScope;
+            for (var i = 0; i < actionBindings.Count; i++)
+            {
+                if (actionBindings[i].isComposite)
+                {
+                    continue;
+                }
+                if (InputControlPath.FindControls(actionBindings[i].effectivePath, devices).Contains(control))
+                {
+                    return i;
+                }
+            }
+            return -1;
+        }
+
+        public int GetBindingIndex(InputBinding bindingMask)
+        {
+            var actionBindings = GetOrCreateMap().GetBindingsOf(this);
+            for (var i = 0; i < actionBindings.Count; i++)
+            {
+                var binding = actionBindings[i];
+                if (!string.IsNullOrEmpty(bindingMask.groups) && !binding.IsInGroup(bindingMask.groups))
+                {
+                    continue;
+                }
+                if (!string.IsNullOrEmpty(bindingMask.path) && !string.Equals(binding.path, bindingMask.path, StringComparison.OrdinalIgnoreCase)
+                    && !string.Equals(binding.effectivePath, bindingMask.path, StringComparison.OrdinalIgnoreCase))
+                {
+                    continue;
+                }
+                if (!string.IsNullOrEmpty(bindingMask.name) && !string.Equals(binding.name, bindingMask.name, StringComparison.OrdinalIgnoreCase))
+                {
+                    continue;
+                }
+                return i;
+            }
+            return -1;
+        }
+
+        public int GetBindingIndex(string group = null, string path = null)
+        {
+            return GetBindingIndex(new InputBinding { groups = group, path = path });
+        }
+
+        /// <summary>
+        /// What the binding shows to a player: the bound control's name ("G", "Left Button"), or for
+        /// a composite its parts ("W/A/S/D", "Ctrl+S").
+        /// </summary>
+        public string GetBindingDisplayString(int bindingIndex, InputBinding.DisplayStringOptions options = default)
+        {
+            var actionBindings = GetOrCreateMap().GetBindingsOf(this);
+            if (bindingIndex < 0 || bindingIndex >= actionBindings.Count)
+            {
+                throw new ArgumentOutOfRangeException(nameof(bindingIndex), $"Binding index {bindingIndex} is out of range on action '{this}' with {actionBindings.Count} bindings");
+            }
+            var binding = actionBindings[bindingIndex];
+            if (!binding.isComposite)
+            {
+                return GetDisplayStringOfPath(PathForDisplay(binding, options), options);
+            }
+
+            var parts = new List<KeyValuePair<string, string>>();
+            for (var i = bindingIndex + 1; i < actionBindings.Count && actionBindings[i].isPartOfComposite; i++)
+            {
+                parts.Add(new KeyValuePair<string, string>(actionBindings[i].name, GetDisplayStringOfPath(PathForDisplay(actionBindings[i], options), options)));
+            }
+            return InputBindingComposite.FormatDisplayString(binding.compositeType, parts);
+        }
+
+        private static string PathForDisplay(InputBinding binding, InputBinding.DisplayStringOptions options)
+        {
+            return (options & InputBinding.DisplayStringOptions.IgnoreBindingOverrides) != 0 ? binding.path : binding.effectivePath;
+        }
+
+        private string GetDisplayStringOfPath(string path, InputBinding.DisplayStringOptions options)
+        {
+            if (string.IsNullOrEmpty(path))
+            {
+                return string.Empty;
+            }
+            var keepDevice = (options & InputBinding.DisplayStringOptions.DontOmitDevice) != 0;
+            if (!keepDevice)
+            {
+                var found = InputControlPath.FindControls(path, GetOrCreateMap().devicesInScope);
+                if (found.Count > 0)
+                {
+                    return found[0].displayName;
+                }
+            }
+            return InputControlPath.ToHumanReadableString(path, keepDevice ? InputControlPath.HumanReadableStringOptions.None : InputControlPath.HumanReadableStringOptions.OmitDevice);
+        }
+
+        public string GetBindingDisplayString(InputBinding.DisplayStringOptions options = default, string group = null)
+        {
+            var actionBindings = GetOrCreateMap().GetBindingsOf(this);
+            var builder = new StringBuilder();
+            for (var i = 0; i < actionBindings.Count; i++)
+            {
+                if (actionBindings[i].isPartOfComposite || (group != null && !actionBindings[i].isComposite && !actionBindings[i].IsInGroup(group)))
+                {
+                    continue;
+                }
+                var text = GetBindingDisplayString(i, options);
+                if (string.IsNullOrEmpty(text))
+                {
+                    continue;
+                }
+                if (builder.Length > 0)
+                {
+                    builder.Append(" | ");
+                }
+                builder.Append(text);
+            }
+            return builder.ToString();
+        }
+
+        /// <summary>
+        /// Takes the override path (and interactions and processors) of the given binding; a binding
+        /// without an override puts the original path back.
+        /// </summary>
+        public void ApplyBindingOverride(int bindingIndex, InputBinding bindingOverride)
+        {
+            var map = GetOrCreateMap();
+            var mapIndex = map.GetMapIndexOfBinding(this, bindingIndex);
+            map.SetOverride(mapIndex, bindingOverride.overridePath, bindingOverride.overrideInteractions, bindingOverride.overrideProcessors);
+        }
+
+        public void ApplyBindingOverride(int bindingIndex, string path)
+        {
+            var map = GetOrCreateMap();
+            var mapIndex = map.GetMapIndexOfBinding(this, bindingIndex);
+            var binding = map.GetBinding(mapIndex);
+            map.SetOverride(mapIndex, path, binding.overrideInteractions, binding.overrideProcessors);
+        }
+
+        /// <summary>
+        /// Overrides every binding of the action (or those in the group, or with the path).
+        /// </summary>
+        public void ApplyBindingOverride(string newPath, string group = null, string path = null)
+        {
+            var actionBindings = GetOrCreateMap().GetBindingsOf(this);
+            for (var i = 0; i < actionBindings.Count; i++)
+            {
+                var binding = actionBindings[i];
+                if (binding.isComposite)
+                {
+                    continue;
+                }
+                if (group != null && !binding.IsInGroup(group))
+                {
+                    continue;
+                }
+                if (path != null && !string.Equals(binding.path, path, StringComparison.OrdinalIgnoreCase))
+                {
+                    continue;
+                }
+                ApplyBindingOverride(i, newPath);
+            }
+        }
+
+        public void RemoveBindingOverride(int bindingIndex)
+        {
+            var map = GetOrCreateMap();
+            map.SetOverride(map.GetMapIndexOfBinding(this, bindingIndex), null, null, null);
+        }
+
+        public void RemoveAllBindingOverrides()
+        {
+            var map = GetOrCreateMap();
+            var count = map.GetBindingsOf(this).Count;
+            for (var i = 0; i < count; i++)
+            {
+                map.SetOverride(map.GetMapIndexOfBinding(this, i), null, null, null);
+            }
+        }
+
+        #endregion
+
+        #region Evaluation
+
+        internal InputActionMap GetOrCreateMap()
+        {
+            if (_map == null)
+            {
+                _map = new InputActionMap(name) { isHidden = true };
+                _map.AttachAction(this);
+            }
+            return _map;
+        }
+
+        internal struct ResolvedBinding
+        {
+            public int BindingIndex;
+            public InputBinding Binding;
+            public List<InputControl> Controls;
+            public List<KeyValuePair<string, List<InputControl>>> Parts;
+        }
+
+        /// <summary>
+        /// The action's bindings, in order, with the controls each resolves to. A composite comes
+        /// as one entry holding its parts; bindings outside the binding mask are left out.
+        /// </summary>
+        internal List<ResolvedBinding> ResolveBindings()
+        {
+            var map = GetOrCreateMap();
+            var actionBindings = map.GetBindingsOf(this);
+            var devices = map.devicesInScope;
+            var mask = map.effectiveBindingGroup;
+            var result = new List<ResolvedBinding>();
+            for (var i = 0; i < actionBindings.Count; i++)
+            {
+                var binding = actionBindings[i];
+                if (binding.isPartOfComposite)
+                {
+                    continue;
+                }
+                if (binding.isComposite)
+                {
+                    var parts = new List<KeyValuePair<string, List<InputControl>>>();
+                    var controlsOfParts = new List<InputControl>();
+                    for (var j = i + 1; j < actionBindings.Count && actionBindings[j].isPartOfComposite; j++)
+                    {
+                        var part = actionBindings[j];
+                        if (!PassesMask(part, mask))
+                        {
+                            continue;
+                        }
+                        var partControls = InputControlPath.FindControls(part.effectivePath, devices);
+                        parts.Add(new KeyValuePair<string, List<InputControl>>(part.name, partControls));
+                        controlsOfParts.AddRange(partControls);
+                    }
+                    if (parts.Count > 0)
+                    {
+                        result.Add(new ResolvedBinding { BindingIndex = i, Binding = binding, Controls = controlsOfParts, Parts = parts });
+                    }
+                    continue;
+                }
+                if (!PassesMask(binding, mask))
+                {
+                    continue;
+                }
+                result.Add(new ResolvedBinding
+                {
+                    BindingIndex = i,
+                    Binding = binding,
+                    Controls = InputControlPath.FindControls(binding.effectivePath, devices)
+                });
+            }
+            return result;
+        }
+
+        private static bool PassesMask(InputBinding binding, string mask)
+        {
+            return string.IsNullOrEmpty(mask) || string.IsNullOrEmpty(binding.groups) || binding.IsInGroup(mask);
+        }
+
+        internal bool UsesDevice(InputDevice device)
+        {
+            if (_simulatedValue != null)
+            {
+                return true;
+            }
+            foreach (var entry in ResolveBindings())
+            {
+                foreach (var control in entry.Controls)
+                {
+                    if (control.device == device)
+                    {
+                        return true;
+                    }
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Test and start hook: holds the action at a value as if a control gave it, or lets go
+        /// with null.
+        /// </summary>
+        internal void Simulate(object value, float magnitude)
+        {
+            _simulatedValue = value;
+            _simulatedMagnitude = magnitude;
+            Evaluate();
+        }
+
+        /// <summary>
+        /// Reads the bound controls, picks the most actuated one and moves the phase: a Button goes
+        /// Started and Performed when pressed and Canceled on release; a Value goes Started and
+        /// Performed when actuated, Performed on each change, Canceled back at rest; a PassThrough
+        /// is Performed on every change.
+        /// </summary>
+        internal void Evaluate()
+        {
+            if (!_enabled)
+            {
+                return;
+            }
+
+            var magnitude = 0f;
+            object value = null;
+            InputControl control = null;
+            var haveAny = false;
+
+            foreach (var entry in ResolveBindings())
+            {
+                float entryMagnitude;
+                object entryValue;
+                InputControl entryControl;
+                if (entry.Parts != null)
+                {
+                    if (!InputBindingComposite.Evaluate(entry.Binding.effectivePath, entry.Parts, out entryValue, out entryMagnitude, out entryControl))
+                    {
+                        continue;
+                    }
+                }
+                else
+                {
+                    entryMagnitude = -1f;
+                    entryValue = null;
+                    entryControl = null;
+                    foreach (var candidate in entry.Controls)
+                    {
+                        var candidateMagnitude = candidate.EvaluateMagnitude();
+                        if (candidateMagnitude > entryMagnitude)
+                        {
+                            entryMagnitude = candidateMagnitude;
+                            entryValue = candidate.ReadValueAsObject();
+                            entryControl = candidate;
+                        }
+                    }
+                    if (entryControl == null)
+                    {
+                        continue;
+                    }
+                }
+
+                if (!haveAny || entryMagnitude > magnitude)
+                {
+                    haveAny = true;
+                    magnitude = entryMagnitude;
+                    value = entryValue;
+                    control = entryControl;
+                }
+            }
+
+            if (_simulatedValue != null && (!haveAny || _simulatedMagnitude >= magnitude))
+            {
+                haveAny = true;
+                magnitude = _simulatedMagnitude;
+                value = _simulatedValue;
+                control = null;
+            }
+
+            if (!haveAny)
+            {
+                magnitude = 0f;
+            }
+
+            switch (type)
+            {
+                case InputActionType.Button:
+                    EvaluateButton(magnitude, value, control);
+                    break;
+                case InputActionType.Value:
+                    EvaluateValue(magnitude, value, control);
+                    break;
+                default:
+                    EvaluatePassThrough(magnitude, value, control, haveAny);
+                    break;
+            }
+        }
+
+        private void EvaluateButton(float magnitude, object value, InputControl control)
+        {
+            var pressed = magnitude >= PressPoint(control) && magnitude > 0f;
+            if (_phase == InputActionPhase.Waiting && pressed)
+            {
+                _value = value;
+                _activeControl = control;
+                _pressFrame = InputSystem.stampFrame;
+                _startTime = InputSystem.currentTime;
+                Fire(InputActionPhase.Started, InputActionPhase.Started);
+                if (_enabled && _phase == InputActionPhase.Started)
+                {
+                    Fire(InputActionPhase.Performed, InputActionPhase.Performed);
+                }
+            }
+            else if ((_phase == InputActionPhase.Started || _phase == InputActionPhase.Performed) && !pressed)
+            {
+                _value = value;
+                _releaseFrame = InputSystem.stampFrame;
+                Fire(InputActionPhase.Canceled, InputActionPhase.Waiting);
+                _value = null;
+                _activeControl = null;
+            }
+            else if (pressed)
+            {
+                _value = value;
+                _activeControl = control;
+            }
+        }
+
+        private void EvaluateValue(float magnitude, object value, InputControl control)
+        {
+            var actuated = magnitude > 0f;
+            if (_phase == InputActionPhase.Waiting && actuated)
+            {
+                _value = value;
+                _activeControl = control;
+                _pressFrame = InputSystem.stampFrame;
+                _startTime = InputSystem.currentTime;
+                Fire(InputActionPhase.Started, InputActionPhase.Started);
+                if (_enabled && _phase == InputActionPhase.Started)
+                {
+                    Fire(InputActionPhase.Performed, InputActionPhase.Started);
+                }
+            }
+            else if ((_phase == InputActionPhase.Started || _phase == InputActionPhase.Performed) && actuated)
+            {
+                if (!Equals(value, _value) || control != _activeControl)
+                {
+                    _value = value;
+                    _activeControl = control;
+                    Fire(InputActionPhase.Performed, InputActionPhase.Started);
+                }
+            }
+            else if ((_phase == InputActionPhase.Started || _phase == InputActionPhase.Performed) && !actuated)
+            {
+                _value = null;
+                _releaseFrame = InputSystem.stampFrame;
+                Fire(InputActionPhase.Canceled, InputActionPhase.Waiting);
+                _activeControl = null;
+            }
+        }
+
+        private void EvaluatePassThrough(float magnitude, object value, InputControl control, bool haveAny)
+        {
+            if (!haveAny)
+            {
+                return;
+            }
+            if (Equals(value, _value) && control == _activeControl && _phase == InputActionPhase.Performed)
+            {
+                return;
+            }
+            var wasPressed = _activeControl != null && Magnitude(_value) >= PressPoint(_activeControl);
+            var pressed = magnitude >= PressPoint(control) && magnitude > 0f;
+            if (pressed && !wasPressed)
+            {
+                _pressFrame = InputSystem.stampFrame;
+            }
+            else if (!pressed && wasPressed)
+            {
+                _releaseFrame = InputSystem.stampFrame;
+            }
+            _value = value;
+            _activeControl = control;
+            Fire(InputActionPhase.Performed, InputActionPhase.Performed);
+        }
+
+        /// <summary>
+        /// Sets the phase for the duration of the callbacks, calls started/performed/canceled and
+        /// the map's actionTriggered (which PlayerInput listens to), then leaves the phase at
+        /// phaseAfter. A throwing callback is logged and the others still run, as in Unity.
+        /// </summary>
+        private void Fire(InputActionPhase callbackPhase, InputActionPhase phaseAfter)
+        {
+            _phase = callbackPhase;
+            if (callbackPhase == InputActionPhase.Performed)
+            {
+                _performFrame = InputSystem.stampFrame;
+            }
+
+            var context = new CallbackContext(this, callbackPhase, _value, _activeControl, InputSystem.currentTime, _startTime);
+            Action<CallbackContext> handlers;
+            switch (callbackPhase)
+            {
+                case InputActionPhase.Started:
+                    handlers = started;
+                    break;
+                case InputActionPhase.Performed:
+                    handlers = performed;
+                    break;
+                default:
+                    handlers = canceled;
+                    break;
+            }
+            Invoke(handlers, context);
+            _map?.NotifyActionTriggered(context);
+
+            if (_enabled && _phase == callbackPhase)
+            {
+                _phase = phaseAfter;
+            }
+        }
+
+        internal static void Invoke(Action<CallbackContext> handlers, CallbackContext context)
+        {
+            if (handlers == null)
+            {
+                return;
+            }
+            foreach (Action<CallbackContext> handler in handlers.GetInvocationList())
+            {
+                try
+                {
+                    handler(context);
+                }
+                catch (Exception exception)
+                {
+                    Debug.LogException(exception);
+                }
+            }
+        }
+
+        private static float PressPoint(InputControl control)
+        {
+            return control is ButtonControl button ? button.pressPoint : ButtonControl.DefaultPressPoint;
+        }
+
+        private static float Magnitude(object value)
+        {
+            switch (value)
+            {
+                case float number:
+                    return Mathf.Abs(number);
+                case Vector2 vector:
+                    return Mathf.Sqrt(vector.x * vector.x + vector.y * vector.y);
+                case null:
+                    return 0f;
+                default:
+                    return 1f;
+            }
+        }
+
+        internal static TValue ConvertValue<TValue>(object value, InputAction action, InputControl control) where TValue : struct
+        {
+            if (value == null)
+            {
+                return default;
+            }
+            if (value is TValue typed)
+            {
+                return typed;
+            }
+            if (typeof(TValue) == typeof(float) && (value is double || value is int))
+            {
+                return (TValue)(object)Convert.ToSingle(value);
+            }
+            throw new InvalidOperationException(
+                $"Cannot read value of type '{typeof(TValue).Name}' from control '{control?.path}' bound to action '{action}' (value type is '{value.GetType().Name}')");
+        }
+
+        #endregion
+
+        public struct CallbackContext
+        {
+            private readonly InputAction _action;
+            private readonly InputActionPhase _phase;
+            private readonly object _value;
+            private readonly InputControl _control;
+            private readonly double _time;
+            private readonly double _startTime;
+
+            internal CallbackContext(InputAction action, InputActionPhase phase, object value, InputControl control, double time, double startTime)
+            {
+                _action = action;
+                _phase = phase;
+                _value = value;
+                _control = control;
+                _time = time;
+                _startTime = startTime;
+            }
+
+            public InputAction action => _action;
+
+            public InputActionPhase phase => _phase;
+
+            public bool started => _phase == InputActionPhase.Started;
+
+            public bool performed => _phase == InputActionPhase.Performed;
+
+            public bool canceled => _phase == InputActionPhase.Canceled;
+
+            public InputControl control => _control;
+
+            public object interaction => null;
+
+            public double time => _time;
+
+            public double startTime => _startTime;
+
+            public double duration => _time - _startTime;
+
+            public Type valueType => _value?.GetType();
+
+            public TValue ReadValue<TValue>() where TValue : struct
+            {
+                return ConvertValue<TValue>(_value, _action, _control);
+            }
+
+            public object ReadValueAsObject()
+            {
+                return _value;
+            }
+
+            public bool ReadValueAsButton()
+            {
+                return Magnitude(_value) >= PressPoint(_control);
+            }
+
+            public override string ToString()
+            {
+                return $"{{ action={_action} phase={_phase} time={_time} control={_control} value={_value} }}";
+            }
+        }
+    }
+}

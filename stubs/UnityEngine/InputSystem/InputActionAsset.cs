@@ -1,0 +1,645 @@
+// Stand-in for UnityEngine.InputSystem.InputActionAsset (Unity Input System): action maps and control schemes, read from and written to .inputactions JSON, with binding overrides saved as JSON.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Encodings.Web;
+using System.Text.Json;
+using UnityEngine.InputSystem.Utilities;
+
+namespace UnityEngine.InputSystem
+{
+    public class InputActionAsset : ScriptableObject, IEnumerable<InputAction>
+    {
+        private readonly List<InputActionMap> _maps = new List<InputActionMap>();
+        private readonly List<InputControlScheme> _controlSchemes = new List<InputControlScheme>();
+
+        public ReadOnlyArray<InputActionMap> actionMaps => new ReadOnlyArray<InputActionMap>(_maps.ToArray());
+
+        public ReadOnlyArray<InputControlScheme> controlSchemes => new ReadOnlyArray<InputControlScheme>(_controlSchemes.ToArray());
+
+        /// <summary>
+        /// Restricts the devices the bindings resolve on; null means all devices. PlayerInput sets it
+        /// to its user's paired devices.
+        /// </summary>
+        public ReadOnlyArray<InputDevice>? devices { get; set; }
+
+        /// <summary>
+        /// Only bindings in this group are used (bindings without groups always are).
+        /// </summary>
+        public InputBinding? bindingMask { get; set; }
+
+        public bool enabled
+        {
+            get
+            {
+                foreach (var map in _maps)
+                {
+                    if (map.enabled)
+                    {
+                        return true;
+                    }
+                }
+                return false;
+            }
+        }
+
+        public InputAction this[string actionNameOrId] => FindAction(actionNameOrId, true);
+
+        public void Enable()
+        {
+            foreach (var map in _maps.ToArray())
+            {
+                map.Enable();
+            }
+        }
+
+        public void Disable()
+        {
+            foreach (var map in _maps.ToArray())
+            {
+                map.Disable();
+            }
+        }
+
+        public InputActionMap FindActionMap(string nameOrId, bool throwIfNotFound = false)
+        {
+            if (nameOrId == null)
+            {
+                throw new ArgumentNullException(nameof(nameOrId));
+            }
+            foreach (var map in _maps)
+            {
+                if (string.Equals(map.name, nameOrId, StringComparison.OrdinalIgnoreCase))
+                {
+                    return map;
+                }
+            }
+            if (Guid.TryParse(nameOrId.Trim('{', '}'), out var wanted))
+            {
+                foreach (var map in _maps)
+                {
+                    if (map.id == wanted)
+                    {
+                        return map;
+                    }
+                }
+            }
+            if (throwIfNotFound)
+            {
+                throw new ArgumentException($"Cannot find action map '{nameOrId}' in '{this}'", nameof(nameOrId));
+            }
+            return null;
+        }
+
+        public InputActionMap FindActionMap(Guid id)
+        {
+            foreach (var map in _maps)
+            {
+                if (map.id == id)
+                {
+                    return map;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// "Map/Action" looks in one map; a plain name looks in every map, first match wins.
+        /// </summary>
+        public InputAction FindAction(string actionNameOrId, bool throwIfNotFound = false)
+        {
+            if (actionNameOrId == null)
+            {
+                throw new ArgumentNullException(nameof(actionNameOrId));
+            }
+            var slash = actionNameOrId.IndexOf('/');
+            if (slash > 0)
+            {
+                var map = FindActionMap(actionNameOrId.Substring(0, slash));
+                var action = map?.FindAction(actionNameOrId.Substring(slash + 1));
+                if (action != null)
+                {
+                    return action;
+                }
+            }
+            foreach (var map in _maps)
+            {
+                var action = map.FindAction(actionNameOrId);
+                if (action != null)
+                {
+                    return action;
+                }
+            }
+            if (throwIfNotFound)
+            {
+                throw new ArgumentException($"No action '{actionNameOrId}' in '{this}'", nameof(actionNameOrId));
+            }
+            return null;
+        }
+
+        public InputAction FindAction(Guid guid)
+        {
+            foreach (var map in _maps)
+            {
+                var action = map.FindAction(guid);
+                if (action != null)
+                {
+                    return action;
+                }
+            }
+            return null;
+        }
+
+        public InputControlScheme? FindControlScheme(string name)
+        {
+            foreach (var scheme in _controlSchemes)
+            {
+                if (string.Equals(scheme.name, name, StringComparison.OrdinalIgnoreCase))
+                {
+                    return scheme;
+                }
+            }
+            return null;
+        }
+
+        public int FindControlSchemeIndex(string name)
+        {
+            for (var i = 0; i < _controlSchemes.Count; i++)
+            {
+                if (string.Equals(_controlSchemes[i].name, name, StringComparison.OrdinalIgnoreCase))
+                {
+                    return i;
+                }
+            }
+            return -1;
+        }
+
+        public IEnumerator<InputAction> GetEnumerator()
+        {
+            foreach (var map in _maps)
+            {
+                foreach (var action in map.actionList)
+                {
+                    yield return action;
+                }
+            }
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
+
+        public override string ToString()
+        {
+            return string.IsNullOrEmpty(name) ? "<Unnamed InputActionAsset>" : name;
+        }
+
+        #region Overrides
+
+        public void RemoveAllBindingOverrides()
+        {
+            foreach (var map in _maps)
+            {
+                map.RemoveAllBindingOverrides();
+            }
+        }
+
+        /// <summary>
+        /// {"bindings":[{"action":"Map/Action","id":"...","path":"&lt;Keyboard&gt;/k","interactions":"","processors":""}]}
+        /// with one entry per overridden binding.
+        /// </summary>
+        public string SaveBindingOverridesAsJson()
+        {
+            return WriteOverrides(_maps);
+        }
+
+        /// <summary>
+        /// Applies the overrides of a SaveBindingOverridesAsJson string, matching bindings by id
+        /// (else by action and original path). Throws on text that is not such JSON.
+        /// </summary>
+        public void LoadBindingOverridesFromJson(string json, bool removeExisting = true)
+        {
+            if (removeExisting)
+            {
+                RemoveAllBindingOverrides();
+            }
+            ReadOverrides(json, _maps);
+        }
+
+        internal static string WriteOverrides(IEnumerable<InputActionMap> maps)
+        {
+            using (var stream = new MemoryStream())
+            {
+                using (var writer = new Utf8JsonWriter(stream, new JsonWriterOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
+                {
+                    writer.WriteStartObject();
+                    writer.WriteStartArray("bindings");
+                    foreach (var map in maps)
+                    {
+                        for (var i = 0; i < map.bindingCount; i++)
+                        {
+                            var binding = map.GetBinding(i);
+                            if (!binding.hasOverrides)
+                            {
+                                continue;
+                            }
+                            var action = map.ActionOf(binding);
+                            writer.WriteStartObject();
+                            writer.WriteString("action", action != null ? $"{map.name}/{action.name}" : binding.action ?? string.Empty);
+                            writer.WriteString("id", binding.id.ToString());
+                            if (binding.overridePath != null)
+                            {
+                                writer.WriteString("path", binding.overridePath);
+                            }
+                            writer.WriteString("interactions", binding.overrideInteractions ?? string.Empty);
+                            writer.WriteString("processors", binding.overrideProcessors ?? string.Empty);
+                            writer.WriteEndObject();
+                        }
+                    }
+                    writer.WriteEndArray();
+                    writer.WriteEndObject();
+                }
+                return Encoding.UTF8.GetString(stream.ToArray());
+            }
+        }
+
+        internal static void ReadOverrides(string json, IEnumerable<InputActionMap> maps)
+        {
+            if (json == null)
+            {
+                throw new ArgumentNullException(nameof(json));
+            }
+            using (var document = JsonDocument.Parse(json))
+            {
+                if (!document.RootElement.TryGetProperty("bindings", out var entries) || entries.ValueKind != JsonValueKind.Array)
+                {
+                    return;
+                }
+                foreach (var entry in entries.EnumerateArray())
+                {
+                    var id = ReadString(entry, "id");
+                    var actionPath = ReadString(entry, "action");
+                    var path = entry.TryGetProperty("path", out var pathElement) && pathElement.ValueKind == JsonValueKind.String ? pathElement.GetString() : null;
+                    var interactions = NullIfEmpty(ReadString(entry, "interactions"));
+                    var processors = NullIfEmpty(ReadString(entry, "processors"));
+
+                    foreach (var map in maps)
+                    {
+                        var index = -1;
+                        if (id != null && Guid.TryParse(id.Trim('{', '}'), out var bindingId))
+                        {
+                            index = map.FindBindingIndexById(bindingId);
+                        }
+                        if (index < 0 && actionPath != null)
+                        {
+                            index = FindByAction(map, actionPath, ReadString(entry, "originalPath"));
+                        }
+                        if (index >= 0)
+                        {
+                            map.SetOverride(index, path, interactions, processors);
+                            break;
+                        }
+                    }
+                }
+            }
+        }
+
+        private static int FindByAction(InputActionMap map, string actionPath, string originalPath)
+        {
+            var slash = actionPath.IndexOf('/');
+            if (slash > 0 && !string.Equals(actionPath.Substring(0, slash), map.name, StringComparison.OrdinalIgnoreCase))
+            {
+                return -1;
+            }
+            var action = map.FindAction(slash > 0 ? actionPath.Substring(slash + 1) : actionPath);
+            if (action == null || originalPath == null)
+            {
+                return -1;
+            }
+            for (var i = 0; i < map.bindingCount; i++)
+            {
+                var binding = map.GetBinding(i);
+                if (map.BindsTo(binding, action) && string.Equals(binding.path, originalPath, StringComparison.OrdinalIgnoreCase))
+                {
+                    return i;
+                }
+            }
+            return -1;
+        }
+
+        #endregion
+
+        #region JSON of the asset
+
+        /// <summary>
+        /// The asset in Unity's .inputactions shape: {"name","maps":[{"name","id","actions":[...],
+        /// "bindings":[...]}],"controlSchemes":[...]}.
+        /// </summary>
+        public string ToJson()
+        {
+            return WriteMaps(_maps, name, _controlSchemes);
+        }
+
+        /// <summary>
+        /// Replaces the asset's maps and control schemes with those of the JSON.
+        /// </summary>
+        public void LoadFromJson(string json)
+        {
+            if (json == null)
+            {
+                throw new ArgumentNullException(nameof(json));
+            }
+            Disable();
+            foreach (var map in _maps)
+            {
+                map._asset = null;
+            }
+            _maps.Clear();
+            _controlSchemes.Clear();
+
+            using (var document = JsonDocument.Parse(json, new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip }))
+            {
+                var root = document.RootElement;
+                var assetName = ReadString(root, "name");
+                if (!string.IsNullOrEmpty(assetName))
+                {
+                    name = assetName;
+                }
+
+                if (root.TryGetProperty("maps", out var maps) && maps.ValueKind == JsonValueKind.Array)
+                {
+                    foreach (var mapElement in maps.EnumerateArray())
+                    {
+                        AddMapInternal(ReadMap(mapElement));
+                    }
+                }
+                else if (root.TryGetProperty("actions", out _))
+                {
+                    AddMapInternal(ReadMap(root));
+                }
+
+                if (root.TryGetProperty("controlSchemes", out var schemes) && schemes.ValueKind == JsonValueKind.Array)
+                {
+                    foreach (var schemeElement in schemes.EnumerateArray())
+                    {
+                        var requirements = new List<InputControlScheme.DeviceRequirement>();
+                        if (schemeElement.TryGetProperty("devices", out var deviceElements) && deviceElements.ValueKind == JsonValueKind.Array)
+                        {
+                            foreach (var deviceElement in deviceElements.EnumerateArray())
+                            {
+                                requirements.Add(new InputControlScheme.DeviceRequirement
+                                {
+                                    controlPath = ReadString(deviceElement, "devicePath"),
+                                    isOptional = ReadBool(deviceElement, "isOptional"),
+                                    isOR = ReadBool(deviceElement, "isOR")
+                                });
+                            }
+                        }
+                        _controlSchemes.Add(new InputControlScheme(ReadString(schemeElement, "name"), requirements, ReadString(schemeElement, "bindingGroup")));
+                    }
+                }
+            }
+        }
+
+        public static InputActionAsset FromJson(string json)
+        {
+            var asset = CreateInstance<InputActionAsset>();
+            asset.LoadFromJson(json);
+            return asset;
+        }
+
+        internal void AddMapInternal(InputActionMap map)
+        {
+            if (map._asset != null && map._asset != this)
+            {
+                throw new InvalidOperationException($"Map '{map.name}' already belongs to asset '{map._asset}'");
+            }
+            if (FindActionMap(map.name ?? string.Empty) != null && map.asset != this)
+            {
+                throw new InvalidOperationException($"An action map called '{map.name}' already exists in '{this}'");
+            }
+            map._asset = this;
+            _maps.Add(map);
+        }
+
+        internal void RemoveMapInternal(InputActionMap map)
+        {
+            if (_maps.Remove(map))
+            {
+                map.Disable();
+                map._asset = null;
+            }
+        }
+
+        internal void AddControlSchemeInternal(InputControlScheme scheme)
+        {
+            _controlSchemes.Add(scheme);
+        }
+
+        internal void ReplaceControlScheme(int index, InputControlScheme scheme)
+        {
+            _controlSchemes[index] = scheme;
+        }
+
+        private static InputActionMap ReadMap(JsonElement mapElement)
+        {
+            var map = new InputActionMap(ReadString(mapElement, "name"));
+            var mapId = ReadString(mapElement, "id");
+            if (mapId != null && Guid.TryParse(mapId.Trim('{', '}'), out var parsedMapId))
+            {
+                map.id = parsedMapId;
+            }
+
+            if (mapElement.TryGetProperty("actions", out var actions) && actions.ValueKind == JsonValueKind.Array)
+            {
+                foreach (var actionElement in actions.EnumerateArray())
+                {
+                    var action = new InputAction(
+                        ReadString(actionElement, "name"),
+                        ParseType(ReadString(actionElement, "type")),
+                        null,
+                        NullIfEmpty(ReadString(actionElement, "interactions")),
+                        NullIfEmpty(ReadString(actionElement, "processors")),
+                        NullIfEmpty(ReadString(actionElement, "expectedControlType") ?? ReadString(actionElement, "expectedControlLayout")));
+                    var actionId = ReadString(actionElement, "id");
+                    action.id = actionId != null && Guid.TryParse(actionId.Trim('{', '}'), out var parsedActionId)
+                        ? parsedActionId
+                        : MakeId("action", $"{map.name}/{action.name}");
+                    map.AttachAction(action);
+
+                    // The old format keeps an action's bindings inside the action.
+                    if (actionElement.TryGetProperty("bindings", out var ownBindings) && ownBindings.ValueKind == JsonValueKind.Array)
+                    {
+                        foreach (var bindingElement in ownBindings.EnumerateArray())
+                        {
+                            var binding = ReadBinding(bindingElement);
+                            binding.action = action.name;
+                            map.AddBindingInternal(binding);
+                        }
+                    }
+                }
+            }
+
+            if (mapElement.TryGetProperty("bindings", out var bindings) && bindings.ValueKind == JsonValueKind.Array)
+            {
+                foreach (var bindingElement in bindings.EnumerateArray())
+                {
+                    map.AddBindingInternal(ReadBinding(bindingElement));
+                }
+            }
+            return map;
+        }
+
+        private static InputBinding ReadBinding(JsonElement element)
+        {
+            var binding = new InputBinding
+            {
+                name = NullIfEmpty(ReadString(element, "name")),
+                path = ReadString(element, "path") ?? string.Empty,
+                interactions = NullIfEmpty(ReadString(element, "interactions")),
+                processors = NullIfEmpty(ReadString(element, "processors")),
+                groups = NullIfEmpty(ReadString(element, "groups")),
+                action = NullIfEmpty(ReadString(element, "action")),
+                isComposite = ReadBool(element, "isComposite"),
+                isPartOfComposite = ReadBool(element, "isPartOfComposite")
+            };
+            var id = ReadString(element, "id");
+            if (id != null && Guid.TryParse(id.Trim('{', '}'), out var parsed))
+            {
+                binding.id = parsed;
+            }
+            return binding;
+        }
+
+        internal static string WriteMaps(IEnumerable<InputActionMap> maps, string assetName, IEnumerable<InputControlScheme> schemes)
+        {
+            using (var stream = new MemoryStream())
+            {
+                using (var writer = new Utf8JsonWriter(stream, new JsonWriterOptions { Indented = true, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
+                {
+                    writer.WriteStartObject();
+                    if (assetName != null)
+                    {
+                        writer.WriteString("name", assetName);
+                    }
+                    writer.WriteStartArray("maps");
+                    foreach (var map in maps)
+                    {
+                        writer.WriteStartObject();
+                        writer.WriteString("name", map.name ?? string.Empty);
+                        writer.WriteString("id", map.id.ToString());
+                        writer.WriteStartArray("actions");
+                        foreach (var action in map.actionList)
+                        {
+                            writer.WriteStartObject();
+                            writer.WriteString("name", action.name ?? string.Empty);
+                            writer.WriteString("type", action.type.ToString());
+                            writer.WriteString("id", action.id.ToString());
+                            writer.WriteString("expectedControlType", action.expectedControlType ?? string.Empty);
+                            writer.WriteString("processors", action.processors ?? string.Empty);
+                            writer.WriteString("interactions", action.interactions ?? string.Empty);
+                            writer.WriteBoolean("initialStateCheck", action.type != InputActionType.Button);
+                            writer.WriteEndObject();
+                        }
+                        writer.WriteEndArray();
+                        writer.WriteStartArray("bindings");
+                        for (var i = 0; i < map.bindingCount; i++)
+                        {
+                            var binding = map.GetBinding(i);
+                            writer.WriteStartObject();
+                            writer.WriteString("name", binding.name ?? string.Empty);
+                            writer.WriteString("id", binding.id.ToString());
+                            writer.WriteString("path", binding.path ?? string.Empty);
+                            writer.WriteString("interactions", binding.interactions ?? string.Empty);
+                            writer.WriteString("processors", binding.processors ?? string.Empty);
+                            writer.WriteString("groups", binding.groups ?? string.Empty);
+                            writer.WriteString("action", binding.action ?? string.Empty);
+                            writer.WriteBoolean("isComposite", binding.isComposite);
+                            writer.WriteBoolean("isPartOfComposite", binding.isPartOfComposite);
+                            writer.WriteEndObject();
+                        }
+                        writer.WriteEndArray();
+                        writer.WriteEndObject();
+                    }
+                    writer.WriteEndArray();
+                    if (schemes != null)
+                    {
+                        writer.WriteStartArray("controlSchemes");
+                        foreach (var scheme in schemes)
+                        {
+                            writer.WriteStartObject();
+                            writer.WriteString("name", scheme.name ?? string.Empty);
+                            writer.WriteString("bindingGroup", scheme.bindingGroup ?? string.Empty);
+                            writer.WriteStartArray("devices");
+                            foreach (var requirement in scheme.deviceRequirements)
+                            {
+                                writer.WriteStartObject();
+                                writer.WriteString("devicePath", requirement.controlPath ?? string.Empty);
+                                writer.WriteBoolean("isOptional", requirement.isOptional);
+                                writer.WriteBoolean("isOR", requirement.isOR);
+                                writer.WriteEndObject();
+                            }
+                            writer.WriteEndArray();
+                            writer.WriteEndObject();
+                        }
+                        writer.WriteEndArray();
+                    }
+                    writer.WriteEndObject();
+                }
+                return Encoding.UTF8.GetString(stream.ToArray());
+            }
+        }
+
+        private static InputActionType ParseType(string text)
+        {
+            if (string.IsNullOrEmpty(text))
+            {
+                return InputActionType.Value;
+            }
+            return Enum.TryParse(text, true, out InputActionType type) ? type : InputActionType.Value;
+        }
+
+        private static string ReadString(JsonElement element, string property)
+        {
+            return element.ValueKind == JsonValueKind.Object && element.TryGetProperty(property, out var value) && value.ValueKind == JsonValueKind.String
+                ? value.GetString()
+                : null;
+        }
+
+        private static bool ReadBool(JsonElement element, string property)
+        {
+            if (element.ValueKind != JsonValueKind.Object || !element.TryGetProperty(property, out var value))
+            {
+                return false;
+            }
+            if (value.ValueKind == JsonValueKind.True)
+            {
+                return true;
+            }
+            return value.ValueKind == JsonValueKind.String && bool.TryParse(value.GetString(), out var parsed) && parsed;
+        }
+
+        private static string NullIfEmpty(string text)
+        {
+            return string.IsNullOrEmpty(text) ? null : text;
+        }
+
+        /// <summary>
+        /// A stable id from a key, so that assets built in code get the same ids on every run and
+        /// saved overrides find their bindings again.
+        /// </summary>
+        internal static Guid MakeId(string kind, string key)
+        {
+            using (var md5 = MD5.Create())
+            {
+                return new Guid(md5.ComputeHash(Encoding.UTF8.GetBytes(kind + ":" + (key ?? string.Empty))));
+            }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,152 @@
+// Stand-in for UnityEngine.InputSystem.InputBinding (Unity Input System): one binding of an action to a control path, with its override.
+using System;
+
+namespace UnityEngine.InputSystem
+{
+    [Serializable]
+    public struct InputBinding : IEquatable<InputBinding>
+    {
+        public const char Separator = ';';
+
+        [Flags]
+        public enum DisplayStringOptions
+        {
+            DontUseShortDisplayNames = 1 << 0,
+            DontOmitDevice = 1 << 1,
+            DontIncludeInteractions = 1 << 2,
+            IgnoreBindingOverrides = 1 << 3
+        }
+
+        public InputBinding(string path, string action = null, string groups = null, string processors = null, string interactions = null, string name = null)
+        {
+            this.path = path;
+            this.action = action;
+            this.groups = groups;
+            this.processors = processors;
+            this.interactions = interactions;
+            this.name = name;
+            id = Guid.Empty;
+            isComposite = false;
+            isPartOfComposite = false;
+            overridePath = null;
+            overrideInteractions = null;
+            overrideProcessors = null;
+        }
+
+        public string name { get; set; }
+
+        public Guid id { get; set; }
+
+        public string path { get; set; }
+
+        public string interactions { get; set; }
+
+        public string processors { get; set; }
+
+        /// <summary>
+        /// Control scheme groups, separated by ';' (e.g. "Keyboard&amp;Mouse;Gamepad").
+        /// </summary>
+        public string groups { get; set; }
+
+        /// <summary>
+        /// Name (or "map/name") of the action the binding triggers.
+        /// </summary>
+        public string action { get; set; }
+
+        public bool isComposite { get; set; }
+
+        public bool isPartOfComposite { get; set; }
+
+        public string overridePath { get; set; }
+
+        public string overrideInteractions { get; set; }
+
+        public string overrideProcessors { get; set; }
+
+        public string effectivePath => overridePath ?? path;
+
+        public string effectiveInteractions => overrideInteractions ?? interactions;
+
+        public string effectiveProcessors => overrideProcessors ?? processors;
+
+        public bool hasOverrides => overridePath != null || overrideInteractions != null || overrideProcessors != null;
+
+        /// <summary>
+        /// For a composite, the part of the path before any parameters ("2DVector(mode=2)" gives "2DVector").
+        /// </summary>
+        internal string compositeType
+        {
+            get
+            {
+                var value = effectivePath ?? string.Empty;
+                var paren = value.IndexOf('(');
+                return paren >= 0 ? value.Substring(0, paren) : value;
+            }
+        }
+
+        internal bool IsInGroup(string group)
+        {
+            if (string.IsNullOrEmpty(group))
+            {
+                return true;
+            }
+            if (string.IsNullOrEmpty(groups))
+            {
+                return false;
+            }
+            foreach (var item in groups.Split(Separator))
+            {
+                if (string.Equals(item.Trim(), group, StringComparison.OrdinalIgnoreCase))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        public static InputBinding MaskByGroup(string group)
+        {
+            return new InputBinding { groups = group };
+        }
+
+        public static InputBinding MaskByGroups(params string[] groups)
+        {
+            return new InputBinding { groups = string.Join(Separator.ToString(), groups) };
+        }
+
+        public bool Equals(InputBinding other)
+        {
+            return string.Equals(effectivePath, other.effectivePath, StringComparison.OrdinalIgnoreCase)
+                && string.Equals(effectiveInteractions, other.effectiveInteractions, StringComparison.OrdinalIgnoreCase)
+                && string.Equals(effectiveProcessors, other.effectiveProcessors, StringComparison.OrdinalIgnoreCase)
+                && string.Equals(groups, other.groups, StringComparison.OrdinalIgnoreCase)
+                && string.Equals(action, other.action, StringComparison.OrdinalIgnoreCase);
+        }
+
+        public override bool Equals(object obj)
+        {
+            return obj is InputBinding other && Equals(other);
+        }
+
+        public override int GetHashCode()
+        {
+            return (effectivePath ?? string.Empty).ToLowerInvariant().GetHashCode();
+        }
+
+        public static bool operator ==(InputBinding left, InputBinding right)
+        {
+            return left.Equals(right);
+        }
+
+        public static bool operator !=(InputBinding left, InputBinding right)
+        {
+            return !left.Equals(right);
+        }
+
+        public override string ToString()
+        {
+            var text = string.IsNullOrEmpty(action) ? effectivePath : $"{action}:{effectivePath}";
+            return string.IsNullOrEmpty(groups) ? text : $"{text}[{groups}]";
+        }
+    }
+}

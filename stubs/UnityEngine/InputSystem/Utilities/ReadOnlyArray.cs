@@ -1,0 +1,122 @@
+// Stand-in for UnityEngine.InputSystem.Utilities.ReadOnlyArray<T> (Unity Input System): a read-only view of an array slice.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine.InputSystem.Utilities
+{
+    public struct ReadOnlyArray<TValue> : IReadOnlyList<TValue>
+    {
+        private readonly TValue[] _array;
+        private readonly int _startIndex;
+        private readonly int _length;
+
+        public ReadOnlyArray(TValue[] array)
+        {
+            _array = array;
+            _startIndex = 0;
+            _length = array?.Length ?? 0;
+        }
+
+        public ReadOnlyArray(TValue[] array, int index, int length)
+        {
+            _array = array;
+            _startIndex = index;
+            _length = length;
+        }
+
+        public int Count => _length;
+
+        public TValue this[int index]
+        {
+            get
+            {
+                if (index < 0 || index >= _length)
+                {
+                    throw new ArgumentOutOfRangeException(nameof(index), $"Index {index} is out of range of a ReadOnlyArray of {_length} elements");
+                }
+                return _array[_startIndex + index];
+            }
+        }
+
+        public TValue[] ToArray()
+        {
+            var result = new TValue[_length];
+            if (_length > 0)
+            {
+                Array.Copy(_array, _startIndex, result, 0, _length);
+            }
+            return result;
+        }
+
+        public int IndexOf(Predicate<TValue> predicate)
+        {
+            for (var i = 0; i < _length; i++)
+            {
+                if (predicate(_array[_startIndex + i]))
+                {
+                    return i;
+                }
+            }
+            return -1;
+        }
+
+        public Enumerator GetEnumerator()
+        {
+            return new Enumerator(_array, _startIndex, _length);
+        }
+
+        IEnumerator<TValue> IEnumerable<TValue>.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
+
+        public static implicit operator ReadOnlyArray<TValue>(TValue[] array)
+        {
+            return new ReadOnlyArray<TValue>(array);
+        }
+
+        public struct Enumerator : IEnumerator<TValue>
+        {
+            private readonly TValue[] _array;
+            private readonly int _start;
+            private readonly int _end;
+            private int _index;
+
+            internal Enumerator(TValue[] array, int start, int length)
+            {
+                _array = array;
+                _start = start;
+                _end = start + length;
+                _index = start - 1;
+            }
+
+            public bool MoveNext()
+            {
+                if (_index < _end)
+                {
+                    _index++;
+                }
+                return _index < _end;
+            }
+
+            public void Reset()
+            {
+                _index = _start - 1;
+            }
+
+            public TValue Current => _array[_index];
+
+            object IEnumerator.Current => Current;
+
+            public void Dispose()
+            {
+            }
+        }
+    }
+}

@@ -1,0 +1,75 @@
+// Stand-in for UnityEngine.Ray and Plane (Unity engine): the real ray and plane math.
+using System;
+
+namespace UnityEngine
+{
+    public struct Ray
+    {
+        private Vector3 _origin;
+        private Vector3 _direction;
+
+        public Ray(Vector3 origin, Vector3 direction)
+        {
+            _origin = origin;
+            _direction = direction.normalized;
+        }
+
+        public Vector3 origin { get => _origin; set => _origin = value; }
+        public Vector3 direction { get => _direction; set => _direction = value.normalized; }
+
+        public Vector3 GetPoint(float distance) => _origin + _direction * distance;
+
+        public override string ToString() => $"Origin: {_origin}, Dir: {_direction}";
+    }
+
+    public struct Plane
+    {
+        private Vector3 _normal;
+        private float _distance;
+
+        public Plane(Vector3 inNormal, Vector3 inPoint)
+        {
+            _normal = inNormal.normalized;
+            _distance = -Vector3.Dot(_normal, inPoint);
+        }
+
+        public Plane(Vector3 inNormal, float d)
+        {
+            _normal = inNormal.normalized;
+            _distance = d;
+        }
+
+        public Plane(Vector3 a, Vector3 b, Vector3 c)
+        {
+            _normal = Vector3.Cross(b - a, c - a).normalized;
+            _distance = -Vector3.Dot(_normal, a);
+        }
+
+        public Vector3 normal { get => _normal; set => _normal = value; }
+        public float distance { get => _distance; set => _distance = value; }
+
+        public void SetNormalAndPosition(Vector3 inNormal, Vector3 inPoint)
+        {
+            _normal = inNormal.normalized;
+            _distance = -Vector3.Dot(_normal, inPoint);
+        }
+
+        public float GetDistanceToPoint(Vector3 point) => Vector3.Dot(_normal, point) + _distance;
+        public bool GetSide(Vector3 point) => GetDistanceToPoint(point) > 0f;
+        public bool SameSide(Vector3 inPt0, Vector3 inPt1) => GetSide(inPt0) == GetSide(inPt1);
+        public Vector3 ClosestPointOnPlane(Vector3 point) => point - _normal * GetDistanceToPoint(point);
+
+        public bool Raycast(Ray ray, out float enter)
+        {
+            float vdot = Vector3.Dot(ray.direction, _normal);
+            float ndot = -Vector3.Dot(ray.origin, _normal) - _distance;
+            if (Math.Abs(vdot) < Mathf.Epsilon)
+            {
+                enter = 0f;
+                return false;
+            }
+            enter = ndot / vdot;
+            return enter > 0f;
+        }
+    }
+}

@@ -1,0 +1,176 @@
+// Stand-in for UnityEngine.RectTransform (Unity engine): keeps anchors, pivot and size; rect and anchoredPosition
+// computed from them and the parent rect the way Unity's layout does.
+using System;
+
+namespace UnityEngine
+{
+    public sealed class RectTransform : Transform
+    {
+        public enum Axis
+        {
+            Horizontal = 0,
+            Vertical = 1
+        }
+
+        public enum Edge
+        {
+            Left = 0,
+            Right = 1,
+            Top = 2,
+            Bottom = 3
+        }
+
+        private Vector2 _anchorMin = new Vector2(0.5f, 0.5f);
+        private Vector2 _anchorMax = new Vector2(0.5f, 0.5f);
+        private Vector2 _sizeDelta = new Vector2(100f, 100f);
+        private Vector2 _pivot = new Vector2(0.5f, 0.5f);
+
+        private RectTransform()
+        {
+        }
+
+        public Vector2 anchorMin { get => _anchorMin; set => _anchorMin = value; }
+        public Vector2 anchorMax { get => _anchorMax; set => _anchorMax = value; }
+        public Vector2 sizeDelta { get => _sizeDelta; set => _sizeDelta = value; }
+
+        public Vector2 pivot
+        {
+            get => _pivot;
+            set => _pivot = value;
+        }
+
+        private Vector2 ParentSize
+        {
+            get
+            {
+                if (_parent is RectTransform parentRect) return parentRect.rect.size;
+                return Vector2.zero;
+            }
+        }
+
+        private Vector2 AnchorReference
+        {
+            get
+            {
+                if (!(_parent is RectTransform parentRect)) return Vector2.zero;
+                Rect pr = parentRect.rect;
+                Vector2 anchor = _anchorMin + Vector2.Scale(_anchorMax - _anchorMin, _pivot);
+                return pr.min + Vector2.Scale(pr.size, anchor);
+            }
+        }
+
+        public Vector2 anchoredPosition
+        {
+            get
+            {
+                Vector2 reference = AnchorReference;
+                return new Vector2(_localPosition.x - reference.x, _localPosition.y - reference.y);
+            }
+            set
+            {
+                Vector2 reference = AnchorReference;
+                localPosition = new Vector3(value.x + reference.x, value.y + reference.y, _localPosition.z);
+            }
+        }
+
+        public Vector3 anchoredPosition3D
+        {
+            get
+            {
+                Vector2 a = anchoredPosition;
+                return new Vector3(a.x, a.y, _localPosition.z);
+            }
+            set
+            {
+                anchoredPosition = new Vector2(value.x, value.y);
+                _localPosition.z = value.z;
+            }
+        }
+
+        public Rect rect
+        {
+            get
+            {
+                Vector2 size = _sizeDelta + Vector2.Scale(_anchorMax - _anchorMin, ParentSize);
+                return new Rect(-_pivot.x * size.x, -_pivot.y * size.y, size.x, size.y);
+            }
+        }
+
+        public Vector2 offsetMin
+        {
+            get => anchoredPosition - Vector2.Scale(_sizeDelta, _pivot);
+            set
+            {
+                Vector2 offset = value - offsetMin;
+                _sizeDelta -= offset;
+                anchoredPosition += Vector2.Scale(offset, Vector2.one - _pivot);
+            }
+        }
+
+        public Vector2 offsetMax
+        {
+            get => anchoredPosition + Vector2.Scale(_sizeDelta, Vector2.one - _pivot);
+            set
+            {
+                Vector2 offset = value - offsetMax;
+                _sizeDelta += offset;
+                anchoredPosition += Vector2.Scale(offset, _pivot);
+            }
+        }
+
+        public void SetSizeWithCurrentAnchors(Axis axis, float size)
+        {
+            int i = (int)axis;
+            Vector2 delta = _sizeDelta;
+            delta[i] = size - ParentSize[i] * (_anchorMax[i] - _anchorMin[i]);
+            _sizeDelta = delta;
+        }
+
+        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
+        {
+            int axis = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
+            bool end = edge == Edge.Top || edge == Edge.Right;
+            float anchorValue = end ? 1f : 0f;
+            Vector2 min = _anchorMin;
+            Vector2 max = _anchorMax;
+            min[axis] = anchorValue;
+            max[axis] = anchorValue;
+            _anchorMin = min;
+            _anchorMax = max;
+            Vector2 delta = _sizeDelta;
+            delta[axis] = size;
+            _sizeDelta = delta;
+            Vector2 position = anchoredPosition;
+            position[axis] = end ? -inset - size * (1f - _pivot[axis]) : inset + size * _pivot[axis];
+            anchoredPosition = position;
+        }
+
+        public void GetLocalCorners(Vector3[] fourCornersArray)
+        {
+            if (fourCornersArray == null || fourCornersArray.Length < 4)
+            {
+                Debug.LogError("Calling GetLocalCorners with an array that is null or has less than 4 elements.");
+                return;
+            }
+            Rect r = rect;
+            fourCornersArray[0] = new Vector3(r.xMin, r.yMin, 0f);
+            fourCornersArray[1] = new Vector3(r.xMin, r.yMax, 0f);
+            fourCornersArray[2] = new Vector3(r.xMax, r.yMax, 0f);
+            fourCornersArray[3] = new Vector3(r.xMax, r.yMin, 0f);
+        }
+
+        public void GetWorldCorners(Vector3[] fourCornersArray)
+        {
+            GetLocalCorners(fourCornersArray);
+            if (fourCornersArray == null || fourCornersArray.Length < 4) return;
+            for (int i = 0; i < 4; i++)
+            {
+                fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
+            }
+        }
+
+        public void ForceUpdateRectTransforms()
+        {
+        }
+    }
+}

@@ -1,0 +1,67 @@
+// Stand-in for UnityEngine.Rendering.GraphicsSettings and RenderPipelineAsset (Unity engine): keep the configured pipeline assets.
+using System.Collections.Generic;
+using UnityEngine.Rendering.HighDefinition;
+
+namespace UnityEngine.Rendering
+{
+    public enum GraphicsDeviceType
+    {
+        Direct3D11 = 2,
+        Null = 4,
+        OpenGLCore = 17,
+        Direct3D12 = 18,
+        Metal = 16,
+        Vulkan = 21
+    }
+
+    public abstract class RenderPipelineAsset : ScriptableObject
+    {
+        public virtual string renderPipelineShaderTag => "";
+    }
+
+    public static class GraphicsSettings
+    {
+        private static RenderPipelineAsset s_default;
+
+        /// <summary>The project's default pipeline; the game is an HDRP project, so a blank HDRP asset unless one is set.</summary>
+        public static RenderPipelineAsset defaultRenderPipeline
+        {
+            get
+            {
+                if (s_default == null)
+                {
+                    s_default = ScriptableObject.CreateInstance<HDRenderPipelineAsset>();
+                    s_default.name = "HDRenderPipelineAsset";
+                }
+                return s_default;
+            }
+            set => s_default = value;
+        }
+
+        public static RenderPipelineAsset renderPipelineAsset
+        {
+            get => defaultRenderPipeline;
+            set => defaultRenderPipeline = value;
+        }
+
+        public static RenderPipelineAsset currentRenderPipeline => QualitySettings.renderPipeline != null ? QualitySettings.renderPipeline : defaultRenderPipeline;
+
+        /// <summary>The default pipeline followed by the pipeline of each quality level (the default where a level has none), so index = level + 1.</summary>
+        public static RenderPipelineAsset[] allConfiguredRenderPipelines
+        {
+            get
+            {
+                var result = new List<RenderPipelineAsset> { defaultRenderPipeline };
+                for (int i = 0; i < QualitySettings.count; i++)
+                {
+                    var pipeline = QualitySettings.GetRenderPipelineAssetAt(i);
+                    result.Add(pipeline != null ? pipeline : defaultRenderPipeline);
+                }
+                return result.ToArray();
+            }
+        }
+
+        public static bool lightsUseLinearIntensity { get; set; } = true;
+        public static bool useScriptableRenderPipelineBatching { get; set; } = true;
+    }
+}

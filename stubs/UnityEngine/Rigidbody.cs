@@ -1,0 +1,86 @@
+// Stand-in for UnityEngine.Rigidbody (Unity engine): keeps its values; forces change the kept velocity only, nothing is simulated.
+namespace UnityEngine
+{
+    public class Rigidbody : Component
+    {
+        private bool _sleeping;
+
+        public Vector3 velocity { get; set; }
+        public Vector3 angularVelocity { get; set; }
+        public bool isKinematic { get; set; }
+        public bool useGravity { get; set; } = true;
+        public bool freezeRotation { get; set; }
+        public bool detectCollisions { get; set; } = true;
+        public float mass { get; set; } = 1f;
+        public float drag { get; set; }
+        public float angularDrag { get; set; } = 0.05f;
+        public float maxAngularVelocity { get; set; } = 7f;
+        public Vector3 centerOfMass { get; set; }
+        public RigidbodyConstraints constraints { get; set; }
+        public CollisionDetectionMode collisionDetectionMode { get; set; }
+        public RigidbodyInterpolation interpolation { get; set; }
+
+        public Vector3 position
+        {
+            get => transform.position;
+            set => transform.position = value;
+        }
+
+        public Quaternion rotation
+        {
+            get => transform.rotation;
+            set => transform.rotation = value;
+        }
+
+        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        {
+            if (isKinematic)
+            {
+                return;
+            }
+            _sleeping = false;
+            switch (mode)
+            {
+                case ForceMode.Impulse:
+                    velocity += force / Mathf.Max(mass, 0.0001f);
+                    break;
+                case ForceMode.VelocityChange:
+                    velocity += force;
+                    break;
+                case ForceMode.Acceleration:
+                    velocity += force * Time.fixedDeltaTime;
+                    break;
+                default:
+                    velocity += force * Time.fixedDeltaTime / Mathf.Max(mass, 0.0001f);
+                    break;
+            }
+        }
+
+        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
+
+        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) => AddForce(transform.rotation * force, mode);
+
+        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
+        {
+        }
+
+        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0f, ForceMode mode = ForceMode.Force)
+        {
+        }
+
+        public void MovePosition(Vector3 position) => transform.position = position;
+
+        public void MoveRotation(Quaternion rot) => transform.rotation = rot;
+
+        public void Sleep()
+        {
+            _sleeping = true;
+            velocity = Vector3.zero;
+            angularVelocity = Vector3.zero;
+        }
+
+        public void WakeUp() => _sleeping = false;
+
+        public bool IsSleeping() => _sleeping;
+    }
+}

@@ -1,0 +1,259 @@
+// Stand-in for UnityEngine.Terrain and TerrainData (Unity engine): keep the terrain's size, layers, alphamaps, heights and trees; render nothing.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class TerrainLayer : Object
+    {
+        public Texture2D diffuseTexture { get; set; }
+        public Texture2D normalMapTexture { get; set; }
+        public Texture2D maskMapTexture { get; set; }
+        public Vector2 tileSize { get; set; } = new Vector2(15f, 15f);
+        public Vector2 tileOffset { get; set; }
+    }
+
+    public struct TreeInstance
+    {
+        /// <summary>Normalized 0..1 within the terrain, as in Unity.</summary>
+        public Vector3 position;
+        public float widthScale;
+        public float heightScale;
+        public float rotation;
+        public Color32 color;
+        public Color32 lightmapColor;
+        public int prototypeIndex;
+    }
+
+    public sealed class TreePrototype
+    {
+        public GameObject prefab { get; set; }
+        public float bendFactor { get; set; }
+    }
+
+    public sealed class DetailPrototype
+    {
+        public GameObject prototype { get; set; }
+        public Texture2D prototypeTexture { get; set; }
+    }
+
+    public sealed class TerrainData : Object
+    {
+        private float[,,] _alphamaps = new float[1, 1, 1] { { { 1f } } };
+        private float[,] _heights = new float[1, 1];
+        private TreeInstance[] _treeInstances = new TreeInstance[0];
+
+        public Vector3 size { get; set; } = new Vector3(1000f, 600f, 1000f);
+        private TerrainLayer[] _terrainLayers = new TerrainLayer[0];
+
+        /// <summary>Setting the layers gives the alphamap one channel per layer (the first layer fully painted when reshaped).</summary>
+        public TerrainLayer[] terrainLayers
+        {
+            get => (TerrainLayer[])_terrainLayers.Clone();
+            set
+            {
+                _terrainLayers = value == null ? new TerrainLayer[0] : (TerrainLayer[])value.Clone();
+                int layers = System.Math.Max(1, _terrainLayers.Length);
+                if (layers != alphamapLayers)
+                {
+                    var map = new float[alphamapHeight, alphamapWidth, layers];
+                    for (int y = 0; y < alphamapHeight; y++)
+                    {
+                        for (int x = 0; x < alphamapWidth; x++)
+                        {
+                            map[y, x, 0] = 1f;
+                        }
+                    }
+                    _alphamaps = map;
+                }
+            }
+        }
+        public TreePrototype[] treePrototypes { get; set; } = new TreePrototype[0];
+        public DetailPrototype[] detailPrototypes { get; set; } = new DetailPrototype[0];
+
+        public TreeInstance[] treeInstances
+        {
+            get => (TreeInstance[])_treeInstances.Clone();
+            set => _treeInstances = value == null ? new TreeInstance[0] : (TreeInstance[])value.Clone();
+        }
+
+        public int treeInstanceCount => _treeInstances.Length;
+
+        public TreeInstance GetTreeInstance(int index) => _treeInstances[index];
+
+        public void SetTreeInstance(int index, TreeInstance instance) => _treeInstances[index] = instance;
+
+        public int alphamapWidth => _alphamaps.GetLength(1);
+        public int alphamapHeight => _alphamaps.GetLength(0);
+        public int alphamapLayers => _alphamaps.GetLength(2);
+        public int alphamapResolution
+        {
+            get => alphamapWidth;
+            set
+            {
+                var map = new float[value, value, System.Math.Max(1, alphamapLayers)];
+                for (int y = 0; y < value; y++)
+                {
+                    for (int x = 0; x < value; x++)
+                    {
+                        map[y, x, 0] = 1f;
+                    }
+                }
+                _alphamaps = map;
+            }
+        }
+
+        public int heightmapResolution
+        {
+            get => _heights.GetLength(0);
+            set => _heights = new float[value, value];
+        }
+
+        public Bounds bounds => new Bounds(size * 0.5f, size);
+
+        /// <summary>Alphamap values [y, x, layer], clamped to the map.</summary>
+        public float[,,] GetAlphamaps(int x, int y, int width, int height)
+        {
+            int layers = alphamapLayers;
+            var result = new float[height, width, layers];
+            for (int j = 0; j < height; j++)
+            {
+                for (int i = 0; i < width; i++)
+                {
+                    int sy = Mathf.Clamp(y + j, 0, alphamapHeight - 1);
+                    int sx = Mathf.Clamp(x + i, 0, alphamapWidth - 1);
+                    for (int l = 0; l < layers; l++)
+                    {
+                        result[j, i, l] = _alphamaps[sy, sx, l];
+                    }
+                }
+            }
+            return result;
+        }
+
+        /// <summary>Replaces the whole alphamap when given at (0,0) with a new shape, else writes into it.</summary>
+        public void SetAlphamaps(int x, int y, float[,,] map)
+        {
+            if (x == 0 && y == 0 && (map.GetLength(0) > alphamapHeight || map.GetLength(1) > alphamapWidth || map.GetLength(2) != alphamapLayers))
+            {
+                _alphamaps = (float[,,])map.Clone();
+                return;
+            }
+            for (int j = 0; j < map.GetLength(0) && y + j < alphamapHeight; j++)
+            {
+                for (int i = 0; i < map.GetLength(1) && x + i < alphamapWidth; i++)
+                {
+                    for (int l = 0; l < map.GetLength(2) && l < alphamapLayers; l++)
+                    {
+                        _alphamaps[y + j, x + i, l] = map[j, i, l];
+                    }
+                }
+            }
+        }
+
+        public float[,] GetHeights(int xBase, int yBase, int width, int height)
+        {
+            var result = new float[height, width];
+            for (int j = 0; j < height; j++)
+            {
+                for (int i = 0; i < width; i++)
+                {
+                    result[j, i] = _heights[Mathf.Clamp(yBase + j, 0, _heights.GetLength(0) - 1), Mathf.Clamp(xBase + i, 0, _heights.GetLength(1) - 1)];
+                }
+            }
+            return result;
+        }
+
+        public void SetHeights(int xBase, int yBase, float[,] heights)
+        {
+            for (int j = 0; j < heights.GetLength(0) && yBase + j < _heights.GetLength(0); j++)
+            {
+                for (int i = 0; i < heights.GetLength(1) && xBase + i < _heights.GetLength(1); i++)
+                {
+                    _heights[yBase + j, xBase + i] = heights[j, i];
+                }
+            }
+        }
+
+        /// <summary>Height in world units at normalized coordinates (nearest sample).</summary>
+        public float GetInterpolatedHeight(float x, float y)
+        {
+            int res = _heights.GetLength(0);
+            int ix = Mathf.Clamp(Mathf.RoundToInt(x * (res - 1)), 0, res - 1);
+            int iy = Mathf.Clamp(Mathf.RoundToInt(y * (res - 1)), 0, res - 1);
+            return _heights[iy, ix] * size.y;
+        }
+
+        public float GetHeight(int x, int y) => _heights[Mathf.Clamp(y, 0, _heights.GetLength(0) - 1), Mathf.Clamp(x, 0, _heights.GetLength(1) - 1)] * size.y;
+    }
+
+    public class Terrain : Behaviour
+    {
+        private static readonly List<Terrain> s_terrains = new List<Terrain>();
+
+        public Terrain()
+        {
+            lock (s_terrains)
+            {
+                s_terrains.Add(this);
+            }
+        }
+
+        public TerrainData terrainData { get; set; }
+        public Material materialTemplate { get; set; }
+        public bool drawTreesAndFoliage { get; set; } = true;
+        public float treeDistance { get; set; } = 5000f;
+        public float detailObjectDistance { get; set; } = 80f;
+        public float basemapDistance { get; set; } = 1000f;
+        public float heightmapPixelError { get; set; } = 5f;
+
+        /// <summary>The first enabled terrain on an active object.</summary>
+        public static Terrain activeTerrain
+        {
+            get
+            {
+                foreach (var terrain in Live())
+                {
+                    if (terrain.isActiveAndEnabled)
+                    {
+                        return terrain;
+                    }
+                }
+                return null;
+            }
+        }
+
+        public static Terrain[] activeTerrains => Live().FindAll(t => t.isActiveAndEnabled).ToArray();
+
+        private static List<Terrain> Live()
+        {
+            lock (s_terrains)
+            {
+                s_terrains.RemoveAll(t => t is null || t._destroyed);
+                return new List<Terrain>(s_terrains);
+            }
+        }
+
+        public Vector3 GetPosition() => transform.position;
+
+        /// <summary>Height of the terrain surface above the terrain's own y at a world position.</summary>
+        public float SampleHeight(Vector3 worldPosition)
+        {
+            if (terrainData == null)
+            {
+                return 0f;
+            }
+            Vector3 local = worldPosition - transform.position;
+            Vector3 size = terrainData.size;
+            return terrainData.GetInterpolatedHeight(size.x != 0f ? local.x / size.x : 0f, size.z != 0f ? local.z / size.z : 0f);
+        }
+
+        public void Flush()
+        {
+        }
+    }
+
+    public class TerrainCollider : Collider
+    {
+        public TerrainData terrainData { get; set; }
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for Zenject.ZenjectException (Zenject): thrown for missing bindings and undeclared signals.
+using System;
+
+namespace Zenject
+{
+    public class ZenjectException : Exception
+    {
+        public ZenjectException(string message) : base(message)
+        {
+        }
+
+        public ZenjectException(string message, Exception inner) : base(message, inner)
+        {
+        }
+    }
+}
