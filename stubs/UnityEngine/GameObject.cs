@@ -8,6 +8,8 @@ namespace UnityEngine
 {
     public sealed class GameObject : Object
     {
+        private static readonly HashSet<(GameObject, Type)> s_addingRequired = new HashSet<(GameObject, Type)>();
+
         internal readonly List<Component> _components = new List<Component>();
         internal Transform _transform;
         internal bool _activeSelf = true;
@@ -156,14 +158,17 @@ namespace UnityEngine
                 Debug.LogWarning($"Can't add component '{componentType.Name}' to {name} because such a component is already added to the game object!");
                 return null;
             }
+            // Types whose required components are being added: two components may require each other.
+            s_addingRequired.Add((this, componentType));
             foreach (RequireComponent require in (RequireComponent[])Attribute.GetCustomAttributes(componentType, typeof(RequireComponent), true))
             {
                 foreach (Type required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
                 {
                     if (required == null || required.IsAbstract || required.IsInterface) continue;
-                    if (GetComponent(required) == null) AddComponent(required);
+                    if (GetComponent(required) == null && !s_addingRequired.Contains((this, required))) AddComponent(required);
                 }
             }
+            s_addingRequired.Remove((this, componentType));
             Component component = CreateComponent(componentType);
             _components.Add(component);
             PlayerLoop.ComponentAdded(component);

@@ -1,0 +1,167 @@
+using System;
+using Player.Scenes;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Zenject;
+using Object = UnityEngine.Object;
+
+namespace Player
+{
+    /// <summary>
+    /// The start, for the program and for tests: registers the scene builders, creates the project context, loads
+    /// the main menu and moves on through the menu's own handlers, runs frames, and types developer-console commands.
+    /// </summary>
+    public static class Boot
+    {
+        /// <summary>Frames a step may take before it is given up (scene loads wait for the loading screen's bar).</summary>
+        public const int StepFrameLimit = 3000;
+
+        public static ProjectContext Project { get; private set; }
+
+        /// <summary>Registers the scenes (Intro 0, Main Menu 1, Main 2, Free Run Horse Map 3, Free Park DLC 4) and creates the project context.</summary>
+        public static void Start()
+        {
+            Prefabs.Register();
+            SceneManager.RegisterScene("Intro", 0, IntroScene.Build);
+            SceneManager.RegisterScene("Main Menu", 1, MainMenuScene.Build);
+            SceneManager.RegisterScene("Main", 2, MainScene.Build);
+            SceneManager.RegisterScene("Free Run Horse Map", 3, HorseMapScene.Build);
+            SceneManager.RegisterScene("Free Park DLC", 4, ParkScene.Build);
+            Project = ProjectSetup.Create();
+        }
+
+        /// <summary>Loads the main menu and runs frames until its MainMenuUI has started.</summary>
+        public static MainMenuUI LoadMainMenu()
+        {
+            SceneManager.LoadScene("Main Menu");
+            RunFrames(2);
+            return Object.FindObjectOfType<MainMenuUI>();
+        }
+
+        /// <summary>Starts a new game with a cat or a dog from the main menu, as its buttons do, and waits for the Main scene.</summary>
+        public static bool NewGame(AnimalType animal)
+        {
+            MainMenuUI menu = Object.FindObjectOfType<MainMenuUI>() ?? LoadMainMenu();
+            if (animal == AnimalType.Dog)
+            {
+                menu.StartDemoWithDog();
+            }
+            else
+            {
+                menu.StartDemoWithCat();
+            }
+            return WaitForScene("Main");
+        }
+
+        /// <summary>Loads a save by its name through the menu's load panel (its file entry, then its Load button).</summary>
+        public static bool LoadGame(string save)
+        {
+            MainMenuUI menu = Object.FindObjectOfType<MainMenuUI>() ?? LoadMainMenu();
+            SaveLoadGamePanel panel = Object.FindObjectOfType<SaveLoadGamePanel>(true);
+            if (panel == null)
+            {
+                Debug.LogError("No load panel in the main menu");
+                return false;
+            }
+            panel.gameObject.SetActive(true);
+            RunFrames(1);
+            if (!MainMenuScene.SelectSave(panel, save))
+            {
+                Debug.LogError($"No save named '{save}'");
+                return false;
+            }
+            MainMenuScene.ClickLoad(panel);
+            string scene = SceneManager.GetActiveScene().name;
+            return RunUntil(() => SceneManager.GetActiveScene().name != scene && SceneContextReady(), StepFrameLimit);
+        }
+
+        /// <summary>Resolves T from the active scene's container (which sees the project's bindings too).</summary>
+        public static T Resolve<T>()
+        {
+            SceneContext context = Object.FindObjectOfType<SceneContext>();
+            return (T)(context != null && context.HasRun ? context.Container : Project.Container).Resolve(typeof(T));
+        }
+
+        /// <summary>Moves from the shelter to the horse map or the park through the game's own scene managers (as the gates do), and waits for it.</summary>
+        public static bool GoTo(SceneName scene)
+        {
+            switch (scene)
+            {
+                case SceneName.HorseRiding:
+                    Resolve<HorseRidingSceneManager>().MoveToHorseRidingScene();
+                    break;
+                case SceneName.Park:
+                    Resolve<ParkManager>().MoveToParkScene();
+                    break;
+                default:
+                    Resolve<CustomSceneManager>().LoadSceneAsync(scene);
+                    break;
+            }
+            return WaitForScene(scene.GetSceneName());
+        }
+
+        /// <summary>Saves the game under a file name, as the pause menu's save panel does.</summary>
+        public static SaveData Save(string fileName) => Resolve<SaveLoadGameManager>().SaveGame(fileName);
+
+        /// <summary>Runs frames until the named scene is active and its context initialized.</summary>
+        public static bool WaitForScene(string scene)
+        {
+            return RunUntil(() => SceneManager.GetActiveScene().name == scene && SceneContextReady(), StepFrameLimit);
+        }
+
+        public static void RunFrames(int count) => PlayerLoop.RunFrames(count);
+
+        /// <summary>Runs frames until the condition holds (checked before each frame), at most maxFrames.</summary>
+        public static bool RunUntil(Func<bool> condition, int maxFrames)
+        {
+            for (int i = 0; i < maxFrames; i++)
+            {
+                if (condition())
+                {
+                    return true;
+                }
+                PlayerLoop.RunFrame();
+            }
+            return condition();
+        }
+
+        /// <summary>Types a command into the developer console's input field and submits it; returns what the console printed.</summary>
+        public static string Console(string command)
+        {
+            DebugManager debug = Object.FindObjectOfType<DebugManager>(true);
+            if (debug == null)
+            {
+                return "The developer console is not in this scene.\n";
+            }
+            TMP_InputField input = (TMP_InputField)Prefabs.GetField(debug, "_consoleInput");
+            TMP_Text log = (TMP_Text)Prefabs.GetField(debug, "_consoleLog");
+            string before = log.text ?? "";
+            input.text = "";
+            input.ActivateInputField();
+            foreach (char c in command)
+            {
+                input.Append(c);
+            }
+            input.OnSubmit(null);
+            PlayerLoop.RunFrame();
+            string after = log.text ?? "";
+            return after.StartsWith(before, StringComparison.Ordinal) ? after.Substring(before.Length) : after;
+        }
+
+        /// <summary>Destroys everything (project context, scenes, objects) so a test can boot again.</summary>
+        public static void Shutdown()
+        {
+            ProjectContext.DestroyInstance();
+            PlayerLoop.Reset();
+            Placeholders.Reset();
+            Project = null;
+        }
+
+        private static bool SceneContextReady()
+        {
+            SceneContext context = Object.FindObjectOfType<SceneContext>();
+            return context != null && context.IsInitialized;
+        }
+    }
+}

@@ -1,0 +1,42 @@
+using UnityEngine;
+using Zenject;
+
+namespace Player
+{
+    /// <summary>
+    /// The project context as Unity's ProjectContext prefab holds it: the installers whose bindings the menu and
+    /// the gameplay scenes share, with their ScriptableObject assets (read from Resources/Installers/*.json).
+    /// As in Zenject, it runs (installs, injects, initializes) when the first scene's SceneContext asks for it,
+    /// so that scene is the active one while the project's IInitializables run.
+    /// </summary>
+    public static class ProjectSetup
+    {
+        public static ProjectContext Create()
+        {
+            ProjectContext context = ProjectContext.Create();
+
+            context.ScriptableObjectInstallers.Add(Asset<GameSettingInstaller>("Installers/Game Settings"));
+            context.ScriptableObjectInstallers.Add(Asset<DLCInstaller>("Installers/DLCInstaller"));
+            context.ScriptableObjectInstallers.Add(Asset<AchievmentsInstaller>("Installers/SteamInstaller"));
+            context.ScriptableObjectInstallers.Add(Asset<HumanDatabaseInstaller>("Installers/HumanDatabaseInstaller"));
+
+            ProjectContextInstaller project = context.AddInstaller<ProjectContextInstaller>();
+            project.Logger = Prefabs.Logger();
+            context.AddInstaller<SaveLoadGameInstaller>();
+            // The save managers (project-wide) fire SendNotificationEvent, so the notification signals are project-wide too.
+            context.AddInstaller<NotificationsInstaller>();
+            ScenesManagerInstaller scenes = context.AddInstaller<ScenesManagerInstaller>();
+            Prefabs.SetField(scenes.CustomSceneManager, "_sceneLoader", Prefabs.AsyncSceneLoader());
+
+            Placeholders.FillHierarchy(context.gameObject);
+            return context;
+        }
+
+        private static T Asset<T>(string path) where T : ScriptableObject
+        {
+            T asset = Resources.Load<T>(path) ?? ScriptableObject.CreateInstance<T>();
+            Placeholders.Fill(asset, null, 0);
+            return asset;
+        }
+    }
+}

@@ -1,0 +1,67 @@
+using Game.Databases.Upgrades;
+using UnityEngine;
+using VisualDebug;
+
+namespace Player.Scenes
+{
+    /// <summary>
+    /// "Main" (build index 2): the shelter. The gameplay installers and the objects they and the code look up
+    /// (FindObjectOfType, FromComponentInHierarchy); the starting enclosures OnStartGame chooses between.
+    /// The horse map and the park are built on the same base.
+    /// </summary>
+    public static class MainScene
+    {
+        public static void Build()
+        {
+            SceneKit scene = Gameplay();
+            scene.Add<StartCorrectMission>("Start Correct Mission");
+            scene.Run();
+        }
+
+        /// <summary>The installers and objects every gameplay scene (the shelter, the horse map, the park) has.</summary>
+        public static SceneKit Gameplay()
+        {
+            SceneKit scene = new SceneKit();
+            scene.Install<GameplayInstaller>()
+                .Install<GameplayEventsInstaller>()
+                .Install<DataBaseInstaller>()
+                .Install<FundsAndReputationInstaller>()
+                .Install<InputInstaller>()
+                .Install<PlayerInstaller>()
+                .Install<MissionInstaller>()
+                .Install<TakeInInstaller>()
+                .Install<AdoptionInstaller>()
+                .Install<AiInstaller>()
+                .Install<ShelterInstaller>()
+                .Install<ToolTipsInstaller>()
+                .Install<GameplaySettingsInstaller>()
+                .Install<CursorManagerInstaller>()
+                .Install<FadeOutInstaller>()
+                .Install<PhotographDLCInstaller>();
+            VisualDebuggerInstaller debugger = scene.Context.AddInstaller<VisualDebuggerInstaller>();
+            Prefabs.SetField(debugger, "_consolePrefab", Prefabs.New<VisualConsoleUI>("Visual Console"));
+
+            scene.AddBasics();
+            Prefabs.InputController(scene);
+            Prefabs.Settings(scene);
+            scene.Add<SceneFade>("Fade");
+            Prefabs.Player(scene);
+            Prefabs.DebugManager(scene);
+            Prefabs.GameTimeController(scene);
+            Prefabs.PopupSystem(scene);
+            Prefabs.HologramSystem(scene);
+            Prefabs.WarehouseManager(scene);
+            // What GameplayInstaller, TakeInInstaller and MissionInstaller find with FindObjectOfType.
+            scene.Add(typeof(HUDController), typeof(HealingManager), typeof(BuildMode), typeof(KeyIconHandler),
+                typeof(SoundIndicatorsController), typeof(Equipment), typeof(Backyard), typeof(ExpandSystemController),
+                typeof(PictureFrameOrderHolder), typeof(SendReportByEmail), typeof(ShelterNameController), typeof(HelpersManager),
+                typeof(HelperBonusesManager), typeof(PlayerAdoptionsManager), typeof(AnalyticsManager), typeof(AdoptionManager),
+                typeof(MissionCanvas));
+
+            OnStartGame start = scene.Add<OnStartGame>("On Start Game");
+            Prefabs.SetField(start, "_catEnclosure", Prefabs.Building(ItemID.Building_CatCagesLevel1, scene));
+            Prefabs.SetField(start, "_dogEnclosure", Prefabs.Building(ItemID.Building_DogCagesLevel1, scene));
+            return scene;
+        }
+    }
+}
