@@ -23,6 +23,7 @@ namespace Player
         public static void Start()
         {
             Prefabs.Register();
+            PlayerLoop.BeforeAwake = Prefabs.InjectPlainClone;
             SceneManager.RegisterScene("Intro", 0, IntroScene.Build);
             SceneManager.RegisterScene("Main Menu", 1, MainMenuScene.Build);
             SceneManager.RegisterScene("Main", 2, MainScene.Build);
@@ -152,6 +153,7 @@ namespace Player
         /// <summary>Destroys everything (project context, scenes, objects) so a test can boot again.</summary>
         public static void Shutdown()
         {
+            DG.Tweening.DOTween.KillAll();
             ProjectContext.DestroyInstance();
             PlayerLoop.Reset();
             Placeholders.Reset();

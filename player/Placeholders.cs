@@ -25,6 +25,7 @@ namespace Player
         private static readonly Assembly s_stubsAssembly = typeof(GameObject).Assembly;
         private static readonly Dictionary<Type, List<FieldInfo>> s_fields = new Dictionary<Type, List<FieldInfo>>();
         private static readonly HashSet<object> s_filled = new HashSet<object>(ReferenceEqualityComparer.Instance);
+        private static readonly HashSet<Component> s_placeholders = new HashSet<Component>();
 
         /// <summary>Set PLAYER_TRACE_PLACEHOLDERS=1 to list each placeholder made on stderr.</summary>
         private static readonly bool Trace = Environment.GetEnvironmentVariable("PLAYER_TRACE_PLACEHOLDERS") == "1";
@@ -154,6 +155,11 @@ namespace Player
                 {
                     return null;
                 }
+                if (concrete.Assembly == s_gameAssembly && owner != null && owner.root.GetComponentInChildren(concrete, true) is Component own && !s_placeholders.Contains(own))
+                {
+                    // A prefab's or object's parts refer to one another (an animal's AnimalInfo...).
+                    return own;
+                }
                 if (!prefab && concrete.Assembly == s_gameAssembly)
                 {
                     Object[] existing = Object.FindObjectsOfType(concrete, true);
@@ -163,10 +169,12 @@ namespace Player
                     }
                 }
                 Created++;
-                GameObject go = NewObject(objectName, owner, prefab);
+                // One that only its own prefab's context can inject is not made a live part of another prefab.
+                GameObject go = NewObject(objectName, NeedsLocalContext(concrete) ? null : owner, prefab);
                 Component component = go.AddComponent(concrete);
                 if (component != null)
                 {
+                    s_placeholders.Add(component);
                     Fill(component, go.transform, depth + 1);
                 }
                 return component;
@@ -311,6 +319,7 @@ namespace Player
         public static void Reset()
         {
             s_filled.Clear();
+            s_placeholders.Clear();
             Created = 0;
         }
     }

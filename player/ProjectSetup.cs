@@ -15,10 +15,13 @@ namespace Player
         {
             ProjectContext context = ProjectContext.Create();
 
-            context.ScriptableObjectInstallers.Add(Asset<GameSettingInstaller>("Installers/Game Settings"));
+            GameSettingInstaller settings = Asset<GameSettingInstaller>("Installers/Game Settings");
+            Prefabs.AnimalIcons(settings.AnimalsFiles);
+            context.ScriptableObjectInstallers.Add(settings);
             context.ScriptableObjectInstallers.Add(Asset<DLCInstaller>("Installers/DLCInstaller"));
             context.ScriptableObjectInstallers.Add(Asset<AchievmentsInstaller>("Installers/SteamInstaller"));
             context.ScriptableObjectInstallers.Add(Asset<HumanDatabaseInstaller>("Installers/HumanDatabaseInstaller"));
+            context.ScriptableObjectInstallers.Add(Asset<AnimalDatabase>("Installers/AnimalDatabase"));
 
             ProjectContextInstaller project = context.AddInstaller<ProjectContextInstaller>();
             project.Logger = Prefabs.Logger();

@@ -56,7 +56,9 @@ namespace Player.Scenes
                 typeof(SoundIndicatorsController), typeof(Equipment), typeof(Backyard), typeof(ExpandSystemController),
                 typeof(PictureFrameOrderHolder), typeof(SendReportByEmail), typeof(ShelterNameController), typeof(HelpersManager),
                 typeof(HelperBonusesManager), typeof(PlayerAdoptionsManager), typeof(AnalyticsManager), typeof(AdoptionManager),
-                typeof(MissionCanvas));
+                typeof(MissionCanvas), typeof(GameplaySettingController));
+
+            Prefabs.TakeIn(scene, Object.FindObjectOfType<AdoptionManager>());
 
             OnStartGame start = scene.Add<OnStartGame>("On Start Game");
             Prefabs.SetField(start, "_catEnclosure", Prefabs.Building(ItemID.Building_CatCagesLevel1, scene));

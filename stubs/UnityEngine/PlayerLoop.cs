@@ -625,6 +625,7 @@ namespace UnityEngine
             Time.Reset();
             SceneManager.Reset();
             InputSystem.InputSystem.Reset();
+            Resources.ClearCache();
         }
 
         // ---- invokes ----
