@@ -40,6 +40,14 @@ namespace Player
             return Object.FindObjectOfType<MainMenuUI>();
         }
 
+        /// <summary>Loads the intro, which moves on to the main menu by itself; runs frames until the menu is in and the intro gone.</summary>
+        public static MainMenuUI LoadIntro()
+        {
+            SceneManager.LoadScene("Intro");
+            RunUntil(() => Object.FindObjectOfType<MainMenuUI>() != null && !SceneManager.GetSceneByName("Intro").isLoaded, StepFrameLimit);
+            return Object.FindObjectOfType<MainMenuUI>();
+        }
+
         /// <summary>Starts a new game with a cat or a dog from the main menu, as its buttons do, and waits for the Main scene.</summary>
         public static bool NewGame(AnimalType animal)
         {

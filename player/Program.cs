@@ -4,7 +4,7 @@ using UnityEngine;
 namespace Player
 {
     /// <summary>
-    /// dotnet run --project player [-- options]
+    /// dotnet run --project player [-- options]   (starts at the intro, which moves on to the main menu)
     ///   --new-game cat|dog   start a new game from the main menu with that animal
     ///   --load NAME          load the save NAME from the main menu's load panel
     ///   --frames N           frames to run once there (default 60)
@@ -58,7 +58,11 @@ namespace Player
             }
 
             Boot.Start();
-            Boot.LoadMainMenu();
+            if (Boot.LoadIntro() == null)
+            {
+                System.Console.Error.WriteLine("The intro did not move on to the main menu");
+                return 1;
+            }
             if (newGame != null)
             {
                 AnimalType animal = newGame.Equals("dog", StringComparison.OrdinalIgnoreCase) ? AnimalType.Dog : AnimalType.Cat;

@@ -20,7 +20,10 @@ namespace Player
             context.ScriptableObjectInstallers.Add(settings);
             context.ScriptableObjectInstallers.Add(Asset<DLCInstaller>("Installers/DLCInstaller"));
             context.ScriptableObjectInstallers.Add(Asset<AchievmentsInstaller>("Installers/SteamInstaller"));
-            context.ScriptableObjectInstallers.Add(Asset<HumanDatabaseInstaller>("Installers/HumanDatabaseInstaller"));
+            HumanDatabaseInstaller humans = Asset<HumanDatabaseInstaller>("Installers/HumanDatabaseInstaller");
+            humans.HumanPortraits._portraitsM = new[] { Prefabs.BlankSprite("Portrait M") };
+            humans.HumanPortraits._portraitsW = new[] { Prefabs.BlankSprite("Portrait W") };
+            context.ScriptableObjectInstallers.Add(humans);
             context.ScriptableObjectInstallers.Add(Asset<AnimalDatabase>("Installers/AnimalDatabase"));
 
             ProjectContextInstaller project = context.AddInstaller<ProjectContextInstaller>();

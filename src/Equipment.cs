@@ -420,7 +420,7 @@ public class Equipment : MonoBehaviour
         // requested.
         if (!AbleToStore(interactable) && _playerHandler.HeldInteractable() == null && equip)
         {
-            _playerHandler.PickUp(interactable);
+            _playerHandler.PickUp(interactable, false, true);
             return true;
         }
 
@@ -563,7 +563,7 @@ public class Equipment : MonoBehaviour
             return false;
         }
         _slots[_heldItemSlot].HideQueuedItem();
-        _playerHandler.PickUp(interactabe);
+        _playerHandler.PickUp(interactabe, false, true);
         _slots[_heldItemSlot].TryStackItem(interactabe, false);
         return true;
     }

@@ -385,12 +385,10 @@ public class FundsManager : MonoBehaviour
             _billsTimer -= Time.deltaTime;
             return;
         } 
-        // When the timer runs out it is only rescheduled; this countdown never calls
-        // GenerateNewBill.
         float minBillDelay = _fundsSetting.BillingFrequencyMin * _gameDifficulty.BillDelayMultiplier;
         float maxBillDelay = _fundsSetting.BillingFrequencyMax * _gameDifficulty.BillDelayMultiplier;
         _billsTimer = UnityEngine.Random.Range(minBillDelay, maxBillDelay);
-
+        GenerateNewBill();
     }
     #endregion
 

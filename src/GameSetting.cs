@@ -584,6 +584,7 @@ public class GameSetting : IInitializable
 		CurrentSetting.SoundIndicators = PlayerPrefs.GetInt("SoundIndicators", sv.SoundIndicators ? 1 : 0) > 0;
 
 		CurrentSetting.RunOnToggle = PlayerPrefs.GetInt("RunOnToggle", sv.RunOnToggle ? 1 : 0) > 0;
+		CurrentSetting.InteractionOnToggle = PlayerPrefs.GetInt("InteractionOnToggle", sv.InteractionOnToggle ? 1 : 0) > 0;
 		
 		CurrentSetting.VolumetricClouds = PlayerPrefs.GetInt("VolumetricClouds", sv.VolumetricClouds ? 1 : 0) > 0;
 		CurrentSetting.AmbientOcclusion = PlayerPrefs.GetInt("AmbientOcclusion", sv.AmbientOcclusion ? 1 : 0) > 0;

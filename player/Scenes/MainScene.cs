@@ -15,6 +15,7 @@ namespace Player.Scenes
         {
             SceneKit scene = Gameplay();
             scene.Add<StartCorrectMission>("Start Correct Mission");
+            Prefabs.Computer(scene);
             scene.Run();
         }
 
@@ -51,6 +52,7 @@ namespace Player.Scenes
             Prefabs.PopupSystem(scene);
             Prefabs.HologramSystem(scene);
             Prefabs.WarehouseManager(scene);
+            Prefabs.PackageMenu(scene);
             // What GameplayInstaller, TakeInInstaller and MissionInstaller find with FindObjectOfType.
             scene.Add(typeof(HUDController), typeof(HealingManager), typeof(BuildMode), typeof(KeyIconHandler),
                 typeof(SoundIndicatorsController), typeof(Equipment), typeof(Backyard), typeof(ExpandSystemController),
@@ -58,6 +60,8 @@ namespace Player.Scenes
                 typeof(HelperBonusesManager), typeof(PlayerAdoptionsManager), typeof(AnalyticsManager), typeof(AdoptionManager),
                 typeof(MissionCanvas), typeof(GameplaySettingController));
 
+            Prefabs.SetField(Object.FindObjectOfType<ExpandSystemController>(), "_expandAreas",
+                new System.Collections.Generic.List<NewExpandArea> { Prefabs.ExpandArea(scene, ShelterName.Main, ShelterName.Horses, new Vector3(-10f, 0f, -25f)) });
             Prefabs.TakeIn(scene, Object.FindObjectOfType<AdoptionManager>());
 
             OnStartGame start = scene.Add<OnStartGame>("On Start Game");

@@ -78,12 +78,15 @@ namespace Player.Scenes
             typeof(GlobalIllumination), typeof(DepthOfField), typeof(MotionBlur), typeof(HDShadowSettings), typeof(Exposure)
         };
 
-        /// <summary>Fills the placeholders of every object of the scene built so far, then installs and injects.</summary>
+        /// <summary>
+        /// Fills the placeholders of every object of the scene built so far; the context installs and injects in its
+        /// Awake, which comes first of the scene's (as in Unity, so what its bindings create is awake before the rest).
+        /// </summary>
         public void Run()
         {
             List<GameObject> roots = new List<GameObject>(Context.gameObject.scene.GetRootGameObjects());
             Placeholders.FillHierarchy(roots);
-            Context.Run();
+            Context.AutoRun = true;
         }
     }
 }
