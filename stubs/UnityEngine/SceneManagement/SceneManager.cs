@@ -169,13 +169,14 @@ namespace UnityEngine.SceneManagement
         {
             SceneData data = scene.Data;
             if (data == null || !data.IsLoaded) return null;
+            bool wasActive = s_active == data;
             Unload(data);
-            if (s_active == data)
+            if (wasActive)
             {
                 s_active = null;
                 foreach (SceneData other in s_scenes.Values)
                 {
-                    if (other.IsLoaded && other != s_dontDestroyOnLoad)
+                    if (other.IsLoaded && other != s_dontDestroyOnLoad && other.BuildIndex >= 0)
                     {
                         s_active = other;
                         break;

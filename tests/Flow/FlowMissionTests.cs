@@ -1,0 +1,44 @@
+using Game.Databases.Upgrades;
+using Player;
+using Xunit;
+using Zenject;
+
+public class FlowMissionTests
+{
+    /// <summary>
+    /// Job: the starting (cat) tutorial. Its first task is done by its PlayerAction and not by another action; the
+    /// progress is what a save records; skipping the mission moves on to the next one of the cat list.
+    /// </summary>
+    [Fact]
+    public void FlowStartingMissionTaskProgressesOnItsActionAndSkipMovesOn()
+    {
+        using FlowGame game = FlowGame.New(AnimalType.Cat);
+        FlowGame.InScene<MissionController>(typeof(UnityEngine.AudioSource));
+        SignalBus bus = Boot.Resolve<SignalBus>();
+        // As StartCorrectMission does for a new game (ignored when the chain already runs).
+        bus.Fire(new PlayCatMissionEvent());
+        FlowGame.DismissPopups();
+
+        MissionSave save = Boot.Save("m1").MissionSave;
+        Assert.Equal(nameof(MissionType.CatMission), save.MissionType);
+        Assert.Equal(0, save.MissionIndex);
+        Assert.Equal(0, save.TaskIndex);
+        Assert.Empty(save.DoneTasksIndex);
+
+        bus.Fire(new PassActionEvent { Action = PlayerAction.StartedNewGame });
+        bus.Fire(new PassActionEvent { Action = PlayerAction.EnterPetsToTakeIn });
+        Boot.RunFrames(3);
+        save = Boot.Save("m2").MissionSave;
+        Assert.Equal(1, save.TaskIndex);
+        Assert.Equal(new[] { 0 }, save.DoneTasksIndex);
+
+        Assert.Contains("> skip_mission", Boot.Console("skip_mission"));
+        Assert.Equal(0, Boot.Save("m3").MissionSave.MissionIndex);
+        FlowGame.DismissPopups();
+        Boot.RunFrames(200);
+        save = Boot.Save("m4").MissionSave;
+        Assert.Equal(nameof(MissionType.CatMission), save.MissionType);
+        Assert.Equal(1, save.MissionIndex);
+        Assert.Empty(game.Exceptions);
+    }
+}

@@ -1,0 +1,97 @@
+using System.Linq;
+using Player;
+using Player.Scenes;
+using Steamworks;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class FlowScenesTests
+{
+    /// <summary>
+    /// Job: the trips, through the game's scene managers, which save on the way out. The horse map gets the shelter's
+    /// save to carry (returning needs a mounted horse, which a new cat game has not); the park trip comes back (the
+    /// confirmation's positive action) to the same shelter.
+    /// </summary>
+    [Fact]
+    public void FlowTripsToTheHorseMapAndTheParkCarryTheShelterAlong()
+    {
+        using FlowGame game = FlowGame.New();
+        FlowGame.Find<FundsManager>().Buy(77);
+        int funds = FlowGame.Find<FundsManager>().AvailableFunds;
+
+        Assert.True(Boot.GoTo(SceneName.HorseRiding));
+        Assert.Equal("Free Run Horse Map", SceneManager.GetActiveScene().name);
+        Assert.Equal(funds, Boot.Resolve<HorseRidingSceneManager>().SaveData.FundsSave.AvailableFunds);
+        Assert.Empty(game.Exceptions);
+
+        SceneManager.LoadScene("Main Menu");
+        Boot.RunFrames(3);
+        Assert.True(Boot.NewGame(AnimalType.Cat));
+        FlowGame.Find<FundsManager>().Buy(77);
+        Assert.True(Boot.GoTo(SceneName.Park));
+        Assert.Equal("Free Park DLC", SceneManager.GetActiveScene().name);
+        Boot.Resolve<ParkManager>().ReturnToMainScene();
+        Assert.True(Boot.WaitForScene("Main"));
+        Boot.RunFrames(3);
+        Assert.Equal(funds, FlowGame.Find<FundsManager>().AvailableFunds);
+        Assert.Equal(new[] { Game.Databases.Upgrades.ItemID.Building_CatCagesLevel1 },
+            Object.FindObjectsOfType<Building>().Select(b => b.GetComponent<ItemInfo>().ID).ToArray());
+        Assert.Empty(game.Exceptions);
+    }
+
+    /// <summary>
+    /// The horses add-on gate: not owned by default, so a save is no horse save and lists only the base game; once
+    /// Steam says it is owned, a save is a horse save that names it; without it again, the menu's load panel marks
+    /// that save incompatible and its Load button does nothing, while the plain save still loads.
+    /// </summary>
+    [Fact]
+    public void FlowHorseAddOnGateDecidesHorseSavesAndWhatTheMenuLoads()
+    {
+        string dataPath;
+        AppId_t horses;
+        using (FlowGame game = FlowGame.New())
+        {
+            dataPath = game.DataPath;
+            DLCManager dlcs = Boot.Resolve<DLCManager>();
+            Assert.False(dlcs.IsDLCAvailable(DLCName.Horses));
+            horses = dlcs.GetDLC(DLCName.Horses).AppID;
+            SaveData plain = Boot.Save("plain");
+            Assert.False(plain.IsHorseSave);
+            Assert.Equal(new[] { (int)DLCName.Basic }, plain.Dlc);
+        }
+
+        SteamApps.SetDlcOwnedForTests(horses, true);
+        try
+        {
+            using FlowGame game = FlowGame.New(AnimalType.Cat, dataPath);
+            Assert.True(Boot.Resolve<DLCManager>().IsDLCAvailable(DLCName.Horses));
+            SaveData withHorses = Boot.Save("horses");
+            Assert.True(withHorses.IsHorseSave);
+            Assert.Contains((int)DLCName.Horses, withHorses.Dlc);
+        }
+        finally
+        {
+            SteamApps.SetDlcOwnedForTests(horses, false);
+        }
+
+        using (FlowGame game = FlowGame.Menu(dataPath))
+        {
+            SaveLoadGamePanel panel = FlowGame.Find<SaveLoadGamePanel>();
+            panel.gameObject.SetActive(true);
+            Boot.RunFrames(1);
+            SaveFilePanel[] files = panel.GetComponentsInChildren<SaveFilePanel>();
+            Assert.True(files.Single(f => f.SaveFileName == "horses").NotCompatible);
+            Assert.False(files.Single(f => f.SaveFileName == "plain").NotCompatible);
+
+            Assert.True(MainMenuScene.SelectSave(panel, "horses"));
+            MainMenuScene.ClickLoad(panel);
+            Boot.RunFrames(30);
+            Assert.Equal("Main Menu", SceneManager.GetActiveScene().name);
+
+            Assert.True(Boot.LoadGame("plain"));
+            Assert.Equal("Main", SceneManager.GetActiveScene().name);
+            Assert.Empty(game.Exceptions);
+        }
+    }
+}
