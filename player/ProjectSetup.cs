@@ -28,6 +28,8 @@ namespace Player
 
             ProjectContextInstaller project = context.AddInstaller<ProjectContextInstaller>();
             project.Logger = Prefabs.Logger();
+            // The UI sounds share the game's blank placeholder clips.
+            project.UIAudioClipDataBase = new UIAudioClipDataBase { GameSoundsCategories = settings.AudioClipDataBase.GameSoundsCategories };
             context.AddInstaller<SaveLoadGameInstaller>();
             // The save managers (project-wide) fire SendNotificationEvent, so the notification signals are project-wide too.
             context.AddInstaller<NotificationsInstaller>();

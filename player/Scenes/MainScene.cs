@@ -43,7 +43,8 @@ namespace Player.Scenes
             Prefabs.SetField(debugger, "_consolePrefab", Prefabs.New<VisualConsoleUI>("Visual Console"));
 
             scene.AddBasics();
-            Prefabs.InputController(scene);
+            InputController input = Prefabs.InputController(scene);
+            Prefabs.KeyIconHandler(scene, input.GetComponent<UnityEngine.InputSystem.PlayerInput>());
             Prefabs.Settings(scene);
             scene.Add<SceneFade>("Fade");
             Prefabs.Player(scene);
@@ -53,8 +54,9 @@ namespace Player.Scenes
             Prefabs.HologramSystem(scene);
             Prefabs.WarehouseManager(scene);
             Prefabs.PackageMenu(scene);
+            Prefabs.BuildMenu(scene);
             // What GameplayInstaller, TakeInInstaller and MissionInstaller find with FindObjectOfType.
-            scene.Add(typeof(HUDController), typeof(HealingManager), typeof(BuildMode), typeof(KeyIconHandler),
+            scene.Add(typeof(HUDController), typeof(HealingManager), typeof(BuildMode),
                 typeof(SoundIndicatorsController), typeof(Equipment), typeof(Backyard), typeof(ExpandSystemController),
                 typeof(PictureFrameOrderHolder), typeof(SendReportByEmail), typeof(ShelterNameController), typeof(HelpersManager),
                 typeof(HelperBonusesManager), typeof(PlayerAdoptionsManager), typeof(AnalyticsManager), typeof(AdoptionManager),

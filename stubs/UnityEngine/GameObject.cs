@@ -165,7 +165,7 @@ namespace UnityEngine
                 foreach (Type required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
                 {
                     if (required == null || required.IsAbstract || required.IsInterface) continue;
-                    if (GetComponent(required) == null && !s_addingRequired.Contains((this, required))) AddComponent(required);
+                    if (GetComponent(required) == null && !IsBeingAdded(required)) AddComponent(required);
                 }
             }
             s_addingRequired.Remove((this, componentType));
@@ -173,6 +173,15 @@ namespace UnityEngine
             _components.Add(component);
             PlayerLoop.ComponentAdded(component);
             return component;
+        }
+
+        private bool IsBeingAdded(Type required)
+        {
+            foreach ((GameObject gameObject, Type type) in s_addingRequired)
+            {
+                if (gameObject == this && required.IsAssignableFrom(type)) return true;
+            }
+            return false;
         }
 
         private RectTransform ReplaceTransformWithRect()

@@ -171,7 +171,11 @@ namespace UnityEngine
 
         public static Object[] FindObjectsOfType(Type type, bool includeInactive)
         {
-            return new List<Object>(PlayerLoop.FindObjects(type, includeInactive)).ToArray();
+            // An array of the asked type, so that `as X[]` works as in Unity.
+            List<Object> found = new List<Object>(PlayerLoop.FindObjects(type, includeInactive));
+            Object[] result = (Object[])Array.CreateInstance(type, found.Count);
+            found.CopyTo(result);
+            return result;
         }
 
         public static T FindAnyObjectByType<T>() where T : Object => FindObjectOfType<T>();

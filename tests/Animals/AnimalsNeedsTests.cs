@@ -1,0 +1,79 @@
+using System.Collections.Generic;
+using System.Linq;
+using Player;
+using Xunit;
+
+public class AnimalsNeedsTests
+{
+    // TranslationKeys (internal): the notification keys of a hungry and a very hungry animal.
+    private static readonly string Hungry = NotificationKey("Hungry");
+    private static readonly string VeryHungry = NotificationKey("VeryHugry");
+
+    private static string NotificationKey(string field) =>
+        (string)typeof(AnimalInfo).Assembly.GetType("TranslationKeys").GetField(field).GetValue(null);
+
+    /// <summary>
+    /// An animal's needs decline with game time (hunger one point a second at the default difficulty); the console's
+    /// "difficulty NeedChange 2" doubles the decline; while the game is paused they stand still.
+    /// </summary>
+    [Fact]
+    public void AnimalsNeedsDeclineWithGameTimeScaledByTheDifficulty()
+    {
+        using AnimalsGame game = AnimalsGame.New();
+        AnimalInfo cat = game.Spawn(AnimalType.Cat, "Tom", needs: 90f);
+        AnimalInternalState state = cat.InternalState;
+
+        float hunger = state.Hunger, fun = state.Fun;
+        AnimalsGame.RunSeconds(10f);
+        float normal = hunger - state.Hunger;
+        Assert.InRange(normal, 9f, 11f);
+        Assert.True(state.Fun < fun && state.Thirst < 90f && state.Bladder < 90f && state.Hygiene < 90f);
+
+        Boot.Console("difficulty NeedChange 2");
+        hunger = state.Hunger;
+        AnimalsGame.RunSeconds(10f);
+        Assert.InRange(hunger - state.Hunger, 1.9f * normal, 2.1f * normal);
+
+        HUDController pauser = UnityEngine.Object.FindObjectOfType<HUDController>();
+        game.Signals.Fire(new PauseEvent { PauseGame = true, caller = pauser });
+        hunger = state.Hunger;
+        Boot.RunFrames(100);
+        Assert.Equal(hunger, state.Hunger);
+        game.Signals.Fire(new PauseEvent { PauseGame = false, caller = pauser });
+        Boot.RunFrames(10);
+        Assert.True(state.Hunger < hunger);
+        game.AssertNoExceptions();
+    }
+
+    /// <summary>
+    /// A need falling through the bad (20) and critical (10) thresholds fires each condition change and its
+    /// notification once; it stops at the minimum (0) while a starving animal's health drains; fed again it goes
+    /// back to normal without a notification, and never past the maximum (100).
+    /// </summary>
+    [Fact]
+    public void AnimalsNeedThresholdsFireOnceAndNeedsStayWithinTheirBounds()
+    {
+        using AnimalsGame game = AnimalsGame.New();
+        AnimalInfo cat = game.Spawn(AnimalType.Cat, "Tom", needs: 90f);
+        AnimalInternalState state = cat.InternalState;
+        List<AnimalConditionChangedEvent> changes = game.Record<AnimalConditionChangedEvent>();
+        List<SendNotificationEvent> notes = game.Record<SendNotificationEvent>();
+
+        state.SetState(25f, AnimalNeedType.Hunger);
+        AnimalsGame.RunSeconds(40f);
+        Assert.Equal(Constants.MinStateValue, state.Hunger);
+        Assert.True(state.Health < 100f);
+        Assert.Equal(new[] { AnimalNeedState.Bad, AnimalNeedState.Critical },
+            changes.Where(c => c.Animal == cat && c.Need == AnimalNeedType.Hunger).Select(c => c.NeedState));
+        Assert.Equal(new[] { Hungry, VeryHungry },
+            notes.Select(n => n.NotificationInfo.TranslationKey).Where(k => k == Hungry || k == VeryHungry));
+
+        notes.Clear();
+        state.ModifyStatus(500f, 0, AnimalNeedType.Hunger);
+        Assert.Equal(Constants.MaxStateValue, state.Hunger);
+        Boot.RunFrames(1);
+        Assert.Equal(AnimalNeedState.Normal, changes.Last(c => c.Animal == cat && c.Need == AnimalNeedType.Hunger).NeedState);
+        Assert.DoesNotContain(notes, n => n.NotificationInfo.TranslationKey == Hungry);
+        game.AssertNoExceptions();
+    }
+}
