@@ -54,13 +54,13 @@ namespace Player.Scenes
             Prefabs.HologramSystem(scene);
             Prefabs.WarehouseManager(scene);
             Prefabs.PackageMenu(scene);
-            Prefabs.BuildMenu(scene);
             // What GameplayInstaller, TakeInInstaller and MissionInstaller find with FindObjectOfType.
             scene.Add(typeof(HUDController), typeof(HealingManager), typeof(BuildMode),
                 typeof(SoundIndicatorsController), typeof(Equipment), typeof(Backyard), typeof(ExpandSystemController),
                 typeof(PictureFrameOrderHolder), typeof(SendReportByEmail), typeof(ShelterNameController), typeof(HelpersManager),
                 typeof(HelperBonusesManager), typeof(PlayerAdoptionsManager), typeof(AnalyticsManager), typeof(AdoptionManager),
                 typeof(MissionCanvas), typeof(GameplaySettingController));
+            Prefabs.BuildMenu(scene);
 
             Prefabs.SetField(Object.FindObjectOfType<ExpandSystemController>(), "_expandAreas",
                 new System.Collections.Generic.List<NewExpandArea> { Prefabs.ExpandArea(scene, ShelterName.Main, ShelterName.Horses, new Vector3(-10f, 0f, -25f)) });

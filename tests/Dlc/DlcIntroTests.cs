@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using System.IO;
 using Player;
 using UnityEngine;
 using UnityEngine.SceneManagement;
