@@ -23,6 +23,7 @@ namespace Player
         public static void Start()
         {
             Prefabs.Register();
+            DlcPrefabs.Register();
             PlayerLoop.BeforeAwake = Prefabs.InjectPlainClone;
             SceneManager.RegisterScene("Intro", 0, IntroScene.Build);
             SceneManager.RegisterScene("Main Menu", 1, MainMenuScene.Build);

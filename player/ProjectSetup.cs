@@ -17,6 +17,7 @@ namespace Player
 
             GameSettingInstaller settings = Asset<GameSettingInstaller>("Installers/Game Settings");
             Prefabs.AnimalIcons(settings.AnimalsFiles);
+            CarePrefabs.Diseases(settings.AnimalDiseases);
             context.ScriptableObjectInstallers.Add(settings);
             context.ScriptableObjectInstallers.Add(Asset<DLCInstaller>("Installers/DLCInstaller"));
             context.ScriptableObjectInstallers.Add(Asset<AchievmentsInstaller>("Installers/SteamInstaller"));

@@ -111,7 +111,7 @@ public class DetectBoundAnimal : MonoBehaviour
     {
         if (_animalBound == null)
         {
-            _saveLoadGameManager.SaveData.HorseFreeRunSaveInfo = null;
+            _saveLoadGameManager.SaveData.ParkSaveInfo = null;
             return;
         }
 

@@ -237,7 +237,7 @@ public class WoundsSystem : MonoBehaviour
     {
         var wound = _container.InstantiatePrefab(_itemsToStick[id],
                                  point.myTransform);
-        var wounding = _container.Instantiate<StuckItem>();
+        var wounding = new StuckItem(wound, this);
 
         // Scaled to the animal's interactable scale so items match animal size.
         wound.transform.localScale = Vector3.one * _animal.Interaction.ScaleOfInteractables;

@@ -16,6 +16,8 @@ namespace Player.Scenes
             SceneKit scene = Gameplay();
             scene.Add<StartCorrectMission>("Start Correct Mission");
             Prefabs.Computer(scene);
+            CarePrefabs.AdoptionSummary(scene);
+            DlcPrefabs.ShelterZones();
             scene.Run();
         }
 

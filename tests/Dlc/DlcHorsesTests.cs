@@ -85,6 +85,8 @@ public class DlcHorsesTests
         Assert.Equal("Main", SceneManager.GetActiveScene().name);
         signals.Fire(new ToggleBlockSaveGameEvent { Lock = false, Reason = BlockSavingReason.HoldingAnimal });
 
+        // A park zone with no dog on the leash saves after the horse's zone and must leave the horse's data alone.
+        game.Zone<DetectBoundAnimal, GoToPark>(new Vector3(40f, 0f, 0f), new Vector3(6f, 6f, 6f));
         Assert.Equal(horse.Key, Boot.Save("mounted").HorseFreeRunSaveInfo.MountedAnimal.Key);
         signals.Fire(new HorseMountedEvent { Mounted = null });
         Assert.Null(Boot.Save("dismounted").HorseFreeRunSaveInfo);

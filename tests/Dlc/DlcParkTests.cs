@@ -16,6 +16,8 @@ public class DlcParkTests
     public void DlcParkWalkTakesTheLeashedDogToTheParkAndBack()
     {
         using DlcGame game = DlcGame.New(AnimalType.Dog);
+        Boot.Resolve<FundsManager>().Buy(77);
+        int funds = Boot.Resolve<FundsManager>().AvailableFunds;
         List<CreateNotificationEvent> prompts = game.Record<CreateNotificationEvent>();
         AnimalInfo dog = game.Arrive(AnimalType.Dog, "Rex", new Vector3(20f, 0f, 20f));
         game.Zone<DetectBoundAnimal, GoToPark>(new Vector3(40f, 0f, 0f), new Vector3(6f, 6f, 6f));
@@ -56,6 +58,7 @@ public class DlcParkTests
         AdoptedAnimalInfo home = Assert.Single(Boot.Resolve<MyAnimalsDataBase>().GetAnimals(), a => a.AnimalInfo.Key == dog.Key);
         Assert.True(Vector3.Distance(leftFrom, home.AnimalInfo.transform.position) < 0.01f, $"{home.AnimalInfo.transform.position} is not {leftFrom}");
         Assert.Null(park.SaveData);
+        Assert.Equal(funds, Boot.Resolve<FundsManager>().AvailableFunds);
         Assert.Empty(game.Exceptions);
     }
 

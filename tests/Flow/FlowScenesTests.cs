@@ -9,12 +9,11 @@ using Xunit;
 public class FlowScenesTests
 {
     /// <summary>
-    /// Job: the trips, through the game's scene managers, which save on the way out. The horse map gets the shelter's
-    /// save to carry (returning needs a mounted horse, which a new cat game has not); the park trip comes back (the
-    /// confirmation's positive action) to the same shelter.
+    /// Job: the trip to the horse map, through the game's scene manager, which saves on the way out: the horse map
+    /// gets the shelter's save to carry (returning needs a mounted horse, see the Dlc tests).
     /// </summary>
     [Fact]
-    public void FlowTripsToTheHorseMapAndTheParkCarryTheShelterAlong()
+    public void FlowTripToTheHorseMapCarriesTheShelterAlong()
     {
         using FlowGame game = FlowGame.New();
         FlowGame.Find<FundsManager>().Buy(77);
@@ -23,20 +22,6 @@ public class FlowScenesTests
         Assert.True(Boot.GoTo(SceneName.HorseRiding));
         Assert.Equal("Free Run Horse Map", SceneManager.GetActiveScene().name);
         Assert.Equal(funds, Boot.Resolve<HorseRidingSceneManager>().SaveData.FundsSave.AvailableFunds);
-        Assert.Empty(game.Exceptions);
-
-        SceneManager.LoadScene("Main Menu");
-        Boot.RunFrames(3);
-        Assert.True(Boot.NewGame(AnimalType.Cat));
-        FlowGame.Find<FundsManager>().Buy(77);
-        Assert.True(Boot.GoTo(SceneName.Park));
-        Assert.Equal("Free Park DLC", SceneManager.GetActiveScene().name);
-        Boot.Resolve<ParkManager>().ReturnToMainScene();
-        Assert.True(Boot.WaitForScene("Main"));
-        Boot.RunFrames(3);
-        Assert.Equal(funds, FlowGame.Find<FundsManager>().AvailableFunds);
-        Assert.Equal(new[] { Game.Databases.Upgrades.ItemID.Building_CatCagesLevel1 },
-            Object.FindObjectsOfType<Building>().Select(b => b.GetComponent<ItemInfo>().ID).ToArray());
         Assert.Empty(game.Exceptions);
     }
 

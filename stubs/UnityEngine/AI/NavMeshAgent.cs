@@ -214,7 +214,8 @@ namespace UnityEngine.AI
             }
 
             Vector3 direction = toTarget / distance;
-            float step = Mathf.Min(speed * dt, distance - (stopAt > 0f ? stopAt : 0f));
+            // Stops just inside the stopping distance, so that remainingDistance <= stoppingDistance holds.
+            float step = Mathf.Min(speed * dt, distance - stopAt * 0.99f);
             if (step < 0f)
             {
                 step = 0f;
