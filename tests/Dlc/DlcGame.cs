@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Game.Databases.Upgrades;
 using Player;
 using Steamworks;
 using UnityEngine;
@@ -113,31 +114,25 @@ internal sealed class DlcGame : IDisposable
         return animal;
     }
 
-    /// <summary>
-    /// A zone of the shelter's kind (a trigger box with its marker, and the action it performs), made in the
-    /// active scene and injected by its container as the scene's objects are: T is MountedHorseDetector or
-    /// DetectBoundAnimal, TAction MoveToHorseRiding, GoToPark or GoBackFromPark.
-    /// </summary>
-    public T Zone<T, TAction>(Vector3 centre, Vector3 size) where T : MonoBehaviour where TAction : MonoBehaviour
+    /// <summary>An item as the game spawns one: its ItemsFiles prefab instantiated by the scene's container.</summary>
+    public T Spawn<T>(ItemID id, Vector3 position) where T : Component
     {
-        GameObject go = new GameObject(typeof(T).Name);
-        go.SetActive(false);
-        go.transform.position = centre;
-        BoxCollider box = go.AddComponent<BoxCollider>();
-        box.isTrigger = true;
-        box.size = size;
-        GameObject marker = new GameObject("Marker");
-        marker.transform.SetParent(go.transform, false);
-        go.AddComponent<TAction>();
-        T zone = go.AddComponent<T>();
-        Prefabs.SetField(zone, "_coll", box);
-        Prefabs.SetField(zone, "_renderer", marker);
-        foreach (MonoBehaviour component in go.GetComponents<MonoBehaviour>())
-        {
-            Container.Inject(component);
-        }
-        go.SetActive(true);
-        return zone;
+        GameObject prefab = Boot.Resolve<ItemsFiles>().GetPrefab(id);
+        return Container.InstantiatePrefab(prefab, position, Quaternion.identity, null).GetComponent<T>();
+    }
+
+    /// <summary>
+    /// The player saddles a horse and gets on: the riding harness and the saddle put on it, then the saddle's second
+    /// use (the horse takes the saddle as its action, whose Mount fires HorseMountedEvent).
+    /// </summary>
+    public Saddle Mount(AnimalInfo horse)
+    {
+        Spawn<BridleSaddle>(ItemID.Other_RidingHarness, horse.transform.position).ForcePutOnHorse(horse);
+        Saddle saddle = Spawn<Saddle>(ItemID.Accessories_Saddle, horse.transform.position);
+        saddle.ForcePutOnHorse(horse);
+        horse.AnimalAI.AddAction(saddle);
+        Boot.RunFrames(5);
+        return saddle;
     }
 
     /// <summary>Closes the welcome popups a new game opens (they pause the game) as the player does.</summary>
@@ -167,11 +162,17 @@ internal sealed class DlcGame : IDisposable
     /// <summary>Runs game time in frames of a tenth of a second.</summary>
     public static void RunSeconds(float seconds)
     {
+        RunSecondsUntil(() => false, seconds);
+    }
+
+    /// <summary>Runs game time in frames of a tenth of a second until the condition holds, at most the seconds given.</summary>
+    public static bool RunSecondsUntil(Func<bool> done, float maxSeconds)
+    {
         float frame = PlayerLoop.FrameDelta;
         try
         {
             PlayerLoop.FrameDelta = 0.1f;
-            Boot.RunFrames(Mathf.RoundToInt(seconds * 10f));
+            return Boot.RunUntil(done, Mathf.RoundToInt(maxSeconds * 10f));
         }
         finally
         {

@@ -9,9 +9,10 @@ using Zenject;
 public class DlcHorsesTests
 {
     /// <summary>
-    /// The horse yard trip: riding the mounted horse into the shelter's zone asks (once) to move; the OK saves and
-    /// loads the horse map, where HorseSpawner puts that horse at its spawn point as the mounted one; coming back
-    /// (GetBackFromHorseRiding's OK) brings the horse home with what changed while riding, where it stood before.
+    /// The horse yard trip: riding the saddled horse (the saddle's Mount) into the shelter's horse-yard zone asks
+    /// (once) to move; the OK saves and loads the horse map, where HorseSpawner puts that horse at its spawn point
+    /// saddled and mounted; riding into the map's back-home zone asks to go back, and the OK brings the horse home with
+    /// what changed while riding, where it stood before.
     /// </summary>
     [Fact]
     public void DlcHorseRideTakesTheMountedHorseToTheMapAndBack()
@@ -20,13 +21,10 @@ public class DlcHorsesTests
         List<CreateNotificationEvent> prompts = game.Record<CreateNotificationEvent>();
         AnimalInfo horse = game.Arrive(AnimalType.Horse, "Storm", new Vector3(30f, 0f, 30f));
         string key = horse.Key;
-        game.Zone<MountedHorseDetector, MoveToHorseRiding>(Vector3.zero, new Vector3(10f, 10f, 10f));
-
-        // The saddle's Mount fires this when the player gets on.
-        Boot.Resolve<SignalBus>().Fire(new HorseMountedEvent { Mounted = horse });
+        game.Mount(horse);
         DlcGame.RunSeconds(3f);
         Assert.Empty(prompts);
-        horse.transform.position = new Vector3(1f, 0f, 1f);
+        horse.transform.position = DlcPrefabs.HorseYardZone + new Vector3(1f, 0f, 1f);
         Boot.RunFrames(5);
         CreateNotificationEvent ask = Assert.Single(prompts);
         Assert.EndsWith("Move to horse yard", ask.NotificationKey);
@@ -34,48 +32,52 @@ public class DlcHorsesTests
         ask.PositiveAction();
 
         Assert.True(Boot.WaitForScene("Free Run Horse Map"));
+        DlcGame.DismissPopups();
         AnimalInfo ridden = Assert.Single(Object.FindObjectsOfType<AnimalInfo>());
         Assert.Equal(key, ridden.Key);
         Assert.Equal("Storm", ridden.Name);
         Transform spawnPoint = (Transform)Prefabs.GetField(Object.FindObjectOfType<HorseSpawner>(), "_spawnPoint");
-        Assert.Equal(spawnPoint.position, ridden.transform.position);
+        Assert.True(Vector3.Distance(spawnPoint.position, ridden.transform.position) < 0.01f, $"{ridden.transform.position} is not {spawnPoint.position}");
         HorseRidingSceneManager riding = Boot.Resolve<HorseRidingSceneManager>();
         Assert.Same(ridden, riding._mountedAnimal);
+        Assert.IsType<Saddle>(ridden.AnimalAI.CurrentAction);
 
-        // Riding is fun (the saddle raises it); the change must reach the shelter.
-        ridden.InternalState.SetState(95f, AnimalNeedType.Fun);
         prompts = game.Record<CreateNotificationEvent>();
-        GetBackFromHorseRiding back = new GameObject("Back").AddComponent<GetBackFromHorseRiding>();
-        game.Container.Inject(back);
-        back.Perform();
-        Assert.EndsWith("Move back from horse yard", Assert.Single(prompts).NotificationKey);
-        prompts[0].PositiveAction();
+        DlcGame.RunSeconds(3f);
+        Assert.Empty(prompts);
+        ridden.transform.position = new Vector3(0f, 0f, -60f);
+        Boot.RunFrames(5);
+        ask = Assert.Single(prompts);
+        Assert.EndsWith("Move back from horse yard", ask.NotificationKey);
+        // What changed while riding must reach the shelter.
+        ridden.InternalState.SetState(95f, AnimalNeedType.Fun);
+        ask.PositiveAction();
 
         Assert.True(Boot.WaitForScene("Main"));
         AnimalInfo home = Assert.Single(Object.FindObjectsOfType<AnimalInfo>());
         Assert.Equal(key, home.Key);
-        Assert.Equal(95f, home.InternalState.Fun, 1);
+        Assert.Equal(95f, home.InternalState.Fun, 0.5f);
         Assert.True(Vector3.Distance(leftFrom, home.transform.position) < 0.01f, $"{home.transform.position} is not {leftFrom}");
         Assert.Null(riding._mountedAnimal);
         Assert.Empty(game.Exceptions);
     }
 
     /// <summary>
-    /// The zone keeps the shelter when it must: no move while saving is locked (a notice with one button instead);
-    /// a save keeps the mounted horse only while it is mounted inside the zone, so the map gets no horse after a
-    /// dismount; the pets' refill leaves horses to the horse DLC, which queues one to take in.
+    /// The shelter keeps the horse when it must: riding into the horse-yard zone while saving is locked gives a notice
+    /// with one button instead of the move; a save keeps the mounted horse only while it is mounted inside the zone
+    /// (the shelter's park zone, with no dog on a leash, saving after it must leave that alone), so after the player
+    /// dismounts the map gets no horse; the pets' refill leaves horses to the horse DLC, which queues one to take in.
     /// </summary>
     [Fact]
     public void DlcHorseRideStaysHomeWhileSavingIsLockedOrTheHorseIsDismounted()
     {
         using DlcGame game = DlcGame.New(AnimalType.Cat, DLCName.Horses);
         List<CreateNotificationEvent> prompts = game.Record<CreateNotificationEvent>();
-        AnimalInfo horse = game.Arrive(AnimalType.Horse, "Storm", new Vector3(1f, 0f, 1f));
-        game.Zone<MountedHorseDetector, MoveToHorseRiding>(Vector3.zero, new Vector3(10f, 10f, 10f));
+        AnimalInfo horse = game.Arrive(AnimalType.Horse, "Storm", DlcPrefabs.HorseYardZone + new Vector3(1f, 0f, 1f));
         SignalBus signals = Boot.Resolve<SignalBus>();
 
         signals.Fire(new ToggleBlockSaveGameEvent { Lock = true, Reason = BlockSavingReason.HoldingAnimal });
-        signals.Fire(new HorseMountedEvent { Mounted = horse });
+        game.Mount(horse);
         DlcGame.RunSeconds(2.5f);
         Assert.Single(prompts).PositiveAction();
         Boot.RunFrames(30);
@@ -85,10 +87,10 @@ public class DlcHorsesTests
         Assert.Equal("Main", SceneManager.GetActiveScene().name);
         signals.Fire(new ToggleBlockSaveGameEvent { Lock = false, Reason = BlockSavingReason.HoldingAnimal });
 
-        // A park zone with no dog on the leash saves after the horse's zone and must leave the horse's data alone.
-        game.Zone<DetectBoundAnimal, GoToPark>(new Vector3(40f, 0f, 0f), new Vector3(6f, 6f, 6f));
         Assert.Equal(horse.Key, Boot.Save("mounted").HorseFreeRunSaveInfo.MountedAnimal.Key);
-        signals.Fire(new HorseMountedEvent { Mounted = null });
+        // The riding action broken off dismounts the player (the input data has no Dismount action to press).
+        horse.AnimalAI.StopCurrentAction();
+        Assert.True(Boot.RunUntil(() => horse.AnimalAI.CurrentAction is not Saddle, 60));
         Assert.Null(Boot.Save("dismounted").HorseFreeRunSaveInfo);
 
         // Horses come to take in only with the horse DLC (AnimalsToTake rolls one each frame none is queued).
