@@ -70,7 +70,7 @@ internal sealed class AnimalsGame : IDisposable
     /// AnimalsFiles prefab instantiated by the scene's container, initialized with its name, its needs set, and
     /// entered in MyAnimalsDataBase; then a frame runs so it starts.
     /// </summary>
-    public AnimalInfo Spawn(AnimalType type, string name, float needs = 50f, bool wounded = false)
+    public AnimalInfo Spawn(AnimalType type, string name, float needs = 50f, bool wounded = false, bool tick = false)
     {
         AnimalsFiles files = Boot.Resolve<AnimalsFiles>();
         List<Animal> list = type == AnimalType.Dog ? files.Dogs : type == AnimalType.Cat ? files.Cats
@@ -81,7 +81,7 @@ internal sealed class AnimalsGame : IDisposable
         {
             animal.InternalState.SetState(need == AnimalNeedType.Health ? 100f : needs, need);
         }
-        animal.Wounds.Initialize(wounded, false);
+        animal.Wounds.Initialize(wounded, tick);
         animal.Breaks.Initialize(false);
         Boot.RunFrames(1);
         return animal;
@@ -109,29 +109,13 @@ internal sealed class AnimalsGame : IDisposable
         }
     }
 
-    /// <summary>
-    /// Gives the species' disease list (DiseasesDatabase, empty in the data files here) one disease prefab: a Hurt
-    /// (a plain Disease) of the type, cured by the medicine named, as a disease prefab of the game holds them.
-    /// </summary>
-    public static void AddDiseaseData(AnimalType type, Diseases disease, Medicine medicine, int healthReduction = 20, float healthDecline = 0.2f)
+    /// <summary>An item as the shop delivers it: its ItemsFiles prefab instantiated by the scene's container at a place.</summary>
+    public T Place<T>(ItemID id, Vector3 position) where T : Component
     {
-        DiseasesDatabase database = Boot.Resolve<DiseasesDatabase>();
-        Hurt prefab = Prefabs.New<Hurt>(disease.ToString());
-        prefab.DiseaseType = disease;
-        prefab.NeededMedication = medicine;
-        prefab.HealthReduction = healthReduction;
-        prefab.HealthDecline = healthDecline;
-        string field = type == AnimalType.Dog ? "_dogDiseases" : type == AnimalType.Cat ? "_catDiseases" : type == AnimalType.Puppy ? "_puppiesDiseases" : type == AnimalType.Kitten ? "_kittensDiseases" : "_horseDiseases";
-        System.Collections.IList list = (System.Collections.IList)Prefabs.GetField(database, field);
-        if (list == null)
-        {
-            list = (System.Collections.IList)Activator.CreateInstance(typeof(DiseasesDatabase).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).FieldType);
-            Prefabs.SetField(database, field, list);
-        }
-        Type entryType = list.GetType().GetGenericArguments()[0];
-        object entry = Activator.CreateInstance(entryType, true);
-        entryType.GetField("Disease").SetValue(entry, prefab);
-        list.Add(entry);
+        GameObject prefab = Boot.Resolve<ItemsFiles>().GetPrefab(id);
+        T item = Container.InstantiatePrefab(prefab, position, Quaternion.identity, null).GetComponent<T>();
+        Boot.RunFrames(1);
+        return item;
     }
 
     /// <summary>Runs game time in frames of a tenth of a second.</summary>

@@ -14,7 +14,6 @@ public class AnimalsHealingTests
     public void AnimalsDiseaseDrainsHealthUntilItsMedicineCuresIt()
     {
         using AnimalsGame game = AnimalsGame.New();
-        AnimalsGame.AddDiseaseData(AnimalType.Cat, Diseases.Wound, Medicine.Plaster, healthReduction: 20, healthDecline: 0.5f);
         AnimalInfo cat = game.Spawn(AnimalType.Cat, "Tom", needs: 90f);
         AnimalInternalState state = cat.InternalState;
         List<PassActionEvent> actions = game.Record<PassActionEvent>();
@@ -50,8 +49,6 @@ public class AnimalsHealingTests
     public void AnimalsHealAllCuresEveryAnimal()
     {
         using AnimalsGame game = AnimalsGame.New();
-        AnimalsGame.AddDiseaseData(AnimalType.Cat, Diseases.Wound, Medicine.Plaster);
-        AnimalsGame.AddDiseaseData(AnimalType.Cat, Diseases.Tick, Medicine.TakeOut);
         AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", needs: 90f);
         AnimalInfo kit = game.Spawn(AnimalType.Cat, "Kit", needs: 90f);
         tom.DiseasesController.AddDisease(Diseases.Wound, false);

@@ -13,7 +13,6 @@ public class AnimalsSaveLoadTests
     public void AnimalsSavedGameBringsBackTheAnimalWithItsState()
     {
         using AnimalsGame game = AnimalsGame.New();
-        AnimalsGame.AddDiseaseData(AnimalType.Cat, Diseases.Wound, Medicine.Plaster);
         AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", needs: 90f);
         AnimalInternalState state = tom.InternalState;
         state.SetState(33f, AnimalNeedType.Hunger);
