@@ -452,6 +452,8 @@ public class WashAnimal : MonoBehaviour, IWashAnimal, IHygieneParameter
                 if (_player.HoldSoapingTool())
                     _dirtiness -= (Time.fixedDeltaTime * 20);
             _dirtiness = Mathf.Clamp(_dirtiness, 0, 100);
+            if (_cleaning)
+                Hygiene = 100 - _dirtiness;
         }
         else
         {

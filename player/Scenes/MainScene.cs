@@ -18,6 +18,7 @@ namespace Player.Scenes
             Prefabs.Computer(scene);
             CarePrefabs.AdoptionSummary(scene);
             DlcPrefabs.ShelterZones();
+            WashAndAdoptPrefabs.Shelter(scene);
             scene.Run();
         }
 
