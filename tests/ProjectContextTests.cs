@@ -1,5 +1,4 @@
 using Game.Databases.Upgrades;
-using System.IO;
 using UnityEngine;
 using Xunit;
 using Zenject;
@@ -9,9 +8,7 @@ public class ProjectContextTests
     [Fact]
     public void LanguageManagerFromTheProjectContextChangesLanguage()
     {
-        PlayerLoop.Reset();
-        ProjectContext.DestroyInstance();
-        Application.SetPersistentDataPath(Directory.CreateTempSubdirectory().FullName);
+        using TestGame clean = TestGame.Clean();
 
         GameObject loggerPrefab = PlayerLoop.CreatePrefab("Logger");
         ProjectContext project = ProjectContext.Create();
@@ -31,6 +28,5 @@ public class ProjectContextTests
         Assert.Equal(Languages.POLISH, changedTo);
         Assert.Equal("POLISH", languageManager.GetString("KEY"));
         Assert.Equal("", languageManager.GetString("no such key"));
-        ProjectContext.DestroyInstance();
     }
 }

@@ -9,7 +9,7 @@ public class SceneNameTests
     [Fact]
     public void SceneNamesMatchTheActiveScene()
     {
-        PlayerLoop.Reset();
+        using TestGame clean = TestGame.Clean();
         SceneManager.RegisterScene("Main Menu", 1, () => { });
         SceneManager.RegisterScene("Free Run Horse Map", 3, () => { });
 

@@ -14,7 +14,7 @@ public class AnimalsAdoptionTests
     [Fact]
     public void AnimalsMatchSystemLinksAReadyAnimalToAHumanWhoWantsItsKind()
     {
-        using AnimalsGame game = AnimalsGame.New();
+        using TestGame game = TestGame.New(closePopups: true);
         AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", needs: 90f);
         AdoptionMatchSystem match = Object.FindObjectOfType<AdoptionMatchSystem>(true);
         DiContainer computer = match.GetComponentInParent<GameObjectContext>().Container;
@@ -35,14 +35,14 @@ public class AnimalsAdoptionTests
         Assert.False(match.AreCompatible(tom, dogLover));
 
         tom.InternalState.SetState(Constants.StatusLevel3, AnimalNeedType.GeneralStatus);
-        AnimalsGame.RunSeconds(16f);
+        TestGame.RunSeconds(16f);
         match.PerformAdoptionButton();
         Assert.Empty(asks);
         Assert.Single(messages);
         Assert.True(messages[0].ItsError);
 
         tom.InternalState.SetState(Constants.StatusLevel5, AnimalNeedType.GeneralStatus);
-        AnimalsGame.RunSeconds(16f);
+        TestGame.RunSeconds(16f);
         match.PerformAdoptionButton();
         Assert.Single(asks);
         asks[0].PositiveAction();
@@ -61,7 +61,7 @@ public class AnimalsAdoptionTests
     [Fact]
     public void AnimalsPlayerAdoptsOneAnimalWhoseNeedsDeclineSlower()
     {
-        using AnimalsGame game = AnimalsGame.New();
+        using TestGame game = TestGame.New(closePopups: true);
         AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", needs: 90f);
         AnimalInfo kit = game.Spawn(AnimalType.Cat, "Kit", needs: 90f);
         PlayerAdoptionsManager adoptions = Boot.Resolve<PlayerAdoptionsManager>();
@@ -73,7 +73,7 @@ public class AnimalsAdoptionTests
         Assert.False(kit.PlayerOwnAdoptionInfo.IsAdopted);
 
         float tomHunger = tom.InternalState.Hunger, kitHunger = kit.InternalState.Hunger;
-        AnimalsGame.RunSeconds(10f);
+        TestGame.RunSeconds(10f);
         float tomDrop = tomHunger - tom.InternalState.Hunger, kitDrop = kitHunger - kit.InternalState.Hunger;
         Assert.True(kitDrop > 5f);
         Assert.InRange(tomDrop / kitDrop, 0.68f, 0.72f);

@@ -15,7 +15,7 @@ public class AnimalsCareTests
     [Fact]
     public void AnimalsHungryThirstyCatWalksToItsBowlsAndEatsAndDrinks()
     {
-        using AnimalsGame game = AnimalsGame.New();
+        using TestGame game = TestGame.New(closePopups: true);
         Boot.Console("difficulty NeedChange 0.1");
         List<PassActionEvent> actions = game.Record<PassActionEvent>();
         AnimalInfo cat = game.Spawn(AnimalType.Cat, "Tom", needs: 90f);
@@ -28,15 +28,15 @@ public class AnimalsCareTests
         cat.InternalState.SetState(40f, AnimalNeedType.Hunger);
         cat.InternalState.SetState(40f, AnimalNeedType.Thirst);
 
-        Assert.True(AnimalsGame.RunUntil(() => water.GetAmount() < 400 && water.GetAnimal() == cat, 30f));
+        Assert.True(TestGame.RunSecondsUntil(() => water.GetAmount() < 400 && water.GetAnimal() == cat, 30f));
         Assert.True(Vector3.Distance(cat.transform.position, water.transform.position) < 1f);
-        Assert.True(AnimalsGame.RunUntil(() => food.GetAnimal() == cat, 60f));
+        Assert.True(TestGame.RunSecondsUntil(() => food.GetAnimal() == cat, 60f));
         float hunger = cat.InternalState.Hunger;
         Assert.InRange(cat.InternalState.Thirst, 98.5f, 100f);
         Assert.InRange(water.GetAmount(), 335, 342);
         Assert.True(Vector3.Distance(cat.transform.position, food.transform.position) < 1f);
 
-        Assert.True(AnimalsGame.RunUntil(() => food.GetAmount() == 0 && food.GetAnimal() == null, 30f));
+        Assert.True(TestGame.RunSecondsUntil(() => food.GetAmount() == 0 && food.GetAnimal() == null, 30f));
         Assert.InRange(cat.InternalState.Hunger, hunger + 50f - 1f, hunger + 50f);
         Assert.True(food.UnableToUse);
         Assert.Contains(actions, a => a.Action == PlayerAction.AnimalWatered);
@@ -51,7 +51,7 @@ public class AnimalsCareTests
     [Fact]
     public void AnimalsCatEatsOnlyCatFoodAndStopsWhenFull()
     {
-        using AnimalsGame game = AnimalsGame.New();
+        using TestGame game = TestGame.New(closePopups: true);
         Boot.Console("difficulty NeedChange 0.1");
         AnimalInfo cat = game.Spawn(AnimalType.Cat, "Tom", needs: 90f);
         FoodBowl dogFood = game.Place<FoodBowl>(ItemID.Accessories_FoodBowl, new Vector3(1f, 0f, 0f));
@@ -61,14 +61,14 @@ public class AnimalsCareTests
         catFood.FoodType = FoodType.CatFoodLvl1;
         catFood.Fill(400);
         Assert.True(catFood.UnableToUse);
-        AnimalsGame.RunSeconds(1.8f);
+        TestGame.RunSeconds(1.8f);
         Assert.True(catFood.UnableToUse);
-        AnimalsGame.RunSeconds(0.4f);
+        TestGame.RunSeconds(0.4f);
         Assert.False(catFood.UnableToUse);
 
         cat.InternalState.SetState(40f, AnimalNeedType.Hunger);
-        Assert.True(AnimalsGame.RunUntil(() => catFood.GetAnimal() == cat, 30f));
-        Assert.True(AnimalsGame.RunUntil(() => catFood.GetAnimal() == null, 60f));
+        Assert.True(TestGame.RunSecondsUntil(() => catFood.GetAnimal() == cat, 30f));
+        Assert.True(TestGame.RunSecondsUntil(() => catFood.GetAnimal() == null, 60f));
         Assert.InRange(cat.InternalState.Hunger, 98.5f, 100f);
         Assert.InRange(catFood.GetAmount(), 335, 342);
         Assert.Equal(100, dogFood.GetAmount());
@@ -84,7 +84,7 @@ public class AnimalsCareTests
     [Fact]
     public void AnimalsTickPulledOutAndWoundPlasteredCureTheCat()
     {
-        using AnimalsGame game = AnimalsGame.New();
+        using TestGame game = TestGame.New(closePopups: true);
         List<PassActionEvent> actions = game.Record<PassActionEvent>();
         AnimalInfo cat = game.Spawn(AnimalType.Cat, "Tom", needs: 90f, wounded: true, tick: true);
         AnimalDiseasesController diseases = cat.DiseasesController;
@@ -102,7 +102,7 @@ public class AnimalsCareTests
         tick.TakeOut();
         diseases.ApplyMedicine(Medicine.TakeOut);
         tick.TakeOut();
-        AnimalsGame.RunSeconds(6f);
+        TestGame.RunSeconds(6f);
         Assert.False(cat.Wounds.IsPounded());
         Assert.Equal(HealingPoundedState.TakenOut, tick.CurrState);
         Assert.Null(diseases.GetDiseaseOfType(Diseases.Tick));
@@ -114,7 +114,7 @@ public class AnimalsCareTests
         wound.CutOutOnPoint();
         wound.PlasterStuck(plaster);
         diseases.ApplyMedicine(Medicine.Plaster);
-        AnimalsGame.RunSeconds(6f);
+        TestGame.RunSeconds(6f);
         Assert.Equal(HealingWoundState.Plastered, wound.CurrentState);
         Assert.Same(plaster, wound.Plaster);
         Assert.False(diseases.IsSick());
@@ -129,13 +129,13 @@ public class AnimalsCareTests
     [Fact]
     public void AnimalsSavedGameBringsBackThePlasterAndTheTick()
     {
-        using AnimalsGame game = AnimalsGame.New();
+        using TestGame game = TestGame.New(closePopups: true);
         AnimalInfo cat = game.Spawn(AnimalType.Cat, "Tom", needs: 90f, wounded: true, tick: true);
         Wound wound = cat.Wounds.NearestWound(cat.transform.position);
         wound.CutOutOnPoint();
         wound.PlasterStuck(new GameObject("Plaster"));
         cat.DiseasesController.ApplyMedicine(Medicine.Plaster);
-        AnimalsGame.RunSeconds(6f);
+        TestGame.RunSeconds(6f);
         Assert.Null(cat.DiseasesController.GetDiseaseOfType(Diseases.Wound));
         string key = cat.Key;
         Assert.NotNull(Boot.Save("wounds"));
@@ -168,7 +168,7 @@ public class AnimalsCareTests
     [Fact]
     public void AnimalsAdoptionSummaryPaysByHowWellTheAnimalMatches()
     {
-        using AnimalsGame game = AnimalsGame.New();
+        using TestGame game = TestGame.New(closePopups: true);
         AnimalPerk calm = Resources.Load<AnimalPerk>("Perks/Calm");
         AnimalPerk energetic = Resources.Load<AnimalPerk>("Perks/Energetic");
         GameplaySettings settings = Boot.Resolve<GameplaySettings>();
@@ -198,7 +198,7 @@ public class AnimalsCareTests
     // TranslationKeys (internal): the thank-you e-mails that bring the adoption's funds.
     private static bool IsThanks(SendEmailEvent email)
     {
-        System.Array keys = (System.Array)typeof(AnimalInfo).Assembly.GetType("TranslationKeys").GetField("ThanksForAnimalEmails").GetValue(null);
+        System.Array keys = TestGame.TranslationKey<System.Array>("ThanksForAnimalEmails");
         foreach (EmailTranslationKeys key in keys)
         {
             if (key.Content == email.Content)
@@ -210,7 +210,7 @@ public class AnimalsCareTests
     }
 
     /// <summary>A cat in the shelter with only the perk given and no wishes of its own about its home.</summary>
-    private static AnimalInfo Adoptable(AnimalsGame game, string name, float generalStatus, AnimalPerk perk)
+    private static AnimalInfo Adoptable(TestGame game, string name, float generalStatus, AnimalPerk perk)
     {
         AnimalInfo cat = game.Spawn(AnimalType.Cat, name, needs: 90f);
         cat.Parameters.RemoveAllPerks();
@@ -225,7 +225,7 @@ public class AnimalsCareTests
     /// Fires the summary for a human (and, while it is open, for another), waits for it to award, closes it as the
     /// player does; returns the funds received.
     /// </summary>
-    private static int Summarize(AnimalsGame game, Human human, Human meanwhile)
+    private static int Summarize(TestGame game, Human human, Human meanwhile)
     {
         FundsManager funds = Boot.Resolve<FundsManager>();
         AdoptionSummary summary = Object.FindObjectOfType<AdoptionSummary>();
@@ -236,8 +236,8 @@ public class AnimalsCareTests
         {
             game.Signals.Fire(new AdoptionSummaryEvent { Human = meanwhile });
         }
-        Assert.True(AnimalsGame.RunUntil(() => (bool)Prefabs.GetField(summary, "_shown"), 10f));
-        Assert.True(AnimalsGame.RunUntil(() => !(bool)Prefabs.GetField(summary, "_animating"), 60f));
+        Assert.True(TestGame.RunSecondsUntil(() => (bool)Prefabs.GetField(summary, "_shown"), 10f));
+        Assert.True(TestGame.RunSecondsUntil(() => !(bool)Prefabs.GetField(summary, "_animating"), 60f));
         Assert.Same(human, Prefabs.GetField(summary, "_human"));
         summary.Close();
         Boot.RunFrames(2);

@@ -13,7 +13,7 @@ public class AnimalsHealingTests
     [Fact]
     public void AnimalsDiseaseDrainsHealthUntilItsMedicineCuresIt()
     {
-        using AnimalsGame game = AnimalsGame.New();
+        using TestGame game = TestGame.New(closePopups: true);
         AnimalInfo cat = game.Spawn(AnimalType.Cat, "Tom", needs: 90f);
         AnimalInternalState state = cat.InternalState;
         List<PassActionEvent> actions = game.Record<PassActionEvent>();
@@ -25,17 +25,17 @@ public class AnimalsHealingTests
         Assert.Single(cat.DiseasesController.AnimalDiseases);
         Assert.Equal(80f, state.Health, 3);
 
-        AnimalsGame.RunSeconds(10f);
+        TestGame.RunSeconds(10f);
         Assert.InRange(state.Health, 74f, 76f);
 
         float health = state.Health;
         cat.DiseasesController.ApplyMedicine(Medicine.Pills);
-        AnimalsGame.RunSeconds(6f);
+        TestGame.RunSeconds(6f);
         Assert.True(cat.DiseasesController.IsSick());
         Assert.InRange(state.Health, health - 5f - 3.5f, health - 5f - 2.5f);
 
         cat.DiseasesController.ApplyMedicine(Medicine.Plaster);
-        AnimalsGame.RunSeconds(6f);
+        TestGame.RunSeconds(6f);
         Assert.False(cat.DiseasesController.IsSick());
         Assert.Contains(actions, a => a.Action == PlayerAction.AnimalCured);
         Assert.Equal(100f, state.Health, 3);
@@ -48,7 +48,7 @@ public class AnimalsHealingTests
     [Fact]
     public void AnimalsHealAllCuresEveryAnimal()
     {
-        using AnimalsGame game = AnimalsGame.New();
+        using TestGame game = TestGame.New(closePopups: true);
         AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", needs: 90f);
         AnimalInfo kit = game.Spawn(AnimalType.Cat, "Kit", needs: 90f);
         tom.DiseasesController.AddDisease(Diseases.Wound, false);
@@ -57,7 +57,7 @@ public class AnimalsHealingTests
         Assert.Equal(2, Boot.Resolve<MyAnimalsDataBase>().GetSickAnimalsCount());
 
         Boot.Console("heal_all");
-        AnimalsGame.RunSeconds(1f);
+        TestGame.RunSeconds(1f);
         Assert.False(tom.DiseasesController.IsSick());
         Assert.False(kit.DiseasesController.IsSick());
         Assert.Equal(0, Boot.Resolve<MyAnimalsDataBase>().GetSickAnimalsCount());

@@ -6,11 +6,8 @@ using Xunit;
 public class AnimalsNeedsTests
 {
     // TranslationKeys (internal): the notification keys of a hungry and a very hungry animal.
-    private static readonly string Hungry = NotificationKey("Hungry");
-    private static readonly string VeryHungry = NotificationKey("VeryHugry");
-
-    private static string NotificationKey(string field) =>
-        (string)typeof(AnimalInfo).Assembly.GetType("TranslationKeys").GetField(field).GetValue(null);
+    private static readonly string Hungry = TestGame.TranslationKey<string>("Hungry");
+    private static readonly string VeryHungry = TestGame.TranslationKey<string>("VeryHugry");
 
     /// <summary>
     /// An animal's needs decline with game time (hunger one point a second at the default difficulty); the console's
@@ -19,19 +16,19 @@ public class AnimalsNeedsTests
     [Fact]
     public void AnimalsNeedsDeclineWithGameTimeScaledByTheDifficulty()
     {
-        using AnimalsGame game = AnimalsGame.New();
+        using TestGame game = TestGame.New(closePopups: true);
         AnimalInfo cat = game.Spawn(AnimalType.Cat, "Tom", needs: 90f);
         AnimalInternalState state = cat.InternalState;
 
         float hunger = state.Hunger, fun = state.Fun;
-        AnimalsGame.RunSeconds(10f);
+        TestGame.RunSeconds(10f);
         float normal = hunger - state.Hunger;
         Assert.InRange(normal, 9f, 11f);
         Assert.True(state.Fun < fun && state.Thirst < 90f && state.Bladder < 90f && state.Hygiene < 90f);
 
         Boot.Console("difficulty NeedChange 2");
         hunger = state.Hunger;
-        AnimalsGame.RunSeconds(10f);
+        TestGame.RunSeconds(10f);
         Assert.InRange(hunger - state.Hunger, 1.9f * normal, 2.1f * normal);
 
         HUDController pauser = UnityEngine.Object.FindObjectOfType<HUDController>();
@@ -53,14 +50,14 @@ public class AnimalsNeedsTests
     [Fact]
     public void AnimalsNeedThresholdsFireOnceAndNeedsStayWithinTheirBounds()
     {
-        using AnimalsGame game = AnimalsGame.New();
+        using TestGame game = TestGame.New(closePopups: true);
         AnimalInfo cat = game.Spawn(AnimalType.Cat, "Tom", needs: 90f);
         AnimalInternalState state = cat.InternalState;
         List<AnimalConditionChangedEvent> changes = game.Record<AnimalConditionChangedEvent>();
         List<SendNotificationEvent> notes = game.Record<SendNotificationEvent>();
 
         state.SetState(25f, AnimalNeedType.Hunger);
-        AnimalsGame.RunSeconds(40f);
+        TestGame.RunSeconds(40f);
         Assert.Equal(Constants.MinStateValue, state.Hunger);
         Assert.True(state.Health < 100f);
         Assert.Equal(new[] { AnimalNeedState.Bad, AnimalNeedState.Critical },

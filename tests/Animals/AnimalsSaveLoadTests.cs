@@ -12,7 +12,7 @@ public class AnimalsSaveLoadTests
     [Fact]
     public void AnimalsSavedGameBringsBackTheAnimalWithItsState()
     {
-        using AnimalsGame game = AnimalsGame.New();
+        using TestGame game = TestGame.New(closePopups: true);
         AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", needs: 90f);
         AnimalInternalState state = tom.InternalState;
         state.SetState(33f, AnimalNeedType.Hunger);

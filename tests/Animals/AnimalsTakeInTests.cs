@@ -17,7 +17,7 @@ public class AnimalsTakeInTests
     [Fact]
     public void AnimalsTakenInAnimalComesByVanIntoTheShelter()
     {
-        using AnimalsGame game = AnimalsGame.New();
+        using TestGame game = TestGame.New(closePopups: true);
         List<PassActionEvent> actions = game.Record<PassActionEvent>();
         MyAnimalsDataBase animals = Boot.Resolve<MyAnimalsDataBase>();
         TakeInController takeIn = Object.FindObjectOfType<TakeInController>();
@@ -26,17 +26,17 @@ public class AnimalsTakeInTests
 
         computer.SelectAnimalToAdopt(cat, true, true);
         computer.NameChosenTakeAnimal("Mittens");
-        AnimalsGame.RunSeconds(1f);
+        TestGame.RunSeconds(1f);
         CatDogCarrier carrier = Object.FindObjectOfType<CatDogCarrier>();
         Assert.True(takeIn.DuringTakeIn);
         carrier.Use();
-        AnimalsGame.RunSeconds(1f);
+        TestGame.RunSeconds(1f);
         Assert.Equal(0, animals.GetAnimalsCount());
 
-        Assert.True(AnimalsGame.RunUntil(() => !(bool)Prefabs.GetField(carrier, "_locked"), 60f));
+        Assert.True(TestGame.RunSecondsUntil(() => !(bool)Prefabs.GetField(carrier, "_locked"), 60f));
         Assert.Contains(actions, a => a.Action == PlayerAction.VanWithAnimalCame);
         carrier.Use();
-        AnimalsGame.RunSeconds(3f);
+        TestGame.RunSeconds(3f);
 
         Assert.Equal(1, animals.GetAnimalsCount());
         AnimalInfo mittens = animals.GetAnimals()[0].AnimalInfo;
@@ -45,7 +45,7 @@ public class AnimalsTakeInTests
         Assert.InRange(mittens.InternalState.Fun, cat.Fun - 10f, cat.Fun);
         Assert.Same(mittens.Interaction, Boot.Resolve<PlayerHandle>().HeldInteractable());
         Assert.Contains(actions, a => a.Action == PlayerAction.AnimalReleased);
-        Assert.True(AnimalsGame.RunUntil(() => !takeIn.DuringTakeIn, 30f));
+        Assert.True(TestGame.RunSecondsUntil(() => !takeIn.DuringTakeIn, 30f));
         Assert.Empty(takeIn.AnimalsToTakeIn);
         game.AssertNoExceptions();
     }
@@ -57,7 +57,7 @@ public class AnimalsTakeInTests
     [Fact]
     public void AnimalsTakeInNeedsAFreeCageAndDeliversOneAnimalAtATime()
     {
-        using AnimalsGame game = AnimalsGame.New(AnimalType.Cat);
+        using TestGame game = TestGame.New(AnimalType.Cat, closePopups: true);
         List<SendNotificationEvent> notes = game.Record<SendNotificationEvent>();
         MyAnimalsDataBase animals = Boot.Resolve<MyAnimalsDataBase>();
         TakeInController takeIn = Object.FindObjectOfType<TakeInController>();
@@ -67,9 +67,9 @@ public class AnimalsTakeInTests
         Assert.False(Boot.Resolve<ShelterDatabase>().AbleToTakeAnimal(AnimalType.Dog));
         computer.SelectAnimalToAdopt(toTake.GetRandomAnimal(AllBut(AnimalType.Dog)), true, true);
         computer.Adopt();
-        Assert.Contains(notes, n => n.NotificationInfo.TranslationKey == NotificationKey("HaveToBuyMoreCages"));
+        Assert.Contains(notes, n => n.NotificationInfo.TranslationKey == TestGame.TranslationKey<string>("HaveToBuyMoreCages"));
         game.Signals.Fire(new PassAnimalToTakeInEvent { AnimalToTake = new AnimalToTakeInfo { Type = "Horse", Name = "Blaze" } });
-        AnimalsGame.RunSeconds(1f);
+        TestGame.RunSeconds(1f);
         Assert.Empty(takeIn.AnimalsToTakeIn);
         Assert.False(takeIn.DuringTakeIn);
 
@@ -82,18 +82,15 @@ public class AnimalsTakeInTests
         CatDogCarrier previous = null;
         for (int delivered = 1; delivered <= 2; delivered++)
         {
-            Assert.True(AnimalsGame.RunUntil(() => Object.FindObjectOfType<CatDogCarrier>() is CatDogCarrier c && c != previous && !(bool)Prefabs.GetField(c, "_locked"), 90f),
+            Assert.True(TestGame.RunSecondsUntil(() => Object.FindObjectOfType<CatDogCarrier>() is CatDogCarrier c && c != previous && !(bool)Prefabs.GetField(c, "_locked"), 90f),
                 $"delivery {delivered}: during {takeIn.DuringTakeIn}, queued {takeIn.AnimalsToTakeIn.Count}, animals {animals.GetAnimalsCount()}");
             Assert.Equal(delivered - 1, animals.GetAnimalsCount());
             previous = Object.FindObjectOfType<CatDogCarrier>();
             previous.Use();
-            AnimalsGame.RunSeconds(3f);
+            TestGame.RunSeconds(3f);
             Boot.Resolve<PlayerHandle>().PressedToDrop();
         }
         Assert.Equal(new[] { "First", "Second" }, animals.GetAnimals().Select(a => a.AnimalInfo.Name));
         game.AssertNoExceptions();
     }
-
-    private static string NotificationKey(string field) =>
-        (string)typeof(AnimalInfo).Assembly.GetType("TranslationKeys").GetField(field).GetValue(null);
 }

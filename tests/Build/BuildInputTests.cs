@@ -9,7 +9,7 @@ public class BuildInputTests
     [Fact]
     public void BuildEscapeKeyReachesThePauseMenu()
     {
-        using BuildGame game = BuildGame.Start();
+        using TestGame game = BuildWorld.NewGame();
         DiContainer container = Boot.Resolve<DiContainer>();
         PauseMenu pause = BuildWorld.PauseMenu(container);
         Boot.RunFrames(2);
@@ -27,7 +27,7 @@ public class BuildInputTests
     public void BuildRebindInteractIsSavedAndRestored()
     {
         string dataPath;
-        using (BuildGame game = BuildGame.Start())
+        using (TestGame game = BuildWorld.NewGame())
         {
             dataPath = game.DataPath;
             DiContainer container = Boot.Resolve<DiContainer>();
@@ -57,7 +57,7 @@ public class BuildInputTests
             Assert.Empty(game.Exceptions);
         }
 
-        using (BuildGame game = BuildGame.Start(AnimalType.Cat, dataPath))
+        using (TestGame game = BuildWorld.NewGame(AnimalType.Cat, dataPath))
         {
             BuildInputProbe probe = new GameObject("Probe").AddComponent<BuildInputProbe>();
             probe.Input = Boot.Resolve<InputData>();

@@ -10,7 +10,7 @@ public class BuildModeTests
     [Fact]
     public void BuildBuyPlaceMoveDemolishThroughBuildMode()
     {
-        using BuildGame game = BuildGame.Start();
+        using TestGame game = BuildWorld.NewGame();
         DiContainer container = Boot.Resolve<DiContainer>();
         SignalBus bus = Boot.Resolve<SignalBus>();
         BuildMode buildMode = Boot.Resolve<BuildMode>();
@@ -80,7 +80,7 @@ public class BuildModeTests
     [Fact]
     public void BuildBuyButtonIsRefusedWithoutMoneyOrReputation()
     {
-        using BuildGame game = BuildGame.Start();
+        using TestGame game = BuildWorld.NewGame();
         DiContainer container = Boot.Resolve<DiContainer>();
         FundsManager funds = Boot.Resolve<FundsManager>();
         BuildWorld.EnterBuildMode(container);

@@ -11,7 +11,7 @@ public class BuildPhotoTests
     {
         string dataPath;
         string key;
-        using (BuildGame game = BuildGame.Start())
+        using (TestGame game = BuildWorld.NewGame())
         {
             dataPath = game.DataPath;
             // What the camera sends to the computer after a shot (CameraInfo.SendToDatabase).
@@ -30,7 +30,7 @@ public class BuildPhotoTests
             Assert.Empty(game.Exceptions);
         }
 
-        using (BuildGame game = BuildGame.Menu(dataPath))
+        using (TestGame game = TestGame.Menu(dataPath))
         {
             Assert.True(Boot.LoadGame("photo save"));
             Boot.RunFrames(5);
@@ -50,21 +50,13 @@ public class BuildPhotographerGateTests
     public void BuildPhotographerBuyEntryNeedsTheAddOn()
     {
         Assert.False(PhotoStudioEntryShown());
-        Steamworks.SteamApps.SetDlcOwnedForTests(new Steamworks.AppId_t(3), true);
-        try
-        {
-            Assert.True(PhotoStudioEntryShown());
-        }
-        finally
-        {
-            Steamworks.SteamApps.SetDlcOwnedForTests(new Steamworks.AppId_t(3), false);
-        }
+        Assert.True(PhotoStudioEntryShown(DLCName.Photographer));
     }
 
-    /// <summary>Boots, enters build mode and adds a buy entry for a photographer add-on building; is it shown?</summary>
-    private static bool PhotoStudioEntryShown()
+    /// <summary>Boots (the add-ons named owned), enters build mode and adds a buy entry for a photographer add-on building; is it shown?</summary>
+    private static bool PhotoStudioEntryShown(params DLCName[] owned)
     {
-        using BuildGame game = BuildGame.Start();
+        using TestGame game = BuildWorld.NewGame(owned: owned);
         Zenject.DiContainer container = Boot.Resolve<Zenject.DiContainer>();
         BuildWorld.EnterBuildMode(container);
         Placeable studio = BuildWorld.PlaceablePrefab("Photo Studio", 500);

@@ -15,6 +15,20 @@ public class BuildGameMarker : MonoBehaviour
 /// </summary>
 internal static class BuildWorld
 {
+    /// <summary>Boots to the shelter with a new cat or dog game, its welcome popups closed (dataPath reuses a folder, e.g. to see saved PlayerPrefs).</summary>
+    public static TestGame NewGame(AnimalType animal = AnimalType.Cat, string dataPath = null, params DLCName[] owned)
+    {
+        TestGame game = TestGame.New(animal, dataPath, closePopups: true, owned: owned);
+        // The start leaves the package menu's window (a placeholder) open, so every Escape on the UI map would
+        // close a menu with no package; in the scene it starts closed.
+        InteractWithPackageUI packageMenu = TestGame.Find<InteractWithPackageUI>();
+        if (packageMenu != null)
+        {
+            ((GameObject)Prefabs.GetField(packageMenu, "_menuObject")).SetActive(false);
+        }
+        return game;
+    }
+
     /// <summary>A placeable module for the main shelter (ItemInfo, collider manager, box, rigidbody) with a price.</summary>
     public static Placeable PlaceablePrefab(string name, int cost)
     {

@@ -17,12 +17,12 @@ public class DlcHorsesTests
     [Fact]
     public void DlcHorseRideTakesTheMountedHorseToTheMapAndBack()
     {
-        using DlcGame game = DlcGame.New(AnimalType.Cat, DLCName.Horses);
+        using TestGame game = TestGame.New(AnimalType.Cat, closePopups: true, owned: DLCName.Horses);
         List<CreateNotificationEvent> prompts = game.Record<CreateNotificationEvent>();
-        AnimalInfo horse = game.Arrive(AnimalType.Horse, "Storm", new Vector3(30f, 0f, 30f));
+        AnimalInfo horse = game.Spawn(AnimalType.Horse, "Storm", new Vector3(30f, 0f, 30f));
         string key = horse.Key;
         game.Mount(horse);
-        DlcGame.RunSeconds(3f);
+        TestGame.RunSeconds(3f);
         Assert.Empty(prompts);
         horse.transform.position = DlcPrefabs.HorseYardZone + new Vector3(1f, 0f, 1f);
         Boot.RunFrames(5);
@@ -32,7 +32,7 @@ public class DlcHorsesTests
         ask.PositiveAction();
 
         Assert.True(Boot.WaitForScene("Free Run Horse Map"));
-        DlcGame.DismissPopups();
+        TestGame.DismissPopups();
         AnimalInfo ridden = Assert.Single(Object.FindObjectsOfType<AnimalInfo>());
         Assert.Equal(key, ridden.Key);
         Assert.Equal("Storm", ridden.Name);
@@ -43,7 +43,7 @@ public class DlcHorsesTests
         Assert.IsType<Saddle>(ridden.AnimalAI.CurrentAction);
 
         prompts = game.Record<CreateNotificationEvent>();
-        DlcGame.RunSeconds(3f);
+        TestGame.RunSeconds(3f);
         Assert.Empty(prompts);
         ridden.transform.position = new Vector3(0f, 0f, -60f);
         Boot.RunFrames(5);
@@ -71,14 +71,14 @@ public class DlcHorsesTests
     [Fact]
     public void DlcHorseRideStaysHomeWhileSavingIsLockedOrTheHorseIsDismounted()
     {
-        using DlcGame game = DlcGame.New(AnimalType.Cat, DLCName.Horses);
+        using TestGame game = TestGame.New(AnimalType.Cat, closePopups: true, owned: DLCName.Horses);
         List<CreateNotificationEvent> prompts = game.Record<CreateNotificationEvent>();
-        AnimalInfo horse = game.Arrive(AnimalType.Horse, "Storm", DlcPrefabs.HorseYardZone + new Vector3(1f, 0f, 1f));
+        AnimalInfo horse = game.Spawn(AnimalType.Horse, "Storm", DlcPrefabs.HorseYardZone + new Vector3(1f, 0f, 1f));
         SignalBus signals = Boot.Resolve<SignalBus>();
 
         signals.Fire(new ToggleBlockSaveGameEvent { Lock = true, Reason = BlockSavingReason.HoldingAnimal });
         game.Mount(horse);
-        DlcGame.RunSeconds(2.5f);
+        TestGame.RunSeconds(2.5f);
         Assert.Single(prompts).PositiveAction();
         Boot.RunFrames(30);
         Assert.Equal(2, prompts.Count);

@@ -12,7 +12,9 @@ public class DlcIntroTests
     [Fact]
     public void DlcIntroMovesOnToTheMainMenu()
     {
-        using DlcGame game = DlcGame.Intro();
+        using TestGame game = TestGame.Started();
+        SceneManager.LoadScene("Intro");
+        Boot.RunFrames(60);
         Assert.Null(Object.FindObjectOfType<MainMenuUI>());
         Assert.NotNull(Object.FindObjectOfType<Intro>());
 

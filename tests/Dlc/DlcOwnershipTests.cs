@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Player;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class DlcOwnershipTests
@@ -22,7 +21,7 @@ public class DlcOwnershipTests
     [Fact]
     public void DlcAddOnsStayLockedUnlessSteamOwnsThem()
     {
-        using DlcGame game = DlcGame.New(AnimalType.Cat);
+        using TestGame game = TestGame.New(AnimalType.Cat, closePopups: true);
         DLCManager dlcs = Boot.Resolve<DLCManager>();
         Assert.Equal(new[] { DLCName.Basic }, dlcs.AvailableDLCs.Select(d => d.DLCName));
         Assert.False(dlcs.IsDLCAvailable(DLCName.Horses));
@@ -47,7 +46,7 @@ public class DlcOwnershipTests
     [Fact]
     public void DlcKittensAndPuppiesComeWithTheirDlcOnly()
     {
-        using DlcGame game = DlcGame.New(AnimalType.Cat, DLCName.KittensAndPuppies);
+        using TestGame game = TestGame.New(AnimalType.Cat, closePopups: true, owned: DLCName.KittensAndPuppies);
         DLCManager dlcs = Boot.Resolve<DLCManager>();
         Assert.True(dlcs.IsDLCAvailable(DLCName.KittensAndPuppies));
         Assert.False(dlcs.IsDLCAvailable(DLCName.Horses));
@@ -60,34 +59,9 @@ public class DlcOwnershipTests
         toTake.GenerateAndAdoptAnimalOfType(AnimalType.Kitten);
         Assert.True(Boot.RunUntil(() => Object.FindObjectOfType<CatDogCarrier>() is CatDogCarrier c && !(bool)Prefabs.GetField(c, "_locked"), Boot.StepFrameLimit));
         Object.FindObjectOfType<CatDogCarrier>().Use();
-        DlcGame.RunSeconds(3f);
+        TestGame.RunSeconds(3f);
         AdoptedAnimalInfo kitten = Assert.Single(Boot.Resolve<MyAnimalsDataBase>().GetAnimals());
         Assert.Equal(AnimalType.Kitten, kitten.AnimalInfo.Type);
         Assert.Empty(game.Exceptions);
-    }
-
-    /// <summary>
-    /// A save made with the horses DLC records it; without the DLC the menu's load panel marks that save not
-    /// compatible and its Load button does not load it.
-    /// </summary>
-    [Fact]
-    public void DlcSaveNeedingAnAddOnDoesNotLoadWithoutIt()
-    {
-        string dataPath;
-        using (DlcGame game = DlcGame.New(AnimalType.Cat, DLCName.Horses))
-        {
-            SaveData save = Boot.Save("with horses");
-            Assert.True(save.IsHorseSave);
-            Assert.Contains((int)DLCName.Horses, save.Dlc);
-            dataPath = Application.persistentDataPath;
-            Assert.Empty(game.Exceptions);
-        }
-
-        using DlcGame menu = DlcGame.Menu(dataPath);
-        Assert.False(Boot.LoadGame("with horses"));
-        Assert.Equal("Main Menu", SceneManager.GetActiveScene().name);
-        SaveFilePanel entry = Object.FindObjectsOfType<SaveFilePanel>().Single(p => p.SaveFileName == "with horses");
-        Assert.True(entry.NotCompatible);
-        Assert.Empty(menu.Exceptions);
     }
 }

@@ -18,14 +18,14 @@ public class DlcParkTests
     [Fact]
     public void DlcParkWalkTakesTheLeashedDogToTheParkAndBack()
     {
-        using DlcGame game = DlcGame.New(AnimalType.Dog);
+        using TestGame game = TestGame.New(AnimalType.Dog, closePopups: true);
         Boot.Resolve<FundsManager>().Buy(77);
         int funds = Boot.Resolve<FundsManager>().AvailableFunds;
         List<CreateNotificationEvent> prompts = game.Record<CreateNotificationEvent>();
-        AnimalInfo dog = game.Arrive(AnimalType.Dog, "Rex", new Vector3(20f, 0f, 20f));
+        AnimalInfo dog = game.Spawn(AnimalType.Dog, "Rex", new Vector3(20f, 0f, 20f));
         Assert.False(dog.GetComponentInChildren<PeeOnObject>().CanDoAction(dog.AnimalAI), "a dog in the shelter");
 
-        game.Spawn<Leash>(ItemID.Accesories_Leash, dog.transform.position).Bind(dog);
+        game.Place<Leash>(ItemID.Accesories_Leash, dog.transform.position).Bind(dog);
         Boot.RunFrames(10);
         Assert.Empty(prompts);
         dog.transform.position = DlcPrefabs.ParkZone + new Vector3(1f, 0f, 1f);
@@ -36,7 +36,7 @@ public class DlcParkTests
         ask.PositiveAction();
 
         Assert.True(Boot.WaitForScene("Free Park DLC"));
-        DlcGame.DismissPopups();
+        TestGame.DismissPopups();
         ParkManager park = Boot.Resolve<ParkManager>();
         Assert.Equal(dog.Key, park.SaveData.ParkSaveInfo.AnimalTakenIntoPark.Key);
         AnimalInfo parkDog = Assert.Single(Object.FindObjectsOfType<AnimalInfo>());
@@ -47,7 +47,7 @@ public class DlcParkTests
         parkDog.InternalState.SetState(20f, AnimalNeedType.Bladder);
         HashSet<Type> done = new HashSet<Type>();
         float fullest = 0f;
-        Assert.True(DlcGame.RunSecondsUntil(() =>
+        Assert.True(TestGame.RunSecondsUntil(() =>
         {
             if (parkDog.AnimalAI.CurrentAction is IUsableByAnimal action)
             {

@@ -7,7 +7,7 @@ using Xunit;
 public class EconomyAchievementTests
 {
     /// <summary>An achievement watcher of the scene (the start has none yet), injected as the scene context injects its objects.</summary>
-    private static T Watcher<T>(EconomyGame game) where T : Component
+    private static T Watcher<T>(TestGame game) where T : Component
     {
         GameObject prefab = PlayerLoop.CreatePrefab(typeof(T).Name);
         prefab.AddComponent<T>();
@@ -33,8 +33,8 @@ public class EconomyAchievementTests
     [Fact]
     public void EconomyReputationAndFundsThresholdsUnlockSteamAchievements()
     {
-        using EconomyGame game = EconomyGame.New();
-        EconomyGame.SetRivals(100000000, 50000000, 20000000);
+        using TestGame game = TestGame.New();
+        EconomyWorld.SetRivals(100000000, 50000000, 20000000);
         SteamCommunicator steam = Boot.Resolve<SteamCommunicator>();
         steam.ResetAllStats();
         Watcher<ReputationMaxAchievement>(game);
@@ -61,8 +61,8 @@ public class EconomyAchievementTests
     [Fact]
     public void EconomyActionAchievementsFollowActionTypeAndSettings()
     {
-        using EconomyGame game = EconomyGame.New();
-        EconomyGame.SetRivals(300);
+        using TestGame game = TestGame.New();
+        EconomyWorld.SetRivals(300);
         SteamCommunicator steam = Boot.Resolve<SteamCommunicator>();
         steam.ResetAllStats();
         AchievmentManager achievements = Boot.Resolve<AchievmentManager>();

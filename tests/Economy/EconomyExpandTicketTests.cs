@@ -9,7 +9,7 @@ using Xunit;
 public class EconomyExpandTicketTests
 {
     /// <summary>A ticket button of the computer's shop page, made as ComputerShopList makes it (container prefab + Initialize).</summary>
-    private static ExpandTicketBuyButton TicketButton(EconomyGame game, int id, int cost, ShelterName shelter)
+    private static ExpandTicketBuyButton TicketButton(TestGame game, int id, int cost, ShelterName shelter)
     {
         GameObject prefab = PlayerLoop.CreatePrefab("Expand Ticket Button");
         prefab.AddComponent<Button>();
@@ -32,7 +32,7 @@ public class EconomyExpandTicketTests
     [Fact]
     public void EconomyBuyingAnExpandTicketTakesItsCostOnlyWhenAffordable()
     {
-        using EconomyGame game = EconomyGame.New();
+        using TestGame game = TestGame.New();
         FundsManager funds = Boot.Resolve<FundsManager>();
         ExpandTicketsDatabase tickets = Boot.Resolve<ExpandTicketsDatabase>();
         List<CreateNotificationEvent> confirmations = game.Record<CreateNotificationEvent>();

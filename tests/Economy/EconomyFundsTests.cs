@@ -10,7 +10,7 @@ public class EconomyFundsTests
     [Fact]
     public void EconomyNewGameStartsWithStartFundsAndAddFundsEventAddsToThem()
     {
-        using EconomyGame game = EconomyGame.New();
+        using TestGame game = TestGame.New();
         FundsManager funds = Boot.Resolve<FundsManager>();
         Assert.Equal(Boot.Resolve<FundsSetting>().StartFunds, funds.AvailableFunds);
         List<UpdateAccountStateEvent> account = game.Record<UpdateAccountStateEvent>();
@@ -31,7 +31,7 @@ public class EconomyFundsTests
     [Fact]
     public void EconomyBuyRefundAndInfiniteMoneyRules()
     {
-        using EconomyGame game = EconomyGame.New();
+        using TestGame game = TestGame.New();
         FundsManager funds = Boot.Resolve<FundsManager>();
         int start = funds.AvailableFunds;
 
@@ -70,7 +70,7 @@ public class EconomyFundsTests
     [Fact]
     public void EconomyGrantScalesWithDifficultyAndWaitsWhileLocked()
     {
-        using EconomyGame game = EconomyGame.New();
+        using TestGame game = TestGame.New();
         FundsManager funds = Boot.Resolve<FundsManager>();
         FundsSetting setting = Boot.Resolve<FundsSetting>();
         // Levels 0..2 read the table at index 1: a fixed 300 there makes the grant exact.
@@ -111,7 +111,7 @@ public class EconomyBillsTests
     [Fact]
     public void EconomyBillArrivesWhenItsTimerRunsOut()
     {
-        using EconomyGame game = EconomyGame.New();
+        using TestGame game = TestGame.New();
         FundsManager funds = Boot.Resolve<FundsManager>();
         FundsSetting setting = Boot.Resolve<FundsSetting>();
         for (int level = 0; level < setting.BillsPerReputation.Length; level++)
@@ -121,7 +121,7 @@ public class EconomyBillsTests
         List<SendEmailEvent> emails = game.Record<SendEmailEvent>();
         game.Signals.Fire(new ToggleLockFundsProcessEvent { Lock = false });
 
-        EconomyGame.DismissPopups();
+        TestGame.DismissPopups();
         // 41 game minutes: frames of a third of a second (the longest deltaTime) at a hundredfold time scale.
         PlayerLoop.FrameDelta = 1f / 3f;
         Time.timeScale = 100f;
@@ -147,16 +147,16 @@ public class EconomyBillsTests
     public void EconomyOwedBillIsPaidOnlyWhenAffordable()
     {
         string dataPath;
-        using (EconomyGame first = EconomyGame.New())
+        using (TestGame first = TestGame.New())
         {
-            dataPath = EconomyGame.DataPath;
+            dataPath = first.DataPath;
             SaveLoadGameManager saves = Boot.Resolve<SaveLoadGameManager>();
             // A bill of 12000 owed at save time (FundsManager writes its block first, on the same SaveGameEvent).
             first.Signals.Subscribe<SaveGameEvent>(() => saves.SaveData.FundsSave.Remittance = 12000);
             Assert.NotNull(Boot.Save("bills"));
         }
 
-        using EconomyGame game = EconomyGame.Load(dataPath, "bills");
+        using TestGame game = TestGame.Load(dataPath, "bills");
         FundsManager funds = Boot.Resolve<FundsManager>();
         int start = Boot.Resolve<FundsSetting>().StartFunds;
         Assert.Equal(start, funds.AvailableFunds);

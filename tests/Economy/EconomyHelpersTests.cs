@@ -12,8 +12,8 @@ public class EconomyHelpersTests
     [Fact]
     public void EconomyHiringAHelperChargesTheWageAndSlowsNeedDecline()
     {
-        using EconomyGame game = EconomyGame.New();
-        EconomyGame.SetRivals(100000, 50000, 20000);
+        using TestGame game = TestGame.New();
+        EconomyWorld.SetRivals(100000, 50000, 20000);
         HelpersManager helpers = Boot.Resolve<HelpersManager>();
         HelperBonusesManager bonuses = Boot.Resolve<HelperBonusesManager>();
         FundsManager funds = Boot.Resolve<FundsManager>();
@@ -46,7 +46,7 @@ public class EconomyHelpersTests
     [Fact]
     public void EconomyHelperBonusIsCappedAndWageMustBeAffordable()
     {
-        using EconomyGame game = EconomyGame.New();
+        using TestGame game = TestGame.New();
         HelpersManager helpers = Boot.Resolve<HelpersManager>();
         HelperBonusesManager bonuses = Boot.Resolve<HelperBonusesManager>();
         foreach (HelperInfo helper in helpers.HelpersToHire.Take(6).ToList())

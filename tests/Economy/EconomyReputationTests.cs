@@ -12,8 +12,8 @@ public class EconomyReputationTests
     [Fact]
     public void EconomyMakeMeFamousRaisesBothSheltersToTheNextLevel()
     {
-        using EconomyGame game = EconomyGame.New();
-        EconomyGame.SetRivals(100000, 50000, 20000);
+        using TestGame game = TestGame.New();
+        EconomyWorld.SetRivals(100000, 50000, 20000);
         ReputationManager reputation = Boot.Resolve<ReputationManager>();
         Assert.Equal(0, reputation.GetReputationLevel(ShelterName.Main));
         List<RefreshShelterReputationEvent> refreshed = game.Record<RefreshShelterReputationEvent>();
@@ -38,8 +38,8 @@ public class EconomyReputationTests
     [Fact]
     public void EconomyReputationChangesPerShelterLevelsAndShutDown()
     {
-        using EconomyGame game = EconomyGame.New();
-        EconomyGame.SetRivals(100000, 50000, 20000);
+        using TestGame game = TestGame.New();
+        EconomyWorld.SetRivals(100000, 50000, 20000);
         ReputationManager reputation = Boot.Resolve<ReputationManager>();
         List<ShelterShutDown> shutDowns = game.Record<ShelterShutDown>();
 
@@ -71,8 +71,8 @@ public class EconomyReputationTests
     [Fact]
     public void EconomyLeaderboardRanksAndPromotesToTheNextLeague()
     {
-        using EconomyGame game = EconomyGame.New();
-        EconomyGame.SetRivals(2000, 1000, 400);
+        using TestGame game = TestGame.New();
+        EconomyWorld.SetRivals(2000, 1000, 400);
         LeaderboardManager leaderboard = Boot.Resolve<LeaderboardManager>();
         List<SendEmailEvent> emails = game.Record<SendEmailEvent>();
         List<RefreshLeaderBoardEvent> boards = game.Record<RefreshLeaderBoardEvent>();

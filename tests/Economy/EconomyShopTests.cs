@@ -12,7 +12,7 @@ public class EconomyShopTests
     /// The computer's shop parts (its product screen and cart), composed as the computer prefab holds them and
     /// injected by the scene's container (the start has no computer yet).
     /// </summary>
-    private static (ComputerProductInfoScreen Product, ComputerCartManager Cart) Computer(EconomyGame game)
+    private static (ComputerProductInfoScreen Product, ComputerCartManager Cart) Computer(TestGame game)
     {
         GameObject prefab = PlayerLoop.CreatePrefab("Computer");
         prefab.AddComponent<ComputerCartManager>();
@@ -54,7 +54,7 @@ public class EconomyShopTests
     [Fact]
     public void EconomyPlacingACartOrderTakesItsCostOnlyWhenAffordable()
     {
-        using EconomyGame game = EconomyGame.New();
+        using TestGame game = TestGame.New();
         (ComputerProductInfoScreen product, ComputerCartManager cart) = Computer(game);
         CartStuffDatabase cartItems = Boot.Resolve<CartStuffDatabase>();
         FundsManager funds = Boot.Resolve<FundsManager>();
@@ -88,7 +88,7 @@ public class EconomyShopTests
 
         // The courier's drone flies in and drops the package holding the order in the yard (once the welcome popups,
         // which pause the game, are closed).
-        EconomyGame.DismissPopups();
+        TestGame.DismissPopups();
         Assert.Equal(1f, Time.timeScale);
         Assert.True(Boot.RunUntil(() => actions.Any(a => a.Action == PlayerAction.DroneCame), Boot.StepFrameLimit));
         Package package = Object.FindObjectsOfType<Package>().Single(p => !p.Sending);

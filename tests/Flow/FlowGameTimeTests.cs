@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using Zenject;
 
-public class FlowGameTimeTests
+public class TestGameTimeTests
 {
     /// <summary>
     /// Job: game time. A popup pauses time (scale 0, the popup counted as a pauser); time runs again only when every
@@ -12,21 +12,21 @@ public class FlowGameTimeTests
     [Fact]
     public void FlowTimeStopsWhilePausedAndRunsOnlyWhenEveryPauserReleases()
     {
-        using FlowGame game = FlowGame.New();
-        GameTimeController time = FlowGame.Find<GameTimeController>();
-        PopupSystem popups = FlowGame.Find<PopupSystem>();
+        using TestGame game = TestGame.New();
+        GameTimeController time = TestGame.Find<GameTimeController>();
+        PopupSystem popups = TestGame.Find<PopupSystem>();
         Assert.True(Boot.RunUntil(() => time.TimeIsStopped(), 600));
         Assert.True(time.PausedByThis(popups));
         Assert.Equal(0f, Time.timeScale);
 
         SignalBus bus = Boot.Resolve<SignalBus>();
-        Component other = FlowGame.Find<MissionCanvas>();
+        Component other = TestGame.Find<MissionCanvas>();
         bus.Fire(new PauseEvent { PauseGame = true, caller = other });
-        FlowGame.DismissPopups();
+        TestGame.DismissPopups();
         Assert.False(time.PausedByThis(popups));
         Assert.True(time.TimeIsStopped());
 
-        bus.Fire(new PauseEvent { PauseGame = false, caller = FlowGame.Find<FundsManager>() });
+        bus.Fire(new PauseEvent { PauseGame = false, caller = TestGame.Find<FundsManager>() });
         Assert.True(time.TimeIsStopped());
 
         float before = Time.time;

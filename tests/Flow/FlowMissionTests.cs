@@ -12,12 +12,12 @@ public class FlowMissionTests
     [Fact]
     public void FlowStartingMissionTaskProgressesOnItsActionAndSkipMovesOn()
     {
-        using FlowGame game = FlowGame.New(AnimalType.Cat);
-        FlowGame.InScene<MissionController>(typeof(UnityEngine.AudioSource));
+        using TestGame game = TestGame.New(AnimalType.Cat);
+        FlowWorld.InScene<MissionController>(typeof(UnityEngine.AudioSource));
         SignalBus bus = Boot.Resolve<SignalBus>();
         // As StartCorrectMission does for a new game (ignored when the chain already runs).
         bus.Fire(new PlayCatMissionEvent());
-        FlowGame.DismissPopups();
+        TestGame.DismissPopups();
 
         MissionSave save = Boot.Save("m1").MissionSave;
         Assert.Equal(nameof(MissionType.CatMission), save.MissionType);
@@ -34,7 +34,7 @@ public class FlowMissionTests
 
         Assert.Contains("> skip_mission", Boot.Console("skip_mission"));
         Assert.Equal(0, Boot.Save("m3").MissionSave.MissionIndex);
-        FlowGame.DismissPopups();
+        TestGame.DismissPopups();
         Boot.RunFrames(200);
         save = Boot.Save("m4").MissionSave;
         Assert.Equal(nameof(MissionType.CatMission), save.MissionType);

@@ -16,13 +16,13 @@ public class FlowSaveLoadTests
     [Fact]
     public void FlowSaveThenLoadFromTheMenuBringsBackFundsNameAndPlacedItems()
     {
-        using FlowGame game = FlowGame.New(AnimalType.Cat);
-        FundsManager funds = FlowGame.Find<FundsManager>();
+        using TestGame game = TestGame.New(AnimalType.Cat);
+        FundsManager funds = TestGame.Find<FundsManager>();
         funds.Buy(123);
         int fundsSaved = funds.AvailableFunds;
         Boot.Resolve<SignalBus>().Fire(new UpdateShelterNameEvent("Flow Shelter"));
         Boot.Console("send_email");
-        int emails = FlowGame.Find<EmailsDatabase>().GetEmailsList().Count;
+        int emails = TestGame.Find<EmailsDatabase>().GetEmailsList().Count;
         Assert.NotNull(Boot.Save("flow"));
         Assert.True(File.Exists(Path.Combine(game.DataPath, "Saves", "flow.smile")));
 
@@ -33,10 +33,10 @@ public class FlowSaveLoadTests
         Boot.RunFrames(5);
 
         Assert.Equal("Main", SceneManager.GetActiveScene().name);
-        Assert.Equal(fundsSaved, FlowGame.Find<FundsManager>().AvailableFunds);
-        Assert.Equal("Flow Shelter", FlowGame.Find<ShelterNameController>().AnimalShelterName);
-        Assert.Equal(emails, FlowGame.Find<EmailsDatabase>().GetEmailsList().Count);
-        Assert.Contains(FlowGame.Find<EmailsDatabase>().GetEmailsList()[0].TopicParameters, p => p.Value == "Azor");
+        Assert.Equal(fundsSaved, TestGame.Find<FundsManager>().AvailableFunds);
+        Assert.Equal("Flow Shelter", TestGame.Find<ShelterNameController>().AnimalShelterName);
+        Assert.Equal(emails, TestGame.Find<EmailsDatabase>().GetEmailsList().Count);
+        Assert.Contains(TestGame.Find<EmailsDatabase>().GetEmailsList()[0].TopicParameters, p => p.Value == "Azor");
         // The new game's cat enclosure was saved; the load rebuilds it (and only it) from the save.
         ItemID[] buildings = Object.FindObjectsOfType<Building>().Select(b => b.GetComponent<ItemInfo>().ID).ToArray();
         Assert.Equal(new[] { ItemID.Building_CatCagesLevel1 }, buildings);
@@ -50,13 +50,13 @@ public class FlowSaveLoadTests
     [Fact]
     public void FlowCorruptSaveIsNotListedAndAMissingOneGivesNoData()
     {
-        using FlowGame game = FlowGame.New();
+        using TestGame game = TestGame.New();
         Boot.Save("good");
         File.WriteAllText(Path.Combine(game.DataPath, "Saves", "broken.smile"), "not a save");
         SceneManager.LoadScene("Main Menu");
         Boot.RunFrames(3);
 
-        SaveLoadGamePanel panel = FlowGame.Find<SaveLoadGamePanel>();
+        SaveLoadGamePanel panel = TestGame.Find<SaveLoadGamePanel>();
         panel.gameObject.SetActive(true);
         Boot.RunFrames(1);
         string[] listed = panel.GetComponentsInChildren<SaveFilePanel>().Select(p => p.SaveFileName).ToArray();
@@ -76,7 +76,7 @@ public class FlowSaveLoadTests
     [Fact]
     public void FlowSavingOverAFileKeepsABackupOfAtMostFive()
     {
-        using FlowGame game = FlowGame.New();
+        using TestGame game = TestGame.New();
         string saves = Path.Combine(game.DataPath, "Saves");
         string backups = Path.Combine(game.DataPath, "SavesBackup");
 
@@ -104,11 +104,11 @@ public class FlowSaveLoadTests
     [Fact]
     public void FlowAutosaveWritesAfterTheChosenIntervalUnlessSavingIsBlocked()
     {
-        using FlowGame game = FlowGame.New();
+        using TestGame game = TestGame.New();
         string autoSave = Path.Combine(game.DataPath, "Saves", "Auto_save.smile");
         Boot.Resolve<GameSetting>().CurrentSetting.AutoSave = 1;
-        FlowGame.InScene<AutoSave>();
-        FlowGame.DismissPopups();
+        FlowWorld.InScene<AutoSave>();
+        TestGame.DismissPopups();
         GameplaySettings gameplay = Boot.Resolve<GameplaySettings>();
         gameplay.BlockedSave.RemoveAllReason();
 

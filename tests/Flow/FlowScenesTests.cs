@@ -1,7 +1,6 @@
 using System.Linq;
 using Player;
 using Player.Scenes;
-using Steamworks;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -15,9 +14,9 @@ public class FlowScenesTests
     [Fact]
     public void FlowTripToTheHorseMapCarriesTheShelterAlong()
     {
-        using FlowGame game = FlowGame.New();
-        FlowGame.Find<FundsManager>().Buy(77);
-        int funds = FlowGame.Find<FundsManager>().AvailableFunds;
+        using TestGame game = TestGame.New();
+        TestGame.Find<FundsManager>().Buy(77);
+        int funds = TestGame.Find<FundsManager>().AvailableFunds;
 
         Assert.True(Boot.GoTo(SceneName.HorseRiding));
         Assert.Equal("Free Run Horse Map", SceneManager.GetActiveScene().name);
@@ -34,35 +33,27 @@ public class FlowScenesTests
     public void FlowHorseAddOnGateDecidesHorseSavesAndWhatTheMenuLoads()
     {
         string dataPath;
-        AppId_t horses;
-        using (FlowGame game = FlowGame.New())
+        using (TestGame game = TestGame.New())
         {
             dataPath = game.DataPath;
             DLCManager dlcs = Boot.Resolve<DLCManager>();
             Assert.False(dlcs.IsDLCAvailable(DLCName.Horses));
-            horses = dlcs.GetDLC(DLCName.Horses).AppID;
             SaveData plain = Boot.Save("plain");
             Assert.False(plain.IsHorseSave);
             Assert.Equal(new[] { (int)DLCName.Basic }, plain.Dlc);
         }
 
-        SteamApps.SetDlcOwnedForTests(horses, true);
-        try
+        using (TestGame game = TestGame.New(AnimalType.Cat, dataPath, owned: DLCName.Horses))
         {
-            using FlowGame game = FlowGame.New(AnimalType.Cat, dataPath);
             Assert.True(Boot.Resolve<DLCManager>().IsDLCAvailable(DLCName.Horses));
             SaveData withHorses = Boot.Save("horses");
             Assert.True(withHorses.IsHorseSave);
             Assert.Contains((int)DLCName.Horses, withHorses.Dlc);
         }
-        finally
-        {
-            SteamApps.SetDlcOwnedForTests(horses, false);
-        }
 
-        using (FlowGame game = FlowGame.Menu(dataPath))
+        using (TestGame game = TestGame.Menu(dataPath))
         {
-            SaveLoadGamePanel panel = FlowGame.Find<SaveLoadGamePanel>();
+            SaveLoadGamePanel panel = TestGame.Find<SaveLoadGamePanel>();
             panel.gameObject.SetActive(true);
             Boot.RunFrames(1);
             SaveFilePanel[] files = panel.GetComponentsInChildren<SaveFilePanel>();

@@ -15,28 +15,28 @@ public class FlowSettingsTests
     public void FlowSettingsAppliedInThePanelComeBackAtTheNextStart()
     {
         string dataPath;
-        using (FlowGame game = FlowGame.Menu())
+        using (TestGame game = TestGame.Menu())
         {
             dataPath = game.DataPath;
-            Settings panel = FlowGame.Find<Settings>();
-            ((Slider)FlowGame.Field(panel, "_musicVolumeSlider")).value = 0.25f;
-            ((TMP_Dropdown)FlowGame.Field(panel, "_autoSave")).value = 4;
-            ((Toggle)FlowGame.Field(panel, "_runAsToggle")).isOn = true;
-            ((Toggle)FlowGame.Field(panel, "_interactionOnToggle")).isOn = true;
+            Settings panel = TestGame.Find<Settings>();
+            ((Slider)Prefabs.GetField(panel, "_musicVolumeSlider")).value = 0.25f;
+            ((TMP_Dropdown)Prefabs.GetField(panel, "_autoSave")).value = 4;
+            ((Toggle)Prefabs.GetField(panel, "_runAsToggle")).isOn = true;
+            ((Toggle)Prefabs.GetField(panel, "_interactionOnToggle")).isOn = true;
             panel.ApplyChanges();
             Assert.Empty(game.Exceptions);
         }
 
-        using (FlowGame game = FlowGame.Menu(dataPath))
+        using (TestGame game = TestGame.Menu(dataPath))
         {
             GameSetting.GameSettingValue setting = Boot.Resolve<GameSetting>().CurrentSetting;
             Assert.Equal(0.25f, setting.MusicVolume);
             Assert.Equal(4, setting.AutoSave);
             Assert.True(setting.RunOnToggle);
             Assert.True(setting.InteractionOnToggle);
-            Settings panel = FlowGame.Find<Settings>();
-            Assert.Equal(0.25f, ((Slider)FlowGame.Field(panel, "_musicVolumeSlider")).value);
-            Assert.Equal(4, ((TMP_Dropdown)FlowGame.Field(panel, "_autoSave")).value);
+            Settings panel = TestGame.Find<Settings>();
+            Assert.Equal(0.25f, ((Slider)Prefabs.GetField(panel, "_musicVolumeSlider")).value);
+            Assert.Equal(4, ((TMP_Dropdown)Prefabs.GetField(panel, "_autoSave")).value);
             Assert.Empty(game.Exceptions);
         }
     }
@@ -50,26 +50,26 @@ public class FlowSettingsTests
     public void FlowLanguageChosenInSettingsReachesI2AndStays()
     {
         string dataPath;
-        using (FlowGame game = FlowGame.Menu())
+        using (TestGame game = TestGame.Menu())
         {
             dataPath = game.DataPath;
-            Settings panel = FlowGame.Find<Settings>();
+            Settings panel = TestGame.Find<Settings>();
             int polish = LocalizationManager.GetAllLanguages().IndexOf("Polish");
-            ((TMP_Dropdown)FlowGame.Field(panel, "_language")).value = polish;
+            ((TMP_Dropdown)Prefabs.GetField(panel, "_language")).value = polish;
             panel.ApplyChanges();
             Assert.Equal("Polish", LocalizationManager.CurrentLanguage);
             Assert.Empty(game.Exceptions);
         }
 
-        using (FlowGame game = FlowGame.Menu(dataPath))
+        using (TestGame game = TestGame.Menu(dataPath))
         {
             Assert.Equal("Polish", LocalizationManager.CurrentLanguage);
             LanguageManager csv = Boot.Resolve<LanguageManager>();
             Assert.Equal(Game.Databases.Upgrades.Languages.ENGLISH, csv.currentLanguage);
 
-            ChangeLanguageButton button = FlowGame.InScene<ChangeLanguageButton>(
+            ChangeLanguageButton button = FlowWorld.InScene<ChangeLanguageButton>(
                 b => Prefabs.SetField(b, "_language", Game.Databases.Upgrades.Languages.POLISH), typeof(Button));
-            UIText label = FlowGame.InScene<UIText>(t => Prefabs.SetField(t, "_textKey", "KEY"), typeof(Text));
+            UIText label = FlowWorld.InScene<UIText>(t => Prefabs.SetField(t, "_textKey", "KEY"), typeof(Text));
             Assert.Equal("ENGLISH", label.GetComponent<Text>().text);
             Boot.RunFrames(1);
             button.GetComponent<Button>().onClick.Invoke();

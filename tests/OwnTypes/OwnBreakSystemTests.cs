@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Player;
 using UnityEngine;
 using Xunit;
 using Zenject;
@@ -14,8 +15,9 @@ public class OwnBreakSystemTests
     [Fact]
     public void BreaksAndBandagesSurviveTheAnimalSave()
     {
+        using TestGame world = TestGame.Clean();
         DiContainer scene = OwnWorld.NewScene();
-        scene.Bind<Logger>().FromInstance(OwnWorld.Idle<Logger>()).AsSingle().NonLazy();
+        OwnWorld.BindIdle<Logger>(scene);
 
         AnimalInfo spawned = NewAnimal(scene);
         spawned.Breaks.Initialize(true); // SpawnDestroyAnimal: info.HasBrokenLimb
@@ -67,7 +69,7 @@ public class OwnBreakSystemTests
             bone.localPosition = new Vector3(i, 0, 0);
             characteristic.Add(new CharacteristicBone(CharacteristicBoneName.BreakPoint, bone));
         }
-        OwnWorld.SetSerialized(bones, "_characteristicBones", characteristic);
+        Prefabs.SetField(bones, "_characteristicBones", characteristic);
 
         // AnimalInstallerLocal's lines for what AnimalInfo injects; the scene's databases blank.
         container.Bind<AnimalInfo>().FromInstance(info).AsSingle().NonLazy();
@@ -90,7 +92,7 @@ public class OwnBreakSystemTests
         container.Bind<AnimalAI>().FromInstance(animal.AddComponent<AnimalAI>()).AsSingle().NonLazy();
         container.Bind<AnimalVisualEffects>().FromInstance(animal.AddComponent<AnimalVisualEffects>()).AsSingle().NonLazy();
         container.Bind<AnimalConditionController>().FromInstance(animal.AddComponent<AnimalConditionController>()).AsSingle().NonLazy();
-        container.Bind<MyAnimalsDataBase>().FromInstance(OwnWorld.Idle<MyAnimalsDataBase>()).AsSingle().NonLazy();
+        OwnWorld.BindIdle<MyAnimalsDataBase>(container);
         container.Bind<AnimalSetting>().FromInstance(new AnimalSetting()).AsSingle().NonLazy();
         container.Bind<AnimalsFiles>().FromInstance(new AnimalsFiles()).AsSingle().NonLazy();
         container.Inject(info);

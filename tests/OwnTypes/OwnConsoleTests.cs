@@ -1,4 +1,5 @@
 using TMPro;
+using Player;
 using UnityEngine;
 using UnityEngine.UI;
 using VisualDebug;
@@ -15,11 +16,12 @@ public class OwnConsoleTests
     [Fact]
     public void ConsoleShowsAndRunsTheFunctionsConsoleCommandsRegisters()
     {
+        using TestGame world = TestGame.Clean();
         DiContainer container = OwnWorld.NewScene();
-        container.Bind<FundsManager>().FromInstance(OwnWorld.Idle<FundsManager>()).AsSingle().NonLazy();
-        container.Bind<AnimalsToTake>().FromInstance(OwnWorld.Idle<AnimalsToTake>()).AsSingle().NonLazy();
-        container.Bind<HumansDatabase>().FromInstance(OwnWorld.Idle<HumansDatabase>()).AsSingle().NonLazy();
-        container.Bind<MyAnimalsDataBase>().FromInstance(OwnWorld.Idle<MyAnimalsDataBase>()).AsSingle().NonLazy();
+        OwnWorld.BindIdle<FundsManager>(container);
+        OwnWorld.BindIdle<AnimalsToTake>(container);
+        OwnWorld.BindIdle<HumansDatabase>(container);
+        OwnWorld.BindIdle<MyAnimalsDataBase>(container);
         container.BindInterfacesAndSelfTo<SteamCommunicator>().FromInstance(new SteamCommunicator()).AsSingle().NonLazy();
         container.Bind<InputData>().AsSingle().NonLazy();
         int summaries = 0;
@@ -34,11 +36,11 @@ public class OwnConsoleTests
         VisualConsoleUI prefabUI = consolePrefab.AddComponent<VisualConsoleUI>();
         var window = new GameObject("Window");
         window.transform.SetParent(consolePrefab.transform, false);
-        OwnWorld.SetSerialized(prefabUI, "_root", window);
-        OwnWorld.SetSerialized(prefabUI, "_functionsParent", window.transform);
-        OwnWorld.SetSerialized(prefabUI, "_functionButtonPrefab", prefabButton);
+        Prefabs.SetField(prefabUI, "_root", window);
+        Prefabs.SetField(prefabUI, "_functionsParent", window.transform);
+        Prefabs.SetField(prefabUI, "_functionButtonPrefab", prefabButton);
         ConsoleHandler prefabHandler = consolePrefab.AddComponent<ConsoleHandler>();
-        OwnWorld.SetSerialized(prefabHandler, "_console", prefabUI);
+        Prefabs.SetField(prefabHandler, "_console", prefabUI);
         GameObject console = container.InstantiatePrefab(consolePrefab);
         VisualConsoleUI ui = console.GetComponent<VisualConsoleUI>();
         Transform consoleWindow = console.transform.GetChild(0);
@@ -71,6 +73,6 @@ public class OwnConsoleTests
         ui.ToggleConsole(true);
         PlayerLoop.RunFrame();
         Assert.Equal(0, consoleWindow.childCount);
-        Assert.Empty(OwnWorld.Exceptions);
+        Assert.Empty(world.Exceptions);
     }
 }

@@ -1,4 +1,5 @@
 using System.Linq;
+using Player;
 using UnityEngine;
 using Xunit;
 using Zenject;
@@ -13,10 +14,11 @@ public class OwnDirtTests
     [Fact]
     public void CageFloorGetsDirtyIsCleanedAndRestoredFromItsSave()
     {
+        using TestGame world = TestGame.Clean();
         DiContainer container = OwnWorld.NewScene();
         OwnWorld.BindInteractableServices(container);
         var shaders = new ComputeShaders();
-        OwnWorld.SetSerialized(shaders, "_countingComputeShader", new ComputeShader());
+        Prefabs.SetField(shaders, "_countingComputeShader", new ComputeShader());
         container.BindInterfacesAndSelfTo<ComputeShaders>().FromInstance(shaders).AsSingle().NonLazy();
         container.DeclareSignal<PassActionEvent>(); // as ProjectContextInstaller declares it
         container.DeclareSignal<PassCageCleanlinessEvent>(); // as CageInstaller declares it
@@ -27,7 +29,7 @@ public class OwnDirtTests
         floor.transform.SetParent(cagePrefab.transform, false);
         floor.AddComponent<MeshRenderer>().sharedMaterial = new Material();
         DirtInCage prefabDirt = OwnWorld.AddSerialized<DirtInCage>(floor);
-        OwnWorld.SetSerialized(prefabDirt, "_myAreaDirtCounter", floor.AddComponent<TextureFillCounter>());
+        Prefabs.SetField(prefabDirt, "_myAreaDirtCounter", floor.AddComponent<TextureFillCounter>());
         var dirtiness = new GameObject("Dirtiness");
         dirtiness.transform.SetParent(cagePrefab.transform, false);
         dirtiness.AddComponent<CageDirtiness>();
@@ -52,6 +54,6 @@ public class OwnDirtTests
         DirtInCage restored = otherCage.GetComponentInChildren<DirtInCage>();
         ((ISaveLoad)restored).LoadInfo(save);
         Assert.Equal(dirt.GetSplatMapArray(), restored.GetSplatMapArray());
-        Assert.True(OwnWorld.Exceptions.Count == 0, string.Join("\n----\n", OwnWorld.Exceptions.Select(e => e.Substring(0, System.Math.Min(600, e.Length)))));
+        Assert.True(world.Exceptions.Count == 0, string.Join("\n----\n", world.Exceptions.Select(e => e.Substring(0, System.Math.Min(600, e.Length)))));
     }
 }

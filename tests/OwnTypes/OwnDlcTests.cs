@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Steamworks;
+using Player;
 using UnityEngine;
 using Xunit;
 using Zenject;
@@ -13,8 +14,9 @@ public class OwnDlcTests
     [Fact]
     public void AddOnIsOwnedOnlyWhenSteamSaysSo()
     {
+        using TestGame world = TestGame.Clean();
         DiContainer container = OwnWorld.NewScene();
-        container.Bind<Logger>().FromInstance(OwnWorld.Idle<Logger>()).AsSingle().NonLazy();
+        OwnWorld.BindIdle<Logger>(container);
         container.BindInterfacesAndSelfTo<GameplaySettings>().FromInstance(new GameplaySettings()).AsSingle().NonLazy();
 
         var achievements = ScriptableObject.CreateInstance<AchievmentsInstaller>();
@@ -26,13 +28,13 @@ public class OwnDlcTests
         achievements.InstallBindings();
 
         var horses = new DLC();
-        OwnWorld.SetSerialized(horses, "_dlcName", DLCName.Horses);
-        OwnWorld.SetSerialized(horses, "_appID", new AppId_t(4242));
+        Prefabs.SetField(horses, "_dlcName", DLCName.Horses);
+        Prefabs.SetField(horses, "_appID", new AppId_t(4242));
         var photographer = new DLC();
-        OwnWorld.SetSerialized(photographer, "_dlcName", DLCName.Photographer);
-        OwnWorld.SetSerialized(photographer, "_builtIn", true);
+        Prefabs.SetField(photographer, "_dlcName", DLCName.Photographer);
+        Prefabs.SetField(photographer, "_builtIn", true);
         var dlcManager = new DLCManager();
-        OwnWorld.SetSerialized(dlcManager, "DLCs", new[] { horses, photographer });
+        Prefabs.SetField(dlcManager, "DLCs", new[] { horses, photographer });
         var dlcInstaller = ScriptableObject.CreateInstance<DLCInstaller>();
         dlcInstaller.DLCManager = dlcManager;
         container.Inject(dlcInstaller);
@@ -53,7 +55,7 @@ public class OwnDlcTests
             dlcs.Initialize();
             Assert.True(dlcs.IsDLCAvailable(DLCName.Horses));
             Assert.Equal(2, dlcs.AvailableDLCs.Count);
-            Assert.Empty(OwnWorld.Exceptions);
+            Assert.Empty(world.Exceptions);
         }
         finally
         {

@@ -1,3 +1,4 @@
+using Player;
 using UnityEngine;
 using Xunit;
 using Zenject;
@@ -12,9 +13,10 @@ public class OwnDoorTests
     [Fact]
     public void UsingADoorOpensAndClosesItsBuildingOnly()
     {
+        using TestGame world = TestGame.Clean();
         DiContainer container = OwnWorld.NewScene();
         OwnWorld.BindInteractableServices(container);
-        container.Bind<FundsManager>().FromInstance(OwnWorld.Idle<FundsManager>()).AsSingle().NonLazy();
+        OwnWorld.BindIdle<FundsManager>(container);
         container.Bind<ItemsFiles>().FromInstance(new ItemsFiles()).AsSingle().NonLazy();
 
         GameObject buildingPrefab = PlayerLoop.CreatePrefab("Building");
@@ -23,7 +25,7 @@ public class OwnDoorTests
         buildingPrefab.AddComponent<Location>();
         var doorObject = new GameObject("Door");
         doorObject.transform.SetParent(buildingPrefab.transform, false);
-        OwnWorld.SetSerialized(OwnWorld.AddSerialized<Door>(doorObject), "_startOpened", true);
+        Prefabs.SetField(OwnWorld.AddSerialized<Door>(doorObject), "_startOpened", true);
 
         GameObject building = container.InstantiatePrefab(buildingPrefab);
         GameObject otherBuilding = container.InstantiatePrefab(buildingPrefab);
@@ -47,6 +49,6 @@ public class OwnDoorTests
         Assert.True(doors.AnyDoorOpened);
         PlayerLoop.RunFrames(60);
         Assert.Equal(90f, Quaternion.Angle(Quaternion.identity, door.transform.localRotation), 1);
-        Assert.Empty(OwnWorld.Exceptions);
+        Assert.Empty(world.Exceptions);
     }
 }

@@ -1,3 +1,4 @@
+using Player;
 using UnityEngine;
 using Xunit;
 using Zenject;
@@ -11,9 +12,10 @@ public class OwnGateTests
     [Fact]
     public void GateOpensForTheVanAndClosesOnlyOnceAdoptionUnblocksIt()
     {
+        using TestGame world = TestGame.Clean();
         DiContainer container = OwnWorld.NewScene();
-        container.Bind<AdoptionManager>().FromInstance(OwnWorld.Idle<AdoptionManager>()).AsSingle().NonLazy();
-        container.Bind<ExpandSystemController>().FromInstance(OwnWorld.Idle<ExpandSystemController>()).AsSingle().NonLazy();
+        OwnWorld.BindIdle<AdoptionManager>(container);
+        OwnWorld.BindIdle<ExpandSystemController>(container);
         container.DeclareSignal<PassActionEvent>(); // as ProjectContextInstaller declares it
         container.DeclareSignal<PassAnimalToTakeInEvent>(); // as TakeInInstaller declares it
         var signalBus = container.Resolve<SignalBus>();
@@ -22,14 +24,14 @@ public class OwnGateTests
         var wing = new GameObject("Wing").transform;
         wing.SetParent(gatePrefab.transform, false);
         Gate prefabGate = gatePrefab.AddComponent<Gate>();
-        OwnWorld.SetSerialized(prefabGate, "_wings", new System.Collections.Generic.List<Transform> { wing });
+        Prefabs.SetField(prefabGate, "_wings", new System.Collections.Generic.List<Transform> { wing });
         Gate gate = container.InstantiatePrefab(gatePrefab).GetComponent<Gate>();
         Transform gateWing = gate.transform.GetChild(0);
 
         GameObject takeInPrefab = PlayerLoop.CreatePrefab("TakeIn");
         takeInPrefab.AddComponent<Animator>();
         TakeInController prefabTakeIn = takeInPrefab.AddComponent<TakeInController>();
-        OwnWorld.SetSerialized(prefabTakeIn, "_van", OwnWorld.Idle<Van>());
+        Prefabs.SetField(prefabTakeIn, "_van", OwnWorld.Idle<Van>());
         TakeInController takeIn = container.InstantiatePrefab(takeInPrefab).GetComponent<TakeInController>();
         PlayerLoop.RunFrame();
 
@@ -54,6 +56,6 @@ public class OwnGateTests
         signalBus.Fire(new BlockCloseGateEvent { Blocked = true });
         signalBus.Fire(new BlockCloseGateEvent { Blocked = false });
         Assert.False(gate.IsOpened());
-        Assert.Empty(OwnWorld.Exceptions);
+        Assert.Empty(world.Exceptions);
     }
 }

@@ -1,42 +1,20 @@
-using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Zenject;
 
 /// <summary>
-/// Shared setup of the OwnTypes tests: a clean engine and a scene container wired with the game's
-/// own installers, plus the inspector values a scene or prefab would carry.
+/// Shared setup of the OwnTypes tests: a scene container wired with the game's own installers, plus the
+/// inspector values a scene or prefab would carry.
 /// </summary>
 internal static class OwnWorld
 {
-    private static readonly System.Collections.Generic.List<string> s_exceptions = new System.Collections.Generic.List<string>();
-
-    /// <summary>Exceptions the game's messages logged since NewScene (the loop goes on after them).</summary>
-    public static System.Collections.Generic.List<string> Exceptions => s_exceptions;
-
-    /// <summary>
-    /// Clean engine, saves under a temp folder, and a scene container with a SignalBus and the
-    /// game-wide signals of GameplayEventsInstaller.
-    /// </summary>
+    /// <summary>A scene container with a SignalBus and the game-wide signals of GameplayEventsInstaller (the engine cleaned by TestGame.Clean).</summary>
     public static DiContainer NewScene()
     {
-        PlayerLoop.Reset();
-        ProjectContext.DestroyInstance();
-        Application.SetPersistentDataPath(Directory.CreateTempSubdirectory().FullName);
-        Application.logMessageReceived -= OnLog;
-        Application.logMessageReceived += OnLog;
-        s_exceptions.Clear();
-
         var container = new DiContainer();
         SignalBusInstaller.Install(container);
         Install<GameplayEventsInstaller>(container);
         return container;
-    }
-
-    private static void OnLog(string condition, string stackTrace, LogType type)
-    {
-        if (type == LogType.Exception)
-            s_exceptions.Add(condition + " " + stackTrace);
     }
 
     /// <summary>Runs one of the game's MonoInstallers on the container, as a context does.</summary>
@@ -59,17 +37,25 @@ internal static class OwnWorld
         return go.AddComponent<T>();
     }
 
+    /// <summary>Binds an idle scene object (see Idle) by instance, as a scene installer binds its scene objects.</summary>
+    public static T BindIdle<T>(DiContainer container) where T : Component
+    {
+        T idle = Idle<T>();
+        container.Bind<T>().FromInstance(idle).AsSingle().NonLazy();
+        return idle;
+    }
+
     /// <summary>
     /// The services every Interactable injects, bound as the scene installers bind them (scene
     /// objects by instance, settings assets by instance).
     /// </summary>
     public static void BindInteractableServices(DiContainer container)
     {
-        container.Bind<PlayerHandle>().FromInstance(Idle<PlayerHandle>()).AsSingle().NonLazy();
-        container.Bind<Equipment>().FromInstance(Idle<Equipment>()).AsSingle().NonLazy();
-        container.Bind<HologramSystem>().FromInstance(Idle<HologramSystem>()).AsSingle().NonLazy();
-        container.Bind<BuildMode>().FromInstance(Idle<BuildMode>()).AsSingle().NonLazy();
-        container.Bind<Logger>().FromInstance(Idle<Logger>()).AsSingle().NonLazy();
+        BindIdle<PlayerHandle>(container);
+        BindIdle<Equipment>(container);
+        BindIdle<HologramSystem>(container);
+        BindIdle<BuildMode>(container);
+        BindIdle<Logger>(container);
         container.BindInterfacesAndSelfTo<GameplaySettings>().FromInstance(new GameplaySettings()).AsSingle().NonLazy();
         container.BindInterfacesAndSelfTo<LayerMasks>().FromInstance(new LayerMasks()).AsSingle().NonLazy();
         container.Bind<AudioClipDataBase>().FromInstance(new AudioClipDataBase()).AsSingle().NonLazy();
@@ -103,21 +89,5 @@ internal static class OwnWorld
         }
 
         return component;
-    }
-
-    /// <summary>Sets an inspector field, as Unity's serializer does when it loads the object.</summary>
-    public static void SetSerialized(object target, string field, object value)
-    {
-        for (var type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (info != null)
-            {
-                info.SetValue(target, value);
-                return;
-            }
-        }
-
-        throw new System.MissingFieldException(target.GetType().Name, field);
     }
 }
