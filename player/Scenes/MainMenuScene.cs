@@ -29,6 +29,7 @@ namespace Player.Scenes
             scene.Add<AnimalShelterNameOnStartController>("Shelter Name");
             scene.Add<AnalyticsAcceptancePanel>("Analytics Acceptance Panel");
             scene.Add<Warning>("Warning");
+            SceneManagers.Menu(scene);
 
             MainMenuMusicController music = scene.Add<MainMenuMusicController>("Music");
             music.gameObject.AddComponent<AudioSource>();

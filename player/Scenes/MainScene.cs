@@ -16,6 +16,7 @@ namespace Player.Scenes
             SceneKit scene = Gameplay();
             scene.Add<StartCorrectMission>("Start Correct Mission");
             Prefabs.Computer(scene);
+            SceneManagers.Main(scene);
             CarePrefabs.AdoptionSummary(scene);
             DlcPrefabs.ShelterZones();
             WashAndAdoptPrefabs.Shelter(scene);
@@ -64,6 +65,7 @@ namespace Player.Scenes
                 typeof(HelperBonusesManager), typeof(PlayerAdoptionsManager), typeof(AnalyticsManager), typeof(AdoptionManager),
                 typeof(MissionCanvas), typeof(GameplaySettingController));
             Prefabs.BuildMenu(scene);
+            SceneManagers.Gameplay(scene);
 
             Prefabs.SetField(Object.FindObjectOfType<ExpandSystemController>(), "_expandAreas",
                 new System.Collections.Generic.List<NewExpandArea> { Prefabs.ExpandArea(scene, ShelterName.Main, ShelterName.Horses, new Vector3(-10f, 0f, -25f)) });
