@@ -19,15 +19,6 @@ namespace Player
 
         public static ProjectContext Project { get; private set; }
 
-        /// <summary>
-        /// Whether the gameplay scenes also hold the managers that steer a game by themselves: the tutorial missions
-        /// (MissionController, which StartCorrectMission starts in a new game), the autosave, the pause menu with its
-        /// save panel, and the confirmation dialogs (NotificationController: a CreateNotificationEvent shows a dialog
-        /// that pauses the game until one of its buttons answers it). The program turns it on; it stays as set across
-        /// Shutdown. Off by default, because tests written before add them themselves or answer the events directly.
-        /// </summary>
-        public static bool SelfRunningManagers { get; set; }
-
         /// <summary>Registers the scenes (Intro 0, Main Menu 1, Main 2, Free Run Horse Map 3, Free Park DLC 4) and creates the project context.</summary>
         public static void Start()
         {

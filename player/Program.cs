@@ -4,8 +4,8 @@ using UnityEngine;
 namespace Player
 {
     /// <summary>
-    /// dotnet run --project player [-- options]   (starts at the intro, which moves on to the main menu; the scenes hold
-    /// every manager, Boot.SelfRunningManagers: a new game runs the tutorial missions, Exit opens the pause menu)
+    /// dotnet run --project player [-- options]   (starts at the intro, which moves on to the main menu; a new game runs
+    /// the tutorial missions, Exit opens the pause menu)
     ///   --new-game cat|dog   start a new game from the main menu with that animal
     ///   --load NAME          load the save NAME from the main menu's load panel
     ///   --frames N           frames to run once there (default 60)
@@ -58,7 +58,6 @@ namespace Player
                 }
             }
 
-            Boot.SelfRunningManagers = true;
             Boot.Start();
             if (Boot.LoadIntro() == null)
             {

@@ -11,19 +11,15 @@ namespace Player
     /// chain (MissionController; StartCorrectMission starts it for a new game), the autosave, the pause menu with its
     /// save panel and help window, the confirmation dialogs (NotificationController) and the HUD's notification
     /// messages, the shelter's cleanliness inspections (DirtManager), and the computer's notification screen and
-    /// tutorial arrow. Buttons are wired to the handlers their inspector entries name. The mission controller, the
-    /// autosave, the pause menu and the gameplay scenes' dialogs come with Boot.SelfRunningManagers.
+    /// tutorial arrow. Buttons are wired to the handlers their inspector entries name.
     /// </summary>
     public static class SceneManagers
     {
         /// <summary>What the shelter (Main) holds besides the gameplay base (the tutorial missions run in a new game).</summary>
         public static void Main(Scenes.SceneKit scene)
         {
-            if (Boot.SelfRunningManagers)
-            {
-                MissionController missions = scene.Add<MissionController>("Mission Controller");
-                missions.gameObject.AddComponent<AudioSource>();
-            }
+            MissionController missions = scene.Add<MissionController>("Mission Controller");
+            missions.gameObject.AddComponent<AudioSource>();
             scene.Add<DirtManager>("Dirt Manager");
             GameObject computer = Object.FindObjectOfType<ComputerManager>().gameObject;
             TutorialArrow(computer);
@@ -33,12 +29,9 @@ namespace Player
         /// <summary>What every gameplay scene (the shelter, the horse map, the park) holds.</summary>
         public static void Gameplay(Scenes.SceneKit scene)
         {
-            if (Boot.SelfRunningManagers)
-            {
-                scene.Add<AutoSave>("Auto Save");
-                PauseMenu(scene);
-                Notifications(scene);
-            }
+            scene.Add<AutoSave>("Auto Save");
+            PauseMenu(scene);
+            Notifications(scene);
             HudNotifications(scene);
         }
 

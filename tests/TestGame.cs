@@ -67,10 +67,19 @@ internal sealed class TestGame : IDisposable
         return game;
     }
 
-    /// <summary>Boots to the shelter with a new game from the menu; closePopups closes the welcome popups (they pause the game).</summary>
-    public static TestGame New(AnimalType animal = AnimalType.Cat, string dataPath = null, bool closePopups = false, params DLCName[] owned)
+    /// <summary>
+    /// Boots to the shelter with a new game from the menu; closePopups closes the welcome popups (they pause the game).
+    /// tutorial: false starts a free game, as the player does by turning the introduction missions off in the gameplay
+    /// settings before the new game: the mission controller then lifts every tutorial lock (DisableMissionsInGame on
+    /// the settings' refresh) and turns itself off.
+    /// </summary>
+    public static TestGame New(AnimalType animal = AnimalType.Cat, string dataPath = null, bool closePopups = false, bool tutorial = true, params DLCName[] owned)
     {
         TestGame game = Menu(dataPath, owned);
+        if (!tutorial)
+        {
+            Boot.Resolve<GameplaySettings>().ShowIntroductionMissions = false;
+        }
         if (!Boot.NewGame(animal))
         {
             game.Dispose();
@@ -149,6 +158,24 @@ internal sealed class TestGame : IDisposable
                 return;
             }
         }
+    }
+
+    /// <summary>
+    /// Answers the open confirmation dialog (the one NotificationController showed for a CreateNotificationEvent; it
+    /// pauses the game) through its OK or Cancel button, as the player does; a frame runs before (it shows) and after
+    /// (it is gone and the game runs again).
+    /// </summary>
+    public static void Answer(bool positive)
+    {
+        Boot.RunFrames(1);
+        Notification[] open = UnityEngine.Object.FindObjectsOfType<Notification>();
+        if (open.Length != 1)
+        {
+            throw new InvalidOperationException($"{open.Length} dialogs are open, expected one");
+        }
+        GameObject button = (GameObject)Prefabs.GetField(open[0], positive ? "_positiveButton" : "_negativeButton");
+        button.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        Boot.RunFrames(1);
     }
 
     /// <summary>Runs game time in frames of a tenth of a second.</summary>

@@ -45,7 +45,7 @@ public class AnimalsAdoptionTests
         TestGame.RunSeconds(16f);
         match.PerformAdoptionButton();
         Assert.Single(asks);
-        asks[0].PositiveAction();
+        TestGame.Answer(true);
         Assert.Same(tom, catLover.Animal);
         Assert.Equal(catLover.Key, tom.MatchedToHumanKey);
         Assert.Contains(sentFor, e => e.Human == catLover);

@@ -16,7 +16,7 @@ public class AnimalsNeedsTests
     [Fact]
     public void AnimalsNeedsDeclineWithGameTimeScaledByTheDifficulty()
     {
-        using TestGame game = TestGame.New(closePopups: true);
+        using TestGame game = TestGame.New(closePopups: true, tutorial: false);
         AnimalInfo cat = game.Spawn(AnimalType.Cat, "Tom", needs: 90f);
         AnimalInternalState state = cat.InternalState;
 

@@ -10,8 +10,7 @@ public class BuildInputTests
     public void BuildEscapeKeyReachesThePauseMenu()
     {
         using TestGame game = BuildWorld.NewGame();
-        DiContainer container = Boot.Resolve<DiContainer>();
-        PauseMenu pause = BuildWorld.PauseMenu(container);
+        PauseMenu pause = TestGame.Find<PauseMenu>();
         Boot.RunFrames(2);
         Assert.Equal(ActionMap.Player, Boot.Resolve<InputData>().ActionMap);
 

@@ -61,8 +61,7 @@ public class BuildModeTests
         BuildWorld.Click();
         Assert.NotNull(question);
         Assert.Equal(before - 500, funds.AvailableFunds);
-        question.PositiveAction();
-        Boot.RunFrames(1);
+        TestGame.Answer(true);
         Assert.Equal(before - 100, funds.AvailableFunds);
         Assert.DoesNotContain(bench, shelter.Modules);
         Assert.True(bench == null);

@@ -15,10 +15,13 @@ public class BuildGameMarker : MonoBehaviour
 /// </summary>
 internal static class BuildWorld
 {
-    /// <summary>Boots to the shelter with a new cat or dog game, its welcome popups closed (dataPath reuses a folder, e.g. to see saved PlayerPrefs).</summary>
+    /// <summary>
+    /// Boots to the shelter with a new free (no tutorial: build mode unlocked) cat or dog game, its welcome popups closed
+    /// (dataPath reuses a folder, e.g. to see saved PlayerPrefs).
+    /// </summary>
     public static TestGame NewGame(AnimalType animal = AnimalType.Cat, string dataPath = null, params DLCName[] owned)
     {
-        TestGame game = TestGame.New(animal, dataPath, closePopups: true, owned: owned);
+        TestGame game = TestGame.New(animal, dataPath, closePopups: true, tutorial: false, owned: owned);
         // The start leaves the package menu's window (a placeholder) open, so every Escape on the UI map would
         // close a menu with no package; in the scene it starts closed.
         InteractWithPackageUI packageMenu = TestGame.Find<InteractWithPackageUI>();
@@ -85,14 +88,6 @@ internal static class BuildWorld
         computer.EnterBuildMode();
         Boot.RunFrames(2);
         return computer;
-    }
-
-    /// <summary>The pause menu, instantiated and injected by the scene's container.</summary>
-    public static PauseMenu PauseMenu(DiContainer container)
-    {
-        PauseMenu prefab = Prefabs.New<PauseMenu>("Pause Menu");
-        Placeholders.FillHierarchy(prefab.gameObject);
-        return container.InstantiatePrefabForComponent<PauseMenu>(prefab, null);
     }
 
     /// <summary>The key bindings panel with one rebind button for an action (its label a child text).</summary>

@@ -17,7 +17,7 @@ public class DlcHorsesTests
     [Fact]
     public void DlcHorseRideTakesTheMountedHorseToTheMapAndBack()
     {
-        using TestGame game = TestGame.New(AnimalType.Cat, closePopups: true, owned: DLCName.Horses);
+        using TestGame game = TestGame.New(AnimalType.Cat, closePopups: true, tutorial: false, owned: DLCName.Horses);
         List<CreateNotificationEvent> prompts = game.Record<CreateNotificationEvent>();
         AnimalInfo horse = game.Spawn(AnimalType.Horse, "Storm", new Vector3(30f, 0f, 30f));
         string key = horse.Key;
@@ -29,7 +29,7 @@ public class DlcHorsesTests
         CreateNotificationEvent ask = Assert.Single(prompts);
         Assert.EndsWith("Move to horse yard", ask.NotificationKey);
         Vector3 leftFrom = horse.transform.position;
-        ask.PositiveAction();
+        TestGame.Answer(true);
 
         Assert.True(Boot.WaitForScene("Free Run Horse Map"));
         TestGame.DismissPopups();
@@ -51,7 +51,7 @@ public class DlcHorsesTests
         Assert.EndsWith("Move back from horse yard", ask.NotificationKey);
         // What changed while riding must reach the shelter.
         ridden.InternalState.SetState(95f, AnimalNeedType.Fun);
-        ask.PositiveAction();
+        TestGame.Answer(true);
 
         Assert.True(Boot.WaitForScene("Main"));
         AnimalInfo home = Assert.Single(Object.FindObjectsOfType<AnimalInfo>());
@@ -79,7 +79,8 @@ public class DlcHorsesTests
         signals.Fire(new ToggleBlockSaveGameEvent { Lock = true, Reason = BlockSavingReason.HoldingAnimal });
         game.Mount(horse);
         TestGame.RunSeconds(2.5f);
-        Assert.Single(prompts).PositiveAction();
+        Assert.Single(prompts);
+        TestGame.Answer(true);
         Boot.RunFrames(30);
         Assert.Equal(2, prompts.Count);
         Assert.EndsWith("Can't save the game before exiting your shelter", prompts[1].NotificationKey);

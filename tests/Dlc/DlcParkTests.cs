@@ -18,7 +18,7 @@ public class DlcParkTests
     [Fact]
     public void DlcParkWalkTakesTheLeashedDogToTheParkAndBack()
     {
-        using TestGame game = TestGame.New(AnimalType.Dog, closePopups: true);
+        using TestGame game = TestGame.New(AnimalType.Dog, closePopups: true, tutorial: false);
         Boot.Resolve<FundsManager>().Buy(77);
         int funds = Boot.Resolve<FundsManager>().AvailableFunds;
         List<CreateNotificationEvent> prompts = game.Record<CreateNotificationEvent>();
@@ -33,7 +33,7 @@ public class DlcParkTests
         CreateNotificationEvent ask = Assert.Single(prompts);
         Assert.EndsWith("Teleport to park", ask.NotificationKey);
         Vector3 leftFrom = dog.transform.position;
-        ask.PositiveAction();
+        TestGame.Answer(true);
 
         Assert.True(Boot.WaitForScene("Free Park DLC"));
         TestGame.DismissPopups();
@@ -62,7 +62,8 @@ public class DlcParkTests
         Boot.Resolve<PlayerInfo>().transform.position = new Vector3(0f, 0f, -60f);
         Boot.RunFrames(5);
         float bladder = parkDog.InternalState.Bladder;
-        Assert.Single(prompts).PositiveAction();
+        Assert.Single(prompts);
+        TestGame.Answer(true);
 
         Assert.True(Boot.WaitForScene("Main"));
         AdoptedAnimalInfo home = Assert.Single(Boot.Resolve<MyAnimalsDataBase>().GetAnimals(), a => a.AnimalInfo.Key == dog.Key);

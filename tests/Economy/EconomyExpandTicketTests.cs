@@ -50,7 +50,8 @@ public class EconomyExpandTicketTests
         Click(button);
         Assert.Equal(start + 25000, funds.AvailableFunds);
         Assert.Empty(tickets.GetBoughtTicketIDs(ShelterName.Main));
-        Assert.Single(confirmations).PositiveAction();
+        Assert.Single(confirmations);
+        TestGame.Answer(true);
 
         Assert.Equal(start + 25000 - 30000, funds.AvailableFunds);
         Assert.Equal(new[] { 2 }, tickets.GetBoughtTicketIDs(ShelterName.Main));

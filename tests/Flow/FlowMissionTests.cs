@@ -12,11 +12,9 @@ public class FlowMissionTests
     [Fact]
     public void FlowStartingMissionTaskProgressesOnItsActionAndSkipMovesOn()
     {
+        // The scene's StartCorrectMission starts the cat chain in the scene's MissionController for a new game.
         using TestGame game = TestGame.New(AnimalType.Cat);
-        FlowWorld.InScene<MissionController>(typeof(UnityEngine.AudioSource));
         SignalBus bus = Boot.Resolve<SignalBus>();
-        // As StartCorrectMission does for a new game (ignored when the chain already runs).
-        bus.Fire(new PlayCatMissionEvent());
         TestGame.DismissPopups();
 
         MissionSave save = Boot.Save("m1").MissionSave;

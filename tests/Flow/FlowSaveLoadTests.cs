@@ -106,9 +106,11 @@ public class FlowSaveLoadTests
     {
         using TestGame game = TestGame.New();
         string autoSave = Path.Combine(game.DataPath, "Saves", "Auto_save.smile");
-        Boot.Resolve<GameSetting>().CurrentSetting.AutoSave = 1;
-        FlowWorld.InScene<AutoSave>();
         TestGame.DismissPopups();
+        // The player picks "1 min" in the settings' autosave list and applies; the scene's AutoSave takes it up.
+        Settings settings = TestGame.Find<Settings>();
+        ((TMPro.TMP_Dropdown)Prefabs.GetField(settings, "_autoSave")).value = 1;
+        settings.ApplyChanges();
         GameplaySettings gameplay = Boot.Resolve<GameplaySettings>();
         gameplay.BlockedSave.RemoveAllReason();
 

@@ -7,11 +7,9 @@ internal static class FlowWorld
 {
     /// <summary>
     /// The scene's T, or (where the start does not place one yet) a T put in the active scene the way Unity loads a
-    /// scene object: its serialized references filled, injected by the scene's container, then woken.
+    /// scene object: its serialized references filled, the prefab's serialized fields set by configure first (as the
+    /// inspector holds them), injected by the scene's container, then woken.
     /// </summary>
-    public static T InScene<T>(params Type[] alongside) where T : Component => InScene<T>(null, alongside);
-
-    /// <summary>As InScene, with the prefab's serialized fields set by configure first (as the inspector holds them).</summary>
     public static T InScene<T>(Action<T> configure, params Type[] alongside) where T : Component
     {
         T present = TestGame.Find<T>();
