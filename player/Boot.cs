@@ -102,6 +102,17 @@ namespace Player
                     Resolve<HorseRidingSceneManager>().MoveToHorseRidingScene();
                     break;
                 case SceneName.Park:
+                    // The game goes to the park with a dog on a leash (GoToPark): the shelter's first dog is put on one.
+                    AdoptedAnimalInfo dog = Resolve<MyAnimalsDataBase>().GetAnimals().Find(a => a.AnimalInfo.Type == AnimalType.Dog);
+                    if (dog == null)
+                    {
+                        Debug.LogError("No dog in the shelter to take to the park");
+                        return false;
+                    }
+                    GameObject leash = Resolve<DiContainer>().InstantiatePrefab(Resolve<ItemsFiles>().GetPrefab(Game.Databases.Upgrades.ItemID.Accesories_Leash),
+                        dog.AnimalInfo.transform.position, Quaternion.identity, null);
+                    RunFrames(1);
+                    leash.GetComponent<Leash>().Bind(dog.AnimalInfo);
                     Resolve<ParkManager>().MoveToParkScene();
                     break;
                 default:
