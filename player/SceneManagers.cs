@@ -10,13 +10,14 @@ namespace Player
     /// The scenes' managers that no installer binds but that run jobs from the signals they subscribe to: the mission
     /// chain (MissionController; StartCorrectMission starts it for a new game), the autosave, the pause menu with its
     /// save panel and help window, the confirmation dialogs (NotificationController) and the HUD's notification
-    /// messages, the shelter's cleanliness inspections (DirtManager), and the computer's notification screen and
-    /// tutorial arrow. Buttons are wired to the handlers their inspector entries name.
+    /// messages, the shelter's cleanliness inspections (DirtManager), the computer's notification screen and
+    /// tutorial arrow, the achievement watchers, the player's save and load of its position, the prologue's
+    /// take-in limit, and the game-over and animal-taken-away summaries. Buttons are wired to the handlers their inspector entries name.
     /// </summary>
     public static class SceneManagers
     {
         /// <summary>What the shelter (Main) holds besides the gameplay base (the tutorial missions run in a new game).</summary>
-        public static void Main(Scenes.SceneKit scene)
+        public static void Shelter(Scenes.SceneKit scene)
         {
             MissionController missions = scene.Add<MissionController>("Mission Controller");
             missions.gameObject.AddComponent<AudioSource>();
@@ -24,6 +25,104 @@ namespace Player
             GameObject computer = Object.FindObjectOfType<ComputerManager>().gameObject;
             TutorialArrow(computer);
             ComputerNotifications(computer);
+            AchievementWatchers(scene);
+            PlayerSaveLoad();
+            scene.Add<AnimalsToTakeLimiter>("Animals To Take Limiter");
+            GameOverSummary(scene);
+            AnimalTakenAwaySummary(scene);
+        }
+
+        /// <summary>
+        /// The achievement watchers: each subscribes to the signals of its achievement or Steam stat (those with
+        /// progress keep it in the save). QualityBuildingsAchievement's three names are set in the scene, which is not
+        /// here: placeholder names keep the three achievements apart.
+        /// </summary>
+        public static void AchievementWatchers(Scenes.SceneKit scene)
+        {
+            GameObject root = new GameObject("Achievements");
+            root.AddComponent<AdoptedAnimlasAchievement>();
+            root.AddComponent<CleanlinessControllsAchievement>();
+            root.AddComponent<DecorationAchievement>();
+            root.AddComponent<DistanceTravelledAchievement>();
+            root.AddComponent<EarningAchievement>();
+            root.AddComponent<ExpandAchievement>();
+            root.AddComponent<FullHouseAchievement>();
+            root.AddComponent<FullHouseDLCAchievement>();
+            root.AddComponent<OwnedPetsSimultanouslyAchievement>();
+            root.AddComponent<PetAnimalsAchievement>();
+            root.AddComponent<PhotoModelAchievement>();
+            // Its three achievement names are scene data that is not here: placeholders named after their fields.
+            QualityBuildingsAchievement quality = root.AddComponent<QualityBuildingsAchievement>();
+            Prefabs.SetField(quality, "_threeBuildingsThirdLevelAchName", "Three Buildings Third Level");
+            Prefabs.SetField(quality, "_developerAchName", "Developer");
+            Prefabs.SetField(quality, "_stableMaxLevelBuildings", "Stable Max Level Buildings");
+            root.AddComponent<QuickWashAchievement>();
+            root.AddComponent<ReputationLevelAchievement>();
+            root.AddComponent<ReputationMaxAchievement>();
+            root.AddComponent<ShopaholicAchievement>();
+            root.AddComponent<TakenInAnimalsAchievement>();
+            root.AddComponent<TimeAchievements>();
+            root.AddComponent<UsingLaserAchievement>();
+            root.AddComponent<VetAchievement>();
+        }
+
+        /// <summary>
+        /// On the player: saves its position, rotation, camera pitch and hold point, and restores them on a load
+        /// (SecondLoadGameEvent). Its WrongPositionAntyBug (not on the start's player) is left to a placeholder.
+        /// </summary>
+        public static PlayerSaveLoad PlayerSaveLoad()
+        {
+            PlayerInfo player = Object.FindObjectOfType<PlayerInfo>();
+            PlayerSaveLoad saveLoad = player.gameObject.AddComponent<PlayerSaveLoad>();
+            Prefabs.SetField(saveLoad, "_fpsCamera", player.transform.Find("Player Camera"));
+            Prefabs.SetField(saveLoad, "_mainCamera", GameObject.FindWithTag("MainCamera").transform);
+            Prefabs.SetField(saveLoad, "_smoothHoldPoint", player.GetComponentInChildren<HoldPosition>(true).transform);
+            return saveLoad;
+        }
+
+        /// <summary>The game-over screen (shown after ShelterShutDown): its animator, the menu button and the loading screen with its bar and text.</summary>
+        public static GameOverSummary GameOverSummary(Scenes.SceneKit scene)
+        {
+            GameOverSummary summary = scene.Add<GameOverSummary>("Game Over Summary");
+            GameObject root = summary.gameObject;
+            Animator animator = root.AddComponent<Animator>();
+            animator.updateMode = AnimatorUpdateMode.UnscaledTime;
+            Prefabs.SetField(summary, "_animator", animator);
+            Button(root, "Main Menu Button").onClick.AddListener(summary.GoToMainMenu);
+            GameObject loading = Prefabs.Child<Transform>(root, "Loading Screen").gameObject;
+            Prefabs.SetField(summary, "_sceneLoadingScreen", loading);
+            Prefabs.SetField(summary, "_progressSlider", Prefabs.Child<Slider>(loading, "Progress"));
+            Prefabs.SetField(summary, "_loadingText", Prefabs.Child<TextMeshProUGUI>(loading, "Loading Text"));
+            loading.SetActive(false);
+            return summary;
+        }
+
+        /// <summary>
+        /// The summary of an animal taken away (AnimalTakenAwayEvent): its animator, the labels with their parameters,
+        /// the pictures (blank sprites stand for the art), and a close button.
+        /// </summary>
+        public static AnimalTakenAwaySummary AnimalTakenAwaySummary(Scenes.SceneKit scene)
+        {
+            AnimalTakenAwaySummary summary = scene.Add<AnimalTakenAwaySummary>("Animal Taken Away Summary");
+            GameObject root = summary.gameObject;
+            Animator animator = root.AddComponent<Animator>();
+            animator.updateMode = AnimatorUpdateMode.UnscaledTime;
+            Prefabs.SetField(summary, "_animator", animator);
+            Localize animalLabel = Prefabs.Child<Localize>(root, "Animal Label");
+            Prefabs.SetField(summary, "_animalLocalize", animalLabel);
+            Prefabs.SetField(summary, "_animalParams", animalLabel.gameObject.AddComponent<LocalizationParamsManager>());
+            Localize reputationLabel = Prefabs.Child<Localize>(root, "Reputation Label");
+            Prefabs.SetField(summary, "_reputationLocalize", reputationLabel);
+            Prefabs.SetField(summary, "_reputationParams", reputationLabel.gameObject.AddComponent<LocalizationParamsManager>());
+            Prefabs.SetField(summary, "_background", Prefabs.Child<Image>(root, "Background"));
+            Prefabs.SetField(summary, "_animalHead", Prefabs.Child<Image>(root, "Animal Head"));
+            Prefabs.SetField(summary, "_animalBody", Prefabs.Child<Image>(root, "Animal Body"));
+            foreach (string field in new[] { "_backgroundSprites", "_dogHeadSprites", "_dogBodySprites", "_catHeadSprites", "_catBodySprites" })
+            {
+                Prefabs.SetField(summary, field, new[] { Prefabs.BlankSprite(field.TrimStart('_')) });
+            }
+            Button(root, "Close Button").onClick.AddListener(summary.Close);
+            return summary;
         }
 
         /// <summary>What every gameplay scene (the shelter, the horse map, the park) holds.</summary>

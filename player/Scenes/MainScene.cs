@@ -16,7 +16,7 @@ namespace Player.Scenes
             SceneKit scene = Gameplay();
             scene.Add<StartCorrectMission>("Start Correct Mission");
             Prefabs.Computer(scene);
-            SceneManagers.Main(scene);
+            SceneManagers.Shelter(scene);
             CarePrefabs.AdoptionSummary(scene);
             DlcPrefabs.ShelterZones();
             WashAndAdoptPrefabs.Shelter(scene);

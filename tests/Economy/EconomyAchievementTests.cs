@@ -6,14 +6,6 @@ using Xunit;
 
 public class EconomyAchievementTests
 {
-    /// <summary>An achievement watcher of the scene (the start has none yet), injected as the scene context injects its objects.</summary>
-    private static T Watcher<T>(TestGame game) where T : Component
-    {
-        GameObject prefab = PlayerLoop.CreatePrefab(typeof(T).Name);
-        prefab.AddComponent<T>();
-        return game.Container.InstantiatePrefab(prefab).GetComponent<T>();
-    }
-
     /// <summary>An entry of the Steam installer asset's achievement list.</summary>
     private static AchievmentAction Entry(string name, PlayerAction action, ItemType requiredType = ItemType.None)
     {
@@ -37,8 +29,6 @@ public class EconomyAchievementTests
         EconomyWorld.SetRivals(100000000, 50000000, 20000000);
         SteamCommunicator steam = Boot.Resolve<SteamCommunicator>();
         steam.ResetAllStats();
-        Watcher<ReputationMaxAchievement>(game);
-        Watcher<EarningAchievement>(game);
 
         Boot.Console("make_me_famous");
         Assert.False(steam.GetAchievement("Reputation_Max"));
