@@ -25,11 +25,13 @@ namespace Player
             GameObject computer = Object.FindObjectOfType<ComputerManager>().gameObject;
             TutorialArrow(computer);
             ComputerNotifications(computer);
+            ComputerScreens.Add(computer);
             AchievementWatchers(scene);
             PlayerSaveLoad();
             scene.Add<AnimalsToTakeLimiter>("Animals To Take Limiter");
             GameOverSummary(scene);
             AnimalTakenAwaySummary(scene);
+            SceneJobs.Shelter(scene);
         }
 
         /// <summary>
@@ -138,6 +140,7 @@ namespace Player
         public static void Menu(Scenes.SceneKit scene)
         {
             Notifications(scene);
+            SceneJobs.Menu(scene);
         }
 
         /// <summary>
