@@ -13,8 +13,6 @@ namespace Player
     {
         public static void Add(GameObject computer)
         {
-            // A fixed part of the shelter: a load replaces the saved items, not the computer (its screens with it).
-            Prefabs.SetField(computer.GetComponent<ItemInfo>(), "dontDestroyOnGameLoaded", true);
             ChangeShelterName(computer);
             ErrorMessage(computer);
             ShelterInfo(computer);
