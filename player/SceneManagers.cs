@@ -87,9 +87,7 @@ namespace Player
         {
             GameOverSummary summary = scene.Add<GameOverSummary>("Game Over Summary");
             GameObject root = summary.gameObject;
-            Animator animator = root.AddComponent<Animator>();
-            animator.updateMode = AnimatorUpdateMode.UnscaledTime;
-            Prefabs.SetField(summary, "_animator", animator);
+            Prefabs.UnscaledAnimator(summary);
             Button(root, "Main Menu Button").onClick.AddListener(summary.GoToMainMenu);
             GameObject loading = Prefabs.Child<Transform>(root, "Loading Screen").gameObject;
             Prefabs.SetField(summary, "_sceneLoadingScreen", loading);
@@ -107,9 +105,7 @@ namespace Player
         {
             AnimalTakenAwaySummary summary = scene.Add<AnimalTakenAwaySummary>("Animal Taken Away Summary");
             GameObject root = summary.gameObject;
-            Animator animator = root.AddComponent<Animator>();
-            animator.updateMode = AnimatorUpdateMode.UnscaledTime;
-            Prefabs.SetField(summary, "_animator", animator);
+            Prefabs.UnscaledAnimator(summary);
             Localize animalLabel = Prefabs.Child<Localize>(root, "Animal Label");
             Prefabs.SetField(summary, "_animalLocalize", animalLabel);
             Prefabs.SetField(summary, "_animalParams", animalLabel.gameObject.AddComponent<LocalizationParamsManager>());
@@ -152,10 +148,8 @@ namespace Player
         {
             PauseMenu pause = scene.Add<PauseMenu>("Pause Menu");
             GameObject root = pause.gameObject;
-            Animator animator = root.AddComponent<Animator>();
-            animator.updateMode = AnimatorUpdateMode.UnscaledTime;
+            Prefabs.UnscaledAnimator(pause);
             root.AddComponent<AnimatorClips>().Add("Resume", (0.5f, nameof(global::PauseMenu.UnpauseGame)));
-            Prefabs.SetField(pause, "_animator", animator);
             Prefabs.SetField(pause, "_locParamManager", root.AddComponent<LocalizationParamsManager>());
 
             SaveLoadGamePanel save = SavePanel(root);
@@ -163,10 +157,8 @@ namespace Player
 
             HelpWindowUI help = Prefabs.Child<HelpWindowUI>(root, "Help Window");
             help.gameObject.SetActive(false);
-            Animator helpAnimator = help.gameObject.AddComponent<Animator>();
-            helpAnimator.updateMode = AnimatorUpdateMode.UnscaledTime;
+            Prefabs.UnscaledAnimator(help);
             help.gameObject.AddComponent<AnimatorClips>().Add("Hide", (0.3f, nameof(HelpWindowUI.Close)));
-            Prefabs.SetField(help, "_animator", helpAnimator);
             Prefabs.SetField(help, "_rootPauseObj", root.transform);
 
             GameObject buttons = Prefabs.Child<Transform>(root, "Buttons").gameObject;
@@ -190,8 +182,7 @@ namespace Player
         {
             SaveLoadGamePanel save = Prefabs.Child<SaveLoadGamePanel>(pauseMenu, "Save Game Panel");
             save.gameObject.SetActive(false);
-            Animator animator = save.gameObject.AddComponent<Animator>();
-            animator.updateMode = AnimatorUpdateMode.UnscaledTime;
+            Prefabs.UnscaledAnimator(save, null);
             save.gameObject.AddComponent<AnimatorClips>().Add("Hide", (0.3f, nameof(SaveLoadGamePanel.Close)));
             Prefabs.SetField(save, "_loadPanel", false);
             Prefabs.SetField(save, "_filePanelPrefab", Prefabs.SaveFilePanel());
@@ -205,14 +196,6 @@ namespace Player
             return save;
         }
 
-        /// <summary>Types a file name into the pause menu's save panel and clicks its Save button, as the player does.</summary>
-        public static void SaveAs(PauseMenu pause, string fileName)
-        {
-            SaveLoadGamePanel save = (SaveLoadGamePanel)((GameObject)Prefabs.GetField(pause, "_saveGameToFilePanel")).GetComponent<SaveLoadGamePanel>();
-            save.gameObject.SetActive(true);
-            ((TMP_InputField)Prefabs.GetField(save, "_inputFileName")).text = fileName;
-            save.transform.Find("Save Button").GetComponent<Button>().onClick.Invoke();
-        }
 
         private static SaveButtonLocker.SaveButton LockedButton(Button button)
         {

@@ -294,7 +294,7 @@ public class AdoptionSummary : MonoBehaviour
         int reputationPoints = ReceivedReputationPoints(_currSatisfaction, MinSatisfactionPoints(matchInfo), MaxSatisfactionPoints(matchInfo));
         reputationPoints += TotalBonusPoints(matchInfo);
 
-        // Every animal type other than a horse counts toward the dog shelter.
+        // Every animal type other than a horse counts toward the main shelter.
         ShelterName shelterName = matchInfo.AnimalInfo.Type == AnimalType.Horse ? ShelterName.Horses : ShelterName.Main;
         var changeReputationEvent = new ChangeReputationEvent() {ReputationChange = reputationPoints, ShelterName = shelterName};
         _signalBus.Fire(changeReputationEvent);

@@ -354,8 +354,8 @@ public class AnimalsToTake : MonoBehaviour
     AnimalToTakeInfo GenerateAnimalOfType(AnimalType type)
     {
         AnimalToTakeInfo animalToTake = new AnimalToTakeInfo();
-        // Difficulty comes from the reputation of the horse shelter for horses and from Saba's for
-        // every other type.
+        // Difficulty comes from the reputation of the horse shelter for horses and from the main
+        // shelter's for every other type.
         ShelterName shelterName = type != AnimalType.Horse ? ShelterName.Main : ShelterName.Horses;
 
         AnimalsToTakeDifficultySetting difficulty =

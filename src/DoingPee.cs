@@ -77,7 +77,7 @@ public class DoingPee : MonoBehaviour, IUsableByAnimal
         {
             animalAi.Behaviour.StartPeeing();
 
-            // On break only Standard animals get the pee particles; DoActions also covers Puppy.
+            // On break only dogs get the pee particles; DoActions also covers Puppy.
             if (animalAi.AnimalInfo.Type == AnimalType.Dog)
                 Animal.AnimalInfo.AnimalVisualEffect.GetParticleEffect(AnimalVisualEffectsType.Pee).Play();
 
@@ -161,7 +161,7 @@ public class DoingPee : MonoBehaviour, IUsableByAnimal
         if (Animal.AnimalInfo == null)
             return;
         
-        // Only Standard animals have their emission rate shaped.
+        // Only dogs have their emission rate shaped.
         if (Animal.AnimalInfo.Type != AnimalType.Dog)
             return;
         

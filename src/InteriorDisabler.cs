@@ -94,7 +94,7 @@ public class InteriorDisabler : MonoBehaviour
 
     private void ToggleBuildMode(BuildModeChangedEvent myEvent)
     {
-        // Every build-mode event except exiting counts as build mode being on.
+        // Every build-mode state other than Off counts as build mode being on.
         ToggleBuildMode(myEvent.Mode != BuildModeState.Off);
     }
 

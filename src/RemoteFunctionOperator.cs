@@ -22,8 +22,6 @@ namespace VisualDebug
 
         public static RemoteFunctionOperator Instance { get; } = new RemoteFunctionOperator();
 
-        public event Action<RemoteFunction> OnFunctionRegistered;
-
         public IReadOnlyList<RemoteFunction> Functions
         {
             get
@@ -40,9 +38,7 @@ namespace VisualDebug
 
             _functions.RemoveAll(x => x.Path == path);
 
-            var function = new RemoteFunction { Owner = owner, Action = action, Path = path };
-            _functions.Add(function);
-            OnFunctionRegistered?.Invoke(function);
+            _functions.Add(new RemoteFunction { Owner = owner, Action = action, Path = path });
         }
 
         /// <summary>

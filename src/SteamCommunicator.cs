@@ -14,10 +14,6 @@ public class SteamCommunicator : IInitializable
     [SerializeField]
     private bool _logCalls;
 
-    private uint _appID;
-
-    public uint AppID => _appID;
-
     private static bool SteamReady => SteamManager.Initialized;
 
     public void Initialize()
@@ -32,8 +28,6 @@ public class SteamCommunicator : IInitializable
     /// </summary>
     public void SetAppID(uint id)
     {
-        _appID = id;
-
         if (SteamReady && id != 0)
             SteamAPI.RestartAppIfNecessary(new AppId_t(id));
     }

@@ -104,6 +104,15 @@ internal sealed class TestGame : IDisposable
         return game;
     }
 
+    /// <summary>Back to the main menu (as the pause menu's quit does) and the save loaded again through its load panel.</summary>
+    public static void ReloadFromMenu(string save)
+    {
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Main Menu");
+        Boot.RunFrames(3);
+        Xunit.Assert.True(Boot.LoadGame(save));
+        Boot.RunFrames(5);
+    }
+
     /// <summary>The Steam app id the game's DLC data (DLCInstaller's DLCManager) gives an add-on.</summary>
     public static AppId_t AppIdOf(DLCName name)
     {

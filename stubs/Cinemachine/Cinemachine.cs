@@ -6,11 +6,9 @@ namespace Cinemachine
     [System.Serializable]
     public struct LensSettings
     {
-        public static LensSettings Default => new LensSettings { FieldOfView = 40f, NearClipPlane = 0.1f, FarClipPlane = 5000f };
+        public static LensSettings Default => new LensSettings { FieldOfView = 40f };
 
         public float FieldOfView;
-        public float NearClipPlane;
-        public float FarClipPlane;
     }
 
     public class CinemachineVirtualCamera : MonoBehaviour
@@ -28,11 +26,9 @@ namespace Cinemachine
 
     public class CinemachineImpulseSource : MonoBehaviour
     {
-        public int ImpulseCount { get; private set; }
-
+        /// <summary>No camera shakes here.</summary>
         public void GenerateImpulse()
         {
-            ImpulseCount++;
         }
     }
 }

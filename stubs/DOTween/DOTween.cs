@@ -91,11 +91,5 @@ namespace DG.Tweening
 
             return false;
         }
-
-        /// <summary>Number of live top-level tweens and sequences.</summary>
-        public static int TotalActiveTweens()
-        {
-            return TweenManager.All().Length;
-        }
     }
 }

@@ -55,11 +55,6 @@ namespace DG.Tweening
             return active && isPlaying;
         }
 
-        public bool IsComplete()
-        {
-            return isComplete;
-        }
-
         /// <summary>
         /// Jumps to the end and fires OnComplete. withCallbacks: for sequences, whether their AppendCallbacks
         /// still fire (the nested tweens' own callbacks always do).

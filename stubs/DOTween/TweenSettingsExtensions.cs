@@ -1,4 +1,5 @@
 // Stand-in for DOTween's chained settings (DG.Tweening TweenSettingsExtensions / TweenExtensions): each returns the tween it was called on.
+using System;
 using UnityEngine;
 
 namespace DG.Tweening
@@ -7,106 +8,61 @@ namespace DG.Tweening
     {
         public static T SetEase<T>(this T t, Ease ease) where T : Tween
         {
-            if (t != null && t.active)
+            return IfActive(t, x =>
             {
-                t.easeType = ease == Ease.Unset ? (t is Sequence ? Ease.Linear : Ease.OutQuad) : ease;
-                t.customEase = null;
-            }
-
-            return t;
+                x.easeType = ease == Ease.Unset ? (x is Sequence ? Ease.Linear : Ease.OutQuad) : ease;
+                x.customEase = null;
+            });
         }
 
         public static T SetEase<T>(this T t, Ease ease, float overshoot) where T : Tween
         {
-            SetEase(t, ease);
-            if (t != null && t.active)
-            {
-                t.easeOvershootOrAmplitude = overshoot;
-            }
-
-            return t;
+            return IfActive(SetEase(t, ease), x => x.easeOvershootOrAmplitude = overshoot);
         }
 
         public static T SetEase<T>(this T t, AnimationCurve animCurve) where T : Tween
         {
-            if (t != null && t.active)
-            {
-                t.customEase = animCurve;
-            }
-
-            return t;
+            return IfActive(t, x => x.customEase = animCurve);
         }
 
         /// <summary>isIndependentUpdate: run on unscaled time, ignoring Time.timeScale.</summary>
         public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
         {
-            if (t != null && t.active)
-            {
-                t.isIndependentUpdate = isIndependentUpdate;
-            }
-
-            return t;
+            return IfActive(t, x => x.isIndependentUpdate = isIndependentUpdate);
         }
 
         public static T SetUpdate<T>(this T t, UpdateType updateType, bool isIndependentUpdate = false) where T : Tween
         {
-            if (t != null && t.active)
+            return IfActive(t, x =>
             {
-                t.updateType = updateType;
-                t.isIndependentUpdate = isIndependentUpdate;
-            }
-
-            return t;
+                x.updateType = updateType;
+                x.isIndependentUpdate = isIndependentUpdate;
+            });
         }
 
         public static T SetId<T>(this T t, object objectId) where T : Tween
         {
-            if (t != null && t.active)
-            {
-                t.id = objectId;
-            }
-
-            return t;
+            return IfActive(t, x => x.id = objectId);
         }
 
         public static T OnStart<T>(this T t, TweenCallback action) where T : Tween
         {
-            if (t != null && t.active)
-            {
-                t.onStart = action;
-            }
-
-            return t;
+            return IfActive(t, x => x.onStart = action);
         }
 
         public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween
         {
-            if (t != null && t.active)
-            {
-                t.onUpdate = action;
-            }
-
-            return t;
+            return IfActive(t, x => x.onUpdate = action);
         }
 
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
         {
-            if (t != null && t.active)
-            {
-                t.onComplete = action;
-            }
-
-            return t;
+            return IfActive(t, x => x.onComplete = action);
         }
 
         public static T OnKill<T>(this T t, TweenCallback action) where T : Tween
         {
-            if (t != null && t.active)
-            {
-                t.onKill = action;
-            }
-
-            return t;
+            return IfActive(t, x => x.onKill = action);
         }
 
         public static T Play<T>(this T t) where T : Tween
@@ -114,6 +70,17 @@ namespace DG.Tweening
             if (t != null && t.active && t.parent == null && !t.isComplete)
             {
                 t.isPlaying = true;
+            }
+
+            return t;
+        }
+
+        // Settings only apply to a tween that exists and has not been killed.
+        private static T IfActive<T>(T t, Action<T> apply) where T : Tween
+        {
+            if (t != null && t.active)
+            {
+                apply(t);
             }
 
             return t;

@@ -15,9 +15,6 @@ namespace I2.Loc
 
         private static readonly Regex _paramPattern = new Regex(@"\{\[(.*?)\]\}");
 
-        // The codes of the right-to-left scripts.
-        private static readonly string[] _rtlCodes = { "ar", "dv", "fa", "he", "ps", "sd", "ug", "ur", "yi" };
-
         // Application.systemLanguage names and their language codes, for the device language.
         private static readonly Dictionary<string, string> _systemLanguageCodes = new Dictionary<string, string>
         {
@@ -29,10 +26,9 @@ namespace I2.Loc
 
         private static List<LanguageSourceData> _sources;
         private static string _currentLanguage;
-        private static string _currentLanguageCode;
 
         /// <summary>The loaded language sources; the first holds the game's "I2Languages" asset.</summary>
-        public static List<LanguageSourceData> Sources
+        private static List<LanguageSourceData> Sources
         {
             get
             {
@@ -54,23 +50,13 @@ namespace I2.Loc
             }
         }
 
-        /// <summary>Forgets the loaded sources and the current language; the next use loads them again.</summary>
-        public static void UpdateSources()
-        {
-            _sources = null;
-            _currentLanguage = null;
-            _currentLanguageCode = null;
-        }
-
-        public static bool IsRight2Left { get; set; }
-
         public static string CurrentLanguage
         {
             get
             {
                 if (string.IsNullOrEmpty(_currentLanguage))
                 {
-                    SetLanguageAndCode(GetCurrentDeviceLanguage());
+                    _currentLanguage = GetCurrentDeviceLanguage();
                 }
 
                 return _currentLanguage;
@@ -83,17 +69,8 @@ namespace I2.Loc
                     return;
                 }
 
-                SetLanguageAndCode(supported);
+                _currentLanguage = supported;
                 LocalizeAll();
-            }
-        }
-
-        public static string CurrentLanguageCode
-        {
-            get
-            {
-                string unused = CurrentLanguage;
-                return _currentLanguageCode;
             }
         }
 
@@ -255,7 +232,7 @@ namespace I2.Loc
         }
 
         /// <summary>Re-localizes every enabled Localize component, then raises OnLocalizeEvent.</summary>
-        public static void LocalizeAll(bool Force = false)
+        private static void LocalizeAll(bool Force = false)
         {
             foreach (var localize in UnityEngine.Object.FindObjectsOfType<Localize>())
             {
@@ -283,13 +260,6 @@ namespace I2.Loc
 
                 return valueText;
             });
-        }
-
-        private static void SetLanguageAndCode(string language)
-        {
-            _currentLanguage = language ?? string.Empty;
-            _currentLanguageCode = GetLanguageCode(_currentLanguage);
-            IsRight2Left = Array.IndexOf(_rtlCodes, BaseCode(_currentLanguageCode).ToLowerInvariant()) >= 0;
         }
 
         private static string GetSupportedLanguage(string language)

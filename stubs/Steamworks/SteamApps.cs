@@ -12,11 +12,6 @@ namespace Steamworks
             return SteamAPI.IsInitialized && _ownedApps.Contains(appID);
         }
 
-        public static bool BIsSubscribedApp(AppId_t appID)
-        {
-            return SteamAPI.IsInitialized && _ownedApps.Contains(appID);
-        }
-
         /// <summary>Test-only: marks an app or add-on as owned (or not) for the rest of the process.</summary>
         public static void SetDlcOwnedForTests(AppId_t appID, bool owned)
         {

@@ -9,9 +9,6 @@ namespace Steamworks
         private static readonly Dictionary<string, int> _intStats = new Dictionary<string, int>();
         private static readonly Dictionary<string, float> _floatStats = new Dictionary<string, float>();
 
-        /// <summary>Number of StoreStats calls that reached the (offline) store.</summary>
-        public static int StoreCount { get; private set; }
-
         public static bool RequestCurrentStats()
         {
             return SteamAPI.IsInitialized;
@@ -25,17 +22,6 @@ namespace Steamworks
             }
 
             _achievements[pchName] = true;
-            return true;
-        }
-
-        public static bool ClearAchievement(string pchName)
-        {
-            if (!SteamAPI.IsInitialized || string.IsNullOrEmpty(pchName))
-            {
-                return false;
-            }
-
-            _achievements[pchName] = false;
             return true;
         }
 
@@ -104,7 +90,6 @@ namespace Steamworks
                 return false;
             }
 
-            StoreCount++;
             return true;
         }
 

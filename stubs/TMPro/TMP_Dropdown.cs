@@ -1,4 +1,4 @@
-// Replacement for TMPro.TMP_Dropdown (TextMesh Pro): options and a value clamped to them raising onValueChanged; the caption shows the chosen option.
+// Replacement for TMPro.TMP_Dropdown (TextMesh Pro): options and a value clamped to them raising onValueChanged; no caption is drawn.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -13,7 +13,6 @@ namespace TMPro
         public class OptionData
         {
             [SerializeField] private string m_Text;
-            [SerializeField] private Sprite m_Image;
 
             public OptionData()
             {
@@ -24,39 +23,10 @@ namespace TMPro
                 m_Text = text;
             }
 
-            public OptionData(Sprite image)
-            {
-                m_Image = image;
-            }
-
-            public OptionData(string text, Sprite image)
-            {
-                m_Text = text;
-                m_Image = image;
-            }
-
             public string text
             {
                 get { return m_Text; }
                 set { m_Text = value; }
-            }
-
-            public Sprite image
-            {
-                get { return m_Image; }
-                set { m_Image = value; }
-            }
-        }
-
-        [Serializable]
-        public class OptionDataList
-        {
-            [SerializeField] private List<OptionData> m_Options = new List<OptionData>();
-
-            public List<OptionData> options
-            {
-                get { return m_Options; }
-                set { m_Options = value; }
             }
         }
 
@@ -65,35 +35,14 @@ namespace TMPro
         {
         }
 
-        [SerializeField] private TMP_Text m_CaptionText;
-        [SerializeField] private Image m_CaptionImage;
-        [SerializeField] private Graphic m_Placeholder;
         [SerializeField] private int m_Value;
-        [SerializeField] private OptionDataList m_Options = new OptionDataList();
+        [SerializeField] private List<OptionData> m_Options = new List<OptionData>();
         [SerializeField] private DropdownEvent m_OnValueChanged = new DropdownEvent();
-
-        public TMP_Text captionText
-        {
-            get { return m_CaptionText; }
-            set { m_CaptionText = value; RefreshShownValue(); }
-        }
-
-        public Image captionImage
-        {
-            get { return m_CaptionImage; }
-            set { m_CaptionImage = value; RefreshShownValue(); }
-        }
-
-        public Graphic placeholder
-        {
-            get { return m_Placeholder; }
-            set { m_Placeholder = value; RefreshShownValue(); }
-        }
 
         public List<OptionData> options
         {
-            get { return m_Options.options; }
-            set { m_Options.options = value; RefreshShownValue(); }
+            get { return m_Options; }
+            set { m_Options = value; }
         }
 
         public DropdownEvent onValueChanged
@@ -108,75 +57,35 @@ namespace TMPro
             set { SetValue(value, true); }
         }
 
-        public bool IsExpanded
-        {
-            get { return false; }
-        }
-
         public void SetValueWithoutNotify(int input)
         {
             SetValue(input, false);
         }
 
         /// <summary>
-        /// The caption shows the chosen option's text and image, or nothing when there is none.
+        /// The caption would show the chosen option; there is no caption to update here.
         /// </summary>
         public void RefreshShownValue()
         {
-            OptionData data = m_Value >= 0 && m_Value < options.Count ? options[m_Value] : null;
-
-            if (m_CaptionText != null)
-            {
-                m_CaptionText.text = data != null && data.text != null ? data.text : string.Empty;
-            }
-            if (m_CaptionImage != null)
-            {
-                m_CaptionImage.sprite = data != null ? data.image : null;
-                m_CaptionImage.enabled = m_CaptionImage.sprite != null;
-            }
-            if (m_Placeholder != null)
-            {
-                m_Placeholder.enabled = options.Count == 0 || m_Value == -1;
-            }
         }
 
         public void AddOptions(List<OptionData> options)
         {
-            this.options.AddRange(options);
-            RefreshShownValue();
+            m_Options.AddRange(options);
         }
 
         public void AddOptions(List<string> options)
         {
             foreach (string option in options)
             {
-                this.options.Add(new OptionData(option));
+                m_Options.Add(new OptionData(option));
             }
-            RefreshShownValue();
-        }
-
-        public void AddOptions(List<Sprite> options)
-        {
-            foreach (Sprite option in options)
-            {
-                this.options.Add(new OptionData(option));
-            }
-            RefreshShownValue();
         }
 
         public void ClearOptions()
         {
-            options.Clear();
-            m_Value = m_Placeholder != null ? -1 : 0;
-            RefreshShownValue();
-        }
-
-        public void Show()
-        {
-        }
-
-        public void Hide()
-        {
+            m_Options.Clear();
+            m_Value = 0;
         }
 
         /// <summary>
@@ -185,13 +94,12 @@ namespace TMPro
         /// </summary>
         private void SetValue(int input, bool sendCallback)
         {
-            if (input == m_Value || options.Count == 0)
+            if (input == m_Value || m_Options.Count == 0)
             {
                 return;
             }
 
-            m_Value = Mathf.Clamp(input, m_Placeholder != null ? -1 : 0, options.Count - 1);
-            RefreshShownValue();
+            m_Value = Mathf.Clamp(input, 0, m_Options.Count - 1);
 
             if (sendCallback)
             {

@@ -15,10 +15,8 @@ namespace UnityEngine
     public class AnimationClip : Object
     {
         public float length { get; set; }
-        public float frameRate { get; set; } = 60f;
         public WrapMode wrapMode { get; set; }
         public bool legacy { get; set; }
-        public bool isLooping => wrapMode == WrapMode.Loop;
     }
 
     public class Animation : Behaviour
@@ -28,16 +26,8 @@ namespace UnityEngine
         private AnimationClip _playing;
 
         public AnimationClip clip { get; set; }
-        public bool playAutomatically { get; set; } = true;
         public WrapMode wrapMode { get; set; }
         public bool isPlaying => _playing != null;
-
-        public void AddClip(AnimationClip clip, string newName)
-        {
-            RemoveClip(newName);
-            _clipNames.Add(newName);
-            _clips.Add(clip);
-        }
 
         public void RemoveClip(string clipName)
         {
@@ -54,8 +44,6 @@ namespace UnityEngine
             int index = _clipNames.IndexOf(name);
             return index >= 0 ? _clips[index] : null;
         }
-
-        public int GetClipCount() => _clips.Count;
 
         public bool Play()
         {

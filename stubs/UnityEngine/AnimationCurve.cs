@@ -77,15 +77,6 @@ namespace UnityEngine
             return _keys.IndexOf(key);
         }
 
-        public int MoveKey(int index, Keyframe key)
-        {
-            _keys[index] = key;
-            Sort();
-            return _keys.IndexOf(key);
-        }
-
-        public void RemoveKey(int index) => _keys.RemoveAt(index);
-
         public float Evaluate(float time)
         {
             int count = _keys.Count;
@@ -120,12 +111,6 @@ namespace UnityEngine
             if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
             float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
-        }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
         }
 
         public static AnimationCurve Constant(float timeStart, float timeEnd, float value)

@@ -19,13 +19,6 @@ namespace UnityEngine
         UnscaledTime = 2
     }
 
-    public enum AnimatorCullingMode
-    {
-        AlwaysAnimate = 0,
-        CullUpdateTransforms = 1,
-        CullCompletely = 2
-    }
-
     public class AnimatorControllerParameter
     {
         public string name = "";
@@ -43,7 +36,6 @@ namespace UnityEngine
         public List<string> layerNames = new List<string> { "Base Layer" };
         public List<AnimatorControllerParameter> parameters = new List<AnimatorControllerParameter>();
         public List<string> stateNames = new List<string>();
-        public AnimationClip[] animationClips = new AnimationClip[0];
     }
 
     public struct AnimatorStateInfo
@@ -64,10 +56,8 @@ namespace UnityEngine
         public float speed { get; }
         public float length { get; }
         public bool loop => false;
-        public int shortNameHash => Animator.StringToHash(_stateName ?? "");
         public int fullPathHash => Animator.StringToHash((_layerName ?? "") + "." + (_stateName ?? ""));
         public int nameHash => fullPathHash;
-        public int tagHash => 0;
 
         public bool IsName(string name)
         {
@@ -78,13 +68,6 @@ namespace UnityEngine
             return name == _stateName || name == _layerName + "." + _stateName;
         }
 
-        public bool IsTag(string tag) => false;
-    }
-
-    public struct AnimatorClipInfo
-    {
-        public AnimationClip clip { get; internal set; }
-        public float weight { get; internal set; }
     }
 
     public class Animator : Behaviour
@@ -159,15 +142,6 @@ namespace UnityEngine
 
         public float speed { get; set; } = 1f;
         public AnimatorUpdateMode updateMode { get; set; }
-        public AnimatorCullingMode cullingMode { get; set; }
-        public bool applyRootMotion { get; set; }
-        public bool keepAnimatorStateOnDisable { get; set; }
-        public bool fireEvents { get; set; } = true;
-        public Avatar avatar { get; set; }
-        public bool isInitialized => true;
-        public bool hasBoundPlayables => false;
-        public int layerCount => _layerNames.Count;
-        public int parameterCount => _parameterOrder.Count;
 
         public RuntimeAnimatorController runtimeAnimatorController
         {
@@ -236,8 +210,6 @@ namespace UnityEngine
             return parameter;
         }
 
-        public AnimatorControllerParameter GetParameter(int index) => _parameterOrder[index];
-
         public void SetFloat(string name, float value) => SetFloat(Declare(name, AnimatorControllerParameterType.Float).nameHash, value);
         public void SetFloat(int id, float value) { EnsureDeclared(id, AnimatorControllerParameterType.Float); _floats[id] = value; }
         public void SetFloat(string name, float value, float dampTime, float deltaTime) => SetFloat(name, value);
@@ -259,11 +231,6 @@ namespace UnityEngine
         public void SetTrigger(int id) { EnsureDeclared(id, AnimatorControllerParameterType.Trigger); _bools[id] = true; }
         public void ResetTrigger(string name) => ResetTrigger(Declare(name, AnimatorControllerParameterType.Trigger).nameHash);
         public void ResetTrigger(int id) { EnsureDeclared(id, AnimatorControllerParameterType.Trigger); _bools[id] = false; }
-
-        /// <summary>True while a trigger is set (nothing consumes triggers here).</summary>
-        public bool IsTriggerSet(string name) => GetBool(name);
-
-        public bool IsParameterControlledByCurve(string name) => false;
 
         private void EnsureDeclared(int id, AnimatorControllerParameterType type)
         {
@@ -337,10 +304,6 @@ namespace UnityEngine
             return new AnimatorStateInfo(GetLayerName(layerIndex), state, time, speed, 1f);
         }
 
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(GetLayerName(layerIndex), null, 0f, speed, 0f);
-
-        public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) => new AnimatorClipInfo[0];
-
         public bool IsInTransition(int layerIndex) => false;
 
         public bool HasState(int layerIndex, int stateID)
@@ -382,7 +345,5 @@ namespace UnityEngine
 
     public class Avatar : Object
     {
-        public bool isValid => true;
-        public bool isHuman => false;
     }
 }

@@ -88,17 +88,7 @@ namespace UnityEngine
 
         public static bool isEditor => false;
 
-        public static bool isFocused => true;
-
-        public static bool isBatchMode => true;
-
         public static string version { get; set; } = "1.0.0";
-
-        public static string productName { get; set; } = "Game";
-
-        public static string companyName { get; set; } = "Studio";
-
-        public static string unityVersion => "2021.3.0f1";
 
         public static string identifier => "com.studio.game";
 
@@ -111,13 +101,8 @@ namespace UnityEngine
 
         public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.Normal;
 
-        public static bool runInBackground { get; set; } = true;
-
         /// <summary>True once Quit has been called; the start ends its loop on it.</summary>
         public static bool IsQuitting { get; private set; }
-
-        /// <summary>Every URL passed to OpenURL, in order (nothing is opened).</summary>
-        public static IReadOnlyList<string> OpenedUrls => s_openedUrls;
 
         public static string persistentDataPath
         {
@@ -140,10 +125,6 @@ namespace UnityEngine
         }
 
         public static string dataPath => Path.Combine(AppContext.BaseDirectory, "Data");
-
-        public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
-
-        public static string temporaryCachePath => Path.GetTempPath();
 
         /// <summary>Points persistentDataPath elsewhere (tests); null goes back to the default.</summary>
         public static void SetPersistentDataPath(string path)

@@ -16,7 +16,6 @@ namespace UnityEngine
         public int channels { get; private set; } = 1;
         public int frequency { get; private set; } = 44100;
         public AudioClipLoadType loadType => AudioClipLoadType.DecompressOnLoad;
-        public bool preloadAudioData => true;
 
         public float length => frequency > 0 ? (float)samples / frequency : 0f;
 
@@ -32,10 +31,6 @@ namespace UnityEngine
             clip.name = name;
             return clip;
         }
-
-        public bool LoadAudioData() => true;
-
-        public bool UnloadAudioData() => true;
 
         public bool GetData(float[] data, int offsetSamples)
         {

@@ -3,12 +3,6 @@ using UnityEngine.Audio;
 
 namespace UnityEngine
 {
-    public enum AudioRolloffMode
-    {
-        Logarithmic = 0,
-        Linear = 1,
-        Custom = 2
-    }
 
     public class AudioSource : Behaviour
     {
@@ -22,19 +16,10 @@ namespace UnityEngine
         public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
         public float time { get; set; }
-        public int timeSamples { get; set; }
-        public float spatialBlend { get; set; }
-        public float panStereo { get; set; }
         public float minDistance { get; set; } = 1f;
         public float maxDistance { get; set; } = 500f;
         public int priority { get; set; } = 128;
-        public float dopplerLevel { get; set; } = 1f;
         public float spread { get; set; }
-        public bool bypassEffects { get; set; }
-        public bool ignoreListenerPause { get; set; }
-        public bool ignoreListenerVolume { get; set; }
-        public AudioRolloffMode rolloffMode { get; set; }
-        public AudioMixerGroup outputAudioMixerGroup { get; set; }
 
         /// <summary>Set by Play, cleared by Stop or when a non-looping clip has run its length.</summary>
         public bool isPlaying => _playing && !_paused;
@@ -52,10 +37,6 @@ namespace UnityEngine
         }
 
         public void Play(ulong delay) => Play();
-
-        public void PlayDelayed(float delay) => Play();
-
-        public void PlayScheduled(double time) => Play();
 
         public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
 
@@ -78,12 +59,6 @@ namespace UnityEngine
             {
                 _paused = true;
             }
-        }
-
-        public void UnPause() => _paused = false;
-
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f)
-        {
         }
 
         private void Update()

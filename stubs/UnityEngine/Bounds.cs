@@ -18,30 +18,16 @@ namespace UnityEngine
         public Vector3 center { get => _center; set => _center = value; }
         public Vector3 size { get => _extents * 2f; set => _extents = value * 0.5f; }
         public Vector3 extents { get => _extents; set => _extents = value; }
-        public Vector3 min { get => _center - _extents; set => SetMinMax(value, max); }
-        public Vector3 max { get => _center + _extents; set => SetMinMax(min, value); }
+        public Vector3 min => _center - _extents;
+        public Vector3 max => _center + _extents;
 
-        public void SetMinMax(Vector3 min, Vector3 max)
+        public void Encapsulate(Vector3 point)
         {
-            _extents = (max - min) * 0.5f;
-            _center = min + _extents;
+            Vector3 lo = Vector3.Min(min, point);
+            Vector3 hi = Vector3.Max(max, point);
+            _extents = (hi - lo) * 0.5f;
+            _center = lo + _extents;
         }
-
-        public void Encapsulate(Vector3 point) => SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
-
-        public void Encapsulate(Bounds bounds)
-        {
-            Encapsulate(bounds.center - bounds.extents);
-            Encapsulate(bounds.center + bounds.extents);
-        }
-
-        public void Expand(float amount)
-        {
-            amount *= 0.5f;
-            _extents += new Vector3(amount, amount, amount);
-        }
-
-        public void Expand(Vector3 amount) => _extents += amount * 0.5f;
 
         public bool Contains(Vector3 point)
         {
@@ -49,16 +35,6 @@ namespace UnityEngine
             Vector3 hi = max;
             return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
         }
-
-        public bool Intersects(Bounds bounds)
-        {
-            Vector3 aMin = min, aMax = max, bMin = bounds.min, bMax = bounds.max;
-            return aMin.x <= bMax.x && aMax.x >= bMin.x && aMin.y <= bMax.y && aMax.y >= bMin.y && aMin.z <= bMax.z && aMax.z >= bMin.z;
-        }
-
-        public Vector3 ClosestPoint(Vector3 point) => Vector3.Max(min, Vector3.Min(max, point));
-
-        public float SqrDistance(Vector3 point) => (ClosestPoint(point) - point).sqrMagnitude;
 
         public static bool operator ==(Bounds lhs, Bounds rhs) => lhs.center == rhs.center && lhs.extents == rhs.extents;
         public static bool operator !=(Bounds lhs, Bounds rhs) => !(lhs == rhs);

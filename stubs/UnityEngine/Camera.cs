@@ -3,14 +3,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags
-    {
-        Skybox = 1,
-        Color = 2,
-        SolidColor = 2,
-        Depth = 3,
-        Nothing = 4
-    }
 
     public class Camera : Behaviour
     {
@@ -60,8 +52,6 @@ namespace UnityEngine
             }
         }
 
-        public static int allCamerasCount => allCameras.Length;
-
         private static List<Camera> Live()
         {
             lock (s_cameras)
@@ -73,27 +63,16 @@ namespace UnityEngine
 
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
         public float depth { get; set; }
         public int cullingMask { get; set; } = -1;
-        public int eventMask { get; set; } = -1;
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
         public RenderTexture targetTexture { get; set; }
-        public int targetDisplay { get; set; }
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
-        public bool useOcclusionCulling { get; set; } = true;
-        public bool allowHDR { get; set; } = true;
-        public bool allowMSAA { get; set; } = true;
-        public DepthTextureMode depthTextureMode { get; set; }
 
         public int pixelWidth => targetTexture != null ? targetTexture.width : Mathf.Max(1, Mathf.RoundToInt(Screen.width * rect.width));
         public int pixelHeight => targetTexture != null ? targetTexture.height : Mathf.Max(1, Mathf.RoundToInt(Screen.height * rect.height));
-        public Rect pixelRect => new Rect(0f, 0f, pixelWidth, pixelHeight);
-        public int scaledPixelWidth => pixelWidth;
-        public int scaledPixelHeight => pixelHeight;
 
         public float aspect
         {
@@ -101,13 +80,7 @@ namespace UnityEngine
             set => _aspect = value;
         }
 
-        public void ResetAspect() => _aspect = null;
-
         public void Render()
-        {
-        }
-
-        public void RenderWithShader(Shader shader, string replacementTag)
         {
         }
 
@@ -156,12 +129,7 @@ namespace UnityEngine
             return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
         }
 
-        public Vector3 ScreenToWorldPoint(Vector3 position) =>
-            ViewportToWorldPoint(new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z));
-
         public Vector3 ScreenToViewportPoint(Vector3 position) => new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z);
-
-        public Vector3 ViewportToScreenPoint(Vector3 position) => new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z);
 
         public Ray ViewportPointToRay(Vector3 position)
         {
@@ -178,14 +146,5 @@ namespace UnityEngine
         }
 
         public Ray ScreenPointToRay(Vector3 position) => ViewportPointToRay(ScreenToViewportPoint(position));
-    }
-
-    [System.Flags]
-    public enum DepthTextureMode
-    {
-        None = 0,
-        Depth = 1,
-        DepthNormals = 2,
-        MotionVectors = 4
     }
 }

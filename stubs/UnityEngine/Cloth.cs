@@ -19,15 +19,8 @@ namespace UnityEngine
         private ClothSphereColliderPair[] _sphereColliders = new ClothSphereColliderPair[0];
 
         public bool enabled { get; set; } = true;
-        public float stretchingStiffness { get; set; } = 1f;
-        public float bendingStiffness { get; set; }
         public float damping { get; set; }
-        public float friction { get; set; } = 0.5f;
         public bool useGravity { get; set; } = true;
-        public Vector3 externalAcceleration { get; set; }
-        public Vector3 randomAcceleration { get; set; }
-        public float worldVelocityScale { get; set; } = 0.5f;
-        public float worldAccelerationScale { get; set; } = 1f;
 
         public CapsuleCollider[] capsuleColliders
         {
@@ -44,10 +37,5 @@ namespace UnityEngine
         public Vector3[] vertices => new Vector3[0];
         public Vector3[] normals => new Vector3[0];
 
-        public void ClearTransformMotion()
-        {
-        }
-
-        public void SetEnabledFading(bool enabled, float interpolationTime = 0.5f) => this.enabled = enabled;
     }
 }

@@ -27,52 +27,15 @@ namespace UnityEngine
             a = 1f;
         }
 
-        public float this[int index]
-        {
-            get
-            {
-                switch (index)
-                {
-                    case 0: return r;
-                    case 1: return g;
-                    case 2: return b;
-                    case 3: return a;
-                    default: throw new IndexOutOfRangeException("Invalid Color index!");
-                }
-            }
-            set
-            {
-                switch (index)
-                {
-                    case 0: r = value; break;
-                    case 1: g = value; break;
-                    case 2: b = value; break;
-                    case 3: a = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Color index!");
-                }
-            }
-        }
-
         public static Color red => new Color(1f, 0f, 0f, 1f);
         public static Color green => new Color(0f, 1f, 0f, 1f);
         public static Color blue => new Color(0f, 0f, 1f, 1f);
         public static Color white => new Color(1f, 1f, 1f, 1f);
         public static Color black => new Color(0f, 0f, 0f, 1f);
         public static Color yellow => new Color(1f, 0.921568632f, 0.0156862754f, 1f);
-        public static Color cyan => new Color(0f, 1f, 1f, 1f);
         public static Color magenta => new Color(1f, 0f, 1f, 1f);
         public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
-        public static Color grey => new Color(0.5f, 0.5f, 0.5f, 1f);
         public static Color clear => new Color(0f, 0f, 0f, 0f);
-
-        public float grayscale => 0.299f * r + 0.587f * g + 0.114f * b;
-        public float maxColorComponent => Math.Max(Math.Max(r, g), b);
-
-        public static Color Lerp(Color a, Color b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return LerpUnclamped(a, b, t);
-        }
 
         public static Color LerpUnclamped(Color a, Color b, float t)
         {
@@ -100,9 +63,7 @@ namespace UnityEngine
             H = h;
         }
 
-        public static Color HSVToRGB(float H, float S, float V) => HSVToRGB(H, S, V, true);
-
-        public static Color HSVToRGB(float H, float S, float V, bool hdr)
+        public static Color HSVToRGB(float H, float S, float V)
         {
             if (S <= 0f) return new Color(V, V, V, 1f);
             float h = H * 6f;
@@ -111,23 +72,15 @@ namespace UnityEngine
             float p = V * (1f - S);
             float q = V * (1f - S * f);
             float t = V * (1f - S * (1f - f));
-            Color c;
             switch (((i % 6) + 6) % 6)
             {
-                case 0: c = new Color(V, t, p, 1f); break;
-                case 1: c = new Color(q, V, p, 1f); break;
-                case 2: c = new Color(p, V, t, 1f); break;
-                case 3: c = new Color(p, q, V, 1f); break;
-                case 4: c = new Color(t, p, V, 1f); break;
-                default: c = new Color(V, p, q, 1f); break;
+                case 0: return new Color(V, t, p, 1f);
+                case 1: return new Color(q, V, p, 1f);
+                case 2: return new Color(p, V, t, 1f);
+                case 3: return new Color(p, q, V, 1f);
+                case 4: return new Color(t, p, V, 1f);
+                default: return new Color(V, p, q, 1f);
             }
-            if (!hdr)
-            {
-                c.r = Mathf.Clamp01(c.r);
-                c.g = Mathf.Clamp01(c.g);
-                c.b = Mathf.Clamp01(c.b);
-            }
-            return c;
         }
 
         public static Color operator +(Color a, Color b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);

@@ -36,21 +36,10 @@ namespace UnityEngine
             return index;
         }
 
-        public bool HasKernel(string name) => _kernels.Contains(name);
-
-        public void GetKernelThreadGroupSizes(int kernelIndex, out uint x, out uint y, out uint z)
-        {
-            x = 8;
-            y = 8;
-            z = 1;
-        }
-
         public void SetInt(string name, int val) => _values[name] = val;
         public void SetInt(int nameID, int val) => _values[Shader.NameOfId(nameID)] = val;
-        public void SetInts(string name, params int[] values) => _values[name] = (int[])values.Clone();
         public void SetFloat(string name, float val) => _values[name] = val;
         public void SetFloat(int nameID, float val) => _values[Shader.NameOfId(nameID)] = val;
-        public void SetFloats(string name, params float[] values) => _values[name] = (float[])values.Clone();
         public void SetBool(string name, bool val) => _values[name] = val;
         public void SetVector(string name, Vector4 val) => _values[name] = val;
         public void SetVector(int nameID, Vector4 val) => _values[Shader.NameOfId(nameID)] = val;
@@ -59,9 +48,6 @@ namespace UnityEngine
         public void SetTexture(int kernelIndex, int nameID, Texture texture) => SetTexture(kernelIndex, Shader.NameOfId(nameID), texture);
         public void SetBuffer(int kernelIndex, string name, ComputeBuffer buffer) => _values[kernelIndex + ":" + name] = buffer;
         public void SetBuffer(int kernelIndex, int nameID, ComputeBuffer buffer) => SetBuffer(kernelIndex, Shader.NameOfId(nameID), buffer);
-
-        /// <summary>The value last bound under a name (textures and buffers under "kernel:name").</summary>
-        public object GetBoundValue(string name) => _values.TryGetValue(name, out var v) ? v : null;
 
         public void Dispatch(int kernelIndex, int threadGroupsX, int threadGroupsY, int threadGroupsZ) => dispatchCount++;
 

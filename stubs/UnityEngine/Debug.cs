@@ -17,25 +17,17 @@ namespace UnityEngine
         /// <summary>Set false to keep the console quiet (the log event is still raised).</summary>
         public static bool WriteToConsole { get; set; } = true;
 
-        public static bool isDebugBuild => true;
-
         public static void Log(object message) => Write(LogType.Log, message, null);
 
         public static void Log(object message, Object context) => Write(LogType.Log, message, context);
-
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args), null);
 
         public static void LogWarning(object message) => Write(LogType.Warning, message, null);
 
         public static void LogWarning(object message, Object context) => Write(LogType.Warning, message, context);
 
-        public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args), null);
-
         public static void LogError(object message) => Write(LogType.Error, message, null);
 
         public static void LogError(object message, Object context) => Write(LogType.Error, message, context);
-
-        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args), null);
 
         public static void LogException(Exception exception) => LogException(exception, null);
 
@@ -45,8 +37,6 @@ namespace UnityEngine
             string condition = $"{exception.GetType().Name}: {exception.Message}";
             Emit(LogType.Exception, condition, exception.StackTrace ?? "", context);
         }
-
-        public static void LogAssertion(object message) => Write(LogType.Assert, message, null);
 
         public static void Assert(bool condition)
         {

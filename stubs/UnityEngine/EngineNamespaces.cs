@@ -33,10 +33,6 @@ namespace UnityEngine.U2D
     {
         private Sprite[] _sprites = new Sprite[0];
 
-        public int spriteCount => _sprites.Length;
-
-        public void SetSprites(Sprite[] sprites) => _sprites = sprites == null ? new Sprite[0] : (Sprite[])sprites.Clone();
-
         public Sprite GetSprite(string name)
         {
             foreach (var sprite in _sprites)

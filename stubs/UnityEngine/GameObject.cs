@@ -432,16 +432,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> result = new List<GameObject>();
-            foreach (GameObject go in PlayerLoop.AllGameObjects())
-            {
-                if (go.activeInHierarchy && go._tag == tag) result.Add(go);
-            }
-            return result.ToArray();
-        }
-
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
             return new GameObject(type.ToString());

@@ -3,8 +3,6 @@ namespace UnityEngine
 {
     public static class GL
     {
-        public static bool sRGBWrite { get; set; }
-        public static bool invertCulling { get; set; }
 
         public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor, float depth = 1f)
         {
@@ -14,27 +12,7 @@ namespace UnityEngine
         {
         }
 
-        public static void PushMatrix()
-        {
-        }
-
-        public static void PopMatrix()
-        {
-        }
-
-        public static void LoadOrtho()
-        {
-        }
-
-        public static void Begin(int mode)
-        {
-        }
-
         public static void End()
-        {
-        }
-
-        public static void Vertex3(float x, float y, float z)
         {
         }
 
@@ -57,13 +35,6 @@ namespace UnityEngine
         {
         }
 
-        public static void CopyTexture(Texture src, Texture dst)
-        {
-        }
-
-        public static void SetRenderTarget(RenderTexture rt)
-        {
-        }
     }
 
     public static class Gizmos
@@ -98,12 +69,5 @@ namespace UnityEngine
         {
         }
 
-        public static void DrawIcon(Vector3 center, string name, bool allowScaling = true)
-        {
-        }
-
-        public static void DrawMesh(Mesh mesh, Vector3 position = default, Quaternion rotation = default, Vector3 scale = default)
-        {
-        }
     }
 }

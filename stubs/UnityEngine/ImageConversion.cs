@@ -15,15 +15,6 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// There is no JPG encoder here; the bytes are a PNG, which LoadImage reads back.
-        /// </summary>
-        public static byte[] EncodeToJPG(this Texture2D tex, int quality = 75)
-        {
-            Color32[] pixels = tex.GetPixels32();
-            return Encode(pixels, tex.width, tex.height, false);
-        }
-
-        /// <summary>
         /// Reads a PNG and resizes the texture to it. Other image data (JPG) is not understood:
         /// the texture is left as it is and false returned.
         /// </summary>

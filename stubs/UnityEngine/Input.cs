@@ -73,36 +73,9 @@ namespace UnityEngine
 
         public static bool anyKey => InputSystem.Keyboard.current?.anyKey.isPressed ?? false;
 
-        public static bool anyKeyDown => InputSystem.Keyboard.current?.anyKey.wasPressedThisFrame ?? false;
-
         public static bool GetKeyDown(KeyCode key)
         {
             return Find(key)?.wasPressedThisFrame ?? false;
-        }
-
-        public static bool GetKey(KeyCode key)
-        {
-            return Find(key)?.isPressed ?? false;
-        }
-
-        public static bool GetKeyUp(KeyCode key)
-        {
-            return Find(key)?.wasReleasedThisFrame ?? false;
-        }
-
-        public static bool GetMouseButtonDown(int button)
-        {
-            return MouseButton(button)?.wasPressedThisFrame ?? false;
-        }
-
-        public static bool GetMouseButton(int button)
-        {
-            return MouseButton(button)?.isPressed ?? false;
-        }
-
-        public static bool GetMouseButtonUp(int button)
-        {
-            return MouseButton(button)?.wasReleasedThisFrame ?? false;
         }
 
         private static ButtonControl MouseButton(int button)

@@ -17,13 +17,6 @@ namespace UnityEngine
         public Renderer[] renderers;
     }
 
-    public enum LODFadeMode
-    {
-        None = 0,
-        CrossFade = 1,
-        SpeedTree = 2
-    }
-
     public class LODGroup : Component
     {
         // Kept as serializable records so that Instantiate remaps the renderers into the clone.
@@ -38,11 +31,7 @@ namespace UnityEngine
         private List<Level> _levels = new List<Level>();
 
         public bool enabled { get; set; } = true;
-        public Vector3 localReferencePoint { get; set; }
         public float size { get; set; } = 1f;
-        public LODFadeMode fadeMode { get; set; }
-        public bool animateCrossFading { get; set; }
-        public int lodCount => _levels.Count;
 
         public LOD[] GetLODs()
         {
@@ -75,8 +64,5 @@ namespace UnityEngine
         {
         }
 
-        public void ForceLOD(int index)
-        {
-        }
     }
 }

@@ -10,8 +10,6 @@ namespace UnityEngine
         private static readonly HashSet<string> s_globalKeywords = new HashSet<string>();
         private static readonly Dictionary<int, object> s_globals = new Dictionary<int, object>();
 
-        public int maximumLOD { get; set; } = -1;
-        public bool isSupported => true;
         public int renderQueue { get; set; } = 2000;
 
         /// <summary>Finds the shader by name; shaders are made on first request since no shader assets exist here.</summary>
@@ -62,11 +60,6 @@ namespace UnityEngine
         public static bool IsKeywordEnabled(string keyword) => s_globalKeywords.Contains(keyword);
         public static void SetGlobalFloat(string name, float value) => s_globals[PropertyToID(name)] = value;
         public static void SetGlobalFloat(int nameID, float value) => s_globals[nameID] = value;
-        public static void SetGlobalInt(string name, int value) => s_globals[PropertyToID(name)] = value;
-        public static void SetGlobalColor(string name, Color value) => s_globals[PropertyToID(name)] = value;
-        public static void SetGlobalVector(string name, Vector4 value) => s_globals[PropertyToID(name)] = value;
-        public static void SetGlobalTexture(string name, Texture value) => s_globals[PropertyToID(name)] = value;
-        public static float GetGlobalFloat(string name) => s_globals.TryGetValue(PropertyToID(name), out var v) && v is float f ? f : 0f;
     }
 
     public class Material : Object
@@ -128,9 +121,6 @@ namespace UnityEngine
             set => _renderQueue = value;
         }
 
-        public bool enableInstancing { get; set; }
-        public int passCount => 1;
-
         public string[] shaderKeywords
         {
             get
@@ -189,7 +179,6 @@ namespace UnityEngine
         public void SetTextureScale(string name, Vector2 value) => _properties[(name ?? "") + "_ST.scale"] = value;
         public Vector2 GetTextureScale(string name) => Get((name ?? "") + "_ST.scale", Vector2.one);
 
-        public void SetFloatArray(string name, float[] values) => _properties[name ?? ""] = (float[])values.Clone();
         public void SetVectorArray(string name, Vector4[] values) => _properties[name ?? ""] = (Vector4[])values.Clone();
 
         public void EnableKeyword(string keyword) => _keywords.Add(keyword);
@@ -219,18 +208,6 @@ namespace UnityEngine
             CopyPropertiesFromMaterial(t < 0.5f ? start : end);
         }
 
-        public string[] GetTexturePropertyNames()
-        {
-            var names = new List<string>();
-            foreach (var pair in _properties)
-            {
-                if (pair.Value is Texture)
-                {
-                    names.Add(pair.Key);
-                }
-            }
-            return names.ToArray();
-        }
     }
 
     public sealed class MaterialPropertyBlock

@@ -96,14 +96,11 @@ namespace UnityEngine
         {
             public Vector3 position { get; set; }
             public Vector3 velocity { get; set; }
-            public Vector3 angularVelocity3D { get; set; }
             public float remainingLifetime { get; set; }
             public float startLifetime { get; set; }
             public float startSize { get; set; }
-            public Vector3 startSize3D { get; set; }
             public Color32 startColor { get; set; }
             public float rotation { get; set; }
-            public Vector3 rotation3D { get; set; }
             public uint randomSeed { get; set; }
         }
 
@@ -157,11 +154,8 @@ namespace UnityEngine
             public bool playOnAwake { get => _s.playOnAwake; set => _s.playOnAwake = value; }
             public float simulationSpeed { get => _s.simulationSpeed; set => _s.simulationSpeed = value; }
             public MinMaxCurve startLifetime { get => _s.startLifetime; set => _s.startLifetime = value; }
-            public float startLifetimeMultiplier { get => _s.startLifetime.constant; set => _s.startLifetime.constant = value; }
             public MinMaxCurve startSpeed { get => _s.startSpeed; set => _s.startSpeed = value; }
-            public float startSpeedMultiplier { get => _s.startSpeed.constant; set => _s.startSpeed.constant = value; }
             public MinMaxCurve startSize { get => _s.startSize; set => _s.startSize = value; }
-            public float startSizeMultiplier { get => _s.startSize.constant; set => _s.startSize.constant = value; }
             public MinMaxGradient startColor { get => _s.startColor; set => _s.startColor = value; }
             public MinMaxCurve gravityModifier { get => _s.gravityModifier; set => _s.gravityModifier = value; }
             public ParticleSystemSimulationSpace simulationSpace { get => _s.simulationSpace; set => _s.simulationSpace = value; }
@@ -187,12 +181,9 @@ namespace UnityEngine
         public EmissionModule emission => new EmissionModule(_settings);
 
         public bool isPlaying => _playing && !_paused;
-        public bool isPaused => _paused;
         public bool isStopped => !_playing && !_paused;
-        public bool isEmitting => _playing && !_paused && _settings.emissionEnabled;
         public int particleCount => _particles.Count;
         public float time { get; set; }
-        public bool useAutoRandomSeed { get; set; } = true;
         public uint randomSeed { get; set; }
 
         public void Play() => Play(true);
@@ -246,8 +237,6 @@ namespace UnityEngine
                 ForChildren(p => p.Clear(false));
             }
         }
-
-        public void Simulate(float t, bool withChildren = true, bool restart = true, bool fixedTimeStep = true) => time = t;
 
         public bool IsAlive() => IsAlive(true);
 

@@ -78,17 +78,6 @@ namespace UnityEngine
 
         public static bool HasKey(string key) => Values.ContainsKey(key);
 
-        public static void DeleteKey(string key)
-        {
-            if (Values.Remove(key)) s_dirty = true;
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            s_dirty = true;
-        }
-
         public static void Save()
         {
             if (s_values == null || !s_dirty) return;

@@ -10,13 +10,6 @@ namespace UnityEngine
         All = 2
     }
 
-    public enum AnisotropicFiltering
-    {
-        Disable = 0,
-        Enable = 1,
-        ForceEnable = 2
-    }
-
     public static class QualitySettings
     {
         private static string[] s_names = { "Ultra", "High", "Medium", "Low", "Very Low", "Custom" };
@@ -37,17 +30,9 @@ namespace UnityEngine
         }
 
         public static int masterTextureLimit { get; set; }
-        public static int globalTextureMipmapLimit { get => masterTextureLimit; set => masterTextureLimit = value; }
         public static int vSyncCount { get; set; } = 1;
         public static int antiAliasing { get; set; }
-        public static float shadowDistance { get; set; } = 150f;
         public static ShadowQuality shadows { get; set; } = ShadowQuality.All;
-        public static float lodBias { get; set; } = 1f;
-        public static int maximumLODLevel { get; set; }
-        public static int pixelLightCount { get; set; } = 4;
-        public static bool realtimeReflectionProbes { get; set; } = true;
-        public static bool softParticles { get; set; }
-        public static AnisotropicFiltering anisotropicFiltering { get; set; } = AnisotropicFiltering.Enable;
 
         /// <summary>The pipeline of the current level (null means the default one).</summary>
         public static RenderPipelineAsset renderPipeline
@@ -66,11 +51,5 @@ namespace UnityEngine
 
         public static RenderPipelineAsset GetRenderPipelineAssetAt(int index) => s_pipelines[index];
 
-        /// <summary>Sets the pipeline asset of one level (Unity keeps these in the project's quality settings).</summary>
-        public static void SetRenderPipelineAssetAt(int index, RenderPipelineAsset pipeline) => s_pipelines[index] = pipeline;
-
-        public static void IncreaseLevel(bool applyExpensiveChanges = false) => SetQualityLevel(s_level + 1);
-
-        public static void DecreaseLevel(bool applyExpensiveChanges = false) => SetQualityLevel(s_level - 1);
     }
 }

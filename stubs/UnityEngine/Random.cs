@@ -8,11 +8,6 @@ namespace UnityEngine
     {
         private static System.Random s_random = new System.Random();
 
-        public static void InitState(int seed)
-        {
-            s_random = new System.Random(seed);
-        }
-
         public static float value => (float)s_random.NextDouble();
 
         public static float Range(float minInclusive, float maxInclusive)
@@ -67,9 +62,5 @@ namespace UnityEngine
             }
         }
 
-        public static Color ColorHSV()
-        {
-            return Color.HSVToRGB(value, value, value);
-        }
     }
 }

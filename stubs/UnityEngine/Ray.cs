@@ -48,16 +48,8 @@ namespace UnityEngine
         public Vector3 normal { get => _normal; set => _normal = value; }
         public float distance { get => _distance; set => _distance = value; }
 
-        public void SetNormalAndPosition(Vector3 inNormal, Vector3 inPoint)
-        {
-            _normal = inNormal.normalized;
-            _distance = -Vector3.Dot(_normal, inPoint);
-        }
-
         public float GetDistanceToPoint(Vector3 point) => Vector3.Dot(_normal, point) + _distance;
         public bool GetSide(Vector3 point) => GetDistanceToPoint(point) > 0f;
-        public bool SameSide(Vector3 inPt0, Vector3 inPt1) => GetSide(inPt0) == GetSide(inPt1);
-        public Vector3 ClosestPointOnPlane(Vector3 point) => point - _normal * GetDistanceToPoint(point);
 
         public bool Raycast(Ray ray, out float enter)
         {

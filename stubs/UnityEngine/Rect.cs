@@ -27,8 +27,6 @@ namespace UnityEngine
             _height = size.y;
         }
 
-        public static Rect zero => new Rect(0f, 0f, 0f, 0f);
-
         public float x { get => _x; set => _x = value; }
         public float y { get => _y; set => _y = value; }
         public float width { get => _width; set => _width = value; }
@@ -101,15 +99,8 @@ namespace UnityEngine
             set => _height = value - _y;
         }
 
-        public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) => new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
-
         public bool Contains(Vector2 point) => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
         public bool Contains(Vector3 point) => Contains(new Vector2(point.x, point.y));
-
-        public bool Overlaps(Rect other)
-        {
-            return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
-        }
 
         public static bool operator ==(Rect lhs, Rect rhs) => lhs.Equals(rhs);
         public static bool operator !=(Rect lhs, Rect rhs) => !lhs.Equals(rhs);

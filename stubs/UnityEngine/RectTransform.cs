@@ -12,14 +12,6 @@ namespace UnityEngine
             Vertical = 1
         }
 
-        public enum Edge
-        {
-            Left = 0,
-            Right = 1,
-            Top = 2,
-            Bottom = 3
-        }
-
         private Vector2 _anchorMin = new Vector2(0.5f, 0.5f);
         private Vector2 _anchorMax = new Vector2(0.5f, 0.5f);
         private Vector2 _sizeDelta = new Vector2(100f, 100f);
@@ -29,8 +21,6 @@ namespace UnityEngine
         {
         }
 
-        public Vector2 anchorMin { get => _anchorMin; set => _anchorMin = value; }
-        public Vector2 anchorMax { get => _anchorMax; set => _anchorMax = value; }
         public Vector2 sizeDelta { get => _sizeDelta; set => _sizeDelta = value; }
 
         public Vector2 pivot
@@ -126,25 +116,6 @@ namespace UnityEngine
             _sizeDelta = delta;
         }
 
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-        {
-            int axis = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
-            bool end = edge == Edge.Top || edge == Edge.Right;
-            float anchorValue = end ? 1f : 0f;
-            Vector2 min = _anchorMin;
-            Vector2 max = _anchorMax;
-            min[axis] = anchorValue;
-            max[axis] = anchorValue;
-            _anchorMin = min;
-            _anchorMax = max;
-            Vector2 delta = _sizeDelta;
-            delta[axis] = size;
-            _sizeDelta = delta;
-            Vector2 position = anchoredPosition;
-            position[axis] = end ? -inset - size * (1f - _pivot[axis]) : inset + size * _pivot[axis];
-            anchoredPosition = position;
-        }
-
         public void GetLocalCorners(Vector3[] fourCornersArray)
         {
             if (fourCornersArray == null || fourCornersArray.Length < 4)
@@ -159,18 +130,5 @@ namespace UnityEngine
             fourCornersArray[3] = new Vector3(r.xMax, r.yMin, 0f);
         }
 
-        public void GetWorldCorners(Vector3[] fourCornersArray)
-        {
-            GetLocalCorners(fourCornersArray);
-            if (fourCornersArray == null || fourCornersArray.Length < 4) return;
-            for (int i = 0; i < 4; i++)
-            {
-                fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
-            }
-        }
-
-        public void ForceUpdateRectTransforms()
-        {
-        }
     }
 }

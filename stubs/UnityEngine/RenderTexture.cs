@@ -35,13 +35,6 @@ namespace UnityEngine
         sRGB = 2
     }
 
-    public enum FilterMode
-    {
-        Point = 0,
-        Bilinear = 1,
-        Trilinear = 2
-    }
-
     public enum TextureWrapMode
     {
         Repeat = 0,
@@ -90,11 +83,7 @@ namespace UnityEngine
         public int depth { get; set; }
         public RenderTextureFormat format { get; set; }
         public bool enableRandomWrite { get; set; }
-        public bool useMipMap { get; set; }
-        public bool autoGenerateMips { get; set; } = true;
         public int antiAliasing { get; set; } = 1;
-        public int volumeDepth { get; set; } = 1;
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
         public TextureWrapMode wrapMode { get; set; }
 
         public bool Create()
@@ -105,43 +94,5 @@ namespace UnityEngine
 
         public void Release() => _created = false;
 
-        public bool IsCreated() => _created;
-
-        public void DiscardContents()
-        {
-        }
-
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0, RenderTextureFormat format = RenderTextureFormat.Default)
-        {
-            lock (s_temporaryPool)
-            {
-                for (int i = 0; i < s_temporaryPool.Count; i++)
-                {
-                    var candidate = s_temporaryPool[i];
-                    if (candidate != null && candidate.width == width && candidate.height == height
-                        && candidate.depth == depthBuffer && candidate.format == format)
-                    {
-                        s_temporaryPool.RemoveAt(i);
-                        return candidate;
-                    }
-                }
-            }
-            return new RenderTexture(width, height, depthBuffer, format);
-        }
-
-        public static void ReleaseTemporary(RenderTexture temp)
-        {
-            if (temp is null)
-            {
-                return;
-            }
-            lock (s_temporaryPool)
-            {
-                if (!s_temporaryPool.Contains(temp))
-                {
-                    s_temporaryPool.Add(temp);
-                }
-            }
-        }
     }
 }

@@ -33,14 +33,7 @@ namespace UnityEngine
         }
 
         public bool enabled { get; set; } = true;
-        public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
-        public bool receiveShadows { get; set; } = true;
-        public bool forceRenderingOff { get; set; }
         public int sortingOrder { get; set; }
-        public int sortingLayerID { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public uint renderingLayerMask { get; set; } = 1;
-        public bool allowOcclusionWhenDynamic { get; set; } = true;
 
         /// <summary>Visible while enabled on an active object (there are no cameras rendering here).</summary>
         public bool isVisible => enabled && gameObject.activeInHierarchy;
@@ -142,20 +135,6 @@ namespace UnityEngine
             return copy;
         }
 
-        public void GetSharedMaterials(List<Material> m)
-        {
-            m.Clear();
-            m.AddRange(_sharedMaterials);
-        }
-
-        public void GetMaterials(List<Material> m)
-        {
-            m.Clear();
-            m.AddRange(materials);
-        }
-
-        public bool HasPropertyBlock() => _propertyBlock != null && !_propertyBlock.isEmpty;
-
         public void GetPropertyBlock(MaterialPropertyBlock properties)
         {
             properties.Clear();
@@ -183,7 +162,6 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer
     {
-        public Mesh additionalVertexStreams { get; set; }
     }
 
     public enum SkinQuality
@@ -202,8 +180,6 @@ namespace UnityEngine
 
         public Mesh sharedMesh { get; set; }
         public Transform rootBone { get; set; }
-        public bool updateWhenOffscreen { get; set; }
-        public bool skinnedMotionVectors { get; set; } = true;
         public SkinQuality quality { get; set; }
 
         public Transform[] bones
@@ -230,8 +206,6 @@ namespace UnityEngine
         }
 
         public void ResetBounds() => _localBounds = null;
-
-        public float GetBlendShapeWeight(int index) => index >= 0 && index < _blendShapeWeights.Count ? _blendShapeWeights[index] : 0f;
 
         public void SetBlendShapeWeight(int index, float value)
         {
@@ -279,28 +253,12 @@ namespace UnityEngine
         }
     }
 
-    public enum LineTextureMode
-    {
-        Stretch = 0,
-        Tile = 1
-    }
-
     public class LineRenderer : Renderer
     {
         private Vector3[] _positions = new Vector3[0];
 
-        public bool useWorldSpace { get; set; } = true;
         public bool loop { get; set; }
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
-        public float widthMultiplier { get; set; } = 1f;
         public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
-        public AnimationCurve widthCurve { get; set; }
-        public Gradient colorGradient { get; set; }
-        public int numCornerVertices { get; set; }
-        public int numCapVertices { get; set; }
-        public LineTextureMode textureMode { get; set; }
 
         public int positionCount
         {
@@ -323,11 +281,5 @@ namespace UnityEngine
             System.Array.Copy(positions, _positions, count);
         }
 
-        public int GetPositions(Vector3[] positions)
-        {
-            int count = System.Math.Min(positions.Length, _positions.Length);
-            System.Array.Copy(_positions, positions, count);
-            return count;
-        }
     }
 }

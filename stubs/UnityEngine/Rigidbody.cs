@@ -10,15 +10,9 @@ namespace UnityEngine
         public bool isKinematic { get; set; }
         public bool useGravity { get; set; } = true;
         public bool freezeRotation { get; set; }
-        public bool detectCollisions { get; set; } = true;
         public float mass { get; set; } = 1f;
         public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
-        public float maxAngularVelocity { get; set; } = 7f;
-        public Vector3 centerOfMass { get; set; }
-        public RigidbodyConstraints constraints { get; set; }
         public CollisionDetectionMode collisionDetectionMode { get; set; }
-        public RigidbodyInterpolation interpolation { get; set; }
 
         public Vector3 position
         {
@@ -57,16 +51,6 @@ namespace UnityEngine
         }
 
         public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
-
-        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) => AddForce(transform.rotation * force, mode);
-
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
-        {
-        }
-
-        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0f, ForceMode mode = ForceMode.Force)
-        {
-        }
 
         public void MovePosition(Vector3 position) => transform.position = position;
 

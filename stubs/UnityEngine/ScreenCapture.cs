@@ -23,9 +23,5 @@ namespace UnityEngine
             File.WriteAllBytes(filename, builder.Save(new PngBuilder.SaveOptions()));
         }
 
-        public static Texture2D CaptureScreenshotAsTexture()
-        {
-            return new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
-        }
     }
 }

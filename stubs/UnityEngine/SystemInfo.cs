@@ -13,22 +13,10 @@ namespace UnityEngine
         Linux = 3
     }
 
-    public enum DeviceType
-    {
-        Unknown = 0,
-        Handheld = 1,
-        Console = 2,
-        Desktop = 3
-    }
-
     public static class SystemInfo
     {
-        public const string unsupportedIdentifier = "n/a";
 
         public static string deviceName => Environment.MachineName;
-        public static string deviceModel => RuntimeInformation.OSArchitecture.ToString();
-        public static DeviceType deviceType => DeviceType.Desktop;
-        public static string deviceUniqueIdentifier => Environment.MachineName.GetHashCode().ToString("x8");
         public static string operatingSystem => RuntimeInformation.OSDescription;
 
         public static OperatingSystemFamily operatingSystemFamily
@@ -43,7 +31,6 @@ namespace UnityEngine
         }
 
         public static string processorType => RuntimeInformation.ProcessArchitecture + " processor";
-        public static int processorCount => Environment.ProcessorCount;
         /// <summary>MHz; .NET does not report it, so a fixed value.</summary>
         public static int processorFrequency => 3000;
 
@@ -51,29 +38,10 @@ namespace UnityEngine
         public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));
 
         public static string graphicsDeviceName => "Stand-in graphics device";
-        public static string graphicsDeviceVendor => "None";
         public static int graphicsDeviceID => 0;
-        public static int graphicsDeviceVendorID => 0;
         public static GraphicsDeviceType graphicsDeviceType => GraphicsDeviceType.Null;
         public static string graphicsDeviceVersion => "Null 1.0";
         public static int graphicsMemorySize => 4096;
         public static int graphicsShaderLevel => 50;
-        public static bool graphicsMultiThreaded => false;
-        public static int maxTextureSize => 16384;
-        public static bool supportsComputeShaders => true;
-        public static bool supportsAsyncGPUReadback => true;
-        public static int supportedRenderTargetCount => 8;
-        public static bool supportsInstancing => true;
-        public static BatteryStatus batteryStatus => BatteryStatus.Unknown;
-        public static float batteryLevel => -1f;
-    }
-
-    public enum BatteryStatus
-    {
-        Unknown = 0,
-        Charging = 1,
-        Discharging = 2,
-        NotCharging = 3,
-        Full = 4
     }
 }

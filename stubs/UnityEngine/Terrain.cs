@@ -5,11 +5,6 @@ namespace UnityEngine
 {
     public class TerrainLayer : Object
     {
-        public Texture2D diffuseTexture { get; set; }
-        public Texture2D normalMapTexture { get; set; }
-        public Texture2D maskMapTexture { get; set; }
-        public Vector2 tileSize { get; set; } = new Vector2(15f, 15f);
-        public Vector2 tileOffset { get; set; }
     }
 
     public struct TreeInstance
@@ -20,20 +15,12 @@ namespace UnityEngine
         public float heightScale;
         public float rotation;
         public Color32 color;
-        public Color32 lightmapColor;
         public int prototypeIndex;
     }
 
     public sealed class TreePrototype
     {
         public GameObject prefab { get; set; }
-        public float bendFactor { get; set; }
-    }
-
-    public sealed class DetailPrototype
-    {
-        public GameObject prototype { get; set; }
-        public Texture2D prototypeTexture { get; set; }
     }
 
     public sealed class TerrainData : Object
@@ -68,7 +55,6 @@ namespace UnityEngine
             }
         }
         public TreePrototype[] treePrototypes { get; set; } = new TreePrototype[0];
-        public DetailPrototype[] detailPrototypes { get; set; } = new DetailPrototype[0];
 
         public TreeInstance[] treeInstances
         {
@@ -77,10 +63,6 @@ namespace UnityEngine
         }
 
         public int treeInstanceCount => _treeInstances.Length;
-
-        public TreeInstance GetTreeInstance(int index) => _treeInstances[index];
-
-        public void SetTreeInstance(int index, TreeInstance instance) => _treeInstances[index] = instance;
 
         public int alphamapWidth => _alphamaps.GetLength(1);
         public int alphamapHeight => _alphamaps.GetLength(0);
@@ -130,50 +112,6 @@ namespace UnityEngine
             return result;
         }
 
-        /// <summary>Replaces the whole alphamap when given at (0,0) with a new shape, else writes into it.</summary>
-        public void SetAlphamaps(int x, int y, float[,,] map)
-        {
-            if (x == 0 && y == 0 && (map.GetLength(0) > alphamapHeight || map.GetLength(1) > alphamapWidth || map.GetLength(2) != alphamapLayers))
-            {
-                _alphamaps = (float[,,])map.Clone();
-                return;
-            }
-            for (int j = 0; j < map.GetLength(0) && y + j < alphamapHeight; j++)
-            {
-                for (int i = 0; i < map.GetLength(1) && x + i < alphamapWidth; i++)
-                {
-                    for (int l = 0; l < map.GetLength(2) && l < alphamapLayers; l++)
-                    {
-                        _alphamaps[y + j, x + i, l] = map[j, i, l];
-                    }
-                }
-            }
-        }
-
-        public float[,] GetHeights(int xBase, int yBase, int width, int height)
-        {
-            var result = new float[height, width];
-            for (int j = 0; j < height; j++)
-            {
-                for (int i = 0; i < width; i++)
-                {
-                    result[j, i] = _heights[Mathf.Clamp(yBase + j, 0, _heights.GetLength(0) - 1), Mathf.Clamp(xBase + i, 0, _heights.GetLength(1) - 1)];
-                }
-            }
-            return result;
-        }
-
-        public void SetHeights(int xBase, int yBase, float[,] heights)
-        {
-            for (int j = 0; j < heights.GetLength(0) && yBase + j < _heights.GetLength(0); j++)
-            {
-                for (int i = 0; i < heights.GetLength(1) && xBase + i < _heights.GetLength(1); i++)
-                {
-                    _heights[yBase + j, xBase + i] = heights[j, i];
-                }
-            }
-        }
-
         /// <summary>Height in world units at normalized coordinates (nearest sample).</summary>
         public float GetInterpolatedHeight(float x, float y)
         {
@@ -183,7 +121,6 @@ namespace UnityEngine
             return _heights[iy, ix] * size.y;
         }
 
-        public float GetHeight(int x, int y) => _heights[Mathf.Clamp(y, 0, _heights.GetLength(0) - 1), Mathf.Clamp(x, 0, _heights.GetLength(1) - 1)] * size.y;
     }
 
     public class Terrain : Behaviour
@@ -199,12 +136,6 @@ namespace UnityEngine
         }
 
         public TerrainData terrainData { get; set; }
-        public Material materialTemplate { get; set; }
-        public bool drawTreesAndFoliage { get; set; } = true;
-        public float treeDistance { get; set; } = 5000f;
-        public float detailObjectDistance { get; set; } = 80f;
-        public float basemapDistance { get; set; } = 1000f;
-        public float heightmapPixelError { get; set; } = 5f;
 
         /// <summary>The first enabled terrain on an active object.</summary>
         public static Terrain activeTerrain
@@ -222,8 +153,6 @@ namespace UnityEngine
             }
         }
 
-        public static Terrain[] activeTerrains => Live().FindAll(t => t.isActiveAndEnabled).ToArray();
-
         private static List<Terrain> Live()
         {
             lock (s_terrains)
@@ -234,18 +163,6 @@ namespace UnityEngine
         }
 
         public Vector3 GetPosition() => transform.position;
-
-        /// <summary>Height of the terrain surface above the terrain's own y at a world position.</summary>
-        public float SampleHeight(Vector3 worldPosition)
-        {
-            if (terrainData == null)
-            {
-                return 0f;
-            }
-            Vector3 local = worldPosition - transform.position;
-            Vector3 size = terrainData.size;
-            return terrainData.GetInterpolatedHeight(size.x != 0f ? local.x / size.x : 0f, size.z != 0f ? local.z / size.z : 0f);
-        }
 
         public void Flush()
         {

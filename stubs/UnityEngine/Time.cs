@@ -20,17 +20,12 @@ namespace UnityEngine
         public static double timeAsDouble => s_time;
         public static float deltaTime => s_inFixedStep ? s_fixedDeltaTime : s_deltaTime;
         public static float unscaledTime => (float)s_unscaledTime;
-        public static double unscaledTimeAsDouble => s_unscaledTime;
         public static float unscaledDeltaTime => s_unscaledDeltaTime;
         public static float smoothDeltaTime => s_smoothDeltaTime;
         public static float fixedTime => (float)s_fixedTime;
         public static double fixedTimeAsDouble => s_fixedTime;
-        public static float fixedUnscaledDeltaTime => s_fixedDeltaTime;
-        public static float timeSinceLevelLoad => (float)(s_time - SceneManagement.SceneManager.LastLoadTime);
         public static int frameCount { get; private set; }
-        public static bool inFixedTimeStep => s_inFixedStep;
         public static float maximumDeltaTime { get; set; } = 1f / 3f;
-        public static float captureDeltaTime { get; set; }
 
         /// <summary>Seconds since start: the loop's own clock when frames have a fixed delta, else the real clock.</summary>
         public static float realtimeSinceStartup => (float)realtimeSinceStartupAsDouble;

@@ -92,14 +92,6 @@ namespace UnityEngine
             if (notify && wasActive != nowActive) PlayerLoop.HierarchyActiveChanged(go, nowActive);
         }
 
-        public void DetachChildren()
-        {
-            foreach (Transform child in _children.ToArray())
-            {
-                child.SetParent(null, true);
-            }
-        }
-
         public bool IsChildOf(Transform parent)
         {
             for (Transform t = this; t != null; t = t._parent)
@@ -129,8 +121,6 @@ namespace UnityEngine
             }
             return current;
         }
-
-        public int GetSiblingIndex() => _parent == null ? 0 : _parent._children.IndexOf(this);
 
         public void SetSiblingIndex(int index)
         {
@@ -237,18 +227,6 @@ namespace UnityEngine
             this.rotation = rotation;
         }
 
-        public void GetPositionAndRotation(out Vector3 position, out Quaternion rotation)
-        {
-            position = this.position;
-            rotation = this.rotation;
-        }
-
-        public void SetLocalPositionAndRotation(Vector3 localPosition, Quaternion localRotation)
-        {
-            this.localPosition = localPosition;
-            this.localRotation = localRotation;
-        }
-
         // ---- space conversions ----
 
         public Vector3 TransformPoint(Vector3 position)
@@ -332,13 +310,6 @@ namespace UnityEngine
         {
             Vector3 worldAxis = relativeTo == Space.Self ? TransformDirection(axis) : axis;
             rotation = Quaternion.AngleAxis(angle, worldAxis) * rotation;
-        }
-
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
         }
 
         public void LookAt(Transform target) => LookAt(target, Vector3.up);

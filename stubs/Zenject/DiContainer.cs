@@ -32,8 +32,6 @@ namespace Zenject
             _parent = parentContainer;
         }
 
-        public DiContainer ParentContainer => _parent;
-
         /// <summary>Where new GameObjects made by this container go when no parent is given (a context's transform, or the scene root).</summary>
         public Transform DefaultParent { get; set; }
 

@@ -9,8 +9,6 @@ namespace Zenject
     {
         private static ProjectContext s_instance;
 
-        public static bool HasInstance => s_instance != null;
-
         /// <summary>The project context; an empty one (with a SignalBus) is created and run if none was made.</summary>
         public static ProjectContext Instance
         {

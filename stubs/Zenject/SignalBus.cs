@@ -16,8 +16,6 @@ namespace Zenject
             _parentBus = parentBus;
         }
 
-        public SignalBus ParentBus => _parentBus;
-
         internal void DeclareSignal(Type signalType)
         {
             if (_declarations.ContainsKey(signalType))

@@ -80,11 +80,6 @@ namespace Zenject
             return this;
         }
 
-        public ZenjectBinder AsCached()
-        {
-            return this;
-        }
-
         public ZenjectBinder NonLazy()
         {
             IsNonLazy = true;

@@ -140,10 +140,7 @@ public class AnimalsCareTests
         string key = cat.Key;
         Assert.NotNull(Boot.Save("wounds"));
 
-        UnityEngine.SceneManagement.SceneManager.LoadScene("Main Menu");
-        Boot.RunFrames(3);
-        Assert.True(Boot.LoadGame("wounds"));
-        Boot.RunFrames(3);
+        TestGame.ReloadFromMenu("wounds");
 
         AnimalInfo loaded = Boot.Resolve<MyAnimalsDataBase>().GetAnimalByKey(key);
         Wound plastered = loaded.Wounds.NearestWound(loaded.transform.position, HealingWoundState.Plastered);

@@ -1,6 +1,5 @@
 using Game.Databases.Upgrades;
 using Player;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class AnimalsSaveLoadTests
@@ -27,10 +26,7 @@ public class AnimalsSaveLoadTests
         float health = state.Health;
         Assert.NotNull(Boot.Save("animals"));
 
-        SceneManager.LoadScene("Main Menu");
-        Boot.RunFrames(3);
-        Assert.True(Boot.LoadGame("animals"));
-        Boot.RunFrames(3);
+        TestGame.ReloadFromMenu("animals");
 
         MyAnimalsDataBase animals = Boot.Resolve<MyAnimalsDataBase>();
         Assert.Equal(1, animals.GetAnimalsCount());

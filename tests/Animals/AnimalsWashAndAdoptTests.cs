@@ -81,9 +81,7 @@ public class AnimalsWashAndAdoptTests
     public void AnimalsCatAdoptedLeavesInTheVehicleAndPays()
     {
         using TestGame game = TestGame.New(closePopups: true, tutorial: false);
-        AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", needs: 90f);
-        tom.InternalState.SetState(Constants.StatusLevel5, AnimalNeedType.GeneralStatus);
-        TestGame.RunSeconds(16f);
+        AnimalInfo tom = ReadyCat(game);
         FundsManager funds = Boot.Resolve<FundsManager>();
         MyAnimalsDataBase shelter = Boot.Resolve<MyAnimalsDataBase>();
         Gate gate = TestGame.Find<Gate>();
@@ -139,9 +137,7 @@ public class AnimalsWashAndAdoptTests
     public void AnimalsAdopterVehicleTakesOnlyItsCatAndHoldsTheGateOpenWhileLoading()
     {
         using TestGame game = TestGame.New(closePopups: true, tutorial: false);
-        AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", needs: 90f);
-        tom.InternalState.SetState(Constants.StatusLevel5, AnimalNeedType.GeneralStatus);
-        TestGame.RunSeconds(16f);
+        AnimalInfo tom = ReadyCat(game);
         Gate gate = TestGame.Find<Gate>();
         List<SendNotificationEvent> notes = game.Record<SendNotificationEvent>();
         List<PassActionEvent> actions = game.Record<PassActionEvent>();
@@ -178,6 +174,15 @@ public class AnimalsWashAndAdoptTests
         Assert.True(TestGame.RunSecondsUntil(() => summaries.Count == 1, 2f));
         Assert.Same(tom, summaries[0].Human.Animal);
         game.AssertNoExceptions();
+    }
+
+    /// <summary>Tom, a cat at the top general status, which its status needs some seconds to show.</summary>
+    private static AnimalInfo ReadyCat(TestGame game)
+    {
+        AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", needs: 90f);
+        tom.InternalState.SetState(Constants.StatusLevel5, AnimalNeedType.GeneralStatus);
+        TestGame.RunSeconds(16f);
+        return tom;
     }
 
     /// <summary>The player matches the animal to a human who wants its kind on the computer and confirms.</summary>

@@ -23,16 +23,8 @@ public class DlcHorsesTests
         string key = horse.Key;
         game.Mount(horse);
         TestGame.RunSeconds(3f);
-        Assert.Empty(prompts);
-        horse.transform.position = DlcPrefabs.HorseYardZone + new Vector3(1f, 0f, 1f);
-        Boot.RunFrames(5);
-        CreateNotificationEvent ask = Assert.Single(prompts);
-        Assert.EndsWith("Move to horse yard", ask.NotificationKey);
-        Vector3 leftFrom = horse.transform.position;
-        TestGame.Answer(true);
+        Vector3 leftFrom = DlcWorld.LeaveThroughZone(horse, DlcPrefabs.HorseYardZone, prompts, "Move to horse yard", "Free Run Horse Map");
 
-        Assert.True(Boot.WaitForScene("Free Run Horse Map"));
-        TestGame.DismissPopups();
         AnimalInfo ridden = Assert.Single(Object.FindObjectsOfType<AnimalInfo>());
         Assert.Equal(key, ridden.Key);
         Assert.Equal("Storm", ridden.Name);
@@ -47,7 +39,7 @@ public class DlcHorsesTests
         Assert.Empty(prompts);
         ridden.transform.position = new Vector3(0f, 0f, -60f);
         Boot.RunFrames(5);
-        ask = Assert.Single(prompts);
+        CreateNotificationEvent ask = Assert.Single(prompts);
         Assert.EndsWith("Move back from horse yard", ask.NotificationKey);
         // What changed while riding must reach the shelter.
         ridden.InternalState.SetState(95f, AnimalNeedType.Fun);

@@ -27,16 +27,8 @@ public class DlcParkTests
 
         game.Place<Leash>(ItemID.Accesories_Leash, dog.transform.position).Bind(dog);
         Boot.RunFrames(10);
-        Assert.Empty(prompts);
-        dog.transform.position = DlcPrefabs.ParkZone + new Vector3(1f, 0f, 1f);
-        Boot.RunFrames(10);
-        CreateNotificationEvent ask = Assert.Single(prompts);
-        Assert.EndsWith("Teleport to park", ask.NotificationKey);
-        Vector3 leftFrom = dog.transform.position;
-        TestGame.Answer(true);
+        Vector3 leftFrom = DlcWorld.LeaveThroughZone(dog, DlcPrefabs.ParkZone, prompts, "Teleport to park", "Free Park DLC");
 
-        Assert.True(Boot.WaitForScene("Free Park DLC"));
-        TestGame.DismissPopups();
         ParkManager park = Boot.Resolve<ParkManager>();
         Assert.Equal(dog.Key, park.SaveData.ParkSaveInfo.AnimalTakenIntoPark.Key);
         AnimalInfo parkDog = Assert.Single(Object.FindObjectsOfType<AnimalInfo>());

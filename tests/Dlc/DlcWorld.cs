@@ -1,5 +1,8 @@
+using System.Collections.Generic;
 using Game.Databases.Upgrades;
 using Player;
+using UnityEngine;
+using Xunit;
 
 /// <summary>What the DLC tests do in the started shelter.</summary>
 internal static class DlcWorld
@@ -16,5 +19,24 @@ internal static class DlcWorld
         horse.AnimalAI.AddAction(saddle);
         Boot.RunFrames(5);
         return saddle;
+    }
+
+    /// <summary>
+    /// The animal taken into a zone that offers another scene: nothing was asked before, one question (its key ending
+    /// as given) after, answered OK as the player does; the scene loads and its welcome popups are closed. Returns
+    /// where the animal stood when it left.
+    /// </summary>
+    public static Vector3 LeaveThroughZone(AnimalInfo animal, Vector3 zone, List<CreateNotificationEvent> prompts, string question, string scene)
+    {
+        Assert.Empty(prompts);
+        animal.transform.position = zone + new Vector3(1f, 0f, 1f);
+        Boot.RunFrames(10);
+        CreateNotificationEvent ask = Assert.Single(prompts);
+        Assert.EndsWith(question, ask.NotificationKey);
+        Vector3 leftFrom = animal.transform.position;
+        TestGame.Answer(true);
+        Assert.True(Boot.WaitForScene(scene));
+        TestGame.DismissPopups();
+        return leftFrom;
     }
 }

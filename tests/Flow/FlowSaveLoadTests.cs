@@ -27,10 +27,7 @@ public class FlowSaveLoadTests
         Assert.True(File.Exists(Path.Combine(game.DataPath, "Saves", "flow.smile")));
 
         funds.Buy(1000);
-        SceneManager.LoadScene("Main Menu");
-        Boot.RunFrames(3);
-        Assert.True(Boot.LoadGame("flow"));
-        Boot.RunFrames(5);
+        TestGame.ReloadFromMenu("flow");
 
         Assert.Equal("Main", SceneManager.GetActiveScene().name);
         Assert.Equal(fundsSaved, TestGame.Find<FundsManager>().AvailableFunds);

@@ -1,7 +1,6 @@
 using Player;
 using TMPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -32,10 +31,7 @@ public class FlowShelterNameTests
         Assert.Equal("Whisker Haven", Label(screen).text);
 
         Assert.NotNull(Boot.Save("named"));
-        SceneManager.LoadScene("Main Menu");
-        Boot.RunFrames(3);
-        Assert.True(Boot.LoadGame("named"));
-        Boot.RunFrames(5);
+        TestGame.ReloadFromMenu("named");
         Assert.Equal("Whisker Haven", Label(TestGame.Find<ComputerChangeShelterNameController>()).text);
         game.AssertNoExceptions();
     }

@@ -10,28 +10,6 @@ namespace UnityEngine.AI
         PathInvalid = 2
     }
 
-    public enum ObstacleAvoidanceType
-    {
-        NoObstacleAvoidance = 0,
-        LowQualityObstacleAvoidance = 1,
-        MedQualityObstacleAvoidance = 2,
-        GoodQualityObstacleAvoidance = 3,
-        HighQualityObstacleAvoidance = 4
-    }
-
-    public enum OffMeshLinkType
-    {
-        LinkTypeManual = 0,
-        LinkTypeDropDown = 1,
-        LinkTypeJumpAcross = 2
-    }
-
-    public enum NavMeshObstacleShape
-    {
-        Capsule = 0,
-        Box = 1
-    }
-
     [System.Serializable]
     public sealed class NavMeshPath
     {
@@ -44,13 +22,6 @@ namespace UnityEngine.AI
         public Vector3[] corners => (Vector3[])_corners.Clone();
 
         public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
-
-        public int GetCornersNonAlloc(Vector3[] results)
-        {
-            int count = System.Math.Min(results.Length, _corners.Length);
-            System.Array.Copy(_corners, results, count);
-            return count;
-        }
 
         public void ClearCorners()
         {
@@ -69,16 +40,6 @@ namespace UnityEngine.AI
             var copy = new NavMeshPath { _corners = (Vector3[])_corners.Clone() };
             copy.status = status;
             return copy;
-        }
-
-        internal float Length()
-        {
-            float length = 0f;
-            for (int i = 1; i < _corners.Length; i++)
-            {
-                length += Vector3.Distance(_corners[i - 1], _corners[i]);
-            }
-            return length;
         }
     }
 
@@ -102,12 +63,6 @@ namespace UnityEngine.AI
             get => _areaMask ?? NavMesh.AllAreas;
             set => _areaMask = value;
         }
-
-        public float GetAreaCost(int areaIndex) => NavMesh.GetAreaCost(areaIndex);
-
-        public void SetAreaCost(int areaIndex, float cost)
-        {
-        }
     }
 
     public struct OffMeshLinkData
@@ -116,7 +71,6 @@ namespace UnityEngine.AI
         public bool activated { get; set; }
         public Vector3 startPos { get; set; }
         public Vector3 endPos { get; set; }
-        public OffMeshLinkType linkType { get; set; }
     }
 
     public static class NavMesh
@@ -125,10 +79,6 @@ namespace UnityEngine.AI
 
         // Unity's three built-in areas; the project's own areas get the next indices on first use.
         private static readonly List<string> s_areas = new List<string> { "Walkable", "Not Walkable", "Jump" };
-        private static readonly Dictionary<int, float> s_costs = new Dictionary<int, float>();
-
-        public static float avoidancePredictionTime { get; set; } = 2f;
-        public static int pathfindingIterationsPerFrame { get; set; } = 100;
 
         public static int GetAreaFromName(string areaName)
         {
@@ -144,10 +94,6 @@ namespace UnityEngine.AI
             }
         }
 
-        public static float GetAreaCost(int areaIndex) => s_costs.TryGetValue(areaIndex, out var cost) ? cost : (areaIndex == 2 ? 2f : 1f);
-
-        public static void SetAreaCost(int areaIndex, float cost) => s_costs[areaIndex] = cost;
-
         /// <summary>Every point is on the mesh: the hit is the source position itself.</summary>
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
@@ -157,30 +103,5 @@ namespace UnityEngine.AI
 
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, NavMeshQueryFilter filter) =>
             SamplePosition(sourcePosition, out hit, maxDistance, filter.areaMask);
-
-        public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int areaMask, NavMeshPath path)
-        {
-            path.SetStraight(sourcePosition, targetPosition);
-            return true;
-        }
-
-        public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, NavMeshQueryFilter filter, NavMeshPath path) =>
-            CalculatePath(sourcePosition, targetPosition, filter.areaMask, path);
-
-        public static bool Raycast(Vector3 sourcePosition, Vector3 targetPosition, out NavMeshHit hit, int areaMask)
-        {
-            hit = new NavMeshHit { position = targetPosition, normal = Vector3.up, distance = Vector3.Distance(sourcePosition, targetPosition), mask = 1, hit = false };
-            return false;
-        }
-
-        public static bool FindClosestEdge(Vector3 sourcePosition, out NavMeshHit hit, int areaMask)
-        {
-            hit = new NavMeshHit { position = sourcePosition, normal = Vector3.up, mask = 1, hit = false };
-            return false;
-        }
-
-        public static void RemoveAllNavMeshData()
-        {
-        }
     }
 }

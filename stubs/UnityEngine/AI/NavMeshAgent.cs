@@ -6,7 +6,6 @@ namespace UnityEngine.AI
         private NavMeshPath _path = new NavMeshPath();
         private Vector3 _destination;
         private Vector3 _velocity;
-        private Vector3 _desiredVelocity;
         private Vector3 _nextPosition;
         private bool _hasPath;
         private bool _isStopped;
@@ -16,9 +15,6 @@ namespace UnityEngine.AI
         public float angularSpeed { get; set; } = 120f;
         public float acceleration { get; set; } = 8f;
         public float stoppingDistance { get; set; }
-        public bool autoBraking { get; set; } = true;
-        public bool autoRepath { get; set; } = true;
-        public bool autoTraverseOffMeshLink { get; set; } = true;
         private bool _updatePosition = true;
 
         /// <summary>When turned back on, the transform snaps to nextPosition, as in Unity.</summary>
@@ -35,26 +31,16 @@ namespace UnityEngine.AI
             }
         }
         public bool updateRotation { get; set; } = true;
-        public bool updateUpAxis { get; set; } = true;
         public int areaMask { get; set; } = NavMesh.AllAreas;
         public int agentTypeID { get; set; }
         public float baseOffset { get; set; }
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
-        public int avoidancePriority { get; set; } = 50;
-        public ObstacleAvoidanceType obstacleAvoidanceType { get; set; } = ObstacleAvoidanceType.HighQualityObstacleAvoidance;
 
         public bool pathPending => false;
         public bool isOnNavMesh => enabled && gameObject.activeInHierarchy;
         public bool isOnOffMeshLink => false;
-        public bool isPathStale => false;
         public OffMeshLinkData currentOffMeshLinkData => default;
-        public OffMeshLinkData nextOffMeshLinkData => default;
-        public NavMeshPathStatus pathStatus => _hasPath ? _path.status : NavMeshPathStatus.PathInvalid;
-        public bool hasPath => _hasPath;
-        public Vector3 desiredVelocity => _desiredVelocity;
-        public Vector3 steeringTarget => _hasPath ? _destination : Position;
-        public Vector3 pathEndPosition => _hasPath ? _destination : Position;
 
         public bool isStopped
         {
@@ -65,7 +51,6 @@ namespace UnityEngine.AI
                 if (value)
                 {
                     _velocity = Vector3.zero;
-                    _desiredVelocity = Vector3.zero;
                 }
             }
         }
@@ -146,12 +131,11 @@ namespace UnityEngine.AI
             return true;
         }
 
-        public void ResetPath()
+        private void ResetPath()
         {
             _hasPath = false;
             _path.ClearCorners();
             _velocity = Vector3.zero;
-            _desiredVelocity = Vector3.zero;
         }
 
         public bool Warp(Vector3 newPosition)
@@ -165,30 +149,6 @@ namespace UnityEngine.AI
 
         public void Move(Vector3 offset) => nextPosition = Position + offset;
 
-        public void CompleteOffMeshLink()
-        {
-        }
-
-        public void ActivateCurrentOffMeshLink(bool activated)
-        {
-        }
-
-        public bool SamplePathPosition(int areaMask, float maxDistance, out NavMeshHit hit)
-        {
-            hit = new NavMeshHit { position = Position, normal = Vector3.up, mask = 1, hit = false };
-            return false;
-        }
-
-        public bool Raycast(Vector3 targetPosition, out NavMeshHit hit) => NavMesh.Raycast(Position, targetPosition, out hit, areaMask);
-
-        public bool FindClosestEdge(out NavMeshHit hit) => NavMesh.FindClosestEdge(Position, out hit, areaMask);
-
-        public float GetAreaCost(int areaIndex) => NavMesh.GetAreaCost(areaIndex);
-
-        public void SetAreaCost(int areaIndex, float areaCost)
-        {
-        }
-
         private void Update()
         {
             float dt = Time.deltaTime;
@@ -197,7 +157,6 @@ namespace UnityEngine.AI
                 if (!_hasPath || _isStopped)
                 {
                     _velocity = Vector3.zero;
-                    _desiredVelocity = Vector3.zero;
                 }
                 return;
             }
@@ -209,7 +168,6 @@ namespace UnityEngine.AI
             if (distance <= stopAt || distance < 1e-4f)
             {
                 _velocity = Vector3.zero;
-                _desiredVelocity = Vector3.zero;
                 return;
             }
 
@@ -220,7 +178,6 @@ namespace UnityEngine.AI
             {
                 step = 0f;
             }
-            _desiredVelocity = direction * speed;
             _velocity = direction * (step / dt);
 
             Vector3 next = position + direction * step;
@@ -248,14 +205,5 @@ namespace UnityEngine.AI
     public class NavMeshObstacle : Behaviour
     {
         public bool carving { get; set; }
-        public bool carveOnlyStationary { get; set; } = true;
-        public float carvingMoveThreshold { get; set; } = 0.1f;
-        public float carvingTimeToStationary { get; set; } = 0.5f;
-        public NavMeshObstacleShape shape { get; set; } = NavMeshObstacleShape.Box;
-        public Vector3 center { get; set; }
-        public Vector3 size { get; set; } = Vector3.one;
-        public float radius { get; set; } = 0.5f;
-        public float height { get; set; } = 1f;
-        public Vector3 velocity { get; set; }
     }
 }

@@ -23,23 +23,8 @@ namespace UnityEngine.EventSystems
 
     public class BaseEventData : AbstractEventData
     {
-        private readonly EventSystem _eventSystem;
-
         public BaseEventData(EventSystem eventSystem)
         {
-            _eventSystem = eventSystem;
-        }
-
-        public GameObject selectedObject
-        {
-            get { return _eventSystem != null ? _eventSystem.currentSelectedGameObject : null; }
-            set
-            {
-                if (_eventSystem != null)
-                {
-                    _eventSystem.SetSelectedGameObject(value, this);
-                }
-            }
         }
     }
 }

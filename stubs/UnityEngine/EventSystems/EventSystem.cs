@@ -7,8 +7,6 @@ namespace UnityEngine.EventSystems
     {
         private static readonly List<EventSystem> _systems = new List<EventSystem>();
 
-        [SerializeField] private GameObject m_FirstSelected;
-
         private GameObject _currentSelected;
         private bool _selectionGuard;
 
@@ -29,12 +27,6 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public GameObject firstSelectedGameObject
-        {
-            get { return m_FirstSelected; }
-            set { m_FirstSelected = value; }
-        }
-
         public GameObject currentSelectedGameObject
         {
             get { return _currentSelected; }
@@ -44,8 +36,6 @@ namespace UnityEngine.EventSystems
         {
             get { return _selectionGuard; }
         }
-
-        public bool sendNavigationEvents { get; set; } = true;
 
         public void SetSelectedGameObject(GameObject selected)
         {
@@ -121,10 +111,6 @@ namespace UnityEngine.EventSystems
         {
             _systems.Remove(this);
             _systems.Add(this);
-            if (_currentSelected == null && m_FirstSelected != null)
-            {
-                SetSelectedGameObject(m_FirstSelected);
-            }
         }
 
         private void OnDisable()

@@ -18,18 +18,8 @@ namespace UnityEngine.EventSystems
 
         public Vector2 delta { get; set; }
 
-        public Vector2 pressPosition { get; set; }
-
         public InputButton button { get; set; }
 
         public int clickCount { get; set; }
-
-        public float clickTime { get; set; }
-
-        public GameObject pointerEnter { get; set; }
-
-        public GameObject pointerPress { get; set; }
-
-        public RaycastResult pointerCurrentRaycast { get; set; }
     }
 }

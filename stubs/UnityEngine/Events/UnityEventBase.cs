@@ -27,11 +27,6 @@ namespace UnityEngine.Events
             Listeners.Clear();
         }
 
-        public int GetPersistentEventCount()
-        {
-            return 0;
-        }
-
         protected void AddDelegate(Delegate listener)
         {
             if (listener == null)

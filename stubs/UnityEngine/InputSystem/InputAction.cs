@@ -16,12 +16,8 @@ namespace UnityEngine.InputSystem
         private bool _enabled;
         private object _value;
         private InputControl _activeControl;
-        private int _pressFrame = int.MinValue;
-        private int _releaseFrame = int.MinValue;
         private int _performFrame = int.MinValue;
         private double _startTime;
-        private object _simulatedValue;
-        private float _simulatedMagnitude;
 
         public InputAction(string name = null, InputActionType type = default, string binding = null, string interactions = null, string processors = null, string expectedControlType = null)
         {
@@ -58,11 +54,7 @@ namespace UnityEngine.InputSystem
 
         public InputActionPhase phase => _enabled ? _phase : InputActionPhase.Disabled;
 
-        public bool inProgress => _enabled && (_phase == InputActionPhase.Started || _phase == InputActionPhase.Performed);
-
         public bool triggered => WasPerformedThisFrame();
-
-        public InputControl activeControl => _activeControl;
 
         public ReadOnlyArray<InputBinding> bindings => new ReadOnlyArray<InputBinding>(GetOrCreateMap().GetBindingsOf(this).ToArray());
 
@@ -155,21 +147,6 @@ namespace UnityEngine.InputSystem
         public bool IsPressed()
         {
             return _enabled && _activeControl != null && Magnitude(_value) >= PressPoint(_activeControl);
-        }
-
-        public bool IsInProgress()
-        {
-            return inProgress;
-        }
-
-        public bool WasPressedThisFrame()
-        {
-            return _enabled && _pressFrame == InputSystem.stampFrame;
-        }
-
-        public bool WasReleasedThisFrame()
-        {
-            return _enabled && _releaseFrame == InputSystem.stampFrame;
         }
 
         public bool WasPerformedThisFrame()
@@ -374,12 +351,6 @@ namespace UnityEngine.InputSystem
             }
         }
 
-        public void RemoveBindingOverride(int bindingIndex)
-        {
-            var map = GetOrCreateMap();
-            map.SetOverride(map.GetMapIndexOfBinding(this, bindingIndex), null, null, null);
-        }
-
         public void RemoveAllBindingOverrides()
         {
             var map = GetOrCreateMap();
@@ -472,10 +443,6 @@ namespace UnityEngine.InputSystem
 
         internal bool UsesDevice(InputDevice device)
         {
-            if (_simulatedValue != null)
-            {
-                return true;
-            }
             foreach (var entry in ResolveBindings())
             {
                 foreach (var control in entry.Controls)
@@ -487,17 +454,6 @@ namespace UnityEngine.InputSystem
                 }
             }
             return false;
-        }
-
-        /// <summary>
-        /// Test and start hook: holds the action at a value as if a control gave it, or lets go
-        /// with null.
-        /// </summary>
-        internal void Simulate(object value, float magnitude)
-        {
-            _simulatedValue = value;
-            _simulatedMagnitude = magnitude;
-            Evaluate();
         }
 
         /// <summary>
@@ -560,14 +516,6 @@ namespace UnityEngine.InputSystem
                 }
             }
 
-            if (_simulatedValue != null && (!haveAny || _simulatedMagnitude >= magnitude))
-            {
-                haveAny = true;
-                magnitude = _simulatedMagnitude;
-                value = _simulatedValue;
-                control = null;
-            }
-
             if (!haveAny)
             {
                 magnitude = 0f;
@@ -592,20 +540,11 @@ namespace UnityEngine.InputSystem
             var pressed = magnitude >= PressPoint(control) && magnitude > 0f;
             if (_phase == InputActionPhase.Waiting && pressed)
             {
-                _value = value;
-                _activeControl = control;
-                _pressFrame = InputSystem.stampFrame;
-                _startTime = InputSystem.currentTime;
-                Fire(InputActionPhase.Started, InputActionPhase.Started);
-                if (_enabled && _phase == InputActionPhase.Started)
-                {
-                    Fire(InputActionPhase.Performed, InputActionPhase.Performed);
-                }
+                StartAndPerform(value, control, InputActionPhase.Performed);
             }
             else if ((_phase == InputActionPhase.Started || _phase == InputActionPhase.Performed) && !pressed)
             {
                 _value = value;
-                _releaseFrame = InputSystem.stampFrame;
                 Fire(InputActionPhase.Canceled, InputActionPhase.Waiting);
                 _value = null;
                 _activeControl = null;
@@ -617,20 +556,25 @@ namespace UnityEngine.InputSystem
             }
         }
 
+        // Waiting -> Started -> Performed; a button stays Performed, a value action returns to Started.
+        private void StartAndPerform(object value, InputControl control, InputActionPhase phaseAfterPerformed)
+        {
+            _value = value;
+            _activeControl = control;
+            _startTime = InputSystem.currentTime;
+            Fire(InputActionPhase.Started, InputActionPhase.Started);
+            if (_enabled && _phase == InputActionPhase.Started)
+            {
+                Fire(InputActionPhase.Performed, phaseAfterPerformed);
+            }
+        }
+
         private void EvaluateValue(float magnitude, object value, InputControl control)
         {
             var actuated = magnitude > 0f;
             if (_phase == InputActionPhase.Waiting && actuated)
             {
-                _value = value;
-                _activeControl = control;
-                _pressFrame = InputSystem.stampFrame;
-                _startTime = InputSystem.currentTime;
-                Fire(InputActionPhase.Started, InputActionPhase.Started);
-                if (_enabled && _phase == InputActionPhase.Started)
-                {
-                    Fire(InputActionPhase.Performed, InputActionPhase.Started);
-                }
+                StartAndPerform(value, control, InputActionPhase.Started);
             }
             else if ((_phase == InputActionPhase.Started || _phase == InputActionPhase.Performed) && actuated)
             {
@@ -644,7 +588,6 @@ namespace UnityEngine.InputSystem
             else if ((_phase == InputActionPhase.Started || _phase == InputActionPhase.Performed) && !actuated)
             {
                 _value = null;
-                _releaseFrame = InputSystem.stampFrame;
                 Fire(InputActionPhase.Canceled, InputActionPhase.Waiting);
                 _activeControl = null;
             }
@@ -659,16 +602,6 @@ namespace UnityEngine.InputSystem
             if (Equals(value, _value) && control == _activeControl && _phase == InputActionPhase.Performed)
             {
                 return;
-            }
-            var wasPressed = _activeControl != null && Magnitude(_value) >= PressPoint(_activeControl);
-            var pressed = magnitude >= PressPoint(control) && magnitude > 0f;
-            if (pressed && !wasPressed)
-            {
-                _pressFrame = InputSystem.stampFrame;
-            }
-            else if (!pressed && wasPressed)
-            {
-                _releaseFrame = InputSystem.stampFrame;
             }
             _value = value;
             _activeControl = control;
@@ -711,13 +644,14 @@ namespace UnityEngine.InputSystem
             }
         }
 
-        internal static void Invoke(Action<CallbackContext> handlers, CallbackContext context)
+        /// <summary>Calls every handler; one that throws is logged and the rest still run.</summary>
+        internal static void Invoke<T>(Action<T> handlers, T context)
         {
             if (handlers == null)
             {
                 return;
             }
-            foreach (Action<CallbackContext> handler in handlers.GetInvocationList())
+            foreach (Action<T> handler in handlers.GetInvocationList())
             {
                 try
                 {
@@ -819,11 +753,6 @@ namespace UnityEngine.InputSystem
             public object ReadValueAsObject()
             {
                 return _value;
-            }
-
-            public bool ReadValueAsButton()
-            {
-                return Magnitude(_value) >= PressPoint(_control);
             }
 
             public override string ToString()

@@ -5,19 +5,6 @@ using UnityEngine.InputSystem.Utilities;
 
 namespace UnityEngine.InputSystem
 {
-    public enum InputDeviceChange
-    {
-        Added,
-        Removed,
-        Disconnected,
-        Reconnected,
-        Enabled,
-        Disabled,
-        UsageChanged,
-        ConfigurationChanged,
-        SoftReset,
-        HardReset
-    }
 
     public static class InputSystem
     {
@@ -29,14 +16,10 @@ namespace UnityEngine.InputSystem
         private static bool _initialized;
         private static bool _inUpdate;
 
-        public static event Action onBeforeUpdate;
-
         /// <summary>
         /// Raised at the end of every input update, after the queued input reached the actions.
         /// </summary>
         public static event Action onAfterUpdate;
-
-        public static event Action<InputDevice, InputDeviceChange> onDeviceChange;
 
         public static ReadOnlyArray<InputDevice> devices
         {
@@ -130,26 +113,6 @@ namespace UnityEngine.InputSystem
             _devices.Add(device);
             device.added = true;
             device.MakeCurrent();
-            Raise(device, InputDeviceChange.Added);
-        }
-
-        public static void RemoveDevice(InputDevice device)
-        {
-            if (device == null || !_devices.Remove(device))
-            {
-                return;
-            }
-            device.added = false;
-            device.OnRemoved();
-            for (var i = _devices.Count - 1; i >= 0; i--)
-            {
-                if (_devices[i].GetType() == device.GetType())
-                {
-                    _devices[i].MakeCurrent();
-                    break;
-                }
-            }
-            Raise(device, InputDeviceChange.Removed);
         }
 
         /// <summary>
@@ -189,19 +152,6 @@ namespace UnityEngine.InputSystem
             return result;
         }
 
-        public static InputDevice GetDeviceById(int deviceId)
-        {
-            EnsureInitialized();
-            foreach (var device in _devices)
-            {
-                if (device.deviceId == deviceId)
-                {
-                    return device;
-                }
-            }
-            return null;
-        }
-
         /// <summary>
         /// The input update. The player loop calls it once at the start of each frame, before the
         /// scripts' Update: queued input reaches the controls and actions (whose callbacks run
@@ -218,7 +168,6 @@ namespace UnityEngine.InputSystem
             _inUpdate = true;
             try
             {
-                SafeInvoke(onBeforeUpdate);
                 ResetPointerDeltas();
 
                 while (_queuedEvents.Count > 0)
@@ -290,9 +239,7 @@ namespace UnityEngine.InputSystem
             _initialStateChecks.Clear();
             _queuedEvents.Clear();
             _rebinds.Clear();
-            onBeforeUpdate = null;
             onAfterUpdate = null;
-            onDeviceChange = null;
             isUpdateDriven = false;
             _initialized = false;
             EnsureInitialized();
@@ -444,26 +391,6 @@ namespace UnityEngine.InputSystem
                 }
             }
             return false;
-        }
-
-        private static void Raise(InputDevice device, InputDeviceChange change)
-        {
-            var handlers = onDeviceChange;
-            if (handlers == null)
-            {
-                return;
-            }
-            foreach (Action<InputDevice, InputDeviceChange> handler in handlers.GetInvocationList())
-            {
-                try
-                {
-                    handler(device, change);
-                }
-                catch (Exception exception)
-                {
-                    Debug.LogException(exception);
-                }
-            }
         }
 
         private static void SafeInvoke(Action handlers)

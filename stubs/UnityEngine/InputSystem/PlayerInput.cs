@@ -6,23 +6,13 @@ using UnityEngine.InputSystem.Utilities;
 
 namespace UnityEngine.InputSystem
 {
-    public enum PlayerNotifications
-    {
-        SendMessages,
-        BroadcastMessages,
-        InvokeUnityEvents,
-        InvokeCSharpEvents
-    }
-
     public class PlayerInput : MonoBehaviour
     {
         private static readonly List<PlayerInput> _all = new List<PlayerInput>();
 
         [SerializeField] private InputActionAsset _actions;
         [SerializeField] private string _defaultControlScheme;
-        [SerializeField] private string _defaultActionMap;
         [SerializeField] private bool _neverAutoSwitchControlSchemes;
-        [SerializeField] private PlayerNotifications _notificationBehavior = PlayerNotifications.InvokeCSharpEvents;
 
         [NonSerialized] private InputActionMap _currentActionMap;
         [NonSerialized] private InputUser _user;
@@ -30,8 +20,8 @@ namespace UnityEngine.InputSystem
         [NonSerialized] private bool _inputActive;
 
         /// <summary>
-        /// Every started, performed and canceled callback of the asset's actions (with
-        /// InvokeCSharpEvents, the default here).
+        /// Every started, performed and canceled callback of the asset's actions (PlayerInput's
+        /// InvokeCSharpEvents behaviour).
         /// </summary>
         public event Action<InputAction.CallbackContext> onActionTriggered;
 
@@ -39,10 +29,6 @@ namespace UnityEngine.InputSystem
         /// Raised when the control scheme or the paired devices change.
         /// </summary>
         public event Action<PlayerInput> onControlsChanged;
-
-        public event Action<PlayerInput> onDeviceLost;
-
-        public event Action<PlayerInput> onDeviceRegained;
 
         public static ReadOnlyArray<PlayerInput> all => new ReadOnlyArray<PlayerInput>(_all.ToArray());
 
@@ -75,31 +61,15 @@ namespace UnityEngine.InputSystem
             set => _defaultControlScheme = value;
         }
 
-        public string defaultActionMap
-        {
-            get => _defaultActionMap;
-            set => _defaultActionMap = value;
-        }
-
         public bool neverAutoSwitchControlSchemes
         {
             get => _neverAutoSwitchControlSchemes;
             set => _neverAutoSwitchControlSchemes = value;
         }
 
-        public PlayerNotifications notificationBehavior
-        {
-            get => _notificationBehavior;
-            set => _notificationBehavior = value;
-        }
-
         public string currentControlScheme { get; private set; }
 
         public InputUser user => _user;
-
-        public int playerIndex => _all.IndexOf(this);
-
-        public bool inputIsActive => _inputActive && _currentActionMap != null && _currentActionMap.enabled;
 
         public ReadOnlyArray<InputDevice> devices
         {
@@ -158,55 +128,16 @@ namespace UnityEngine.InputSystem
             currentActionMap = map;
         }
 
-        public void ActivateInput()
+        private void ActivateInput()
         {
             _inputActive = true;
-            if (_currentActionMap == null && _actions != null && !string.IsNullOrEmpty(_defaultActionMap))
-            {
-                _currentActionMap = _actions.FindActionMap(_defaultActionMap);
-            }
             _currentActionMap?.Enable();
         }
 
-        public void DeactivateInput()
+        private void DeactivateInput()
         {
             _currentActionMap?.Disable();
             _inputActive = false;
-        }
-
-        public bool SwitchCurrentControlScheme(params InputDevice[] devices)
-        {
-            if (_actions == null || devices == null || devices.Length == 0)
-            {
-                return false;
-            }
-            foreach (var scheme in _actions.controlSchemes)
-            {
-                var all = true;
-                foreach (var device in devices)
-                {
-                    all &= scheme.SupportsDevice(device);
-                }
-                if (all)
-                {
-                    SwitchScheme(scheme, new List<InputDevice>(devices), true);
-                    return true;
-                }
-            }
-            return false;
-        }
-
-        public void SwitchCurrentControlScheme(string controlScheme, params InputDevice[] devices)
-        {
-            var scheme = _actions?.FindControlScheme(controlScheme);
-            if (!scheme.HasValue)
-            {
-                throw new ArgumentException($"Cannot find control scheme '{controlScheme}' in actions '{_actions}'", nameof(controlScheme));
-            }
-            var picked = devices != null && devices.Length > 0
-                ? new List<InputDevice>(devices)
-                : scheme.Value.PickDevices(InputSystem.devices) ?? new List<InputDevice>();
-            SwitchScheme(scheme.Value, picked, true);
         }
 
         public InputAction FindAction(string actionNameOrId, bool throwIfNotFound = false)
@@ -289,10 +220,7 @@ namespace UnityEngine.InputSystem
 
         private void OnMapActionTriggered(InputAction.CallbackContext context)
         {
-            if (_notificationBehavior == PlayerNotifications.InvokeCSharpEvents)
-            {
-                InputAction.Invoke(onActionTriggered, context);
-            }
+            InputAction.Invoke(onActionTriggered, context);
         }
 
         /// <summary>
@@ -357,22 +285,7 @@ namespace UnityEngine.InputSystem
 
         private void RaiseControlsChanged()
         {
-            var handlers = onControlsChanged;
-            if (handlers == null)
-            {
-                return;
-            }
-            foreach (Action<PlayerInput> handler in handlers.GetInvocationList())
-            {
-                try
-                {
-                    handler(this);
-                }
-                catch (Exception exception)
-                {
-                    Debug.LogException(exception);
-                }
-            }
+            InputAction.Invoke(onControlsChanged, this);
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Rendering.AsyncGPUReadback (Unity engine): a request is done at once and returns the compute buffer's kept bytes (zeros for textures).
+// Stand-in for UnityEngine.Rendering.AsyncGPUReadback (Unity engine): a request is done at once and returns the compute buffer's kept bytes.
 using System;
 using System.Runtime.InteropServices;
 using Unity.Collections;
@@ -15,28 +15,13 @@ namespace UnityEngine.Rendering
             this.hasError = hasError;
         }
 
-        public bool done => true;
         public bool hasError { get; }
-        public int layerCount => 1;
-        public int layerDataSize => _data?.Length ?? 0;
-        public int width => layerDataSize;
-        public int height => 1;
-        public int depth => 1;
-
-        public void Update()
-        {
-        }
-
-        public void WaitForCompletion()
-        {
-        }
 
         public NativeArray<T> GetData<T>(int layer = 0) where T : struct
         {
             var bytes = _data ?? new byte[0];
             int size = Marshal.SizeOf<T>();
             var result = new T[size > 0 ? bytes.Length / size : 0];
-            MemoryMarshal.AsBytes(result.AsSpan()).Clear();
             bytes.AsSpan(0, result.Length * size).CopyTo(MemoryMarshal.AsBytes(result.AsSpan()));
             return new NativeArray<T>(result);
         }
@@ -51,19 +36,6 @@ namespace UnityEngine.Rendering
                 : new AsyncGPUReadbackRequest(null, true);
             callback?.Invoke(request);
             return request;
-        }
-
-        public static AsyncGPUReadbackRequest Request(Texture src, int mipIndex = 0, Action<AsyncGPUReadbackRequest> callback = null)
-        {
-            var request = src != null
-                ? new AsyncGPUReadbackRequest(new byte[Math.Max(0, src.width * src.height * 4)], false)
-                : new AsyncGPUReadbackRequest(null, true);
-            callback?.Invoke(request);
-            return request;
-        }
-
-        public static void WaitAllRequests()
-        {
         }
     }
 }

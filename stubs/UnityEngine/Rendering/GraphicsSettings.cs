@@ -16,15 +16,14 @@ namespace UnityEngine.Rendering
 
     public abstract class RenderPipelineAsset : ScriptableObject
     {
-        public virtual string renderPipelineShaderTag => "";
     }
 
     public static class GraphicsSettings
     {
         private static RenderPipelineAsset s_default;
 
-        /// <summary>The project's default pipeline; the game is an HDRP project, so a blank HDRP asset unless one is set.</summary>
-        public static RenderPipelineAsset defaultRenderPipeline
+        /// <summary>The project's default pipeline; the game is an HDRP project, so a blank HDRP asset.</summary>
+        private static RenderPipelineAsset DefaultPipeline
         {
             get
             {
@@ -35,33 +34,21 @@ namespace UnityEngine.Rendering
                 }
                 return s_default;
             }
-            set => s_default = value;
         }
-
-        public static RenderPipelineAsset renderPipelineAsset
-        {
-            get => defaultRenderPipeline;
-            set => defaultRenderPipeline = value;
-        }
-
-        public static RenderPipelineAsset currentRenderPipeline => QualitySettings.renderPipeline != null ? QualitySettings.renderPipeline : defaultRenderPipeline;
 
         /// <summary>The default pipeline followed by the pipeline of each quality level (the default where a level has none), so index = level + 1.</summary>
         public static RenderPipelineAsset[] allConfiguredRenderPipelines
         {
             get
             {
-                var result = new List<RenderPipelineAsset> { defaultRenderPipeline };
+                var result = new List<RenderPipelineAsset> { DefaultPipeline };
                 for (int i = 0; i < QualitySettings.count; i++)
                 {
                     var pipeline = QualitySettings.GetRenderPipelineAssetAt(i);
-                    result.Add(pipeline != null ? pipeline : defaultRenderPipeline);
+                    result.Add(pipeline != null ? pipeline : DefaultPipeline);
                 }
                 return result.ToArray();
             }
         }
-
-        public static bool lightsUseLinearIntensity { get; set; } = true;
-        public static bool useScriptableRenderPipelineBatching { get; set; } = true;
     }
 }

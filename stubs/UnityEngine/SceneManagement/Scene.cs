@@ -1,28 +1,10 @@
 // Stand-in for UnityEngine.SceneManagement.Scene and LoadSceneMode (Unity engine): a handle to a loaded scene.
-using System.Collections.Generic;
-
 namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
         Single = 0,
         Additive = 1
-    }
-
-    public enum UnloadSceneOptions
-    {
-        None = 0,
-        UnloadAllEmbeddedSceneObjects = 1
-    }
-
-    public struct LoadSceneParameters
-    {
-        public LoadSceneMode loadSceneMode;
-
-        public LoadSceneParameters(LoadSceneMode mode)
-        {
-            loadSceneMode = mode;
-        }
     }
 
     /// <summary>The state behind a Scene handle.</summary>
@@ -45,17 +27,11 @@ namespace UnityEngine.SceneManagement
 
         internal SceneData Data => SceneManager.GetData(_handle);
 
-        public int handle => _handle;
-
         public string name => Data?.Name;
-
-        public string path => Data == null ? "" : "Assets/Scenes/" + Data.Name + ".unity";
 
         public int buildIndex => Data?.BuildIndex ?? -1;
 
         public bool isLoaded => Data != null && Data.IsLoaded;
-
-        public int rootCount => Data == null ? 0 : PlayerLoop.RootsOf(Data).Count;
 
         public bool IsValid() => Data != null;
 
@@ -63,13 +39,6 @@ namespace UnityEngine.SceneManagement
         {
             SceneData data = Data;
             return data == null ? new GameObject[0] : PlayerLoop.RootsOf(data).ToArray();
-        }
-
-        public void GetRootGameObjects(List<GameObject> rootGameObjects)
-        {
-            rootGameObjects.Clear();
-            SceneData data = Data;
-            if (data != null) rootGameObjects.AddRange(PlayerLoop.RootsOf(data));
         }
 
         public static bool operator ==(Scene lhs, Scene rhs) => lhs._handle == rhs._handle;

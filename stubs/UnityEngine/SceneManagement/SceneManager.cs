@@ -11,7 +11,6 @@
 //   frame it happens at once. LoadSceneAsync progresses over frames (progress up to 0.9), then waits for
 //   allowSceneActivation, loads, and completes (isDone, progress 1, completed).
 //   Before any scene is loaded, objects go to an untitled startup scene (buildIndex -1, no events for it).
-//   SceneManager.SceneBuilt (not Unity's) is raised after the builder, before the scene objects' Awake.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -47,30 +46,7 @@ namespace UnityEngine.SceneManagement
 
         public static event UnityAction<Scene> sceneUnloaded;
 
-        public static event UnityAction<Scene, Scene> activeSceneChanged;
-
-        /// <summary>
-        /// Not Unity's: raised when a scene's builder has returned, before the Awake/OnEnable of its objects run
-        /// (a place to inject the scene's objects).
-        /// </summary>
-        public static event Action<Scene> SceneBuilt;
-
         internal static double LastLoadTime { get; private set; }
-
-        public static int sceneCount
-        {
-            get
-            {
-                int count = 0;
-                foreach (SceneData data in s_scenes.Values)
-                {
-                    if (data.IsLoaded && data != s_dontDestroyOnLoad) count++;
-                }
-                return count;
-            }
-        }
-
-        public static int sceneCountInBuildSettings => s_registrations.Count;
 
         /// <summary>The scene new GameObjects join: the one being built, else the active one.</summary>
         internal static SceneData SceneForNewObjects => s_loading ?? Active;
@@ -103,16 +79,6 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() => new Scene(Active.Handle);
 
-        public static bool SetActiveScene(Scene scene)
-        {
-            SceneData data = scene.Data;
-            if (data == null || !data.IsLoaded) return false;
-            Scene previous = GetActiveScene();
-            s_active = data;
-            activeSceneChanged?.Invoke(previous, scene);
-            return true;
-        }
-
         public static Scene GetSceneByName(string name)
         {
             foreach (SceneData data in s_scenes.Values)
@@ -131,39 +97,17 @@ namespace UnityEngine.SceneManagement
             return default;
         }
 
-        public static Scene GetSceneAt(int index)
-        {
-            int i = 0;
-            foreach (SceneData data in s_scenes.Values)
-            {
-                if (!data.IsLoaded || data == s_dontDestroyOnLoad) continue;
-                if (i++ == index) return new Scene(data.Handle);
-            }
-            return default;
-        }
-
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
 
         public static void LoadScene(string sceneName, LoadSceneMode mode) => QueueOrLoad(Find(sceneName), mode);
 
-        public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex, LoadSceneMode.Single);
-
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => QueueOrLoad(Find(sceneBuildIndex), mode);
-
         public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
 
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => QueueAsync(Find(sceneName), mode, sceneName);
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => QueueAsync(Find(sceneName), mode);
 
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single);
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode)
-        {
-            return QueueAsync(Find(sceneBuildIndex), mode, "#" + sceneBuildIndex);
-        }
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) => QueueAsync(Find(sceneBuildIndex), mode);
 
         public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex));
-
-        public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
 
         public static AsyncOperation UnloadSceneAsync(Scene scene)
         {
@@ -207,7 +151,7 @@ namespace UnityEngine.SceneManagement
             else Load(registration, mode);
         }
 
-        private static AsyncOperation QueueAsync(Registration registration, LoadSceneMode mode, string what)
+        private static AsyncOperation QueueAsync(Registration registration, LoadSceneMode mode)
         {
             if (registration == null) return null;
             AsyncOperation op = new AsyncOperation();
@@ -255,7 +199,6 @@ namespace UnityEngine.SceneManagement
                 }
             }
             SceneData scene = NewScene(registration.Name, registration.BuildIndex);
-            Scene previousActive = s_active != null ? new Scene(s_active.Handle) : default;
             if (mode == LoadSceneMode.Single || s_active == null || !s_active.IsLoaded) s_active = scene;
             SceneData outer = s_loading;
             s_loading = scene;
@@ -273,21 +216,9 @@ namespace UnityEngine.SceneManagement
                 {
                     s_loading = outer;
                 }
-                try
-                {
-                    SceneBuilt?.Invoke(new Scene(scene.Handle));
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                }
             }
             scene.IsLoaded = true;
             LastLoadTime = Time.timeAsDouble;
-            if (s_active == scene && previousActive != new Scene(scene.Handle))
-            {
-                activeSceneChanged?.Invoke(previousActive, new Scene(scene.Handle));
-            }
             try
             {
                 sceneLoaded?.Invoke(new Scene(scene.Handle), mode);

@@ -5,7 +5,6 @@ namespace UnityEngine.UI
     {
         [SerializeField] private Sprite m_Sprite;
         [SerializeField] private float m_FillAmount = 1f;
-        [SerializeField] private bool m_PreserveAspect;
 
         private Sprite _overrideSprite;
 
@@ -28,25 +27,6 @@ namespace UnityEngine.UI
         {
             get { return m_FillAmount; }
             set { m_FillAmount = Mathf.Clamp01(value); }
-        }
-
-        public bool preserveAspect
-        {
-            get { return m_PreserveAspect; }
-            set { m_PreserveAspect = value; }
-        }
-
-        public Texture mainTexture
-        {
-            get
-            {
-                Sprite shown = overrideSprite;
-                return shown != null ? shown.texture : null;
-            }
-        }
-
-        public void SetNativeSize()
-        {
         }
     }
 }

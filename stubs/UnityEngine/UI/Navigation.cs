@@ -17,15 +17,12 @@ namespace UnityEngine.UI
         }
 
         [SerializeField] private Mode m_Mode;
-        [SerializeField] private bool m_WrapAround;
         [SerializeField] private Selectable m_SelectOnUp;
         [SerializeField] private Selectable m_SelectOnDown;
         [SerializeField] private Selectable m_SelectOnLeft;
         [SerializeField] private Selectable m_SelectOnRight;
 
         public Mode mode { get { return m_Mode; } set { m_Mode = value; } }
-
-        public bool wrapAround { get { return m_WrapAround; } set { m_WrapAround = value; } }
 
         public Selectable selectOnUp { get { return m_SelectOnUp; } set { m_SelectOnUp = value; } }
 

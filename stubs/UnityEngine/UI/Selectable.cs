@@ -5,17 +5,8 @@ namespace UnityEngine.UI
 {
     public class Selectable : UIBehaviour
     {
-        public enum Transition
-        {
-            None = 0,
-            ColorTint = 1,
-            SpriteSwap = 2,
-            Animation = 3
-        }
-
         [SerializeField] private Navigation m_Navigation = Navigation.defaultNavigation;
-        [SerializeField] private Transition m_Transition = Transition.ColorTint;
-        [SerializeField] private ColorBlock m_Colors = ColorBlock.defaultColorBlock;
+        [SerializeField] private ColorBlock m_Colors;
         [SerializeField] private bool m_Interactable = true;
         [SerializeField] private Graphic m_TargetGraphic;
 
@@ -31,22 +22,10 @@ namespace UnityEngine.UI
             set { m_Navigation = value; }
         }
 
-        public Transition transition
-        {
-            get { return m_Transition; }
-            set { m_Transition = value; }
-        }
-
         public ColorBlock colors
         {
             get { return m_Colors; }
             set { m_Colors = value; }
-        }
-
-        public Graphic targetGraphic
-        {
-            get { return m_TargetGraphic; }
-            set { m_TargetGraphic = value; }
         }
 
         public Image image
@@ -127,39 +106,6 @@ namespace UnityEngine.UI
                 }
             }
             return best;
-        }
-
-        public virtual Selectable FindSelectableOnLeft()
-        {
-            return FindInDirection(m_Navigation.selectOnLeft, Navigation.Mode.Horizontal, Vector3.left);
-        }
-
-        public virtual Selectable FindSelectableOnRight()
-        {
-            return FindInDirection(m_Navigation.selectOnRight, Navigation.Mode.Horizontal, Vector3.right);
-        }
-
-        public virtual Selectable FindSelectableOnUp()
-        {
-            return FindInDirection(m_Navigation.selectOnUp, Navigation.Mode.Vertical, Vector3.up);
-        }
-
-        public virtual Selectable FindSelectableOnDown()
-        {
-            return FindInDirection(m_Navigation.selectOnDown, Navigation.Mode.Vertical, Vector3.down);
-        }
-
-        private Selectable FindInDirection(Selectable explicitTarget, Navigation.Mode axis, Vector3 localDirection)
-        {
-            if (m_Navigation.mode == Navigation.Mode.Explicit)
-            {
-                return explicitTarget;
-            }
-            if ((m_Navigation.mode & axis) != 0)
-            {
-                return FindSelectable(transform.rotation * localDirection);
-            }
-            return null;
         }
     }
 }

@@ -7,20 +7,10 @@ namespace UnityEngine.UI
 {
     public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
     {
-        public enum ToggleTransition
-        {
-            None = 0,
-            Fade = 1
-        }
-
         [Serializable]
         public class ToggleEvent : UnityEvent<bool>
         {
         }
-
-        public ToggleTransition toggleTransition = ToggleTransition.Fade;
-
-        public Graphic graphic;
 
         public ToggleEvent onValueChanged = new ToggleEvent();
 
@@ -81,7 +71,7 @@ namespace UnityEngine.UI
             m_IsOn = value;
             if (m_Group != null && m_Group.isActiveAndEnabled && IsActive())
             {
-                if (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff))
+                if (m_IsOn || !m_Group.AnyTogglesOn())
                 {
                     m_IsOn = true;
                     m_Group.NotifyToggleOn(this, sendCallback);

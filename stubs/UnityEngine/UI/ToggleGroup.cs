@@ -1,4 +1,4 @@
-// Replacement for UnityEngine.UI.ToggleGroup (Unity UI): at most one registered Toggle is on; unless switching off is allowed, one stays on.
+// Replacement for UnityEngine.UI.ToggleGroup (Unity UI): at most one registered Toggle is on, and one stays on (switching off is not allowed).
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.EventSystems;
@@ -7,15 +7,7 @@ namespace UnityEngine.UI
 {
     public class ToggleGroup : UIBehaviour
     {
-        [SerializeField] private bool m_AllowSwitchOff;
-
         private readonly List<Toggle> _toggles = new List<Toggle>();
-
-        public bool allowSwitchOff
-        {
-            get { return m_AllowSwitchOff; }
-            set { m_AllowSwitchOff = value; }
-        }
 
         /// <summary>
         /// Turns every other toggle of the group off.
@@ -52,56 +44,28 @@ namespace UnityEngine.UI
             _toggles.Remove(toggle);
         }
 
-        /// <summary>
-        /// Without allowSwitchOff one toggle must be on: the first is turned on when none is.
-        /// When several are on, the first of them stays on.
-        /// </summary>
-        public void EnsureValidState()
-        {
-            if (!m_AllowSwitchOff && !AnyTogglesOn() && _toggles.Count != 0)
-            {
-                _toggles[0].isOn = true;
-                NotifyToggleOn(_toggles[0]);
-            }
-
-            Toggle firstOn = GetFirstActiveToggle();
-            if (firstOn != null && ActiveToggles().Count() > 1)
-            {
-                NotifyToggleOn(firstOn);
-            }
-        }
-
         public bool AnyTogglesOn()
         {
             return _toggles.Any(t => t != null && t.isOn);
         }
 
-        public IEnumerable<Toggle> ActiveToggles()
+        /// <summary>
+        /// One toggle must be on: the first is turned on when none is. When several are on, the
+        /// first of them stays on.
+        /// </summary>
+        private void EnsureValidState()
         {
-            return _toggles.Where(t => t != null && t.isOn);
-        }
-
-        public Toggle GetFirstActiveToggle()
-        {
-            return ActiveToggles().FirstOrDefault();
-        }
-
-        public void SetAllTogglesOff(bool sendCallback = true)
-        {
-            bool oldAllowSwitchOff = m_AllowSwitchOff;
-            m_AllowSwitchOff = true;
-            foreach (Toggle toggle in _toggles.ToArray())
+            if (!AnyTogglesOn() && _toggles.Count != 0)
             {
-                if (sendCallback)
-                {
-                    toggle.isOn = false;
-                }
-                else
-                {
-                    toggle.SetIsOnWithoutNotify(false);
-                }
+                _toggles[0].isOn = true;
+                NotifyToggleOn(_toggles[0]);
             }
-            m_AllowSwitchOff = oldAllowSwitchOff;
+
+            Toggle[] on = _toggles.Where(t => t != null && t.isOn).ToArray();
+            if (on.Length > 1)
+            {
+                NotifyToggleOn(on[0]);
+            }
         }
 
         private void Start()

@@ -20,31 +20,16 @@ namespace UnityEngine.Rendering.HighDefinition
         public ScalableSettingSchemaId schemaId { get; }
 
         public int this[int index] => _values[index];
-
-        public int levelCount => _values.Length;
-
-        public bool TryGet(int index, out int value)
-        {
-            if (index >= 0 && index < _values.Length)
-            {
-                value = _values[index];
-                return true;
-            }
-            value = 0;
-            return false;
-        }
     }
 
     public struct HDShadowInitParameters
     {
-        public int maxShadowRequests;
         public IntScalableSetting shadowResolutionDirectional;
         public IntScalableSetting shadowResolutionPunctual;
         public IntScalableSetting shadowResolutionArea;
 
         public static HDShadowInitParameters NewDefault() => new HDShadowInitParameters
         {
-            maxShadowRequests = 128,
             shadowResolutionDirectional = new IntScalableSetting(new[] { 256, 512, 1024, 2048 }, ScalableSettingSchemaId.With4Levels),
             shadowResolutionPunctual = new IntScalableSetting(new[] { 256, 512, 1024, 2048 }, ScalableSettingSchemaId.With4Levels),
             shadowResolutionArea = new IntScalableSetting(new[] { 256, 512, 1024, 2048 }, ScalableSettingSchemaId.With4Levels)
@@ -54,18 +39,10 @@ namespace UnityEngine.Rendering.HighDefinition
     public struct RenderPipelineSettings
     {
         public HDShadowInitParameters hdShadowInitParams;
-        public bool supportVolumetrics;
-        public bool supportSSAO;
-        public bool supportSSGI;
-        public bool supportMotionVectors;
 
         public static RenderPipelineSettings NewDefault() => new RenderPipelineSettings
         {
-            hdShadowInitParams = HDShadowInitParameters.NewDefault(),
-            supportVolumetrics = true,
-            supportSSAO = true,
-            supportSSGI = false,
-            supportMotionVectors = true
+            hdShadowInitParams = HDShadowInitParameters.NewDefault()
         };
     }
 
@@ -75,7 +52,5 @@ namespace UnityEngine.Rendering.HighDefinition
         [SerializeField] private RenderPipelineSettings m_RenderPipelineSettings = RenderPipelineSettings.NewDefault();
 
         public RenderPipelineSettings currentPlatformRenderPipelineSettings => m_RenderPipelineSettings;
-
-        public override string renderPipelineShaderTag => "HDRenderPipeline";
     }
 }
