@@ -8,7 +8,7 @@ public class AnimalDirtyState : IWashState
 {
     [Inject] private readonly PlayerInfo _player;
     [Inject] private readonly AnimalInfo _animal;
-    public WashState WashState { get; set; } = WashState.Dirty;
+    public WashState WashState { get; set; }
     private WashAnimal _washAnimal;
 
     public void DuringState()

@@ -84,7 +84,7 @@ public class ComputerSetting : MonoBehaviour
     }
     private void SetShopFilter(ShowHideItemsByIDInShopEvent myEvent)
     {
-        // NONE carries no request and leaves the filter untouched.
+        // UNASSIGNED carries no request and leaves the filter untouched.
         if (myEvent.ID == ItemID.UNASSIGNED)
         {
             return;

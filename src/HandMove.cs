@@ -76,7 +76,7 @@ public class HandMove : MoveAutonomously
     }
 
     /// <summary>
-    /// The default second is about one bite of a puppy, the one caller that gives no time.
+    /// PuppyPattingAction, the one caller that gives no time, gets one second.
     /// </summary>
     public void DisableMoveTimely(float time = 1f)
     {

@@ -160,8 +160,7 @@ public class Parcell : MonoBehaviour, IBuildModeSelectable
     }
     private void BuildModeChanged(BuildModeChangedEvent myEvent)
     {
-        // The expand marker shows outside Shelter mode only for unowned plots flagged as
-        // expandable.
+        // The expand marker shows in build mode only for unowned plots flagged as expandable.
         bool active = myEvent.Mode != BuildModeState.Off && !Owned && AbleToExpand;
         // Skips the material lookup when visibility already matches.
         if (_ableToExpand.activeInHierarchy == active)

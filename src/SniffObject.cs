@@ -4,7 +4,7 @@ using Zenject;
 using Random = UnityEngine.Random;
 
 /// <summary>
-/// Action that walks a Standard or Puppy animal to the nearest park object and plays a sniff; only
+/// Action that walks a dog or a puppy to the nearest park object and plays a sniff; only
 /// usable in the park scene with a ParkBehavior bound.
 /// </summary>
 public class SniffObject : MonoBehaviour, IUsableByAnimal
@@ -43,7 +43,7 @@ public class SniffObject : MonoBehaviour, IUsableByAnimal
         if (Vector3.Distance(_objectToSmellPosition, animalAi.transform.position) >= _maxDistanceToObject)
             return false;
         
-        // Only Standard and Puppy types may sniff; case 2 casts the animation controller to
+        // Only dogs and puppies may sniff; case 2 casts the animation controller to
         // DogAnimationController.
         if (!(animalAi.AnimalInfo.Type == AnimalType.Dog || animalAi.AnimalInfo.Type == AnimalType.Puppy))
             return false;

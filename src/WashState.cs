@@ -1,7 +1,7 @@
 public enum WashState
 {
-    NotWashing,
     Dirty,
+    NotWashing,
     Soaped,
     WashedOff,
     Clean

@@ -75,7 +75,7 @@ public class WrongPositionAntyBug : MonoBehaviour, IInitializable
 
     private void ExitedBuildMode(BuildModeChangedEvent buildModeEvent)
     {
-        // Only the Buying mode change refreshes the bounds, since buying can enlarge the shelter
+        // Only leaving build mode refreshes the bounds, since buying in it can enlarge the shelter
         // area.
         if (buildModeEvent.Mode != BuildModeState.Off)
             return;
