@@ -93,31 +93,19 @@ namespace Player
             return (T)(context != null && context.HasRun ? context.Container : Project.Container).Resolve(typeof(T));
         }
 
-        /// <summary>Moves from the shelter to the horse map or the park through the game's own scene managers (as the gates do), and waits for it.</summary>
+        /// <summary>
+        /// Leaves the shelter for the horse map or the park as the player does (Trips) and waits for it; where the game
+        /// does not go, logs why and returns false.
+        /// </summary>
         public static bool GoTo(SceneName scene)
         {
-            switch (scene)
+            string refused = scene == SceneName.HorseRiding ? Trips.RideToHorseMap()
+                : scene == SceneName.Park ? Trips.WalkToPark()
+                : "The game leaves the shelter only for the horse map and the park";
+            if (refused != null)
             {
-                case SceneName.HorseRiding:
-                    Resolve<HorseRidingSceneManager>().MoveToHorseRidingScene();
-                    break;
-                case SceneName.Park:
-                    // The game goes to the park with a dog on a leash (GoToPark): the shelter's first dog is put on one.
-                    AdoptedAnimalInfo dog = Resolve<MyAnimalsDataBase>().GetAnimals().Find(a => a.AnimalInfo.Type == AnimalType.Dog);
-                    if (dog == null)
-                    {
-                        Debug.LogError("No dog in the shelter to take to the park");
-                        return false;
-                    }
-                    GameObject leash = Resolve<DiContainer>().InstantiatePrefab(Resolve<ItemsFiles>().GetPrefab(Game.Databases.Upgrades.ItemID.Accesories_Leash),
-                        dog.AnimalInfo.transform.position, Quaternion.identity, null);
-                    RunFrames(1);
-                    leash.GetComponent<Leash>().Bind(dog.AnimalInfo);
-                    Resolve<ParkManager>().MoveToParkScene();
-                    break;
-                default:
-                    Resolve<CustomSceneManager>().LoadSceneAsync(scene);
-                    break;
+                Debug.LogError(refused);
+                return false;
             }
             return WaitForScene(scene.GetSceneName());
         }

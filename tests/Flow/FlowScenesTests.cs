@@ -4,24 +4,59 @@ using Player.Scenes;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using Zenject;
 
 public class FlowScenesTests
 {
     /// <summary>
-    /// Job: the trip to the horse map, through the game's scene manager, which saves on the way out: the horse map
-    /// gets the shelter's save to carry (returning needs a mounted horse, see the Dlc tests).
+    /// Job: `--goto horse`. With no horse mounted the trip is refused; the mounted horse ridden into the horse yard's
+    /// zone (its question answered OK) saves on the way out and reaches the horse map, which carries the shelter's save
+    /// and rides the horse.
     /// </summary>
     [Fact]
-    public void FlowTripToTheHorseMapCarriesTheShelterAlong()
+    public void FlowGoToHorseRidesTheMountedHorseToTheMap()
     {
-        using TestGame game = TestGame.New();
-        TestGame.Find<FundsManager>().Buy(77);
-        int funds = TestGame.Find<FundsManager>().AvailableFunds;
+        using TestGame game = TestGame.New(AnimalType.Cat, closePopups: true, tutorial: false, owned: DLCName.Horses);
+        AnimalInfo horse = game.Spawn(AnimalType.Horse, "Storm", new Vector3(30f, 0f, 30f));
+        Assert.False(Boot.GoTo(SceneName.HorseRiding));
+        Assert.StartsWith("No horse is mounted", game.Errors.Last());
 
+        game.Mount(horse);
+        Boot.Resolve<FundsManager>().Buy(77);
+        int funds = Boot.Resolve<FundsManager>().AvailableFunds;
         Assert.True(Boot.GoTo(SceneName.HorseRiding));
         Assert.Equal("Free Run Horse Map", SceneManager.GetActiveScene().name);
-        Assert.Equal(funds, Boot.Resolve<HorseRidingSceneManager>().SaveData.FundsSave.AvailableFunds);
-        Assert.Empty(game.Exceptions);
+        HorseRidingSceneManager riding = Boot.Resolve<HorseRidingSceneManager>();
+        Assert.Equal(funds, riding.SaveData.FundsSave.AvailableFunds);
+        Assert.Equal(horse.Key, riding._mountedAnimal.Key);
+        game.AssertNoExceptions();
+    }
+
+    /// <summary>
+    /// Job: `--goto park`. With no dog the trip is refused; with saving locked the park zone's OK gives a notice instead
+    /// and the trip is refused; then the shelter's dog, put on a leash and walked into the zone, goes to the park, and
+    /// GoToPark hands the park the shelter's photos.
+    /// </summary>
+    [Fact]
+    public void FlowGoToParkWalksADogOnALeashThere()
+    {
+        using TestGame game = TestGame.New(AnimalType.Cat, closePopups: true, tutorial: false);
+        Assert.False(Boot.GoTo(SceneName.Park));
+        Assert.StartsWith("No dog", game.Errors.Last());
+
+        AnimalInfo rex = game.Spawn(AnimalType.Dog, "Rex", new Vector3(20f, 0f, 20f));
+        SignalBus signals = Boot.Resolve<SignalBus>();
+        signals.Fire(new ToggleBlockSaveGameEvent { Lock = true, Reason = BlockSavingReason.HoldingAnimal });
+        Assert.False(Boot.GoTo(SceneName.Park));
+        Assert.StartsWith("Saving is locked", game.Errors.Last());
+        Assert.Equal("Main", SceneManager.GetActiveScene().name);
+
+        signals.Fire(new ToggleBlockSaveGameEvent { Lock = false, Reason = BlockSavingReason.HoldingAnimal });
+        Assert.True(Boot.GoTo(SceneName.Park));
+        ParkManager park = Boot.Resolve<ParkManager>();
+        Assert.Equal(rex.Key, park.SaveData.ParkSaveInfo.AnimalTakenIntoPark.Key);
+        Assert.NotNull(park.PhotoSaveDatas);
+        game.AssertNoExceptions();
     }
 
     /// <summary>
