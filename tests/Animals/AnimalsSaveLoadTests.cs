@@ -6,7 +6,8 @@ public class AnimalsSaveLoadTests
 {
     /// <summary>
     /// Saving the game (MyAnimalsDataBase writes its animals on SaveGameEvent) and loading it from the menu brings
-    /// back each animal with its name, key, type, needs, general status, disease and the player's own adoption of it.
+    /// back each animal with its name, key, type, needs, general status, disease, its broken bone with the bandage on it,
+    /// and the player's own adoption of it.
     /// </summary>
     [Fact]
     public void AnimalsSavedGameBringsBackTheAnimalWithItsState()
@@ -21,6 +22,9 @@ public class AnimalsSaveLoadTests
         state.SetState(77f, AnimalNeedType.Hygiene);
         state.SetState(2500f, AnimalNeedType.GeneralStatus);
         tom.DiseasesController.AddDisease(Diseases.Wound, false);
+        tom.Breaks.Initialize(true); // as the carrier lets out an animal with a broken limb
+        tom.Breaks.NearestBreak(tom.transform.position, HealingBreakState.Broken).BandageBone(); // the bandage's end
+        int[] broken = tom.Breaks.GetBreaksIDs();
         Boot.Resolve<PlayerAdoptionsManager>().AdoptAnimal(tom);
         string key = tom.Key;
         float health = state.Health;
@@ -43,6 +47,9 @@ public class AnimalsSaveLoadTests
         Assert.InRange(after.GeneralStatusPoints, 2450f, 2550f);
         Assert.InRange(after.Health, health - 1f, health);
         Assert.NotNull(loaded.DiseasesController.GetDiseaseOfType(Diseases.Wound));
+        Assert.Equal(broken, loaded.Breaks.GetBreaksIDs());
+        Assert.Equal(broken, loaded.Breaks.GetBandagedIDs());
+        Assert.False(loaded.Breaks.HasBrokenBone());
         Assert.True(Boot.Resolve<PlayerAdoptionsManager>().IsAnimalPlayerAdopted(loaded));
         game.AssertNoExceptions();
     }
