@@ -48,9 +48,6 @@ internal sealed class TestGame : IDisposable
         }
     }
 
-    /// <summary>A clean engine and data folder only, not started (for tests that wire their own container).</summary>
-    public static TestGame Clean() => new TestGame(null, new DLCName[0]);
-
     /// <summary>Started (project context made), no scene loaded yet.</summary>
     public static TestGame Started(string dataPath = null, params DLCName[] owned)
     {
