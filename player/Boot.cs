@@ -19,6 +19,9 @@ namespace Player
 
         public static ProjectContext Project { get; private set; }
 
+        /// <summary>True once the game has quit (Application.Quit) and ended as Unity's player does; no frame runs any more.</summary>
+        public static bool HasQuit { get; private set; }
+
         /// <summary>Registers the scenes (Intro 0, Main Menu 1, Main 2, Free Run Horse Map 3, Free Park DLC 4) and creates the project context.</summary>
         public static void Start()
         {
@@ -119,7 +122,13 @@ namespace Player
             return RunUntil(() => SceneManager.GetActiveScene().name == scene && SceneContextReady(), StepFrameLimit);
         }
 
-        public static void RunFrames(int count) => PlayerLoop.RunFrames(count);
+        public static void RunFrames(int count)
+        {
+            for (int i = 0; i < count && !HasQuit; i++)
+            {
+                RunFrame();
+            }
+        }
 
         /// <summary>Runs frames until the condition holds (checked before each frame), at most maxFrames.</summary>
         public static bool RunUntil(Func<bool> condition, int maxFrames)
@@ -130,9 +139,34 @@ namespace Player
                 {
                     return true;
                 }
-                PlayerLoop.RunFrame();
+                if (HasQuit)
+                {
+                    return false;
+                }
+                RunFrame();
             }
             return condition();
+        }
+
+        /// <summary>
+        /// Runs one frame. After the frame in which the game called Application.Quit the game ends as Unity's player
+        /// does: the scene unloads (OnDisable, OnDestroy, the contexts' Dispose), then the project context.
+        /// </summary>
+        private static void RunFrame()
+        {
+            PlayerLoop.RunFrame();
+            if (!Application.IsQuitting)
+            {
+                return;
+            }
+            HasQuit = true;
+            DG.Tweening.DOTween.KillAll();
+            foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects())
+            {
+                Object.DestroyImmediate(root);
+            }
+            ProjectContext.DestroyInstance();
+            PlayerLoop.Reset();
         }
 
         /// <summary>Types a command into the developer console's input field and submits it; returns what the console printed.</summary>
@@ -152,20 +186,31 @@ namespace Player
             {
                 input.Append(c);
             }
-            input.OnSubmit(null);
-            PlayerLoop.RunFrame();
+            try
+            {
+                input.OnSubmit(null);
+            }
+            catch (Exception e)
+            {
+                // Unity's event system logs an exception thrown by a UI handler and goes on.
+                Debug.LogException(e);
+            }
+            RunFrame();
             string after = log.text ?? "";
             return after.StartsWith(before, StringComparison.Ordinal) ? after.Substring(before.Length) : after;
         }
 
-        /// <summary>Destroys everything (project context, scenes, objects) so a test can boot again.</summary>
+        /// <summary>Destroys everything (project context, scenes, objects) and forgets a quit and what analytics recorded, so a test can boot again.</summary>
         public static void Shutdown()
         {
             DG.Tweening.DOTween.KillAll();
             ProjectContext.DestroyInstance();
             PlayerLoop.Reset();
             Placeholders.Reset();
+            Application.ResetQuit();
+            Unity.Services.Analytics.AnalyticsService.Reset();
             Project = null;
+            HasQuit = false;
         }
 
         private static bool SceneContextReady()

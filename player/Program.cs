@@ -13,7 +13,7 @@ namespace Player
     ///   --goto horse|park    then ride the mounted horse to the horse map, or walk a dog on a leash to the park
     ///   --quiet              keep the game's log off the console (the developer console still answers)
     /// Then each line of standard input is typed into the game's developer console (in the Main scene) and what the
-    /// console prints goes to standard output; the program ends with the input.
+    /// console prints goes to standard output; the program ends with the input, or when the game quits.
     /// </summary>
     public static class Program
     {
@@ -91,7 +91,7 @@ namespace Player
             }
 
             string line;
-            while ((line = System.Console.In.ReadLine()) != null)
+            while (!Boot.HasQuit && (line = System.Console.In.ReadLine()) != null)
             {
                 if (line.Trim().Length == 0)
                 {

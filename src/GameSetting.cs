@@ -627,6 +627,8 @@ public class GameSetting : IInitializable
 		PlayerPrefs.SetInt("SimulateStepHorizontally", CurrentSetting.SimulateStepHorizontally ? 1 : 0);
 		PlayerPrefs.SetInt("GamepadInvertMouseCursorVertically", CurrentSetting.GamepadInvertMouseCursorVertically ? 1 : 0);
 		PlayerPrefs.SetInt("GamepadInvertMouseCursorHorizontally", CurrentSetting.GamepadInvertMouseCursorHorizontally ? 1 : 0);
+		PlayerPrefs.SetInt("InvertMouseCursorVertically", CurrentSetting.InvertMouseCursorVertically ? 1 : 0);
+		PlayerPrefs.SetInt("InvertMouseCursorHorizontally", CurrentSetting.InvertMouseCursorHorizontally ? 1 : 0);
 		PlayerPrefs.SetInt("PrintAnimalNameOnPhoto", CurrentSetting.PrintAnimalNameOnPhoto ? 1 : 0);
 		PlayerPrefs.SetInt("VisibilityOfTasks", CurrentSetting.VisibilityOfTasks ? 1 : 0);
 		PlayerPrefs.SetInt("HideEQBar", CurrentSetting.HideEQBar ? 1 : 0);

@@ -26,14 +26,12 @@ namespace Player.Scenes
             MainMenuUI menu = scene.Add<MainMenuUI>("Main Menu UI");
             Prefabs.SetField(menu, "_mainSceneName", SceneName.Main);
             Prefabs.Settings(scene);
-            scene.Add<AnimalShelterNameOnStartController>("Shelter Name");
-            scene.Add<AnalyticsAcceptancePanel>("Analytics Acceptance Panel");
-            scene.Add<Warning>("Warning");
+            MenuPanels.Compose(scene, menu);
             SceneManagers.Menu(scene);
 
             MainMenuMusicController music = scene.Add<MainMenuMusicController>("Music");
             music.gameObject.AddComponent<AudioSource>();
-            Prefabs.SetField(music, "_musics", new List<MainMenuMusicController.Music> { new MainMenuMusicController.Music { AudioClips = new AudioClip[0], Dlc = DLCName.Basic } });
+            Prefabs.SetField(music, "_musics", new List<MainMenuMusicController.Music> { new MainMenuMusicController.Music { AudioClips = new[] { Resources.Load<AudioClip>("Audio/Blank") }, Dlc = DLCName.Basic } });
 
             SaveLoadGamePanel load = scene.Add<SaveLoadGamePanel>("Load Game Panel");
             load.gameObject.SetActive(false);

@@ -20,6 +20,7 @@ namespace Player.Scenes
             CarePrefabs.AdoptionSummary(scene);
             DlcPrefabs.ShelterZones();
             WashAndAdoptPrefabs.Shelter(scene);
+            PrologueAndAnalytics.Compose(scene);
             scene.Run();
         }
 

@@ -129,13 +129,14 @@ namespace UnityEngine
         /// <summary>Points persistentDataPath elsewhere (tests); null goes back to the default.</summary>
         public static void SetPersistentDataPath(string path)
         {
+            // The former folder keeps what was set in it.
+            PlayerPrefs.Unload();
             s_persistentDataPath = null;
             if (path != null)
             {
                 Directory.CreateDirectory(path);
                 s_persistentDataPath = path;
             }
-            PlayerPrefs.Unload();
         }
 
         public static void OpenURL(string url)
@@ -158,6 +159,12 @@ namespace UnityEngine
                 Debug.LogException(e);
             }
             PlayerPrefs.Save();
+        }
+
+        /// <summary>Forgets a former Quit: a new start of the game (tests boot again in one process).</summary>
+        public static void ResetQuit()
+        {
+            IsQuitting = false;
         }
 
         internal static void RaiseLogMessage(string condition, string stackTrace, LogType type)

@@ -23,7 +23,13 @@ namespace Unity.Services.Analytics
 
     public static class AnalyticsService
     {
-        public static IAnalyticsService Instance { get; } = new LocalAnalyticsService();
+        public static IAnalyticsService Instance { get; private set; } = new LocalAnalyticsService();
+
+        /// <summary>Forgets what was recorded and consented: a new start of the game (tests boot again in one process).</summary>
+        public static void Reset()
+        {
+            Instance = new LocalAnalyticsService();
+        }
     }
 
     /// <summary>The in-memory analytics service: what the game recorded can be read back.</summary>

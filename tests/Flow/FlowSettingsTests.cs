@@ -67,9 +67,8 @@ public class FlowSettingsTests
             LanguageManager csv = Boot.Resolve<LanguageManager>();
             Assert.Equal(Game.Databases.Upgrades.Languages.ENGLISH, csv.currentLanguage);
 
-            ChangeLanguageButton button = FlowWorld.InScene<ChangeLanguageButton>(
-                b => Prefabs.SetField(b, "_language", Game.Databases.Upgrades.Languages.POLISH), typeof(Button));
-            UIText label = FlowWorld.InScene<UIText>(t => Prefabs.SetField(t, "_textKey", "KEY"), typeof(Text));
+            ChangeLanguageButton button = GameObject.Find("POLISH Button").GetComponent<ChangeLanguageButton>();
+            UIText label = TestGame.Find<UIText>();
             Assert.Equal("ENGLISH", label.GetComponent<Text>().text);
             Boot.RunFrames(1);
             button.GetComponent<Button>().onClick.Invoke();

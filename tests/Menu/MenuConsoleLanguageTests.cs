@@ -1,0 +1,37 @@
+using I2.Loc;
+using Player;
+using Xunit;
+
+public class MenuConsoleLanguageTests
+{
+    /// <summary>
+    /// Job: the developer console's change_language, by name or by code; an unknown language is refused. A bare
+    /// change_language throws in the game's own code: the exception is logged and the console goes on. The console
+    /// stores nothing: the next start is in the settings' language.
+    /// </summary>
+    [Fact]
+    public void MenuConsoleChangesTheLanguageAndGoesOnAfterAnError()
+    {
+        string dataPath;
+        using (TestGame game = TestGame.New(AnimalType.Cat, closePopups: true))
+        {
+            dataPath = game.DataPath;
+            Assert.Equal("English (EN)", LocalizationManager.CurrentLanguage);
+            Assert.Contains("Changed to language: Polish", Boot.Console("change_language Polish"));
+            Assert.Contains("is no supported", Boot.Console("change_language Klingon"));
+            Assert.Equal("Polish", LocalizationManager.CurrentLanguage);
+            Assert.Contains("Changed to language: Russian (RU)", Boot.Console("change_language ru"));
+            game.AssertNoExceptions();
+
+            Assert.Equal("> change_language\n", Boot.Console("change_language"));
+            Assert.Contains("IndexOutOfRangeException", Assert.Single(game.Exceptions));
+            Assert.Contains("Changed to language: Polish", Boot.Console("change_language Polish"));
+        }
+
+        using (TestGame game = TestGame.Menu(dataPath))
+        {
+            Assert.Equal("English (EN)", LocalizationManager.CurrentLanguage);
+            game.AssertNoExceptions();
+        }
+    }
+}

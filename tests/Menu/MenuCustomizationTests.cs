@@ -1,0 +1,54 @@
+using Player;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class MenuCustomizationTests
+{
+    private const string Window = "Settings/Gameplay Customization/";
+
+    /// <summary>
+    /// Job: the gameplay customisation window before a new game. Easy and Hard put their presets on the sliders (Easy
+    /// turns achievements off, Hard keeps them); Save sets the game's difficulty, which the new game's window shows,
+    /// is saved with the game and comes back with it at the next start.
+    /// </summary>
+    [Fact]
+    public void MenuCustomizationPresetGoesIntoTheGameAndItsSave()
+    {
+        string dataPath;
+        using (TestGame game = TestGame.Menu())
+        {
+            dataPath = game.DataPath;
+            Slider price = MenuWorld.Get<Slider>(Window + "price");
+            GameObject noAchievements = (GameObject)Prefabs.GetField(TestGame.Find<GameplayCustomizationWindow>(), "_achievementIcon");
+            Assert.Equal(10f, price.value);
+
+            MenuWorld.Click(Window + "Easy Button");
+            Assert.Equal(5f, price.value);
+            Assert.Equal(15f, MenuWorld.Get<Slider>(Window + "baseGrants").value);
+            Assert.True(noAchievements.activeSelf);
+
+            MenuWorld.Click(Window + "Hard Button");
+            Assert.Equal(15f, price.value);
+            Assert.Equal(20f, MenuWorld.Get<Slider>(Window + "needChange").value);
+            Assert.False(noAchievements.activeSelf);
+            MenuWorld.Click(Window + "Save Button");
+            Assert.Equal(1.5f, Boot.Resolve<GameDifficulty>().PriceMultiplier);
+
+            Assert.True(Boot.NewGame(AnimalType.Cat));
+            TestGame.DismissPopups();
+            Assert.Equal(15f, MenuWorld.Get<Slider>(Window + "price").value);
+            Assert.NotNull(Boot.Save("hard"));
+            game.AssertNoExceptions();
+        }
+
+        using (TestGame game = TestGame.Load(dataPath, "hard"))
+        {
+            GameDifficulty difficulty = Boot.Resolve<GameDifficulty>();
+            Assert.Equal(2f, difficulty.NeedChangeMultiplier);
+            Assert.Equal(0.5f, difficulty.BaseGrantsMultiplier);
+            Assert.Equal(1.5f, difficulty.PriceMultiplier);
+            game.AssertNoExceptions();
+        }
+    }
+}

@@ -1,0 +1,63 @@
+using System.Collections.Generic;
+using System.Linq;
+using Player;
+using TMPro;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using UnityEngine.UI;
+using Xunit;
+
+public class MenuSettingsTests
+{
+    /// <summary>
+    /// Job: the settings panel. The invert toggles, the field of view, the cursor size and shadows turned off (the
+    /// graphics dropdown shows Custom) are applied and come back at the next start; a key already taken by another
+    /// action is refused with a notice and the binding kept.
+    /// </summary>
+    [Fact]
+    public void MenuSettingsAppliedComeBackAndATakenKeyIsRefused()
+    {
+        string dataPath;
+        using (TestGame game = TestGame.Menu())
+        {
+            dataPath = game.DataPath;
+            Settings panel = TestGame.Find<Settings>();
+            Control<Toggle>(panel, "_invertMouseCursorVertically").isOn = true;
+            Control<Toggle>(panel, "_invertMouseCursorHorizontally").isOn = true;
+            MenuWorld.Get<Slider>("Settings/fieldOfView").value = 90f;
+            MenuWorld.Get<Slider>("Settings/centerCursorSize").value = 2.5f;
+            Control<Toggle>(panel, "_shadowsOn").isOn = false;
+            Assert.Equal("Custom", Control<TMP_Dropdown>(panel, "_graphicsDropdown").options.Last().text);
+
+            RebindButton interact = TestGame.Find<KeybindingsSystem>().GetComponentsInChildren<RebindButton>().First(b => b.Action.name == "Interact");
+            List<CreateNotificationEvent> notices = game.Record<CreateNotificationEvent>();
+            interact.Button.onClick.Invoke();
+            InputSystemDriver.Tap("<Keyboard>/c");
+            Boot.RunFrames(30);
+            Assert.Equal(TestGame.TranslationKey<string>("KeyIsTaken"), Assert.Single(notices).NotificationKey);
+            TestGame.Answer(true);
+            Assert.Equal("<Mouse>/leftButton", interact.Action.bindings[0].effectivePath);
+
+            MenuWorld.Click("Settings/Apply Button");
+            game.AssertNoExceptions();
+        }
+
+        using (TestGame game = TestGame.Menu(dataPath))
+        {
+            GameSetting.GameSettingValue setting = Boot.Resolve<GameSetting>().CurrentSetting;
+            Assert.True(setting.InvertMouseCursorVertically);
+            Assert.True(setting.InvertMouseCursorHorizontally);
+            Assert.Equal(90, setting.FieldOfView);
+            Assert.Equal(2.5f, setting.GameCursorSize);
+            Assert.False(setting.ShadowsOn);
+            Settings panel = TestGame.Find<Settings>();
+            Assert.Equal(90f, MenuWorld.Get<Slider>("Settings/fieldOfView").value);
+            Assert.True(Control<Toggle>(panel, "_invertMouseCursorHorizontally").isOn);
+            Assert.False(Control<Toggle>(panel, "_shadowsOn").isOn);
+            game.AssertNoExceptions();
+        }
+    }
+
+    /// <summary>A control of the panel the start leaves a blank placeholder (toggles are not laid out by name).</summary>
+    private static T Control<T>(Settings panel, string field) => (T)Prefabs.GetField(panel, field);
+}
