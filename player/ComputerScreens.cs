@@ -19,7 +19,7 @@ namespace Player
             Prefabs.Child<ComputerDoneActionsScreen>(computer, "Done Actions Screen");
             PhotosList(computer);
             Prefabs.Child<ComputerOfferForAdoptionScreen>(computer, "Offer For Adoption Screen");
-            Prefabs.Child<ComputerEncycopedia>(computer, "Encyclopedia");
+            HelpPopups.Encyclopedia(computer);
             Leaderboard(computer);
             Prefabs.Child<LeaderboardLeaguesDisplay>(computer, "Leagues");
         }

@@ -160,6 +160,7 @@ namespace Player
             Prefabs.UnscaledAnimator(help);
             help.gameObject.AddComponent<AnimatorClips>().Add("Hide", (0.3f, nameof(HelpWindowUI.Close)));
             Prefabs.SetField(help, "_rootPauseObj", root.transform);
+            HelpPopups.HelpWindowButtons(help);
 
             GameObject buttons = Prefabs.Child<Transform>(root, "Buttons").gameObject;
             Button(buttons, "Resume Button").onClick.AddListener(pause.Resume);

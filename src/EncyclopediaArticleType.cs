@@ -1,4 +1,11 @@
 public enum EncyclopediaArticleType
 {
-    None
+    None,
+    Shelter,
+    Computer,
+    BuildMode,
+    TakingIn,
+    Washing,
+    Healing,
+    Horses
 }

@@ -42,6 +42,9 @@ namespace Player.Scenes
             Button loadButton = Prefabs.Child<Button>(load.gameObject, "Load Button");
             loadButton.onClick.AddListener(load.LoadGameButton);
             Prefabs.SetField(load, "_loadButton", loadButton);
+            Button deleteButton = Prefabs.Child<Button>(load.gameObject, "Delete Button");
+            deleteButton.onClick.AddListener(load.DeleteButton);
+            Prefabs.SetField(load, "_deleteButton", deleteButton);
 
             scene.Run();
         }

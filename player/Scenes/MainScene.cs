@@ -1,6 +1,5 @@
 using Game.Databases.Upgrades;
 using UnityEngine;
-using VisualDebug;
 
 namespace Player.Scenes
 {
@@ -15,6 +14,7 @@ namespace Player.Scenes
         {
             SceneKit scene = Gameplay();
             scene.Add<StartCorrectMission>("Start Correct Mission");
+            scene.Add<ConsoleCommands>("Console Commands");
             Prefabs.Computer(scene);
             SceneManagers.Shelter(scene);
             CarePrefabs.AdoptionSummary(scene);
@@ -45,7 +45,7 @@ namespace Player.Scenes
                 .Install<FadeOutInstaller>()
                 .Install<PhotographDLCInstaller>();
             VisualDebuggerInstaller debugger = scene.Context.AddInstaller<VisualDebuggerInstaller>();
-            Prefabs.SetField(debugger, "_consolePrefab", Prefabs.New<VisualConsoleUI>("Visual Console"));
+            Prefabs.SetField(debugger, "_consolePrefab", GameUI.VisualConsole());
 
             scene.AddBasics();
             InputController input = Prefabs.InputController(scene);
@@ -65,6 +65,7 @@ namespace Player.Scenes
                 typeof(PictureFrameOrderHolder), typeof(SendReportByEmail), typeof(ShelterNameController), typeof(HelpersManager),
                 typeof(HelperBonusesManager), typeof(PlayerAdoptionsManager), typeof(AnalyticsManager), typeof(AdoptionManager),
                 typeof(MissionCanvas), typeof(GameplaySettingController));
+            GameUI.Build(scene);
             Prefabs.BuildMenu(scene);
             SceneManagers.Gameplay(scene);
 

@@ -104,6 +104,9 @@ namespace UnityEngine
         /// <summary>True once Quit has been called; the start ends its loop on it.</summary>
         public static bool IsQuitting { get; private set; }
 
+        /// <summary>Every URL passed to OpenURL, in order (nothing is opened).</summary>
+        public static IReadOnlyList<string> OpenedUrls => s_openedUrls;
+
         public static string persistentDataPath
         {
             get

@@ -1,0 +1,67 @@
+using Player;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class HelpPopupsTests
+{
+    /// <summary>
+    /// Job: the help popups and the encyclopedia. A new game shows the welcome popup (paged by its forward button and
+    /// its thumbnails), then the new game's popup; entering the computer shows the computer's. Each closed popup's
+    /// article then opens from its category button in the computer's encyclopedia and pages on; an article whose popup
+    /// has not been shown stays locked, one no popup tells of opens, and the horses' (an add-on not owned) is hidden.
+    /// </summary>
+    [Fact]
+    public void HelpPopupsShowOnTheGamesActionsAndUnlockTheirArticles()
+    {
+        using TestGame game = TestGame.New(AnimalType.Cat);
+        Transform popups = TestGame.Find<PopupSystem>().transform;
+        GameObject welcome = popups.Find("Welcome Popup").gameObject;
+        Assert.True(Boot.RunUntil(() => welcome.activeSelf, 100));
+        Boot.RunFrames(1);
+        Button forward = welcome.transform.Find("Forward Button").GetComponent<Button>();
+        forward.onClick.Invoke();
+        forward.onClick.Invoke();
+        Assert.True(welcome.transform.Find("Page 3").gameObject.activeSelf);
+        Assert.False(forward.interactable);
+        welcome.transform.Find("Thumbnails/Thumbnail 1").GetComponent<Button>().onClick.Invoke();
+        Assert.True(forward.interactable);
+        Close(welcome);
+
+        Close(popups.Find("Shelter Popup").gameObject);
+        Object.FindObjectOfType<ComputerManager>().Use();
+        Close(popups.Find("Computer Popup").gameObject);
+
+        Transform encyclopedia = TestGame.Find<ComputerEncycopedia>().transform;
+        TMP_Text pages = encyclopedia.Find("Pages").GetComponent<TMP_Text>();
+        encyclopedia.parent.Find("Encyclopedia Button").GetComponent<Button>().onClick.Invoke();
+        Click(encyclopedia, "Categories/Shelter");
+        Assert.True(encyclopedia.Find("Articles/Shelter/Page 1").gameObject.activeInHierarchy);
+        Assert.Equal("1/2", pages.text);
+        Click(encyclopedia, "Next Page Button");
+        Click(encyclopedia, "Next Page Button");
+        Assert.Equal("2/2", pages.text);
+        Click(encyclopedia, "Categories/Computer");
+        Assert.Equal("1/2", pages.text);
+        Assert.False(encyclopedia.Find("Articles/Shelter").gameObject.activeSelf);
+
+        Click(encyclopedia, "Categories/BuildMode");
+        Assert.False(encyclopedia.Find("Articles/BuildMode").gameObject.activeSelf);
+        Assert.True(encyclopedia.Find("Articles/Computer").gameObject.activeSelf);
+        Click(encyclopedia, "Categories/Washing");
+        Assert.True(encyclopedia.Find("Articles/Washing").gameObject.activeSelf);
+        Assert.False(encyclopedia.Find("Categories/Horses").gameObject.activeSelf);
+        game.AssertNoExceptions();
+    }
+
+    /// <summary>Waits for the popup to show, clicks its Close and waits for its hide clip to end.</summary>
+    private static void Close(GameObject popup)
+    {
+        Assert.True(Boot.RunUntil(() => popup.activeSelf, 300), popup.name + " did not show");
+        popup.transform.Find("Close").GetComponent<PopupCloser>().OnPointerClick(null);
+        Assert.True(Boot.RunUntil(() => !popup.activeSelf, 300), popup.name + " did not close");
+    }
+
+    private static void Click(Transform root, string button) => root.Find(button).GetComponent<Button>().OnPointerClick(null);
+}
