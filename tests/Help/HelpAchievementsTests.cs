@@ -1,22 +1,26 @@
 using Player;
+using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 public class HelpAchievementsTests
 {
+    private const string Window = "Settings/Gameplay Customization/";
+
     /// <summary>
     /// Job: the achievement and stat lists of the Steam installer asset. A new game moves the games-started stat and
-    /// finishing the tutorial (skipped from the console) unlocks its achievement; neither happens while the gameplay
-    /// settings disallow achievements (as a cheat chosen in the new game's settings does).
+    /// finishing the tutorial (skipped from the console) unlocks its achievement; neither happens in a game started
+    /// with the Easy preset of the gameplay customisation, which turns achievements off.
     /// </summary>
     [Fact]
-    public void HelpActionsUnlockAchievementsAndMoveStatsUnlessDisallowed()
+    public void HelpActionsUnlockAchievementsAndMoveStatsUnlessTurnedOff()
     {
         using TestGame game = TestGame.Menu();
         SteamCommunicator steam = Boot.Resolve<SteamCommunicator>();
-        GameplaySettings settings = Boot.Resolve<GameplaySettings>();
         steam.ResetAllStats();
-        settings.AchievementsAllowed = false;
+        Click(Window + "Easy Button");
+        Click(Window + "Save Button");
         Assert.True(Boot.NewGame(AnimalType.Cat));
         TestGame.DismissPopups();
         Assert.Contains("> skip_mission", Boot.Console("skip_mission"));
@@ -25,7 +29,8 @@ public class HelpAchievementsTests
 
         SceneManager.LoadScene("Main Menu");
         Boot.RunFrames(3);
-        settings.AchievementsAllowed = true;
+        Click(Window + "Default Button");
+        Click(Window + "Save Button");
         Assert.True(Boot.NewGame(AnimalType.Dog));
         TestGame.DismissPopups();
         Assert.Equal(1, steam.GetIntStat("ACH_STARTED_NEW_GAME"));
@@ -34,4 +39,6 @@ public class HelpAchievementsTests
         Assert.False(steam.GetAchievement("ACH_PROLOGUE_FINISHED"));
         game.AssertNoExceptions();
     }
+
+    private static void Click(string path) => GameObject.Find(path).GetComponent<Button>().onClick.Invoke();
 }
