@@ -4,7 +4,8 @@ namespace Player
 {
     /// <summary>
     /// Plays the part of the build menu's Show and Hide clips (art that is not here): Show brings the menu's content
-    /// in, Hide takes it away. Called by AnimatorClips when BuildMode sets the menu animator's triggers.
+    /// in, Hide takes it away. Called by AnimatorClips when BuildMode sets the menu animator's triggers (and the
+    /// package window's Hide, the same way).
     /// </summary>
     public sealed class BuildMenuClips : MonoBehaviour
     {

@@ -68,10 +68,11 @@ namespace Player
             return bowl;
         }
 
-        /// <summary>A food pack the shop sells: poured into a bowl while held over it.</summary>
+        /// <summary>A food pack the shop sells: poured into a bowl while held over it, thrown out into a bin.</summary>
         public static FoodInfo FoodPack(ItemID id, FoodType food)
         {
             FoodInfo pack = Item<FoodInfo>(id, ItemType.Food, InteractableTypes.Default);
+            pack.gameObject.AddComponent<AbleToThrowOut>();
             Prefabs.SetField(pack, "_foodType", food);
             Animator animator = pack.gameObject.AddComponent<Animator>();
             Prefabs.SetField(pack, "_animator", animator);

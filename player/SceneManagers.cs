@@ -251,6 +251,7 @@ namespace Player
             Prefabs.SetField(hud, "_moreInfoNotificationsParent", Prefabs.Child<Transform>(root, "More Info Notifications"));
             ClearAllNotificationsButton clear = Button(root, "Clear All Button").gameObject.AddComponent<ClearAllNotificationsButton>();
             clear.gameObject.AddComponent<Image>();
+            clear.gameObject.AddComponent<ChangeCursorOnOver>();
             clear.GetComponent<Button>().onClick.AddListener(hud.ClearAllNotifications);
             Prefabs.SetField(hud, "_clearAllButton", clear);
             return hud;

@@ -224,6 +224,7 @@ public class FundsManager : MonoBehaviour
         _signalBus.Fire<SendEmailEvent>(new SendEmailEvent(TranslationKeys.EnergyBill) 
         {
             DoNotBlockAnswer = true,
+            Answer = new EmailAnswer { Positive = TranslationKeys.AnswerPayBills, AnswerTo = EmailAnswerTo.Finances },
             Type = EmailType.Finances,
             ContentParameters = new TranslationParameter[1]
             {
@@ -282,6 +283,7 @@ public class FundsManager : MonoBehaviour
         _signalBus.Fire<SendEmailEvent>(new SendEmailEvent(TranslationKeys.MoneyStatusEmail) 
         {
             DoNotBlockAnswer = true,
+            Answer = new EmailAnswer { Positive = TranslationKeys.AnswerPayBills, AnswerTo = EmailAnswerTo.Finances },
             Type = EmailType.Finances
         });
     }

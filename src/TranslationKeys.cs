@@ -381,6 +381,8 @@ internal static class TranslationKeys
 
     public static string AnswerWantAdoptN = MailAnswerPrefix + _wantAdopt + " negative";
 
+    public static string AnswerPayBills = MailAnswerPrefix + "Pay bills";
+
     /// <summary>
     /// An empty answer key, used where a mail offers no reply.
     /// </summary>

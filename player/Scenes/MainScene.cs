@@ -17,10 +17,12 @@ namespace Player.Scenes
             scene.Add<ConsoleCommands>("Console Commands");
             Prefabs.Computer(scene);
             SceneManagers.Shelter(scene);
+            ComputerApps.Add(Object.FindObjectOfType<ComputerManager>());
             CarePrefabs.AdoptionSummary(scene);
             DlcPrefabs.ShelterZones();
             WashAndAdoptPrefabs.Shelter(scene);
             PrologueAndAnalytics.Compose(scene);
+            OtherItemPrefabs.Shelter();
             scene.Run();
         }
 

@@ -18,9 +18,9 @@
 //                                    nor the hooks above) and resets Time (for tests).
 //
 // Frame order: Time advanced -> scene loads / async operations -> Start (for enabled behaviours not yet started)
-// -> FixedUpdate steps (each followed by WaitForFixedUpdate coroutines and OnFixedUpdate) -> Update -> Invoke
-// timers -> coroutines (null, WaitForSeconds, nested, Coroutine, AsyncOperation, CustomYieldInstruction)
-// -> OnUpdate -> LateUpdate -> OnLateUpdate -> WaitForEndOfFrame coroutines -> deferred Destroy.
+// -> FixedUpdate steps (each followed by the Rigidbodies' moves, WaitForFixedUpdate coroutines and OnFixedUpdate)
+// -> Update -> Invoke timers -> coroutines (null, WaitForSeconds, nested, Coroutine, AsyncOperation,
+// CustomYieldInstruction) -> OnUpdate -> LateUpdate -> OnLateUpdate -> WaitForEndOfFrame coroutines -> deferred Destroy.
 //
 // Scenes: objects created while a scene builder runs get their Awake/OnEnable after the builder returns, in
 // creation order, lower [DefaultExecutionOrder] first (PlayerLoop.DeferAwake() gives the same batching to others).
@@ -182,6 +182,7 @@ namespace UnityEngine
                     {
                         if (b._started && b._enableCalled && !b._destroyed) Call(b, GetMessages(b.GetType()).FixedUpdate);
                     }
+                    Rigidbody.Simulate(step);
                     RunCoroutines(WaitKind.FixedUpdate);
                     Raise(OnFixedUpdate);
                 }

@@ -1,9 +1,32 @@
-// Stand-in for UnityEngine.Rigidbody (Unity engine): keeps its values; forces change the kept velocity only, nothing is simulated.
+// Stand-in for UnityEngine.Rigidbody (Unity engine): keeps its values; forces change the kept velocity, and each fixed
+// step moves a non-kinematic body by its velocity (no gravity, drag or collisions).
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public class Rigidbody : Component
     {
+        private static readonly List<Rigidbody> s_bodies = new List<Rigidbody>();
+
         private bool _sleeping;
+
+        public Rigidbody()
+        {
+            s_bodies.Add(this);
+        }
+
+        /// <summary>The physics step after the FixedUpdates: each non-kinematic body of an active object in a scene moves by its velocity.</summary>
+        internal static void Simulate(float step)
+        {
+            s_bodies.RemoveAll(b => b._destroyed);
+            foreach (Rigidbody body in s_bodies.ToArray())
+            {
+                if (!body.isKinematic && body.velocity != Vector3.zero && body._gameObject._scene != null && body._gameObject.activeInHierarchy)
+                {
+                    body.transform.position += body.velocity * step;
+                }
+            }
+        }
 
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }

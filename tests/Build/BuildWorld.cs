@@ -21,15 +21,7 @@ internal static class BuildWorld
     /// </summary>
     public static TestGame NewGame(AnimalType animal = AnimalType.Cat, string dataPath = null, params DLCName[] owned)
     {
-        TestGame game = TestGame.New(animal, dataPath, closePopups: true, tutorial: false, owned: owned);
-        // The start leaves the package menu's window (a placeholder) open, so every Escape on the UI map would
-        // close a menu with no package; in the scene it starts closed.
-        InteractWithPackageUI packageMenu = TestGame.Find<InteractWithPackageUI>();
-        if (packageMenu != null)
-        {
-            ((GameObject)Prefabs.GetField(packageMenu, "_menuObject")).SetActive(false);
-        }
-        return game;
+        return TestGame.New(animal, dataPath, closePopups: true, tutorial: false, owned: owned);
     }
 
     /// <summary>A placeable module for the main shelter (ItemInfo, collider manager, box, rigidbody) with a price.</summary>

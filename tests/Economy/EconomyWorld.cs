@@ -5,8 +5,8 @@ using Player;
 internal static class EconomyWorld
 {
     /// <summary>
-    /// Gives every league the rivals the leaderboard asset lists (the data files here have none), highest first,
-    /// so a reputation change ranks the shelter among them instead of beating an empty league.
+    /// Gives every league these rivals in place of the data's, highest first, so a reputation change ranks the
+    /// shelter among known points.
     /// </summary>
     public static void SetRivals(params int[] points)
     {

@@ -1,0 +1,105 @@
+using TMPro;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+namespace Player
+{
+    /// <summary>
+    /// The computer's screen (ComputerManager's _screen) and what it opens: a desktop with an icon for each app (the
+    /// e-mails, the office's summary, the ranking, the build mode), each app a window (AppWindow) hidden until its icon
+    /// shows it and taken away by its Hide clip or its close button, a home button that hides them all, the screen
+    /// saver, and the canvas clicked to log out. The inbox's own buttons (its tabs, mark read, mark all read, answer,
+    /// delete) and the office's pay button are wired to their handlers.
+    /// </summary>
+    public static class ComputerApps
+    {
+        public static void Add(ComputerManager computer)
+        {
+            GameObject root = computer.gameObject;
+            Canvas screen = Prefabs.Child<Canvas>(root, "Screen");
+            Prefabs.SetField(computer, "_screen", screen);
+            Button exit = Button(root, "Exit On Click Canvas", computer.LogOut);
+            exit.gameObject.SetActive(false);
+            Prefabs.SetField(computer, "_exitOnClickCanvas", exit.gameObject);
+
+            ComputerEmailsList inbox = root.GetComponentInChildren<ComputerEmailsList>(true);
+            GameObject emailsApp = Prefabs.Child<Transform>(screen.gameObject, "Emails App").gameObject;
+            Inbox(inbox, emailsApp);
+            ComputerInfoAnimalShelter office = root.GetComponentInChildren<ComputerInfoAnimalShelter>(true);
+            Button(office.gameObject, "Pay Off Debt Button", office.PayOffDebt);
+            Leaderboard ranking = root.GetComponentInChildren<Leaderboard>(true);
+
+            GameObject desktop = Prefabs.Child<Transform>(screen.gameObject, "Desktop").gameObject;
+            AppWindow[] apps = { App(emailsApp), App(office.gameObject), App(ranking.gameObject) };
+            Button(desktop, "Emails Icon", apps[0].Show, inbox.EnterEmails);
+            Button(desktop, "Office Icon", apps[1].Show, computer.RefreshShelterCleanliness);
+            Button(desktop, "Leaderboard Icon", apps[2].Show);
+            Button(desktop, "Build Mode Icon", computer.EnterBuildMode);
+            ComputerHideAllApps home = Prefabs.Child<ComputerHideAllApps>(desktop, "Home");
+            Prefabs.SetField(home, "_apps", apps);
+            Button(home.gameObject, "Home Button", home.HideAllApps);
+
+            ScreenSaver(screen.gameObject, computer);
+        }
+
+        /// <summary>An app's window: hidden at start; its animator's Hide clip ends with DoneHide; a close button hides it.</summary>
+        private static AppWindow App(GameObject window)
+        {
+            AppWindow app = window.AddComponent<AppWindow>();
+            Prefabs.SetField(app, "_animator", window.AddComponent<Animator>());
+            window.AddComponent<AnimatorClips>().Add("Hide", (0.3f, nameof(AppWindow.DoneHide)));
+            Button(window, "Close Button", app.Hide);
+            window.SetActive(false);
+            return app;
+        }
+
+        /// <summary>
+        /// The inbox's window (the list itself stays on the computer and keeps up with the e-mails while it is shut):
+        /// its tabs (new, read), mark all read (shown on the new tab), mark read, delete, the answer button and the
+        /// answer screen (hidden until then) with the positive and negative answers and a back button.
+        /// </summary>
+        private static void Inbox(ComputerEmailsList inbox, GameObject app)
+        {
+            Prefabs.SetField(inbox, "_app", app);
+            Prefabs.SetField(inbox, "_otherButton", Button(app, "New Tab", inbox.SwitchToNew));
+            Prefabs.SetField(inbox, "_financesButton", Button(app, "Read Tab", inbox.SwitchToRead));
+            Prefabs.SetField(inbox, "_markAllAsReadButtonObj", Button(app, "Mark All As Read Button", inbox.MarkAllAsRead).gameObject);
+            Button(app, "Mark As Read Button", inbox.MarkAsRead);
+            Prefabs.SetField(inbox, "_deleteButton", Button(app, "Delete Button", inbox.DeleteEmail));
+            Prefabs.SetField(inbox, "_answerButton", Button(app, "Answer Button", inbox.ShowAnswerScreen));
+            GameObject answers = Prefabs.Child<Transform>(app, "Answer Screen").gameObject;
+            answers.SetActive(false);
+            Prefabs.SetField(inbox, "_answerScreen", answers);
+            Button positive = Button(answers, "Positive Answer Button", inbox.AnswerPositive);
+            Prefabs.SetField(inbox, "_positiveAnswerButton", positive.gameObject);
+            Prefabs.SetField(inbox, "_positiveAnswer", Prefabs.Child<TextMeshProUGUI>(positive.gameObject, "Label"));
+            Button negative = Button(answers, "Negative Answer Button", inbox.AnswerNegative);
+            Prefabs.SetField(inbox, "_negativeAnswerButton", negative.gameObject);
+            Prefabs.SetField(inbox, "_negativeAnswer", Prefabs.Child<TextMeshProUGUI>(negative.gameObject, "Label"));
+            Button(answers, "Back Button", inbox.HideAnswerScreen);
+        }
+
+        /// <summary>The screen saver: its picture (hidden until the computer has stood idle) with the logo moving on it.</summary>
+        private static ScreenSaver ScreenSaver(GameObject screen, ComputerManager computer)
+        {
+            ScreenSaver saver = Prefabs.Child<ScreenSaver>(screen, "Screen Saver");
+            GameObject picture = Prefabs.Child<Transform>(saver.gameObject, "Picture").gameObject;
+            picture.SetActive(false);
+            Prefabs.SetField(saver, "_screenSaver", picture);
+            Prefabs.SetField(saver, "_movingPicture", Prefabs.Child<RectTransform>(picture, "Logo"));
+            Prefabs.SetField(saver, "_computerManager", computer);
+            return saver;
+        }
+
+        private static Button Button(GameObject parent, string name, params UnityAction[] onClick)
+        {
+            Button button = Prefabs.Child<Button>(parent, name);
+            foreach (UnityAction action in onClick)
+            {
+                button.onClick.AddListener(action);
+            }
+            return button;
+        }
+    }
+}

@@ -1,0 +1,84 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Game.Databases.Upgrades;
+using Player;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using UnityEngine.UI;
+
+/// <summary>The Office tests' steps on the started shelter: the computer's buttons, its shop, its inbox, fast game time.</summary>
+internal static class OfficeWorld
+{
+    /// <summary>A new free game (no tutorial), its welcome popups closed.</summary>
+    public static TestGame NewGame() => TestGame.New(closePopups: true, tutorial: false);
+
+    /// <summary>One of the computer's buttons (its desktop icons, the apps' buttons) by name.</summary>
+    public static Button Button(string name)
+    {
+        return TestGame.Find<ComputerManager>().GetComponentsInChildren<Button>(true).Single(b => b.name == name);
+    }
+
+    public static void Click(string button) => Button(button).onClick.Invoke();
+
+    /// <summary>Sits down at the computer, as clicking it in the player's focus does.</summary>
+    public static ComputerManager LogIn()
+    {
+        ComputerManager computer = TestGame.Find<ComputerManager>();
+        computer.Use();
+        Boot.RunFrames(1);
+        return computer;
+    }
+
+    /// <summary>Opens an e-mail by clicking its entry in the inbox's list.</summary>
+    public static void Open(Email email)
+    {
+        Boot.RunFrames(1);
+        UnityEngine.Object.FindObjectsOfType<ComputerEmailPanel>().Single(p => p.EmailInfo == email).GetComponent<Button>().onClick.Invoke();
+    }
+
+    /// <summary>The newest e-mail whose topic key ends so.</summary>
+    public static Email Email(string topic) => Boot.Resolve<EmailsDatabase>().GetEmailsList().First(e => e.TopicID.EndsWith(topic));
+
+    /// <summary>A moment's walk (the W key), which keeps the player from counting as away from the keyboard.</summary>
+    public static void Stir()
+    {
+        InputSystemDriver.Press("<Keyboard>/w");
+        Boot.RunFrames(2);
+        InputSystemDriver.Release("<Keyboard>/w");
+        Boot.RunFrames(2);
+    }
+
+    /// <summary>Runs game time fast (frames of a third of a second, the longest deltaTime, at a hundredfold time scale) until done.</summary>
+    public static bool RunGameTimeUntil(Func<bool> done, int maxFrames = 120)
+    {
+        PlayerLoop.FrameDelta = 1f / 3f;
+        Time.timeScale = 100f;
+        try
+        {
+            return Boot.RunUntil(done, maxFrames);
+        }
+        finally
+        {
+            PlayerLoop.FrameDelta = 1f / 60f;
+            Time.timeScale = 1f;
+        }
+    }
+
+    /// <summary>
+    /// Buys one of an "Other" item in the computer's shop as its buttons do (the category page, the item's entry, the
+    /// product screen's buy, the cart's order) and waits for the courier's drone to drop the package.
+    /// </summary>
+    public static Package Buy(TestGame game, ItemID id)
+    {
+        List<PassActionEvent> actions = game.Record<PassActionEvent>();
+        ComputerShopList shop = TestGame.Find<ComputerShopList>();
+        shop.GenerateOtherPanels();
+        Boot.RunFrames(1);
+        UnityEngine.Object.FindObjectsOfType<ComputerItemPanel>().Single(p => p.Id == id).Button.onClick.Invoke();
+        TestGame.Find<ComputerProductInfoScreen>().BuyProduct();
+        TestGame.Find<ComputerCartManager>().PlaceOrder();
+        Xunit.Assert.True(Boot.RunUntil(() => actions.Any(a => a.Action == PlayerAction.DroneCame), Boot.StepFrameLimit));
+        return UnityEngine.Object.FindObjectsOfType<Package>().Single(p => !p.Sending);
+    }
+}
