@@ -49,7 +49,7 @@ public class OfficeComputerTests
 
         OfficeWorld.LogIn();
         OfficeWorld.Click("Build Mode Icon");
-        TestGame.RunSeconds(0.5f);
+        TestGame.DismissPopups();
         Assert.True(Boot.Resolve<BuildMode>().BuildModeEnabled);
         Assert.False(computer.Using);
         InputSystemDriver.Tap("<Keyboard>/escape");

@@ -21,12 +21,12 @@ internal static class OfficeWorld
 
     public static void Click(string button) => Button(button).onClick.Invoke();
 
-    /// <summary>Sits down at the computer, as clicking it in the player's focus does.</summary>
+    /// <summary>Sits down at the computer, as clicking it in the player's focus does, and closes the help popup that brings.</summary>
     public static ComputerManager LogIn()
     {
         ComputerManager computer = TestGame.Find<ComputerManager>();
         computer.Use();
-        Boot.RunFrames(1);
+        TestGame.DismissPopups();
         return computer;
     }
 
