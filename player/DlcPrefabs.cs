@@ -20,6 +20,7 @@ namespace Player
             Resources.RegisterPrefab("Prefabs/" + ItemID.Accessories_Saddle, () => Saddle().gameObject);
             Resources.RegisterPrefab("Prefabs/" + ItemID.Other_RidingHarness, () => RidingHarness().gameObject);
             Resources.RegisterPrefab("Prefabs/" + ItemID.Accesories_Leash, () => Leash().gameObject);
+            HorsePrefabs.Register();
         }
 
         /// <summary>The kind of an animal's component its prefab carries: a dog's and a horse's own AI, behaviour and animation.</summary>
@@ -203,6 +204,7 @@ namespace Player
             Reins reins = Prefabs.Child<Reins>(root, "Reins");
             Prefabs.SetField(reins, "_cloth", reins.gameObject.AddComponent<Cloth>());
             reins.gameObject.SetActive(false);
+            Prefabs.SetField(bridle, "_halterToSpawn", Resources.Load<GameObject>("Prefabs/Halter").GetComponent<Halter>());
             Placeholders.FillHierarchy(root);
             return bridle;
         }

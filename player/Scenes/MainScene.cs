@@ -23,6 +23,8 @@ namespace Player.Scenes
             WashAndAdoptPrefabs.Shelter(scene);
             PrologueAndAnalytics.Compose(scene);
             OtherItemPrefabs.Shelter();
+            ExpandPrefabs.Tickets();
+            HorsePrefabs.TakeIn(scene);
             scene.Run();
         }
 
@@ -72,7 +74,7 @@ namespace Player.Scenes
             SceneManagers.Gameplay(scene);
 
             Prefabs.SetField(Object.FindObjectOfType<ExpandSystemController>(), "_expandAreas",
-                new System.Collections.Generic.List<NewExpandArea> { Prefabs.ExpandArea(scene, ShelterName.Main, ShelterName.Horses, new Vector3(-10f, 0f, -25f)) });
+                new System.Collections.Generic.List<NewExpandArea> { Prefabs.ExpandArea(scene, ShelterName.Main, ShelterName.Horses, new Vector3(-10f, 0f, -25f)), ExpandPrefabs.HorseArea(scene) });
             Prefabs.TakeIn(scene, Object.FindObjectOfType<AdoptionManager>());
 
             OnStartGame start = scene.Add<OnStartGame>("On Start Game");

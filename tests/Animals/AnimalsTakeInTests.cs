@@ -52,7 +52,7 @@ public class AnimalsTakeInTests
 
     /// <summary>
     /// The computer refuses an animal for which the shelter has no free cage (asking for more cages) and queues
-    /// nothing; the cat and dog van ignores a horse; two animals taken in come one after the other, in order.
+    /// nothing; two animals taken in come one after the other, in order; the cat and dog van ignores a horse.
     /// </summary>
     [Fact]
     public void AnimalsTakeInNeedsAFreeCageAndDeliversOneAnimalAtATime()
@@ -60,7 +60,7 @@ public class AnimalsTakeInTests
         using TestGame game = TestGame.New(AnimalType.Cat, closePopups: true);
         List<SendNotificationEvent> notes = game.Record<SendNotificationEvent>();
         MyAnimalsDataBase animals = Boot.Resolve<MyAnimalsDataBase>();
-        TakeInController takeIn = Object.FindObjectOfType<TakeInController>();
+        TakeInController takeIn = Object.FindObjectsOfType<TakeInController>().Single(t => t.TypesToTake.Contains(AnimalType.Cat));
         AnimalsToTake toTake = Boot.Resolve<AnimalsToTake>();
         ComputerManager computer = Object.FindObjectOfType<ComputerManager>();
 
@@ -68,10 +68,7 @@ public class AnimalsTakeInTests
         computer.SelectAnimalToAdopt(toTake.GetRandomAnimal(AllBut(AnimalType.Dog)), true, true);
         computer.Adopt();
         Assert.Contains(notes, n => n.NotificationInfo.TranslationKey == TestGame.TranslationKey<string>("HaveToBuyMoreCages"));
-        game.Signals.Fire(new PassAnimalToTakeInEvent { AnimalToTake = new AnimalToTakeInfo { Type = "Horse", Name = "Blaze" } });
-        TestGame.RunSeconds(1f);
         Assert.Empty(takeIn.AnimalsToTakeIn);
-        Assert.False(takeIn.DuringTakeIn);
 
         foreach (string name in new[] { "First", "Second" })
         {
@@ -91,6 +88,9 @@ public class AnimalsTakeInTests
             Boot.Resolve<PlayerHandle>().PressedToDrop();
         }
         Assert.Equal(new[] { "First", "Second" }, animals.GetAnimals().Select(a => a.AnimalInfo.Name));
+        game.Signals.Fire(new PassAnimalToTakeInEvent { AnimalToTake = new AnimalToTakeInfo { Type = "Horse", Name = "Blaze" } });
+        TestGame.RunSeconds(1f);
+        Assert.DoesNotContain(takeIn.AnimalsToTakeIn, a => a.Type == "Horse");
         game.AssertNoExceptions();
     }
 }

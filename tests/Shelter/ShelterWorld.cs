@@ -1,0 +1,40 @@
+using Player;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.InputSystem;
+using UnityEngine.UI;
+
+/// <summary>What the Shelter tests do in the started shelter: clicks on its Buttons and Toggles, the computer's build mode.</summary>
+internal static class ShelterWorld
+{
+    /// <summary>A left click on a Button or Toggle, as the pointer gives it (refused while it or its canvas group is not interactable); then a frame.</summary>
+    public static void Click(Component control)
+    {
+        ((IPointerClickHandler)control).OnPointerClick(new PointerEventData(EventSystem.current));
+        Boot.RunFrames(1);
+    }
+
+    /// <summary>The T on the object at the path under root (names joined by '/').</summary>
+    public static T Part<T>(Component root, string path) where T : Component => root.transform.Find(path).GetComponent<T>();
+
+    /// <summary>
+    /// The player sits at the shelter's computer (what its Use puts input on: the UI map) and enters build mode from it,
+    /// closing the help popups that come up.
+    /// </summary>
+    public static ComputerManager EnterBuildMode()
+    {
+        ComputerManager computer = Object.FindObjectOfType<ComputerManager>();
+        Boot.Resolve<Zenject.SignalBus>().Fire(new SwitchInputActionMapEvent(ActionMap.UI, computer));
+        computer.EnterBuildMode();
+        TestGame.DismissPopups();
+        return computer;
+    }
+
+    /// <summary>Escape leaves build mode (back at the computer).</summary>
+    public static void LeaveBuildMode()
+    {
+        Boot.RunFrames(3);
+        InputSystemDriver.Tap("<Keyboard>/escape");
+        Boot.RunFrames(2);
+    }
+}
