@@ -235,6 +235,12 @@ namespace Player
             }
             Prefabs.SetField(collars, "_materials", materials);
             Prefabs.SetField(leash, "_collarDatabase", collars);
+            // What Leash.Use does with the focused object: bind or unbind an animal, hand it over or put it on a station.
+            foreach (InteractableTypes other in new[] { InteractableTypes.Animal, InteractableTypes.Vehicle, InteractableTypes.SurgeryTable, InteractableTypes.Carrier,
+                InteractableTypes.WashingPlace, InteractableTypes.PhotoTable, InteractableTypes.Pillow, InteractableTypes.Hut })
+            {
+                leash.Interactions.Add(new Interaction("", other, InteractionTypes.UseHeld));
+            }
             Placeholders.FillHierarchy(root);
             return leash;
         }

@@ -97,25 +97,29 @@ namespace Player
             return dryer;
         }
 
-        /// <summary>The brush: combing an animal.</summary>
+        /// <summary>The brush: combing an animal; its mesh is on a child, which it scales while brushing.</summary>
         public static BrushingTool Brush()
         {
             GameObject root = PlayerLoop.CreatePrefab(ItemID.Higiene_Brush.ToString());
-            BrushingTool brush = Tool<BrushingTool>(root, ItemID.Higiene_Brush, InteractableTypes.WashingTool);
+            BrushingTool brush = Tool<BrushingTool>(root, ItemID.Higiene_Brush, InteractableTypes.WashingTool, Prefabs.Child<Transform>(root, "Model").gameObject);
             root.AddComponent<SpongeMove>();
             Placeholders.FillHierarchy(root);
             return brush;
         }
 
-        /// <summary>A washing tool held in the hand: its item info, a body, a mesh; used on an animal it enters usable mode.</summary>
-        private static T Tool<T>(GameObject root, ItemID id, InteractableTypes type) where T : Interactable
+        /// <summary>
+        /// A washing tool held in the hand: its item info, a body, a mesh (on the root, or on the model given); used on an
+        /// animal it enters usable mode.
+        /// </summary>
+        private static T Tool<T>(GameObject root, ItemID id, InteractableTypes type, GameObject model = null) where T : Interactable
         {
             Info(root, id, ItemType.Higiene);
             root.AddComponent<Rigidbody>();
             root.AddComponent<BoxCollider>().size = new Vector3(0.2f, 0.2f, 0.3f);
             root.AddComponent<AudioSource>();
-            root.AddComponent<MeshFilter>();
-            MeshRenderer renderer = root.AddComponent<MeshRenderer>();
+            model = model ?? root;
+            model.AddComponent<MeshFilter>();
+            MeshRenderer renderer = model.AddComponent<MeshRenderer>();
             renderer.sharedMaterial = new Material();
             T tool = root.AddComponent<T>();
             tool.InteractableType = type;
@@ -194,6 +198,12 @@ namespace Player
             Prefabs.SetField(vehicle, "_carrer", carrier);
             Placeholders.FillHierarchy(root);
             return vehicle;
+        }
+
+        /// <summary>An animal held by the player is put in the adopter's carrier by clicking it.</summary>
+        public static void DressAnimal(GameObject animal)
+        {
+            animal.GetComponent<AnimalInteraction>().Interactions.Add(new Interaction("", InteractableTypes.Carrier, InteractionTypes.UseFocused));
         }
 
         private static ItemInfo Info(GameObject root, ItemID id, ItemType type)

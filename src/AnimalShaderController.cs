@@ -83,7 +83,7 @@ public class AnimalShaderController : MonoBehaviour
 		_initialized = true;
 		if (_animal.WashAnimal != null)
 		{
-			// Washing stays disabled during setup and is turned back on only for cats and horses.
+			// Washing stays disabled during setup and is turned back on for cats, dogs and horses.
 			_animal.WashAnimal.Enable(false);
 		}
 
@@ -99,15 +99,15 @@ public class AnimalShaderController : MonoBehaviour
 
 		PrepareSplatMaps();
 
-		if (_animal.Type == AnimalType.Cat || _animal.Type == AnimalType.Horse)
+		if (_animal.Type == AnimalType.Cat || _animal.Type == AnimalType.Dog || _animal.Type == AnimalType.Horse)
 		{
 			if (_animal.WashAnimal != null)
 			{
 				_animal.WashAnimal.Enable(true);
 			}
 
-			// The random dirt mask is only set for cats and horses; DirtOnPoint reads it, so other
-			// types must not call that.
+			// The random dirt mask is only set for cats, dogs and horses; DirtOnPoint reads it, so
+			// other types must not call that.
 			_mask = _textureDatabase.GetDirtableRandomMask(_lerpingIDs);
 		}
 	}

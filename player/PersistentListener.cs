@@ -1,0 +1,37 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Player
+{
+    /// <summary>
+    /// Plays the part of a Button's persistent listener set in a prefab (its target component, the public method and
+    /// the int argument it is called with): kept in the prefab's serialized data, it points into each clone, and it
+    /// joins the clone's Button when the clone wakes.
+    /// </summary>
+    public sealed class PersistentListener : MonoBehaviour
+    {
+        [SerializeField] private Component _target;
+        [SerializeField] private string _method;
+        [SerializeField] private int[] _arguments = new int[0];
+
+        /// <summary>Wires the button to target.method(arguments).</summary>
+        public static void Add(Button button, Component target, string method, params int[] arguments)
+        {
+            PersistentListener listener = button.gameObject.AddComponent<PersistentListener>();
+            listener._target = target;
+            listener._method = method;
+            listener._arguments = arguments;
+        }
+
+        private void Awake()
+        {
+            GetComponent<Button>().onClick.AddListener(Call);
+        }
+
+        private void Call()
+        {
+            _target.GetType().GetMethod(_method, _arguments.Select(a => typeof(int)).ToArray()).Invoke(_target, _arguments.Cast<object>().ToArray());
+        }
+    }
+}
