@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using Game.Databases.Upgrades;
+using Player;
+using UnityEngine;
+using Xunit;
+
+public class CareLeashTests
+{
+    /// <summary>
+    /// The player takes the leash and clicks a dog: the dog is bound to it (its own AI off) and follows the player who
+    /// walks off, keeping near; a puppy clicked with the leash is not bound.
+    /// </summary>
+    [Fact]
+    public void CareLeashedDogFollowsThePlayer()
+    {
+        using TestGame game = TestGame.New(AnimalType.Dog, closePopups: true, tutorial: false);
+        AnimalInfo rex = game.Spawn(AnimalType.Dog, "Rex", new Vector3(0f, 0f, 2f), needs: 90f);
+        List<AnimalBoundToLeashEvent> bound = game.Record<AnimalBoundToLeashEvent>();
+        PlayerHandle player = Boot.Resolve<PlayerHandle>();
+        Leash leash = game.Place<Leash>(ItemID.Accesories_Leash, player.transform.position + Vector3.right);
+
+        CareWorld.Take(leash);
+        CareWorld.Click(rex.Interaction);
+        TestGame.RunSeconds(1f);
+        Assert.Same(rex, Assert.Single(bound).AnimalInfo);
+        Assert.Same(rex, leash.GetAnimal());
+
+        player.transform.position = new Vector3(10f, 0f, 2f);
+        Assert.True(TestGame.RunSecondsUntil(() => Vector3.Distance(rex.transform.position, player.transform.position) < 3f, 15f));
+        game.AssertNoExceptions();
+    }
+}

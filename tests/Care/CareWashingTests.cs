@@ -1,0 +1,61 @@
+using System.Collections.Generic;
+using Game.Databases.Upgrades;
+using Player;
+using UnityEngine;
+using Xunit;
+
+public class CareWashingTests
+{
+    /// <summary>
+    /// A dirty dog (hygiene 40) carried to the paddling pool and dropped onto it goes in, Dirty. The shampoo poured
+    /// over it lathers it; the sponge scrubs the dirt off (Soaped), the pool's garden hose rinses it (WashedOff) and the
+    /// dryer dries it: it ends Clean at hygiene 100. Another dog dropped onto the taken pool stays in the player's hands.
+    /// </summary>
+    [Fact]
+    public void CareDirtyDogWashedInThePool()
+    {
+        using TestGame game = TestGame.New(AnimalType.Dog, closePopups: true, tutorial: false);
+        AnimalInfo rex = game.Spawn(AnimalType.Dog, "Rex", needs: 40f);
+        AnimalInfo max = game.Spawn(AnimalType.Dog, "Max", new Vector3(-2f, 0f, 0f), needs: 40f);
+        List<PassActionEvent> actions = game.Record<PassActionEvent>();
+        PlayerHandle player = Boot.Resolve<PlayerHandle>();
+        WashingPlace place = game.Place<Furniture>(ItemID.Furniture_WashingPadlingPool, new Vector3(3f, 0f, 3f)).GetComponentInChildren<WashingPlace>();
+        player.transform.position = new Vector3(3f, 0f, 1.5f);
+
+        CareWorld.Take(rex.Interaction);
+        CareWorld.Click(place, CareWorld.Secondary);
+        TestGame.RunSeconds(1f);
+        Assert.Same(rex, place.CurrAnimal);
+        Assert.Null(player.HeldInteractable());
+        Assert.Equal(WashState.Dirty, rex.WashAnimal.GetWashState());
+
+        Use(game, ItemID.Medical_Shampoo, rex, () => rex.WashAnimal.Shampooned, 10f);
+        Use(game, ItemID.Higiene_Sponge, rex, () => rex.WashAnimal.GetWashState() == WashState.Soaped, 40f);
+        Use(place.transform.parent.GetComponentInChildren<GardenHose>(), rex, () => rex.WashAnimal.GetWashState() == WashState.WashedOff, 15f);
+        Use(game, ItemID.Higiene_Dryer, rex, () => rex.WashAnimal.GetWashState() == WashState.Clean, 15f);
+        Assert.Equal(100f, rex.InternalState.Hygiene, 0.5f);
+        Assert.Contains(actions, a => a.Action == PlayerAction.EndWashingAnimal);
+
+        CareWorld.Take(max.Interaction);
+        CareWorld.Click(place, CareWorld.Secondary);
+        TestGame.RunSeconds(1f);
+        Assert.Same(rex, place.CurrAnimal);
+        Assert.Same(max.Interaction, player.HeldInteractable());
+        game.AssertNoExceptions();
+    }
+
+    /// <summary>Buys (places) the tool beside the player and uses it on the animal.</summary>
+    private static void Use(TestGame game, ItemID tool, AnimalInfo animal, System.Func<bool> done, float seconds)
+    {
+        Use(game.Place<Interactable>(tool, Boot.Resolve<PlayerHandle>().transform.position + Vector3.right), animal, done, seconds);
+    }
+
+    /// <summary>The player takes the tool, holds the button on the animal until done, and sets the tool down.</summary>
+    private static void Use(Interactable tool, AnimalInfo animal, System.Func<bool> done, float seconds)
+    {
+        CareWorld.Take(tool);
+        Assert.True(CareWorld.Hold(animal.Interaction, done, seconds));
+        Assert.False(Boot.Resolve<PlayerHandle>().UsableMode);
+        CareWorld.Drop();
+    }
+}

@@ -1,0 +1,65 @@
+using Player;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using Xunit;
+
+/// <summary>
+/// The player's hands in the care tests: aiming at an object (what the focus ray would hit; the physics stand-in hits
+/// nothing), and the mouse buttons pressed through the input system.
+/// </summary>
+internal static class CareWorld
+{
+    public const string Interact = "<Mouse>/leftButton";
+    public const string Secondary = "<Mouse>/rightButton";
+
+    /// <summary>What PlayerFocus does when its ray enters the target: it is focused, and the held item shows what it can do with it.</summary>
+    public static void Aim(Interactable target)
+    {
+        PlayerHandle player = Boot.Resolve<PlayerHandle>();
+        Prefabs.SetField(player.GetPlayerFocus(), "_focusedInteractable", target);
+        if (player.IsHolding())
+        {
+            player.HeldInteractable().ShowInteractInfoWithOtherObject(target);
+        }
+        else
+        {
+            target.ShowInfo();
+            target.OnFocus();
+        }
+    }
+
+    /// <summary>Aims at the target and taps the button; then runs a few frames.</summary>
+    public static void Click(Interactable target, string button = Interact)
+    {
+        Aim(target);
+        InputSystemDriver.Tap(button);
+        Boot.RunFrames(3);
+    }
+
+    /// <summary>Picks the target up with the secondary button (an animal busy with an action is taken once it stops).</summary>
+    public static void Take(Interactable target)
+    {
+        PlayerHandle player = Boot.Resolve<PlayerHandle>();
+        Click(target, Secondary);
+        Assert.True(TestGame.RunSecondsUntil(() => player.HeldInteractable() == target, 5f));
+        TestGame.RunSeconds(1f);
+    }
+
+    /// <summary>Aims at the target and holds the button down for the seconds given (or until done), then lets it go.</summary>
+    public static bool Hold(Interactable target, System.Func<bool> done, float seconds)
+    {
+        Aim(target);
+        InputSystemDriver.Press(Interact);
+        bool reached = TestGame.RunSecondsUntil(done, seconds);
+        InputSystemDriver.Release(Interact);
+        Boot.RunFrames(3);
+        return reached;
+    }
+
+    /// <summary>Sets what the player holds down where they stand (the shelter's placeable areas are not checked).</summary>
+    public static void Drop()
+    {
+        Assert.True(Boot.Resolve<PlayerHandle>().TryToDropObject(null, false, true, true));
+        TestGame.RunSeconds(1f);
+    }
+}
