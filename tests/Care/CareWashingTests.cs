@@ -23,7 +23,7 @@ public class CareWashingTests
         player.transform.position = new Vector3(3f, 0f, 1.5f);
 
         CareWorld.Take(rex.Interaction);
-        CareWorld.Click(place, CareWorld.Secondary);
+        CareWorld.ClickSecondary(place);
         TestGame.RunSeconds(1f);
         Assert.Same(rex, place.CurrAnimal);
         Assert.Null(player.HeldInteractable());
@@ -37,7 +37,7 @@ public class CareWashingTests
         Assert.Contains(actions, a => a.Action == PlayerAction.EndWashingAnimal);
 
         CareWorld.Take(max.Interaction);
-        CareWorld.Click(place, CareWorld.Secondary);
+        CareWorld.ClickSecondary(place);
         TestGame.RunSeconds(1f);
         Assert.Same(rex, place.CurrAnimal);
         Assert.Same(max.Interaction, player.HeldInteractable());

@@ -28,11 +28,23 @@ internal static class CareWorld
         }
     }
 
-    /// <summary>Aims at the target and taps the button; then runs a few frames.</summary>
-    public static void Click(Interactable target, string button = Interact)
+    /// <summary>
+    /// Aims at the target, the ray hitting its object for the frame of the click (the next frame's ray, hitting
+    /// nothing, loses it), and clicks; then runs a few frames.
+    /// </summary>
+    public static void Click(Interactable target)
     {
         Aim(target);
-        InputSystemDriver.Tap(button);
+        Prefabs.SetField(Boot.Resolve<PlayerHandle>().GetPlayerFocus(), "_focusedObject", target.gameObject);
+        InputSystemDriver.Tap(Interact);
+        Boot.RunFrames(3);
+    }
+
+    /// <summary>Aims at the target and presses the secondary button (to pick it up, or to put what is held on it).</summary>
+    public static void ClickSecondary(Interactable target)
+    {
+        Aim(target);
+        InputSystemDriver.Tap(Secondary);
         Boot.RunFrames(3);
     }
 
@@ -40,7 +52,7 @@ internal static class CareWorld
     public static void Take(Interactable target)
     {
         PlayerHandle player = Boot.Resolve<PlayerHandle>();
-        Click(target, Secondary);
+        ClickSecondary(target);
         Assert.True(TestGame.RunSecondsUntil(() => player.HeldInteractable() == target, 5f));
         TestGame.RunSeconds(1f);
     }
