@@ -57,6 +57,19 @@ internal static class CareWorld
         TestGame.RunSeconds(1f);
     }
 
+    /// <summary>
+    /// Aims at a point on the target: the player steps so that the focus point (where the ray meets the target) lies
+    /// on it.
+    /// </summary>
+    public static void AimAt(Interactable target, Vector3 point)
+    {
+        PlayerHandle player = Boot.Resolve<PlayerHandle>();
+        Aim(target);
+        Boot.RunFrames(1);
+        player.transform.position += point - player.FocusedPoint();
+        Boot.RunFrames(2);
+    }
+
     /// <summary>Aims at the target and holds the button down for the seconds given (or until done), then lets it go.</summary>
     public static bool Hold(Interactable target, System.Func<bool> done, float seconds)
     {
