@@ -24,9 +24,13 @@ namespace Player
             }
         }
 
-        /// <summary>An animal's part the photo station reads and writes: the decoration it wears in each slot.</summary>
+        /// <summary>
+        /// An animal's parts for the photo station: held, it is put on the station by clicking it; the station reads and
+        /// writes the decoration it wears in each slot.
+        /// </summary>
         public static void DressAnimal(GameObject animal)
         {
+            animal.GetComponent<AnimalInteraction>().Interactions.Add(new Interaction("", InteractableTypes.PhotoTable, InteractionTypes.UseFocused));
             animal.AddComponent<AnimalDecorationController>();
         }
 

@@ -1,0 +1,59 @@
+using Game.Databases.Upgrades;
+using Player;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class CareDecorationTests
+{
+    /// <summary>
+    /// A dog clicked onto the photo station poses there; the station clicked opens its setup panels, whose head
+    /// panel's next button puts the hat on the dog. Taken off the station the dog loses the hat; put back, it wears
+    /// it again, as the station saved it on the dog. Another dog is not put on the taken station.
+    /// </summary>
+    [Fact]
+    public void CareDogDecoratedOnThePhotoStationKeepsItsHat()
+    {
+        using TestGame game = TestGame.New(AnimalType.Dog, closePopups: true, tutorial: false);
+        AnimalInfo rex = game.Spawn(AnimalType.Dog, "Rex", new Vector3(0f, 0f, 2f), needs: 90f);
+        AnimalInfo max = game.Spawn(AnimalType.Dog, "Max", new Vector3(-2f, 0f, 2f), needs: 90f);
+        PlayerHandle player = Boot.Resolve<PlayerHandle>();
+        PhotoStation station = game.Place<PhotoStation>(ItemID.Furniture_PhotoStation, new Vector3(2f, 0f, 2f));
+        rex.InternalState.SetState(Constants.StatusLevel5, AnimalNeedType.GeneralStatus);
+        max.InternalState.SetState(Constants.StatusLevel5, AnimalNeedType.GeneralStatus);
+        TestGame.RunSeconds(16f);
+
+        PutOn(station, rex);
+        Assert.Same(rex.Interaction, station.CurrAnimal);
+        CareWorld.Click(station);
+        Button next = station.transform.Find("Photo UI/Canvas/Panel/Animal Decorations/Head/Next").GetComponent<Button>();
+        Assert.True(next.gameObject.activeInHierarchy);
+        next.onClick.Invoke();
+        Boot.RunFrames(2);
+        Assert.NotNull(Hat(rex));
+        station.transform.Find("Photo UI/Canvas/Panel/Exit/Exit Button").GetComponent<Button>().onClick.Invoke();
+        Boot.RunFrames(2);
+
+        CareWorld.Take(rex.Interaction);
+        Assert.Null(station.CurrAnimal);
+        Assert.True(TestGame.RunSecondsUntil(() => Hat(rex) == null, 1f));
+        PutOn(station, rex);
+        Assert.NotNull(Hat(rex));
+
+        CareWorld.Take(max.Interaction);
+        CareWorld.Click(station);
+        TestGame.RunSeconds(1f);
+        Assert.Same(rex.Interaction, station.CurrAnimal);
+        Assert.Same(max.Interaction, player.HeldInteractable());
+        game.AssertNoExceptions();
+    }
+
+    private static void PutOn(PhotoStation station, AnimalInfo animal)
+    {
+        CareWorld.Take(animal.Interaction);
+        CareWorld.Click(station);
+        TestGame.RunSeconds(2f);
+    }
+
+    private static Transform Hat(AnimalInfo animal) => animal.AnimalBehaviourController.transform.Find("Hat(Clone)");
+}
