@@ -44,6 +44,33 @@ public class CareWashingTests
         game.AssertNoExceptions();
     }
 
+    /// <summary>
+    /// Cats are not washed: a cat dropped onto the free pool stays in the player's hands. The brush is for them; it is
+    /// taken and held on the cat (usable mode) and put away again.
+    /// </summary>
+    [Fact]
+    public void CareCatIsNotPutInThePoolButBrushed()
+    {
+        using TestGame game = TestGame.New(closePopups: true, tutorial: false);
+        AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", needs: 40f);
+        PlayerHandle player = Boot.Resolve<PlayerHandle>();
+        WashingPlace place = game.Place<Furniture>(ItemID.Furniture_WashingPadlingPool, new Vector3(3f, 0f, 3f)).GetComponentInChildren<WashingPlace>();
+
+        CareWorld.Take(tom.Interaction);
+        CareWorld.ClickSecondary(place);
+        TestGame.RunSeconds(1f);
+        Assert.Null(place.CurrAnimal);
+        Assert.Same(tom.Interaction, player.HeldInteractable());
+        CareWorld.Drop();
+
+        BrushingTool brush = game.Place<BrushingTool>(ItemID.Higiene_Brush, player.transform.position + Vector3.right);
+        CareWorld.Take(brush);
+        Assert.True(CareWorld.Hold(tom.Interaction, () => player.UsableMode, 2f));
+        Assert.False(player.UsableMode);
+        Assert.Same(brush, player.HeldInteractable());
+        game.AssertNoExceptions();
+    }
+
     /// <summary>Buys (places) the tool beside the player and uses it on the animal.</summary>
     private static void Use(TestGame game, ItemID tool, AnimalInfo animal, System.Func<bool> done, float seconds)
     {
