@@ -19,9 +19,6 @@ public class CareDecorationTests
         AnimalInfo max = game.Spawn(AnimalType.Dog, "Max", new Vector3(-2f, 0f, 2f), needs: 90f);
         PlayerHandle player = Boot.Resolve<PlayerHandle>();
         PhotoStation station = game.Place<PhotoStation>(ItemID.Furniture_PhotoStation, new Vector3(2f, 0f, 2f));
-        rex.InternalState.SetState(Constants.StatusLevel5, AnimalNeedType.GeneralStatus);
-        max.InternalState.SetState(Constants.StatusLevel5, AnimalNeedType.GeneralStatus);
-        TestGame.RunSeconds(16f);
 
         PutOn(station, rex);
         Assert.Same(rex.Interaction, station.CurrAnimal);

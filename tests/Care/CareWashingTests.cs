@@ -7,7 +7,7 @@ using Xunit;
 public class CareWashingTests
 {
     /// <summary>
-    /// A dirty dog (hygiene 40) carried to the paddling pool and dropped onto it goes in, Dirty. The shampoo poured
+    /// A dirty dog (hygiene 60) carried to the paddling pool and dropped onto it goes in, Dirty. The shampoo poured
     /// over it lathers it; the sponge scrubs the dirt off (Soaped), the pool's garden hose rinses it (WashedOff) and the
     /// dryer dries it: it ends Clean at hygiene 100. Another dog dropped onto the taken pool stays in the player's hands.
     /// </summary>
@@ -15,7 +15,7 @@ public class CareWashingTests
     public void CareDirtyDogWashedInThePool()
     {
         using TestGame game = TestGame.New(AnimalType.Dog, closePopups: true, tutorial: false);
-        AnimalInfo rex = game.Spawn(AnimalType.Dog, "Rex", needs: 40f);
+        AnimalInfo rex = game.Spawn(AnimalType.Dog, "Rex", needs: 60f);
         AnimalInfo max = game.Spawn(AnimalType.Dog, "Max", new Vector3(-2f, 0f, 0f), needs: 40f);
         List<PassActionEvent> actions = game.Record<PassActionEvent>();
         PlayerHandle player = Boot.Resolve<PlayerHandle>();
@@ -30,7 +30,7 @@ public class CareWashingTests
         Assert.Equal(WashState.Dirty, rex.WashAnimal.GetWashState());
 
         Use(game, ItemID.Medical_Shampoo, rex, () => rex.WashAnimal.Shampooned, 10f);
-        Use(game, ItemID.Higiene_Sponge, rex, () => rex.WashAnimal.GetWashState() == WashState.Soaped, 40f);
+        Use(game, ItemID.Higiene_Sponge, rex, () => rex.WashAnimal.GetWashState() == WashState.Soaped, 25f);
         Use(place.transform.parent.GetComponentInChildren<GardenHose>(), rex, () => rex.WashAnimal.GetWashState() == WashState.WashedOff, 15f);
         Use(game, ItemID.Higiene_Dryer, rex, () => rex.WashAnimal.GetWashState() == WashState.Clean, 15f);
         Assert.Equal(100f, rex.InternalState.Hygiene, 0.5f);
