@@ -7,14 +7,15 @@ using Xunit;
 public class CareLeashTests
 {
     /// <summary>
-    /// The player takes the leash and clicks a dog: the dog is bound to it (its own AI off) and follows the player who
-    /// walks off, keeping near; a puppy clicked with the leash is not bound.
+    /// The player takes the leash and clicks a dog: the dog is bound to it and follows the player who walks off,
+    /// keeping near. Another dog clicked meanwhile is not bound: the leash holds one.
     /// </summary>
     [Fact]
     public void CareLeashedDogFollowsThePlayer()
     {
         using TestGame game = TestGame.New(AnimalType.Dog, closePopups: true, tutorial: false);
         AnimalInfo rex = game.Spawn(AnimalType.Dog, "Rex", new Vector3(0f, 0f, 2f), needs: 90f);
+        AnimalInfo max = game.Spawn(AnimalType.Dog, "Max", new Vector3(10f, 0f, 4f), needs: 90f);
         List<AnimalBoundToLeashEvent> bound = game.Record<AnimalBoundToLeashEvent>();
         PlayerHandle player = Boot.Resolve<PlayerHandle>();
         Leash leash = game.Place<Leash>(ItemID.Accesories_Leash, player.transform.position + Vector3.right);
@@ -27,6 +28,10 @@ public class CareLeashTests
 
         player.transform.position = new Vector3(10f, 0f, 2f);
         Assert.True(TestGame.RunSecondsUntil(() => Vector3.Distance(rex.transform.position, player.transform.position) < 3f, 15f));
+        CareWorld.Click(max.Interaction);
+        TestGame.RunSeconds(1f);
+        Assert.Single(bound);
+        Assert.Same(rex, leash.GetAnimal());
         game.AssertNoExceptions();
     }
 }
