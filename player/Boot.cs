@@ -27,6 +27,9 @@ namespace Player
         {
             Prefabs.Register();
             DlcPrefabs.Register();
+            KittenPuppyPrefabs.Register();
+            PhotoPrefabs.Register();
+            PhotographerPrefabs.Register();
             PlayerLoop.BeforeAwake = Prefabs.InjectPlainClone;
             SceneManager.RegisterScene("Intro", 0, IntroScene.Build);
             SceneManager.RegisterScene("Main Menu", 1, MainMenuScene.Build);

@@ -65,7 +65,7 @@ namespace Player
         }
 
         /// <summary>A buy button: its Button (OnClick: Buy) and the canvas group that enables it.</summary>
-        private static BuildModeBuyButton BuyButton(CategoryObject category, Placeable item, Placeable notFurnished)
+        public static BuildModeBuyButton BuyButton(CategoryObject category, Placeable item, Placeable notFurnished)
         {
             BuildModeBuyButton button = Prefabs.Child<BuildModeBuyButton>(category.Content.gameObject, "Buy " + item.name);
             Prefabs.SetField(button, "_itemToBuy", item);

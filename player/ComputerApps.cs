@@ -44,7 +44,7 @@ namespace Player
         }
 
         /// <summary>An app's window: hidden at start; its animator's Hide clip ends with DoneHide; a close button hides it.</summary>
-        private static AppWindow App(GameObject window)
+        public static AppWindow App(GameObject window)
         {
             AppWindow app = window.AddComponent<AppWindow>();
             Prefabs.SetField(app, "_animator", window.AddComponent<Animator>());

@@ -5,9 +5,9 @@ using UnityEngine.UI;
 namespace Player
 {
     /// <summary>
-    /// Plays the part of a Button's persistent listener set in a prefab (its target component, the public method and
-    /// the int argument it is called with): kept in the prefab's serialized data, it points into each clone, and it
-    /// joins the clone's Button when the clone wakes.
+    /// Plays the part of a Button's (or a Slider's) persistent listener set in a prefab (its target component, the public
+    /// method and the int argument it is called with): kept in the prefab's serialized data, it points into each clone,
+    /// and it joins the clone's Button (or Slider) when the clone wakes.
     /// </summary>
     public sealed class PersistentListener : MonoBehaviour
     {
@@ -15,10 +15,10 @@ namespace Player
         [SerializeField] private string _method;
         [SerializeField] private int[] _arguments = new int[0];
 
-        /// <summary>Wires the button to target.method(arguments).</summary>
-        public static void Add(Button button, Component target, string method, params int[] arguments)
+        /// <summary>Wires the button (or slider) to target.method(arguments).</summary>
+        public static void Add(Selectable control, Component target, string method, params int[] arguments)
         {
-            PersistentListener listener = button.gameObject.AddComponent<PersistentListener>();
+            PersistentListener listener = control.gameObject.AddComponent<PersistentListener>();
             listener._target = target;
             listener._method = method;
             listener._arguments = arguments;
@@ -26,7 +26,14 @@ namespace Player
 
         private void Awake()
         {
-            GetComponent<Button>().onClick.AddListener(Call);
+            if (TryGetComponent(out Button button))
+            {
+                button.onClick.AddListener(Call);
+            }
+            if (TryGetComponent(out Slider slider))
+            {
+                slider.onValueChanged.AddListener(_ => Call());
+            }
         }
 
         private void Call()

@@ -25,6 +25,8 @@ namespace Player.Scenes
             OtherItemPrefabs.Shelter();
             ExpandPrefabs.Tickets();
             HorsePrefabs.TakeIn(scene);
+            PhotoPrefabs.Shelter(scene);
+            PhotographerPrefabs.BuildMenu();
             scene.Run();
         }
 

@@ -1,4 +1,4 @@
-// Test and start hook of the Input System stand-in (no Unity counterpart): presses and releases keys and buttons.
+// Test and start hook of the Input System stand-in (no Unity counterpart): presses and releases keys and buttons, moves the mouse.
 using System;
 
 namespace UnityEngine.InputSystem
@@ -32,6 +32,17 @@ namespace UnityEngine.InputSystem
         {
             Press(controlPath);
             Release(controlPath);
+        }
+
+        /// <summary>Moves a two-axis control (the mouse's delta) by a value, as the device reports it.</summary>
+        public static void Move(string controlPath, Vector2 value)
+        {
+            var control = (InputControl<Vector2>)FindControl(controlPath);
+            InputSystem.QueueOrRun(() =>
+            {
+                control.WriteValue(value);
+                InputSystem.OnStateChanged(control, true);
+            });
         }
 
         private static InputControl FindControl(string controlPath)
