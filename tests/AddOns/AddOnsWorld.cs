@@ -1,0 +1,163 @@
+using System.Collections.Generic;
+using System.Linq;
+using Game.Databases.Upgrades;
+using Player;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>What the add-on and photo tests do in the started shelter, as the player does.</summary>
+internal static class AddOnsWorld
+{
+    /// <summary>
+    /// Boots a new free game (the add-ons named owned), opens the build menu's buildings and furniture at the computer
+    /// and tells which of the entries for these items they show.
+    /// </summary>
+    public static bool[] BuyEntriesShown(ItemID[] items, params DLCName[] owned)
+    {
+        using TestGame game = BuildWorld.NewGame(owned: owned);
+        ShelterWorld.EnterBuildMode();
+        List<bool> shown = new List<bool>();
+        foreach (ItemID id in items)
+        {
+            shown.Add(OpenBuyEntry(id).gameObject.activeSelf);
+            ShelterWorld.Click(ShelterWorld.Part<Button>(TestGame.Find<BuildModeCategoryManager>(), "Panel/Back Button"));
+        }
+        game.AssertNoExceptions();
+        return shown.ToArray();
+    }
+
+    /// <summary>In build mode, the menu's Buildings button, then the category (buildings or furniture) with the item's buy entry.</summary>
+    public static Button OpenBuyEntry(ItemID item)
+    {
+        BuildModeCategoryManager menu = TestGame.Find<BuildModeCategoryManager>();
+        ShelterWorld.Click(ShelterWorld.Part<Button>(menu, "Panel/Buildings Mode Button"));
+        TestGame.RunSeconds(0.5f);
+        string category = item.ToString().StartsWith("Building") ? "Buildings" : "Furniture";
+        ShelterWorld.Click(ShelterWorld.Part<Button>(menu, "Panel/Categories/Content/" + category + " Button"));
+        Boot.RunFrames(1);
+        return ShelterWorld.Part<Button>(menu, "Panel/" + category + "/Content/Buy " + item);
+    }
+
+    /// <summary>
+    /// The player picks the item (or animal) up; an animal busy with an action of its own refuses the first try (which
+    /// stops the action), so the player tries again, as a player clicks again.
+    /// </summary>
+    public static void Take(PlayerHandle player, Interactable item)
+    {
+        for (int i = 0; i < 3 && player.HeldInteractable() != item; i++)
+        {
+            player.PickUp(item);
+            TestGame.RunSeconds(1f);
+        }
+        Assert.Same(item, player.HeldInteractable());
+    }
+
+    /// <summary>
+    /// The player, holding something, clicks the target it aims at (physics finds nothing here: the focus is set);
+    /// what is held interacts with it as the game decides.
+    /// </summary>
+    public static void ClickWithHeld(PlayerHandle player, Interactable target)
+    {
+        Prefabs.SetField(player.GetPlayerFocus(), "_focusedInteractable", target);
+        player.HeldInteractable().ShowInteractInfoWithOtherObject(target);
+        player.HeldInteractable().TryToInteractWith(target);
+        TestGame.RunSeconds(1f);
+    }
+
+    /// <summary>The player moves the mouse (the tool in usable mode rubs to and fro) until done or the seconds pass.</summary>
+    public static bool Rub(System.Func<bool> done, float seconds)
+    {
+        int frame = 0;
+        return TestGame.RunSecondsUntil(() =>
+        {
+            UnityEngine.InputSystem.InputSystemDriver.Move("<Mouse>/delta", new Vector2(frame++ % 20 < 10 ? 20f : -20f, 0f));
+            return done();
+        }, seconds);
+    }
+
+    /// <summary>
+    /// The player, holding the camera, raises it to the eye (a click), aims it at the animal (the camera's rays would
+    /// find it: physics finds nothing here) and takes the photo (another click); its clip then makes the photo.
+    /// </summary>
+    public static void Shoot(CameraInfo camera, AnimalInfo animal)
+    {
+        if (!camera._closeToEyes)
+        {
+            camera.Use();
+            Boot.RunFrames(2);
+        }
+        Prefabs.SetField(camera, "_visibleAnimalInfo", animal);
+        camera.Use();
+        TestGame.RunSeconds(1f);
+    }
+
+    /// <summary>The user's home (whose pictures folder an exported photo goes to) is a test's folder while this lives.</summary>
+    public sealed class Home : System.IDisposable
+    {
+        private readonly string _home = System.Environment.GetEnvironmentVariable("HOME");
+
+        public Home(string path)
+        {
+            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(path, "Pictures"));
+            System.Environment.SetEnvironmentVariable("HOME", path);
+        }
+
+        public void Dispose() => System.Environment.SetEnvironmentVariable("HOME", _home);
+    }
+
+    /// <summary>The player lowers the camera from the eye (a right click: it can't be put down while raised).</summary>
+    public static void Lower()
+    {
+        UnityEngine.InputSystem.InputSystemDriver.Tap("<Mouse>/rightButton");
+        Boot.RunFrames(2);
+    }
+
+    /// <summary>Clicks the photo's entry in the computer's gallery, which opens its preview.</summary>
+    public static void OpenPhoto(PhotoInfo photo)
+    {
+        ImagePanel entry = Object.FindObjectsOfType<ImagePanel>().Single(p => p.Photo == photo);
+        entry.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        Boot.RunFrames(2);
+    }
+
+    /// <summary>Clicks the shown button of that name on the object (a panel, the computer).</summary>
+    public static void Click(Component owner, string button)
+    {
+        owner.GetComponentsInChildren<UnityEngine.UI.Button>().Single(b => b.name == button).onClick.Invoke();
+        Boot.RunFrames(2);
+    }
+
+    /// <summary>
+    /// The courier's drone drops the package with the ordered item in the yard; the player opens it and clicks the
+    /// item's entry, which takes the item out into the player's hands.
+    /// </summary>
+    public static T Unpack<T>(TestGame game, PlayerHandle player, ItemID item) where T : Interactable
+    {
+        Assert.True(Boot.RunUntil(() => Object.FindObjectsOfType<Package>().Any(p => !p.Sending), Boot.StepFrameLimit));
+        Package package = Object.FindObjectsOfType<Package>().Single(p => !p.Sending);
+        player.transform.position = package.transform.position + new Vector3(1f, 0f, 0f);
+        package.Use();
+        TestGame.RunSeconds(1f);
+        ComputerItemPanel entry = Object.FindObjectsOfType<ComputerItemPanel>().Single(p => p.Id == item);
+        entry.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        TestGame.RunSeconds(1f);
+        return Assert.IsAssignableFrom<T>(player.HeldInteractable());
+    }
+
+    /// <summary>Sets what the player holds down where they stand.</summary>
+    public static void DropHere(PlayerHandle player)
+    {
+        Assert.True(player.TryToDropObject(null, false, true, true));
+        TestGame.RunSeconds(1f);
+    }
+
+    /// <summary>The player steps more than 3 m away for a frame (which ends the use of a tool) and back.</summary>
+    public static void StepAway(PlayerHandle player)
+    {
+        Vector3 at = player.transform.position;
+        player.transform.position = at + new Vector3(10f, 0f, 0f);
+        Boot.RunFrames(1);
+        player.transform.position = at;
+    }
+}
