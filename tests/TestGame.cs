@@ -187,6 +187,25 @@ internal sealed class TestGame : IDisposable
     /// <summary>Runs game time in frames of a tenth of a second.</summary>
     public static void RunSeconds(float seconds) => RunSecondsUntil(() => false, seconds);
 
+    /// <summary>
+    /// Runs frames until files the game writes in the background (its photos, encoded on a worker thread) are there:
+    /// the wait is in real time, at most 30 s, since the worker does not go by frames.
+    /// </summary>
+    public static bool RunUntilWritten(params string[] files)
+    {
+        System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+        while (!files.All(f => File.Exists(f) && new FileInfo(f).Length > 8))
+        {
+            if (clock.Elapsed.TotalSeconds > 30)
+            {
+                return false;
+            }
+            Boot.RunFrames(1);
+            System.Threading.Thread.Sleep(5);
+        }
+        return true;
+    }
+
     /// <summary>Runs frames of a tenth of a second until the condition holds (checked before each), at most the seconds given.</summary>
     public static bool RunSecondsUntil(Func<bool> done, float maxSeconds)
     {

@@ -90,7 +90,7 @@ public class AddOnsPhotosTests
         // Saved with the game and loaded back: the photos, the printed ones and the frame with their pictures.
         Assert.NotNull(Boot.Save("album"));
         // The photos' files are written in the background.
-        Assert.True(Boot.RunUntil(() => new[] { tomPhoto, rexPhoto, copy }.All(p => File.Exists(Path.Combine(game.DataPath, "album", p.Key)) && new FileInfo(Path.Combine(game.DataPath, "album", p.Key)).Length > 8), 200));
+        Assert.True(TestGame.RunUntilWritten(new[] { tomPhoto, rexPhoto, copy }.Select(p => Path.Combine(game.DataPath, "album", p.Key)).ToArray()));
         TestGame.ReloadFromMenu("album");
         photos = Boot.Resolve<PhotosDatabase>();
         Assert.Equal(new[] { (tomPhoto.Key, "Tom"), (rexPhoto.Key, "Rex"), (copy.Key, "Rex") }, photos.GetPhotos().Select(p => (p.Key, p.Animal.Name)));

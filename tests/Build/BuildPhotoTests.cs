@@ -24,7 +24,7 @@ public class BuildPhotoTests
 
             Assert.NotNull(Boot.Save("photo save"));
             string file = Path.Combine(dataPath, "photo save", key);
-            Assert.True(Boot.RunUntil(() => File.Exists(file) && new FileInfo(file).Length > 8, 200));
+            Assert.True(TestGame.RunUntilWritten(file));
             byte[] png = File.ReadAllBytes(file);
             Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png[..4]);
             Assert.Empty(game.Exceptions);
