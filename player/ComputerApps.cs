@@ -7,9 +7,9 @@ namespace Player
 {
     /// <summary>
     /// The computer's screen (ComputerManager's _screen) and what it opens: a desktop with an icon for each app (the
-    /// e-mails, the office's summary, the ranking, the build mode), each app a window (AppWindow) hidden until its icon
-    /// shows it and taken away by its Hide clip or its close button, a home button that hides them all, the screen
-    /// saver, and the canvas clicked to log out. The inbox's own buttons (its tabs, mark read, mark all read, answer,
+    /// e-mails, the office's summary, the ranking, the shop, the build mode), each app a window (AppWindow) hidden until
+    /// its icon shows it and taken away by its Hide clip or its close button, a home button that hides them all, the
+    /// screen saver, and the canvas clicked to log out. The inbox's own buttons (its tabs, mark read, mark all read, answer,
     /// delete) and the office's pay button are wired to their handlers.
     /// </summary>
     public static class ComputerApps
@@ -31,10 +31,12 @@ namespace Player
             Leaderboard ranking = root.GetComponentInChildren<Leaderboard>(true);
 
             GameObject desktop = Prefabs.Child<Transform>(screen.gameObject, "Desktop").gameObject;
-            AppWindow[] apps = { App(emailsApp), App(office.gameObject), App(ranking.gameObject) };
+            GameObject shopApp = ComputerShop.Add(root, screen.gameObject);
+            AppWindow[] apps = { App(emailsApp), App(office.gameObject), App(ranking.gameObject), App(shopApp) };
             Button(desktop, "Emails Icon", apps[0].Show, inbox.EnterEmails);
             Button(desktop, "Office Icon", apps[1].Show, computer.RefreshShelterCleanliness);
             Button(desktop, "Leaderboard Icon", apps[2].Show);
+            Button(desktop, "Shop Icon", apps[3].Show, root.GetComponent<ComputerShopList>().GeneratePanelOnOpened);
             Button(desktop, "Build Mode Icon", computer.EnterBuildMode);
             ComputerHideAllApps home = Prefabs.Child<ComputerHideAllApps>(desktop, "Home");
             Prefabs.SetField(home, "_apps", apps);
@@ -92,7 +94,7 @@ namespace Player
             return saver;
         }
 
-        private static Button Button(GameObject parent, string name, params UnityAction[] onClick)
+        public static Button Button(GameObject parent, string name, params UnityAction[] onClick)
         {
             Button button = Prefabs.Child<Button>(parent, name);
             foreach (UnityAction action in onClick)

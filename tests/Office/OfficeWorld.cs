@@ -66,18 +66,23 @@ internal static class OfficeWorld
     }
 
     /// <summary>
-    /// Buys one of an "Other" item in the computer's shop as its buttons do (the category page, the item's entry, the
-    /// product screen's buy, the cart's order) and waits for the courier's drone to drop the package.
+    /// Buys one of an "Other" item at the computer as its buttons do (the shop's icon, its Other tab, the item's entry,
+    /// the product screen's buy, the cart's order and place order), leaves the computer and waits for the courier's
+    /// drone to drop the package.
     /// </summary>
     public static Package Buy(TestGame game, ItemID id)
     {
         List<PassActionEvent> actions = game.Record<PassActionEvent>();
-        ComputerShopList shop = TestGame.Find<ComputerShopList>();
-        shop.GenerateOtherPanels();
+        LogIn();
+        Click("Shop Icon");
+        Click("Other Tab");
         Boot.RunFrames(1);
         UnityEngine.Object.FindObjectsOfType<ComputerItemPanel>().Single(p => p.Id == id).Button.onClick.Invoke();
-        TestGame.Find<ComputerProductInfoScreen>().BuyProduct();
-        TestGame.Find<ComputerCartManager>().PlaceOrder();
+        Click("Buy Button");
+        Click("Cart Button");
+        Click("Order Button");
+        Click("Place Order Button");
+        Click("Exit On Click Canvas");
         Xunit.Assert.True(Boot.RunUntil(() => actions.Any(a => a.Action == PlayerAction.DroneCame), Boot.StepFrameLimit));
         return UnityEngine.Object.FindObjectsOfType<Package>().Single(p => !p.Sending);
     }

@@ -38,8 +38,8 @@ public class ShelterExpandTests
         Assert.EndsWith("No more expand tickets", notices.Last().NotificationInfo.TranslationKey);
         ShelterWorld.LeaveBuildMode();
 
-        ComputerShopList shop = TestGame.Find<ComputerShopList>();
-        shop.GenerateExpandTicketsPanel();
+        OfficeWorld.Click("Shop Icon");
+        OfficeWorld.Click("Expand Tickets Tab");
         Boot.RunFrames(1);
         ExpandTicketBuyButton[] offered = Object.FindObjectsOfType<ExpandTicketBuyButton>();
         Assert.Equal(5, offered.Length);

@@ -52,13 +52,16 @@ public class ShelterHorseGateTests
         Assert.False(MainGate().gameObject.activeSelf);
         Assert.DoesNotContain(Object.FindObjectsOfType<Parcell>(), p => HorseArea().IsWithinBounds(p.transform.position));
 
-        TestGame.Find<ComputerShopList>().GenerateHygienePanels();
+        OfficeWorld.LogIn();
+        OfficeWorld.Click("Shop Icon");
+        OfficeWorld.Click("Hygiene Tab");
         Boot.RunFrames(1);
         List<ItemID> sold = Object.FindObjectsOfType<ComputerItemPanel>().Select(p => p.Id).ToList();
         Assert.Contains(ItemID.Higiene_Brush, sold);
         Assert.DoesNotContain(ItemID.Hygiene_HorseBrush, sold);
 
-        ShelterWorld.EnterBuildMode();
+        OfficeWorld.Click("Build Mode Icon");
+        TestGame.DismissPopups();
         BuildModeCategoryManager menu = TestGame.Find<BuildModeCategoryManager>();
         ShelterWorld.Click(ShelterWorld.Part<Button>(menu, "Panel/Buildings Mode Button"));
         TestGame.RunSeconds(0.5f);
