@@ -7,10 +7,10 @@ namespace Player
 {
     /// <summary>
     /// The computer's screen (ComputerManager's _screen) and what it opens: a desktop with an icon for each app (the
-    /// e-mails, the office's summary, the ranking, the shop, the build mode), each app a window (AppWindow) hidden until
-    /// its icon shows it and taken away by its Hide clip or its close button, a home button that hides them all, the
-    /// screen saver, and the canvas clicked to log out. The inbox's own buttons (its tabs, mark read, mark all read, answer,
-    /// delete) and the office's pay button are wired to their handlers.
+    /// e-mails, the office's summary, the ranking, the shop, the build mode), each app a window (AppWindow) hidden
+    /// until its icon shows it and taken away by its Hide clip or its close button, a home button that hides them all,
+    /// the screen saver, and the canvas clicked to log out. The inbox's own buttons (its tabs, mark read, mark all
+    /// read, answer, delete) and the office's pay button are wired to their handlers.
     /// </summary>
     public static class ComputerApps
     {

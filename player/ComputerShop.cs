@@ -6,10 +6,10 @@ using UnityEngine.UI;
 namespace Player
 {
     /// <summary>
-    /// The computer's shop app, which the ComputerShopList and ComputerCartManager on the computer fill: the shop screen
-    /// (the category tabs, the animal filter, the items' entries, each opening the product screen), the product screen
-    /// (the amount, typed or stepped, the buy button, the back button its code wires), the cart (its button, its view
-    /// listing the cart's rows and the order button) and the order's summary (place the order, back).
+    /// The computer's shop app, which the ComputerShopList and ComputerCartManager on the computer fill: the shop
+    /// screen (the category tabs, the animal filter, the items' entries, each opening the product screen), the product
+    /// screen (the amount, typed or stepped, the buy button, the back button its code wires), the cart (its button, its
+    /// view listing the cart's rows and the order button) and the order's summary (place the order, close).
     /// </summary>
     public static class ComputerShop
     {

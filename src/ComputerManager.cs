@@ -422,19 +422,19 @@ public class ComputerManager : Interactable
     }
 
     /// <summary>
-    /// Acts only for the computer that opened build mode, and only when it becomes enabled.
+    /// Acts only for the computer that opened build mode, and only when build mode turns off.
     /// </summary>
     private void OnBuildModeChanged(BuildModeChangedEvent myEvent)
     {
         if (ReferenceEquals(_buildMode.ComputerInUse, this) == false)
             return;
 
-        if (myEvent.Mode == BuildModeState.Off)
+        if (myEvent.Mode != BuildModeState.Off)
             return;
         
         if(_usePlayerTeleport)
             TeleportPlayer();
-        // Keeps _buildModeEnabled set for 0.5 s so the input that entered build mode is not read
+        // Keeps _buildModeEnabled set for 0.5 s so the input that left build mode is not read
         // by Update as a logout.
         Invoke(nameof(DisableBuildModeToggle), 0.5f);
     }

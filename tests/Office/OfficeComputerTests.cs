@@ -13,7 +13,8 @@ public class OfficeComputerTests
     /// <summary>
     /// The job: left alone, the computer shows its screen saver, which goes as the player sits down. The desktop's
     /// icons open the apps (each closes with its hide clip; the home button hides them all); Escape logs out. The build
-    /// mode icon leaves for build mode, Escape comes back from it, and a click outside the screen logs out.
+    /// mode icon leaves for build mode, Escape comes back from it (to the computer, not further); Escape a moment later
+    /// logs out.
     /// </summary>
     [Fact]
     public void OfficeTheComputersDesktopOpensItsApps()
@@ -56,7 +57,9 @@ public class OfficeComputerTests
         TestGame.RunSeconds(0.5f);
         Assert.False(Boot.Resolve<BuildMode>().BuildModeEnabled);
         Assert.True(computer.Using);
-        OfficeWorld.Click("Exit On Click Canvas");
+        TestGame.RunSeconds(1f);
+        InputSystemDriver.Tap("<Keyboard>/escape");
+        TestGame.RunSeconds(0.5f);
         Assert.False(computer.Using);
         game.AssertNoExceptions();
     }
