@@ -108,8 +108,8 @@ namespace Player
         }
 
         /// <summary>
-        /// A washing tool held in the hand: its item info, a body, a mesh (on the root, or on the model given); used on an
-        /// animal it enters usable mode.
+        /// A washing tool held in the hand: its item info, a body, a mesh (on the root, or on the model given) and a
+        /// second one; used on an animal it enters usable mode.
         /// </summary>
         private static T Tool<T>(GameObject root, ItemID id, InteractableTypes type, GameObject model = null) where T : Interactable
         {
@@ -124,6 +124,8 @@ namespace Player
             T tool = root.AddComponent<T>();
             tool.InteractableType = type;
             tool.MyRenderer = renderer;
+            // Its second mesh, which the hologram of a drop copies as it does the first.
+            tool.AdditionalRender = Prefabs.Child<MeshFilter>(root, "Additional Model").gameObject.AddComponent<MeshRenderer>();
             tool.Interactions.Add(new Interaction("", InteractableTypes.Animal, InteractionTypes.EnterUsableMode, false, CursorType.Press));
             return tool;
         }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Game.Databases.Upgrades;
 using Player;
 using UnityEngine;
 using Xunit;
@@ -94,7 +95,8 @@ public class AnimalsWashAndAdoptTests
         Assert.Contains(notes, n => n.NotificationInfo.TranslationKey == TestGame.TranslationKey<string>("WrongAnimalWaitingFor"));
         Assert.Same(kit.Interaction, player.HeldInteractable());
         Assert.Empty(blocks);
-        CareWorld.Drop();
+        CareWorld.PutIntoCage(kit, CareWorld.Cages(ModuleFunctionType.CatCage)[0]);
+        player.transform.position = vehicle.transform.position + new Vector3(2f, 0f, 0f);
 
         CareWorld.Take(tom.Interaction);
         CareWorld.Click(carrier);

@@ -1,3 +1,5 @@
+using System.Linq;
+using Game.Databases.Upgrades;
 using Player;
 using UnityEngine;
 using UnityEngine.InputSystem;
@@ -5,12 +7,16 @@ using Xunit;
 
 /// <summary>
 /// The player's hands in the care tests: aiming at an object (what the focus ray would hit; the physics stand-in hits
-/// nothing), and the mouse buttons pressed through the input system.
+/// nothing), the mouse buttons pressed through the input system, and the triggers a carried thing would enter.
 /// </summary>
 internal static class CareWorld
 {
     public const string Interact = "<Mouse>/leftButton";
     public const string Secondary = "<Mouse>/rightButton";
+
+    /// <summary>The cages of a kind (the starting enclosure's), in their order.</summary>
+    public static Cage[] Cages(ModuleFunctionType kind) =>
+        Object.FindObjectsOfType<Cage>().Where(c => c.FunctionType == kind).ToArray();
 
     /// <summary>What PlayerFocus does when its ray enters the target: it is focused, and the held item shows what it can do with it.</summary>
     public static void Aim(Interactable target)
@@ -81,10 +87,45 @@ internal static class CareWorld
         return reached;
     }
 
-    /// <summary>Sets what the player holds down where they stand (the shelter's placeable areas are not checked).</summary>
+    /// <summary>The player looks away from what they aim at: the next frame's ray, hitting nothing, loses it.</summary>
+    public static void LookAway()
+    {
+        PlayerFocus focus = Boot.Resolve<PlayerHandle>().GetPlayerFocus();
+        if (focus.FocusedInteractable() != null)
+        {
+            Prefabs.SetField(focus, "_focusedObject", focus.FocusedInteractable().gameObject);
+        }
+        Boot.RunFrames(1);
+    }
+
+    /// <summary>The player looks away and presses the secondary button: they set down what they hold where they stand.</summary>
     public static void Drop()
     {
-        Assert.True(Boot.Resolve<PlayerHandle>().TryToDropObject(null, false, true, true));
-        TestGame.RunSeconds(1f);
+        LookAway();
+        InputSystemDriver.Tap(Secondary);
+        TestGame.RunSeconds(1.5f);
+    }
+
+    /// <summary>
+    /// The player walks with the held animal into a place: its location checker leaves the trigger it was in and
+    /// enters the place's (what physics would report).
+    /// </summary>
+    public static void CarryInto(AnimalInfo animal, Location place)
+    {
+        LocationChecker checker = animal.GetComponentInChildren<LocationChecker>();
+        if (checker.Location != null)
+        {
+            checker.SendMessage("OnTriggerExit", checker.Location.GetComponent<Collider>());
+        }
+        Boot.Resolve<PlayerHandle>().transform.position = place.transform.position;
+        checker.SendMessage("OnTriggerEnter", place.GetComponent<Collider>());
+        Boot.RunFrames(2);
+    }
+
+    /// <summary>A carried animal put into a cage: carried into it and set down there.</summary>
+    public static void PutIntoCage(AnimalInfo animal, Cage cage)
+    {
+        CarryInto(animal, cage.GetComponent<Location>());
+        Drop();
     }
 }
