@@ -81,6 +81,39 @@ public class CareTakeInTests
     }
 
     /// <summary>
+    /// Two cats carried into the cat enclosure's cages: the first is set down in a free cage and is that cage's. The
+    /// second can't be set down outside the shelter's buildings nor in the taken cage (it stays in the player's hands,
+    /// told the cage is taken), and goes into the next free one.
+    /// </summary>
+    [Fact]
+    public void CareCatsPutIntoFreeCagesOnly()
+    {
+        using TestGame game = TestGame.New(closePopups: true, tutorial: false);
+        PlayerHandle player = Boot.Resolve<PlayerHandle>();
+        Cage[] cages = CareWorld.Cages(ModuleFunctionType.CatCage);
+        AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", new Vector3(0f, 0f, 3f), needs: 90f);
+        AnimalInfo kit = game.Spawn(AnimalType.Cat, "Kit", new Vector3(1f, 0f, 3f), needs: 90f);
+
+        CareWorld.Take(tom.Interaction);
+        CareWorld.PutIntoCage(tom, cages[0]);
+        Assert.Null(player.HeldInteractable());
+        Assert.Equal(new[] { tom }, cages[0].AssignedAnimals);
+
+        List<SetTooltipEvent> tooltips = game.Record<SetTooltipEvent>();
+        CareWorld.Take(kit.Interaction);
+        CareWorld.Drop();
+        Assert.Same(kit.Interaction, player.HeldInteractable());
+        CareWorld.PutIntoCage(kit, cages[0]);
+        Assert.Same(kit.Interaction, player.HeldInteractable());
+        Assert.Equal(TestGame.TranslationKey<string>("TakenByAnotherAnimal"), tooltips.Last(t => t.Type == TooltipType.AdditionalInfo).Text);
+        CareWorld.PutIntoCage(kit, cages[1]);
+        Assert.Null(player.HeldInteractable());
+        Assert.Equal(new[] { tom }, cages[0].AssignedAnimals);
+        Assert.Equal(new[] { kit }, cages[1].AssignedAnimals);
+        game.AssertNoExceptions();
+    }
+
+    /// <summary>
     /// A healthy, clean cat offered for taking in (as a mission offers a specified animal), so the test does not
     /// rest on the random offers' health: a sick or hurt one is blocked until the shelter has a surgery.
     /// </summary>

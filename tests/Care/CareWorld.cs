@@ -107,17 +107,17 @@ internal static class CareWorld
     }
 
     /// <summary>
-    /// The player walks with the held animal into a place: its location checker leaves the trigger it was in and
+    /// The player walks with what they hold into a place: its location checker leaves the trigger it was in and
     /// enters the place's (what physics would report).
     /// </summary>
-    public static void CarryInto(AnimalInfo animal, Location place)
+    public static void CarryInto(Interactable held, Location place)
     {
-        LocationChecker checker = animal.GetComponentInChildren<LocationChecker>();
+        Boot.Resolve<PlayerHandle>().transform.position = place.transform.position;
+        LocationChecker checker = held.GetComponentInChildren<LocationChecker>();
         if (checker.Location != null)
         {
             checker.SendMessage("OnTriggerExit", checker.Location.GetComponent<Collider>());
         }
-        Boot.Resolve<PlayerHandle>().transform.position = place.transform.position;
         checker.SendMessage("OnTriggerEnter", place.GetComponent<Collider>());
         Boot.RunFrames(2);
     }
@@ -125,7 +125,7 @@ internal static class CareWorld
     /// <summary>A carried animal put into a cage: carried into it and set down there.</summary>
     public static void PutIntoCage(AnimalInfo animal, Cage cage)
     {
-        CarryInto(animal, cage.GetComponent<Location>());
+        CarryInto(animal.Interaction, cage.GetComponent<Location>());
         Drop();
     }
 }
