@@ -44,6 +44,19 @@ namespace Player
         }
 
         /// <summary>
+        /// The crocodile spawner of the shelter (each half hour of play a chance of a crocodile in an empty cage) and the
+        /// crocodile it instantiates: a model (blank art).
+        /// </summary>
+        public static CrocodileSpawner Crocodile(Scenes.SceneKit scene)
+        {
+            CrocodileSpawner spawner = scene.Add<CrocodileSpawner>("Crocodile Spawner");
+            GameObject crocodile = PlayerLoop.CreatePrefab("Crocodile");
+            Prefabs.Child<MeshRenderer>(crocodile, "Model").sharedMaterial = new Material();
+            Prefabs.SetField(spawner, "_crocodile", crocodile);
+            return spawner;
+        }
+
+        /// <summary>
         /// Where an animal of a kind may be put down (AnimalInteraction.InsideAllowedLocation): its own cages, runs and
         /// building, and the shelter's buildings every animal is taken to (the office, washing, surgery, photography).
         /// </summary>

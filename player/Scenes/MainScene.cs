@@ -27,6 +27,7 @@ namespace Player.Scenes
             HorsePrefabs.TakeIn(scene);
             PhotoPrefabs.Shelter(scene);
             PhotographerPrefabs.BuildMenu();
+            TakeInPrefabs.Crocodile(scene);
             scene.Run();
         }
 
