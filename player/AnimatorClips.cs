@@ -7,7 +7,7 @@ namespace Player
 {
     /// <summary>
     /// Plays the part of an animator controller's clips, which are art that is not here: when a clip's trigger is set
-    /// on the Animator of this GameObject (or its state is played, or for the default state's clip at once), it plays
+    /// on the Animator of this GameObject (or its state is played, or for the default state's clip each time the animator is enabled), it plays
     /// the clip's animation events in time (at the animator's speed while it is enabled, so a clip that an event pauses
     /// with speed 0 waits), sending each to the GameObject by name as Unity does.
     /// </summary>
@@ -27,7 +27,7 @@ namespace Player
         private Animator _animator;
 
         /// <summary>
-        /// A clip started by the trigger (null: the default state's clip, played once from Start); each event is a time
+        /// A clip started by the trigger (null: the default state's clip, played whenever the animator is enabled); each event is a time
         /// (seconds from the clip's start) and a method name.
         /// </summary>
         public AnimatorClips Add(string trigger, params (float time, string method)[] events)
@@ -57,19 +57,28 @@ namespace Player
             _animator = GetComponent<Animator>();
         }
 
-        private void Start()
-        {
-            foreach (Clip clip in _clips)
-            {
-                if (string.IsNullOrEmpty(clip.Trigger) && string.IsNullOrEmpty(clip.State))
-                {
-                    StartCoroutine(Play(clip));
-                }
-            }
-        }
+        private bool _animatorEnabled;
+        private readonly List<Coroutine> _defaultClips = new List<Coroutine>();
 
         private void Update()
         {
+            // The default state's clip plays again from its start each time the animator is enabled (from Start first).
+            if (_animator.enabled && !_animatorEnabled)
+            {
+                foreach (Coroutine playing in _defaultClips)
+                {
+                    StopCoroutine(playing);
+                }
+                _defaultClips.Clear();
+                foreach (Clip clip in _clips)
+                {
+                    if (string.IsNullOrEmpty(clip.Trigger) && string.IsNullOrEmpty(clip.State))
+                    {
+                        _defaultClips.Add(StartCoroutine(Play(clip)));
+                    }
+                }
+            }
+            _animatorEnabled = _animator.enabled;
             foreach (Clip clip in _clips)
             {
                 if (!string.IsNullOrEmpty(clip.Trigger) && _animator.GetBool(clip.Trigger))

@@ -25,7 +25,7 @@ namespace Player
         }
 
         /// <summary>A care item's root: its ItemInfo, a body to pick up, the T on it.</summary>
-        private static T Item<T>(ItemID id, ItemType type, InteractableTypes interactable) where T : Interactable
+        public static T Item<T>(ItemID id, ItemType type, InteractableTypes interactable) where T : Interactable
         {
             GameObject root = PlayerLoop.CreatePrefab(id.ToString());
             ItemInfo info = root.AddComponent<ItemInfo>();
@@ -44,9 +44,12 @@ namespace Player
         /// The food bowl: bought empty (a bowl holds one food type, and a pack pours only into an empty bowl or one of
         /// its own food); its food mesh grows as it fills.
         /// </summary>
-        public static FoodBowl FoodBowl()
+        public static FoodBowl FoodBowl() => FoodBowl<FoodBowl>(ItemID.Accessories_FoodBowl);
+
+        /// <summary>A food bowl of a kind (the plain bowl, the automatic dispenser's), composed as the plain one.</summary>
+        public static T FoodBowl<T>(ItemID id) where T : FoodBowl
         {
-            FoodBowl bowl = Item<FoodBowl>(ItemID.Accessories_FoodBowl, ItemType.Accessorie, InteractableTypes.FoodBowl);
+            T bowl = Item<T>(id, ItemType.Accessorie, InteractableTypes.FoodBowl);
             Prefabs.SetField(bowl, "_foodAmount", 0);
             Prefabs.SetField(bowl, "_foodObj", Prefabs.Child<Transform>(bowl.gameObject, "Food"));
             Prefabs.SetField(bowl, "_eatingParticle", Prefabs.Child<ParticleSystem>(bowl.gameObject, "Eating Particle"));
@@ -57,9 +60,12 @@ namespace Player
         }
 
         /// <summary>The water bowl (full as bought, the code's default); its water mesh sinks as it empties.</summary>
-        public static WaterBowl WaterBowl()
+        public static WaterBowl WaterBowl() => WaterBowl<WaterBowl>(ItemID.Accessories_WaterBowl);
+
+        /// <summary>A water bowl of a kind (the plain bowl, the automatic dispenser's), composed as the plain one.</summary>
+        public static T WaterBowl<T>(ItemID id) where T : WaterBowl
         {
-            WaterBowl bowl = Item<WaterBowl>(ItemID.Accessories_WaterBowl, ItemType.Accessorie, InteractableTypes.WaterBowl);
+            T bowl = Item<T>(id, ItemType.Accessorie, InteractableTypes.WaterBowl);
             Prefabs.SetField(bowl, "_waterObj", Prefabs.Child<Transform>(bowl.gameObject, "Water"));
             Prefabs.SetField(bowl, "_eatingParticle", Prefabs.Child<ParticleSystem>(bowl.gameObject, "Drinking Particle"));
             Prefabs.SetField(bowl, "_dropPos", Prefabs.Child<Transform>(bowl.gameObject, "Drop Position").gameObject);
@@ -68,13 +74,21 @@ namespace Player
             return bowl;
         }
 
-        /// <summary>A food pack the shop sells: poured into a bowl while held over it, thrown out into a bin.</summary>
+        /// <summary>
+        /// A food pack the shop sells: used on a bowl it is aimed at, it pours into it while the interaction is held;
+        /// thrown out into a bin.
+        /// </summary>
         public static FoodInfo FoodPack(ItemID id, FoodType food)
         {
             FoodInfo pack = Item<FoodInfo>(id, ItemType.Food, InteractableTypes.Default);
             pack.gameObject.AddComponent<AbleToThrowOut>();
             Prefabs.SetField(pack, "_foodType", food);
+            pack.Interactions.Add(new Interaction("", InteractableTypes.FoodBowl, InteractionTypes.UseHeld));
             Animator animator = pack.gameObject.AddComponent<Animator>();
+            // Enabled by a pour: its clip tips the pack (then pauses while it pours) and puts it back.
+            animator.enabled = false;
+            pack.gameObject.AddComponent<AnimatorClips>()
+                .Add(null, (0.3f, nameof(FoodInfo.OnStartAnimation)), (0.6f, nameof(FoodInfo.OnEndAnimation)));
             Prefabs.SetField(pack, "_animator", animator);
             Prefabs.SetField(pack, "_foodParticle", Prefabs.Child<ParticleSystem>(pack.gameObject, "Food Particle"));
             Placeholders.FillHierarchy(pack.gameObject);

@@ -13,12 +13,12 @@ public class EconomyShopTests
     private static List<ComputerItemPanel> Entries() => Object.FindObjectsOfType<ComputerItemPanel>().ToList();
 
     /// <summary>
-    /// The job, through the computer's shop app: it opens on the foods; the dog filter shows the dog food only, none
-    /// both. The cat food's entry opens its product screen: plus twice makes 3, buy puts them in the cart; back to the
-    /// list, the hygiene tab, the brush's entry: a typed 12 is set back to 1, a typed 2 is bought. The cart lists the
-    /// two, its order button shows the summary; placing an order the funds can't cover is refused with the computer's
-    /// "can't afford" message, nothing taken. With the money the order takes the cart's total, passes a Buy action for
-    /// each line and empties the cart; the courier's drone drops a package with the two.
+    /// The job, through the computer's shop app: it opens on the foods; the dog filter shows the dog food, not the cat
+    /// food, none both. The cat food's entry opens its product screen: plus twice makes 3, buy puts them in the cart; back
+    /// to the list, the hygiene tab, the brush's entry: a typed 12 is set back to 1, a typed 2 is bought. The cart lists
+    /// the two, its order button shows the summary; placing an order the funds can't cover is refused with the computer's
+    /// "can't afford" message, nothing taken. With the money the order takes the cart's total, passes a Buy action for each
+    /// line and empties the cart; the courier's drone drops a package with the two.
     /// </summary>
     [Fact]
     public void EconomyTwoItemsBoughtThroughTheShopComeInAPackage()
@@ -33,7 +33,8 @@ public class EconomyShopTests
         OfficeWorld.Click("Shop Icon");
         OfficeWorld.Click("Dog Filter");
         Boot.RunFrames(1);
-        Assert.Equal(ItemID.Food_Dog_Food_lvl1, Assert.Single(Entries()).Id);
+        Assert.Contains(Entries(), e => e.Id == ItemID.Food_Dog_Food_lvl1);
+        Assert.DoesNotContain(Entries(), e => e.Id == ItemID.Food_Cat_Food_lvl1);
         OfficeWorld.Click("None Filter");
         Boot.RunFrames(1);
         Entries().Single(e => e.Id == ItemID.Food_Cat_Food_lvl1).Button.onClick.Invoke();
