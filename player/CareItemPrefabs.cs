@@ -88,6 +88,8 @@ namespace Player
         {
             LitterBox box = CarePrefabs.Item<LitterBox>(ItemID.Accessories_LitterBox, ItemType.Accessorie, InteractableTypes.LitterBox);
             GameObject root = box.gameObject;
+            // Clicked with what the player holds (a poop bag scoops it, a grit bag fills it).
+            box.Clickable = true;
             Prefabs.SetField(box, "_grit", Prefabs.Child<Transform>(root, "Grit"));
             Transform droppings = Prefabs.Child<Transform>(root, "Droppings");
             Prefabs.SetField(box, "_excrementsParent", droppings);
@@ -287,8 +289,8 @@ namespace Player
 
         /// <summary>
         /// An animal's own actions that use these things (on children, as its AI looks them up): pooping (where no
-        /// litter box is, and a litter box's own action where one is), begging the player who holds a snack, and for a
-        /// cat or kitten, playing with a spring toy when idle.
+        /// litter box is, and a litter box's own action where one is; a cat's clip of it), begging the player who holds
+        /// a snack, and for a cat or kitten, playing with a spring toy when idle.
         /// </summary>
         public static void AnimalActions(GameObject animal, AnimalType type)
         {
@@ -300,6 +302,11 @@ namespace Player
             if (type == AnimalType.Cat || type == AnimalType.Kitten)
             {
                 Prefabs.Child<PlayWithSpringToy>(idle.gameObject, "Play With Spring Toy");
+            }
+            if (type == AnimalType.Cat)
+            {
+                // Its use of a litter box ends as the clip does.
+                animal.AddComponent<AnimatorStateEnds>().Add("UseLitterBox", 2f);
             }
         }
     }
