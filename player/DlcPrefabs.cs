@@ -23,10 +23,11 @@ namespace Player
             HorsePrefabs.Register();
         }
 
-        /// <summary>The kind of an animal's component its prefab carries: a dog's and a horse's own AI, behaviour and animation.</summary>
+        /// <summary>The kind of an animal's component its prefab carries: a dog's, a cat's and a horse's own AI, behaviour and animation.</summary>
         public static Type Kind(AnimalType type, Type component)
         {
             bool dog = type == AnimalType.Dog || type == AnimalType.Puppy;
+            bool cat = type == AnimalType.Cat || type == AnimalType.Kitten;
             bool horse = type == AnimalType.Horse;
             if (component == typeof(AnimalAI))
             {
@@ -42,7 +43,7 @@ namespace Player
             }
             if (component == typeof(AnimalAnimationController))
             {
-                return dog ? typeof(DogAnimationController) : horse ? typeof(HorseAnimationController) : component;
+                return dog ? typeof(DogAnimationController) : cat ? typeof(CatAnimationController) : horse ? typeof(HorseAnimationController) : component;
             }
             if (component == typeof(AnimalBehaviourController))
             {
