@@ -7,9 +7,9 @@ namespace Player
 {
     /// <summary>
     /// Plays the part of an animator controller's clips, which are art that is not here: when a clip's trigger is set
-    /// on the Animator of this GameObject (or its state is played, or for the default state's clip each time the animator is enabled), it plays
-    /// the clip's animation events in time (at the animator's speed while it is enabled, so a clip that an event pauses
-    /// with speed 0 waits), sending each to the GameObject by name as Unity does.
+    /// on the Animator of this GameObject (or its state is played, or for the default state's clip each time the
+    /// animator is enabled), it plays the clip's animation events in time (at the animator's speed while it is enabled,
+    /// so a clip that an event pauses with speed 0 waits), sending each to the GameObject by name as Unity does.
     /// </summary>
     public sealed class AnimatorClips : MonoBehaviour
     {

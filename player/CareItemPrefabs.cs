@@ -210,15 +210,12 @@ namespace Player
         /// </summary>
         public static BallToy Ball()
         {
-            BallToy ball = CarePrefabs.Item<BallToy>(ItemID.Toys_Ball, ItemType.Toy, InteractableTypes.Default);
+            BallToy ball = HeldToy<BallToy>(ItemID.Toys_Ball, AnimalCraving.PlayBall);
             GameObject root = ball.gameObject;
-            ball.Interactions.Add(new Interaction("", InteractableTypes.Animal, InteractionTypes.UseHeld));
-            ball.UsableWhileHolding = true;
             MeshRenderer model = Prefabs.Child<MeshRenderer>(root, "Model");
             LODGroup lod = root.AddComponent<LODGroup>();
             lod.SetLODs(new[] { new LOD(0f, new Renderer[] { model }) });
             Prefabs.SetField(ball, "_lod", lod);
-            Prefabs.SetField(ball, "_animalCraving", AnimalCraving.PlayBall);
             Prefabs.AddEntries(ball, "_materials", 1);
             Placeholders.FillHierarchy(root);
             return ball;
@@ -230,10 +227,8 @@ namespace Player
         /// </summary>
         public static Laser Laser()
         {
-            Laser laser = CarePrefabs.Item<Laser>(ItemID.Toy_Laser, ItemType.Toy, InteractableTypes.Default);
+            Laser laser = HeldToy<Laser>(ItemID.Toy_Laser, AnimalCraving.PlayLaser);
             GameObject root = laser.gameObject;
-            laser.Interactions.Add(new Interaction("", InteractableTypes.Animal, InteractionTypes.UseHeld));
-            laser.UsableWhileHolding = true;
             Transform model = Prefabs.Child<Transform>(root, "Model");
             Prefabs.SetField(laser, "_model", model);
             Prefabs.SetField(laser, "_laserBeamStartPoint", Prefabs.Child<Transform>(model.gameObject, "Beam Start"));
@@ -243,9 +238,21 @@ namespace Player
             Prefabs.SetField(laser, "_laserBeam", beam);
             Prefabs.SetField(laser, "_laserParent", beam.gameObject);
             Prefabs.SetField(laser, "_laserPoint", Prefabs.Child<Transform>(Prefabs.Child<Transform>(beam.gameObject, "Dot").gameObject, "Point"));
-            Prefabs.SetField(laser, "_animalCraving", AnimalCraving.PlayLaser);
             Placeholders.FillHierarchy(root);
             return laser;
+        }
+
+        /// <summary>
+        /// A toy the player plays with in hand (used where they look, or on the animal they aim at), which satisfies an
+        /// animal's craving.
+        /// </summary>
+        private static T HeldToy<T>(ItemID id, AnimalCraving craving) where T : Interactable
+        {
+            T toy = CarePrefabs.Item<T>(id, ItemType.Toy, InteractableTypes.Default);
+            toy.Interactions.Add(new Interaction("", InteractableTypes.Animal, InteractionTypes.UseHeld));
+            toy.UsableWhileHolding = true;
+            Prefabs.SetField(toy, "_animalCraving", craving);
+            return toy;
         }
 
         /// <summary>The spring mouse a cat plays with: the spring that bounces when hit, the toy on it.</summary>
