@@ -34,7 +34,7 @@ namespace Player
 
         /// <summary>
         /// The bin: its ItemInfo, a body, the point thrown items jump to, the trash level and the bag spot, its two
-        /// sounds (throwing in, taking the full bag out) and its lid's animator (Open, Close).
+        /// sounds (throwing in, taking the full bag out), its lid's animator (Open, Close) and the full bag it leaves.
         /// </summary>
         public static Bin TrashBin()
         {
@@ -54,6 +54,7 @@ namespace Player
             Prefabs.SetField(bin, "_throwingOutSource", Prefabs.Child<AudioSource>(root, "Throwing Out Sound"));
             Prefabs.SetField(bin, "_removingTrashesSource", Prefabs.Child<AudioSource>(root, "Removing Trashes Sound"));
             Prefabs.SetField(bin, "_binAnimator", Prefabs.Child<Animator>(root, "Lid"));
+            Prefabs.SetField(bin, "_trashBagPref", Resources.Load<GameObject>("Prefabs/" + ItemID.Other_TrashBag));
             Placeholders.FillHierarchy(root);
             return bin;
         }
