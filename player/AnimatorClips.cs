@@ -27,8 +27,8 @@ namespace Player
         private Animator _animator;
 
         /// <summary>
-        /// A clip started by the trigger (null: the default state's clip, played whenever the animator is enabled); each event is a time
-        /// (seconds from the clip's start) and a method name.
+        /// A clip started by the trigger (null: the default state's clip, played whenever the animator is enabled); each
+        /// event is a time (seconds from the clip's start) and a method name.
         /// </summary>
         public AnimatorClips Add(string trigger, params (float time, string method)[] events)
         {
