@@ -229,7 +229,8 @@ namespace Player
             Button negative = Button(root, "Negative Button");
             Prefabs.SetField(dialog, "_negativeButton", negative.gameObject);
             Prefabs.SetField(dialog, "_negativeTextButton", Prefabs.Child<TextMeshProUGUI>(negative.gameObject, "Label"));
-            root.AddComponent<DialogButtons>();
+            PersistentListener.Add(positive, dialog, nameof(Notification.PositiveAnswer));
+            PersistentListener.Add(negative, dialog, nameof(Notification.NegativeAnswer));
             Placeholders.FillHierarchy(root);
             return root;
         }
@@ -292,20 +293,6 @@ namespace Player
         {
             Button button = Prefabs.Child<Button>(parent, name);
             return button;
-        }
-
-        /// <summary>
-        /// The dialog buttons' OnClick entries (PositiveAnswer, NegativeAnswer): run-time listeners are not cloned with
-        /// the prefab, so each dialog wires its own when it wakes.
-        /// </summary>
-        public sealed class DialogButtons : MonoBehaviour
-        {
-            private void Awake()
-            {
-                Notification dialog = GetComponent<Notification>();
-                ((GameObject)Prefabs.GetField(dialog, "_positiveButton")).GetComponent<Button>().onClick.AddListener(dialog.PositiveAnswer);
-                ((GameObject)Prefabs.GetField(dialog, "_negativeButton")).GetComponent<Button>().onClick.AddListener(dialog.NegativeAnswer);
-            }
         }
     }
 }
