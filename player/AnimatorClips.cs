@@ -7,9 +7,11 @@ namespace Player
 {
     /// <summary>
     /// Plays the part of an animator controller's clips, which are art that is not here: when a clip's trigger is set
-    /// on the Animator of this GameObject (or its state is played, or for the default state's clip each time the
-    /// animator is enabled), it plays the clip's animation events in time (at the animator's speed while it is enabled,
-    /// so a clip that an event pauses with speed 0 waits), sending each to the GameObject by name as Unity does.
+    /// on the Animator of this GameObject or of its parent, whose model this is (or its state is played or a transition
+    /// goes into it, or a bool parameter takes the value a transition into it waits for, or for the default state's
+    /// clip each time the animator is enabled), it plays the clip's animation events in time (at the animator's speed
+    /// while it is enabled, so a clip that an event pauses with speed 0 waits), sending each to the GameObject by name,
+    /// with its string if it has one, as Unity does.
     /// </summary>
     public sealed class AnimatorClips : MonoBehaviour
     {
@@ -18,8 +20,13 @@ namespace Player
         {
             public string Trigger;
             public string State;
+            public string Bool;
+            public bool Value;
+            public string Into;
+            public float Transition;
             public List<float> Times = new List<float>();
             public List<string> Events = new List<string>();
+            public List<string> Arguments = new List<string>();
         }
 
         [SerializeField] private List<Clip> _clips = new List<Clip>();
@@ -37,6 +44,24 @@ namespace Player
             {
                 clip.Times.Add(time);
                 clip.Events.Add(method);
+                clip.Arguments.Add(null);
+            }
+            _clips.Add(clip);
+            return this;
+        }
+
+        /// <summary>
+        /// A clip started as the bool parameter takes the value: the animator goes into the clip's state (when one is
+        /// named) through a transition of the seconds given; an event may pass a string.
+        /// </summary>
+        public AnimatorClips AddBool(string parameter, bool value, string state, float transition, params (float time, string method, string argument)[] events)
+        {
+            Clip clip = new Clip { Bool = parameter, Value = value, Into = state, Transition = transition };
+            foreach ((float time, string method, string argument) in events)
+            {
+                clip.Times.Add(time);
+                clip.Events.Add(method);
+                clip.Arguments.Add(argument);
             }
             _clips.Add(clip);
             return this;
@@ -54,11 +79,12 @@ namespace Player
 
         private void Awake()
         {
-            _animator = GetComponent<Animator>();
+            _animator = GetComponentInParent<Animator>();
         }
 
         private bool _animatorEnabled;
         private readonly List<Coroutine> _defaultClips = new List<Coroutine>();
+        private readonly Dictionary<string, bool> _bools = new Dictionary<string, bool>();
 
         private void Update()
         {
@@ -79,6 +105,22 @@ namespace Player
                 }
             }
             _animatorEnabled = _animator.enabled;
+            // The bool parameters that changed since the last frame (the first frame takes them as they are).
+            List<string> changed = new List<string>();
+            foreach (Clip clip in _clips)
+            {
+                if (!string.IsNullOrEmpty(clip.Bool) && !changed.Contains(clip.Bool))
+                {
+                    bool value = _animator.GetBool(clip.Bool);
+                    if (_bools.TryGetValue(clip.Bool, out bool before) && before != value)
+                    {
+                        changed.Add(clip.Bool);
+                    }
+                    _bools[clip.Bool] = value;
+                }
+            }
+            // The state being entered: a transition's, else the current one.
+            AnimatorStateInfo entered = _animator.IsInTransition(0) ? _animator.GetNextAnimatorStateInfo(0) : _animator.GetCurrentAnimatorStateInfo(0);
             foreach (Clip clip in _clips)
             {
                 if (!string.IsNullOrEmpty(clip.Trigger) && _animator.GetBool(clip.Trigger))
@@ -86,7 +128,15 @@ namespace Player
                     _animator.ResetTrigger(clip.Trigger);
                     StartCoroutine(Play(clip));
                 }
-                else if (!string.IsNullOrEmpty(clip.State) && clip.State != _playedState && _animator.GetCurrentAnimatorStateInfo(0).IsName(clip.State))
+                else if (!string.IsNullOrEmpty(clip.Bool) && changed.Contains(clip.Bool) && _animator.GetBool(clip.Bool) == clip.Value)
+                {
+                    if (!string.IsNullOrEmpty(clip.Into))
+                    {
+                        _animator.CrossFadeInFixedTime(clip.Into, clip.Transition, 0);
+                    }
+                    StartCoroutine(Play(clip));
+                }
+                else if (!string.IsNullOrEmpty(clip.State) && clip.State != _playedState && entered.IsName(clip.State))
                 {
                     _playedState = clip.State;
                     StartCoroutine(Play(clip));
@@ -104,7 +154,14 @@ namespace Player
                     yield return null;
                     time += (_animator.updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) * _animator.speed;
                 }
-                gameObject.SendMessage(clip.Events[i]);
+                if (string.IsNullOrEmpty(clip.Arguments[i]))
+                {
+                    gameObject.SendMessage(clip.Events[i]);
+                }
+                else
+                {
+                    gameObject.SendMessage(clip.Events[i], clip.Arguments[i]);
+                }
             }
         }
     }

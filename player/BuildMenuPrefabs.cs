@@ -14,8 +14,8 @@ namespace Player
     {
         /// <summary>
         /// The main category (shown when the Buildings button sets that build mode state) and its two categories, the
-        /// buildings (the cage enclosures furnished, with their shells as the unfurnished choice) and the furniture and
-        /// modules the data lists.
+        /// buildings (the cage enclosures furnished, with their shells as the unfurnished choice; the runs) and the
+        /// furniture and modules the data lists.
         /// </summary>
         public static void Categories(BuildModeCategoryManager menu, RectTransform panel)
         {
@@ -32,7 +32,7 @@ namespace Player
                 Prefabs.SetField(button.GetComponent<BuildModeCategoryButton>(), "_category", category);
                 Prefabs.SetField(category, "_button", button);
             }
-            foreach (ItemID id in new[] { ItemID.Building_CatCagesLevel1, ItemID.Building_DogCagesLevel1 })
+            foreach (ItemID id in new[] { ItemID.Building_CatCagesLevel1, ItemID.Building_DogCagesLevel1, ItemID.Building_CatRunLevel1, ItemID.Building_DogRunLevel1 })
             {
                 BuyButton(buildings, Prefabs.Building(id, null, true), Resources.Load<GameObject>("Prefabs/" + id).GetComponent<Placeable>());
             }

@@ -297,7 +297,9 @@ namespace Player
         /// <summary>
         /// An animal's own actions that use these things (on children, as its AI looks them up): pooping (where no
         /// litter box is, and a litter box's own action where one is; a cat's clip of it), begging the player who holds
-        /// a snack, and for a cat or kitten, playing with a spring toy when idle.
+        /// a snack, when idle a cat or kitten playing with a spring toy and a dog or puppy chewing a toy; and the clips of
+        /// its controller they wait for: lying down on a pillow (or in a hut) and getting up, a cat's jump onto its hut's
+        /// roof and down, chewing a toy (whose start and end clips tell the behaviour they are over).
         /// </summary>
         public static void AnimalActions(GameObject animal, AnimalType type)
         {
@@ -306,14 +308,31 @@ namespace Player
             Prefabs.SetField(ai, "_interactWithPlayerHavingSnackObj", Prefabs.Child<AskForSnackAction>(animal, "Ask For Snack Action").gameObject);
             Transform idle = Prefabs.Child<Transform>(animal, "Idle Actions");
             Prefabs.SetField(ai, "_idleScriptsParent", idle);
+            // Its controller starts in its default state, Moving (where the code sends it back).
+            animal.GetComponent<Animator>().Play("Moving");
+            AnimatorClips clips = animal.GetComponent<AnimatorClips>()
+                .AddBool("LieOnPillow", true, "Pillow Mid", 0.5f)
+                .AddBool("LieOnPillow", false, "Pillow Out", 0.5f);
+            AnimatorStateEnds ends = animal.AddComponent<AnimatorStateEnds>().Add("Pillow Out", 1f);
             if (type == AnimalType.Cat || type == AnimalType.Kitten)
             {
                 Prefabs.Child<PlayWithSpringToy>(idle.gameObject, "Play With Spring Toy");
+                clips.AddBool("JumpOnHut", true, "Cat Hut Up Mid", 0.5f).AddBool("JumpOnHut", false, "Cat Hut Up Out", 0.5f);
+                ends.Add("Cat Hut Up Out", 1f);
+            }
+            if (type == AnimalType.Dog || type == AnimalType.Puppy)
+            {
+                Prefabs.Child<PlayWithToy>(idle.gameObject, "Play With Toy");
+                ends.Add("Take Ball", 1f);
+                // Their events go to the behaviour, on the model.
+                animal.GetComponentInChildren<AnimalBehaviourController>().gameObject.AddComponent<AnimatorClips>()
+                    .AddBool("PlayToy", true, null, 0f, (1f, nameof(AnimalBehaviourController.SetAnimationFinished), "First"))
+                    .AddBool("PlayToy", false, null, 0f, (1f, nameof(AnimalBehaviourController.SetAnimationFinished), "Second"));
             }
             if (type == AnimalType.Cat)
             {
                 // Its use of a litter box ends as the clip does.
-                animal.AddComponent<AnimatorStateEnds>().Add("UseLitterBox", 2f);
+                ends.Add("UseLitterBox", 2f);
             }
         }
     }

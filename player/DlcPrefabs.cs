@@ -300,7 +300,7 @@ namespace Player
 
     /// <summary>
     /// Plays the part of an animator's one-shot clips that end by themselves (art that is not here): once the code
-    /// plays one of the states, the animator goes back to its default state after the clip's length.
+    /// plays one of the states, the animator goes back to its default state (Moving) after the clip's length.
     /// </summary>
     public sealed class AnimatorStateEnds : MonoBehaviour
     {
@@ -340,7 +340,7 @@ namespace Player
             _time += Time.deltaTime * _animator.speed;
             if (_time >= _lengths[index])
             {
-                _animator.Play("Idle");
+                _animator.Play("Moving");
                 _playing = null;
             }
         }

@@ -33,14 +33,14 @@ public class Laser : Interactable, IUsableByAnimal
     
     public bool CurrentlyUsed { get; set; }
 
-    private float _maxLength;
+    private float _maxLength = 20f;
 
-    private List<LocationType> _validLocations;
+    private List<LocationType> _validLocations = new List<LocationType> { LocationType.CatRun, LocationType.KittyRun };
 
     private Vector3 _directionToAnimal;
     private Vector3 _forceMovePoint;
 
-    private float _boringTime;
+    private float _boringTime = 120f;
     private float _boringWithLaserOnTime;
     private float _boringWithLaserTimer;
     
@@ -49,7 +49,7 @@ public class Laser : Interactable, IUsableByAnimal
 
     private bool _goToLaser;
 
-    private string _sickPerkName;
+    private string _sickPerkName = "Sick";
 
     private bool _lightning;
 
@@ -355,6 +355,7 @@ public class Laser : Interactable, IUsableByAnimal
             TooltipsHandler.SetAdditionalInfoText(TranslationKeys.Hold);
         }
 
+        Animal = null;
         _signalBus.Fire(
             new StopAnimalInteractionEvent
             {
@@ -368,7 +369,6 @@ public class Laser : Interactable, IUsableByAnimal
                 Action = this
             });
         
-        Animal = null;
         return true;
     }
     

@@ -176,19 +176,19 @@ public class PlayWithToy : MonoBehaviour, IUsableByAnimal
         SetToy(toy);
         return true;
     }
+    /// <summary>
+    /// Marks the chosen toy as used, so other animals skip it before this one arrives.
+    /// </summary>
     public void OnStartAction(AnimalAI animalAi)
     {
         Animal = animalAi;
+        _actionOfToy.CurrentlyUsed = true;
         _boringTimeCounter = 0;
     }
-    /// <summary>
-    /// Marks the toy as used when it is chosen, so other animals skip it before this one arrives.
-    /// </summary>
     private void SetToy(GameObject toy)
     {
         _toyToPlay = toy;
         _actionOfToy = toy.GetComponent<IUsableByAnimal>();
-        _actionOfToy.CurrentlyUsed = true;
         _toyDefaultPos = toy.transform.position;
         _boringTimeCounter = 0;
     }

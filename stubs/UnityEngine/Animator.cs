@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Animator (Unity engine): keeps parameters, layer weights and the last played state; animates nothing.
+// Stand-in for UnityEngine.Animator (Unity engine): keeps parameters, layer weights and the last played state (a cross-fade
+// is a transition that lasts its time); animates nothing.
 using System;
 using System.Collections.Generic;
 
@@ -93,6 +94,8 @@ namespace UnityEngine
             public List<float> LayerWeights = new List<float> { 1f };
             public Dictionary<int, string> CurrentStates = new Dictionary<int, string>();
             public Dictionary<int, float> CurrentTimes = new Dictionary<int, float>();
+            public Dictionary<int, string> NextStates = new Dictionary<int, string>();
+            public Dictionary<int, float> TransitionEnds = new Dictionary<int, float>();
 
             public State CopyFor(Animator owner)
             {
@@ -110,6 +113,8 @@ namespace UnityEngine
                 copy.LayerWeights = new List<float>(LayerWeights);
                 copy.CurrentStates = new Dictionary<int, string>(CurrentStates);
                 copy.CurrentTimes = new Dictionary<int, float>(CurrentTimes);
+                copy.NextStates = new Dictionary<int, string>(NextStates);
+                copy.TransitionEnds = new Dictionary<int, float>(TransitionEnds);
                 return copy;
             }
         }
@@ -139,6 +144,8 @@ namespace UnityEngine
         private List<float> _layerWeights => S.LayerWeights;
         private Dictionary<int, string> _currentStates => S.CurrentStates;
         private Dictionary<int, float> _currentTimes => S.CurrentTimes;
+        private Dictionary<int, string> _nextStates => S.NextStates;
+        private Dictionary<int, float> _transitionEnds => S.TransitionEnds;
 
         public float speed { get; set; } = 1f;
         public AnimatorUpdateMode updateMode { get; set; }
@@ -270,14 +277,16 @@ namespace UnityEngine
         public void Play(string stateName, int layer, float normalizedTime)
         {
             int layerIndex = layer < 0 ? 0 : layer;
+            _nextStates.Remove(layerIndex);
+            _currentStates[layerIndex] = StateOnLayer(stateName, layerIndex);
+            _currentTimes[layerIndex] = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
+        }
+
+        private string StateOnLayer(string stateName, int layerIndex)
+        {
             string state = stateName ?? "";
             string prefix = GetLayerName(layerIndex) + ".";
-            if (state.StartsWith(prefix, StringComparison.Ordinal))
-            {
-                state = state.Substring(prefix.Length);
-            }
-            _currentStates[layerIndex] = state;
-            _currentTimes[layerIndex] = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
+            return state.StartsWith(prefix, StringComparison.Ordinal) ? state.Substring(prefix.Length) : state;
         }
 
         public void Play(int stateNameHash) => Play(NameOf(stateNameHash));
@@ -289,22 +298,57 @@ namespace UnityEngine
         public void PlayInFixedTime(string stateName, int layer, float fixedTime) => Play(stateName, layer);
         public void PlayInFixedTime(int stateNameHash) => Play(stateNameHash);
 
-        public void CrossFade(string stateName, float normalizedTransitionDuration) => Play(stateName);
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer) => Play(stateName, layer);
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer, float normalizedTimeOffset) => Play(stateName, layer, normalizedTimeOffset);
-        public void CrossFade(int stateHashName, float normalizedTransitionDuration) => Play(stateHashName);
-        public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer) => Play(stateHashName, layer);
-        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration) => Play(stateName);
-        public void CrossFadeInFixedTime(int stateHashName, float fixedTransitionDuration) => Play(stateHashName);
+        // A state's clip lasts a second here, so a transition's normalized duration is its time in seconds.
+        public void CrossFade(string stateName, float normalizedTransitionDuration) => CrossFadeInFixedTime(stateName, normalizedTransitionDuration, -1);
+        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer) => CrossFadeInFixedTime(stateName, normalizedTransitionDuration, layer);
+        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer, float normalizedTimeOffset) => CrossFadeInFixedTime(stateName, normalizedTransitionDuration, layer);
+        public void CrossFade(int stateHashName, float normalizedTransitionDuration) => CrossFadeInFixedTime(NameOf(stateHashName), normalizedTransitionDuration, -1);
+        public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer) => CrossFadeInFixedTime(NameOf(stateHashName), normalizedTransitionDuration, layer);
+        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration) => CrossFadeInFixedTime(stateName, fixedTransitionDuration, -1);
+        public void CrossFadeInFixedTime(int stateHashName, float fixedTransitionDuration) => CrossFadeInFixedTime(NameOf(stateHashName), fixedTransitionDuration, -1);
+
+        /// <summary>A transition into the state: the current state stays (and IsInTransition holds) for the seconds given.</summary>
+        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer)
+        {
+            int layerIndex = layer < 0 ? 0 : layer;
+            _nextStates[layerIndex] = StateOnLayer(stateName, layerIndex);
+            _transitionEnds[layerIndex] = Now + fixedTransitionDuration;
+        }
+
+        private float Now => updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledTime : Time.time;
+
+        /// <summary>A transition whose time is over has reached its state.</summary>
+        private void EndTransition(int layerIndex)
+        {
+            if (_nextStates.TryGetValue(layerIndex, out var next) && Now >= _transitionEnds[layerIndex])
+            {
+                _nextStates.Remove(layerIndex);
+                _currentStates[layerIndex] = next;
+                _currentTimes[layerIndex] = 0f;
+            }
+        }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
+            EndTransition(layerIndex);
             _currentStates.TryGetValue(layerIndex, out var state);
             _currentTimes.TryGetValue(layerIndex, out var time);
             return new AnimatorStateInfo(GetLayerName(layerIndex), state, time, speed, 1f);
         }
 
-        public bool IsInTransition(int layerIndex) => false;
+        /// <summary>The state a transition goes into (no state when none is under way).</summary>
+        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex)
+        {
+            EndTransition(layerIndex);
+            _nextStates.TryGetValue(layerIndex, out var state);
+            return new AnimatorStateInfo(GetLayerName(layerIndex), state, 0f, speed, 1f);
+        }
+
+        public bool IsInTransition(int layerIndex)
+        {
+            EndTransition(layerIndex);
+            return _nextStates.ContainsKey(layerIndex);
+        }
 
         public bool HasState(int layerIndex, int stateID)
         {
@@ -340,6 +384,7 @@ namespace UnityEngine
         {
             _currentStates.Clear();
             _currentTimes.Clear();
+            _nextStates.Clear();
         }
     }
 

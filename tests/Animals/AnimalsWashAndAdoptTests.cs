@@ -95,7 +95,7 @@ public class AnimalsWashAndAdoptTests
         Assert.Contains(notes, n => n.NotificationInfo.TranslationKey == TestGame.TranslationKey<string>("WrongAnimalWaitingFor"));
         Assert.Same(kit.Interaction, player.HeldInteractable());
         Assert.Empty(blocks);
-        CareWorld.PutIntoCage(kit, CareWorld.Cages(ModuleFunctionType.CatCage)[0]);
+        CareWorld.PutInto(kit.Interaction, CareWorld.Cages(ModuleFunctionType.CatCage)[0]);
         player.transform.position = vehicle.transform.position + new Vector3(2f, 0f, 0f);
 
         CareWorld.Take(tom.Interaction);

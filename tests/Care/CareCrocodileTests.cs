@@ -33,7 +33,7 @@ public class CareCrocodileTests
 
         AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", needs: 90f);
         CareWorld.Take(tom.Interaction);
-        CareWorld.PutIntoCage(tom, cages[0]);
+        CareWorld.PutInto(tom.Interaction, cages[0]);
         Assert.True(TestGame.RunSecondsUntil(() => Crocodiles().Length == before + 2, 10f));
         Assert.Equal(cages[1].transform.position, Crocodiles().Last().transform.position);
 
@@ -41,7 +41,7 @@ public class CareCrocodileTests
         {
             AnimalInfo cat = game.Spawn(AnimalType.Cat, "Cat " + i, needs: 90f);
             CareWorld.Take(cat.Interaction);
-            CareWorld.PutIntoCage(cat, cages[i]);
+            CareWorld.PutInto(cat.Interaction, cages[i]);
         }
         int notified = notes.Count(n => n.NotificationInfo.TranslationKey == appeared);
         TestGame.RunSeconds(11f);

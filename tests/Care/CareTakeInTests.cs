@@ -72,7 +72,7 @@ public class CareTakeInTests
             TestGame.RunSeconds(3f);
             AnimalInfo cat = animals.GetAnimals()[i].AnimalInfo;
             Assert.Same(cat.Interaction, player.HeldInteractable());
-            CareWorld.PutIntoCage(cat, cages[i]);
+            CareWorld.PutInto(cat.Interaction, cages[i]);
             Assert.Null(player.HeldInteractable());
             Assert.Equal(new[] { cat }, cages[i].AssignedAnimals);
         }
@@ -95,7 +95,7 @@ public class CareTakeInTests
         AnimalInfo kit = game.Spawn(AnimalType.Cat, "Kit", new Vector3(1f, 0f, 3f), needs: 90f);
 
         CareWorld.Take(tom.Interaction);
-        CareWorld.PutIntoCage(tom, cages[0]);
+        CareWorld.PutInto(tom.Interaction, cages[0]);
         Assert.Null(player.HeldInteractable());
         Assert.Equal(new[] { tom }, cages[0].AssignedAnimals);
 
@@ -103,10 +103,10 @@ public class CareTakeInTests
         CareWorld.Take(kit.Interaction);
         CareWorld.Drop();
         Assert.Same(kit.Interaction, player.HeldInteractable());
-        CareWorld.PutIntoCage(kit, cages[0]);
+        CareWorld.PutInto(kit.Interaction, cages[0]);
         Assert.Same(kit.Interaction, player.HeldInteractable());
         Assert.Equal(TestGame.TranslationKey<string>("TakenByAnotherAnimal"), tooltips.Last(t => t.Type == TooltipType.AdditionalInfo).Text);
-        CareWorld.PutIntoCage(kit, cages[1]);
+        CareWorld.PutInto(kit.Interaction, cages[1]);
         Assert.Null(player.HeldInteractable());
         Assert.Equal(new[] { tom }, cages[0].AssignedAnimals);
         Assert.Equal(new[] { kit }, cages[1].AssignedAnimals);

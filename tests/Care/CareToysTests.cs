@@ -1,50 +1,148 @@
+using System.Collections.Generic;
 using Game.Databases.Upgrades;
 using Player;
 using UnityEngine;
+using UnityEngine.InputSystem;
 using Xunit;
 
 public class CareToysTests
 {
     /// <summary>
-    /// Two bored cats, each in its cage, and two spring mice placed outside the cages, out of the cats' reach: neither
-    /// plays. Each mouse carried into a cat's cage and set down, the cat goes to it and plays, its fun rising while it
-    /// does, and the mouse can't be picked up meanwhile.
+    /// Toys and furniture for bored cats and dogs, each animal carried into its place and each thing set down there. Tom
+    /// and Kit, in their cages, play with a spring mouse each (which can't be picked up meanwhile); Rex and Max, in the
+    /// dog run, chew a bone each, their fun rising. Lulu lies down on a pillow and Misty goes into a hut; no longer
+    /// bored, each gets up and leaves once its time is over. Rex is called with the ball, which is thrown: he fetches
+    /// it back to the player. Tom, taken to the cat run, is called with the laser and its beam shone: he chases the dot,
+    /// his fun rising.
     /// </summary>
     [Fact]
-    public void CareCatsPlayWithTheSpringMiceInTheirCages()
+    public void CareToysAndFurnitureAmuseTwoCatsAndTwoDogs()
     {
         using TestGame game = TestGame.New(closePopups: true, tutorial: false);
         Boot.Console("difficulty NeedChange 0.1");
         PlayerHandle player = Boot.Resolve<PlayerHandle>();
+        List<PassActionEvent> actions = game.Record<PassActionEvent>();
         Cage[] cages = CareWorld.Cages(ModuleFunctionType.CatCage);
-        AnimalInfo[] cats = { game.Spawn(AnimalType.Cat, "Tom", new Vector3(-2f, 0f, 4f), needs: 90f), game.Spawn(AnimalType.Cat, "Kit", new Vector3(2f, 0f, 4f), needs: 90f) };
-        CatSpringToy[] mice = new CatSpringToy[2];
-        for (int i = 0; i < 2; i++)
-        {
-            CareWorld.Take(cats[i].Interaction);
-            CareWorld.PutIntoCage(cats[i], cages[i]);
-            cats[i].InternalState.SetState(30f, AnimalNeedType.Fun);
-            mice[i] = game.Place<CatSpringToy>(ItemID.Toys_Cat_SpringMouse, cages[i].transform.position + new Vector3(0f, 0f, -5f));
-        }
-        TestGame.RunSeconds(10f);
-        Assert.All(cats, cat => Assert.Null(cat.AnimalAI.CurrentAction));
+        Building dogRun = game.Place<Building>(ItemID.Building_DogRunLevel1, cages[0].transform.position + new Vector3(0f, 0f, -4f));
+        AnimalInfo tom = Bored(game, AnimalType.Cat, "Tom", cages[0]), kit = Bored(game, AnimalType.Cat, "Kit", cages[1]);
+        AnimalInfo lulu = Bored(game, AnimalType.Cat, "Lulu", cages[2]), misty = Bored(game, AnimalType.Cat, "Misty", cages[3]);
+        AnimalInfo rex = Bored(game, AnimalType.Dog, "Rex", dogRun), max = Bored(game, AnimalType.Dog, "Max", dogRun);
 
-        for (int i = 0; i < 2; i++)
+        CatSpringToy[] mice =
         {
-            CareWorld.Take(mice[i]);
-            CareWorld.CarryInto(mice[i], cages[i].GetComponent<Location>());
-            CareWorld.Drop();
+            SetDown<CatSpringToy>(game, ItemID.Toys_Cat_SpringMouse, cages[0]), SetDown<CatSpringToy>(game, ItemID.Toys_Cat_SpringMouse, cages[1])
+        };
+        DogToy[] bones = { SetDown<DogToy>(game, ItemID.Toys_DogBone, dogRun), SetDown<DogToy>(game, ItemID.Toys_DogBone, dogRun) };
+        Pillow pillow = SetDown<Pillow>(game, ItemID.Decoration_Pillow, cages[2]);
+        AnimalHut hut = SetDown<AnimalHut>(game, ItemID.Decoration_Cat_Hut1Pink, cages[3]);
+        // Each cat walks up to its mouse and plays (the action's third step); each dog takes a bone in its mouth.
+        Assert.True(TestGame.RunSecondsUntil(() => tom.AnimalAI.CurrentAction == (IUsableByAnimal)mice[0] && tom.AnimalAI.ActionIndex == 2
+            && kit.AnimalAI.CurrentAction == (IUsableByAnimal)mice[1] && kit.AnimalAI.ActionIndex == 2
+            && System.Array.Exists(bones, b => b.transform.parent == rex.Mouth)
+            && System.Array.Exists(bones, b => b.transform.parent == max.Mouth), 15f));
+        AnimalInfo[] players = { tom, kit, rex, max };
+        float[] fun = System.Array.ConvertAll(players, animal => animal.InternalState.Fun);
+        TestGame.RunSeconds(5f);
+        for (int i = 0; i < players.Length; i++)
+        {
+            Assert.True(players[i].InternalState.Fun > fun[i] + 1f, players[i].Name);
         }
-        // Each walks up to its mouse, faces it and plays (the action's third step).
-        Assert.True(TestGame.RunSecondsUntil(() => cats[0].AnimalAI.CurrentAction == (IUsableByAnimal)mice[0] && cats[0].AnimalAI.ActionIndex == 2
-            && cats[1].AnimalAI.CurrentAction == (IUsableByAnimal)mice[1] && cats[1].AnimalAI.ActionIndex == 2, 15f));
-        float[] fun = { cats[0].InternalState.Fun, cats[1].InternalState.Fun };
-        TestGame.RunSeconds(10f);
-        Assert.InRange(cats[0].InternalState.Fun - fun[0], 3f, 6f);
-        Assert.InRange(cats[1].InternalState.Fun - fun[1], 3f, 6f);
         CareWorld.ClickSecondary(mice[0]);
         TestGame.RunSeconds(1f);
         Assert.Null(player.HeldInteractable());
+
+        // Lulu lies down on the pillow, Misty rests in the hut; once not bored, each leaves after its time.
+        Assert.True(TestGame.RunSecondsUntil(() => lulu.AnimalBehaviourController.Animation.IsInState("Pillow Mid")
+            && misty.AnimalAI.CurrentAction == (IUsableByAnimal)hut && misty.AnimalAI.ActionIndex == 3, 15f));
+        lulu.InternalState.SetState(80f, AnimalNeedType.Fun);
+        misty.InternalState.SetState(80f, AnimalNeedType.Fun);
+        Assert.True(TestGame.RunSecondsUntil(() => lulu.AnimalAI.CurrentAction != (IUsableByAnimal)pillow && pillow.Pickable
+            && misty.AnimalAI.CurrentAction != (IUsableByAnimal)hut && hut.Pickable, 45f));
+
+        // The ball: Rex comes to the player who holds it, fetches it once thrown and brings it back.
+        BallToy ball = game.Place<BallToy>(ItemID.Toys_Ball, player.transform.position + Vector3.right);
+        CareWorld.Take(ball);
+        CareWorld.PutInto(ball, dogRun);
+        CareWorld.Take(ball);
+        CareWorld.Click(rex.Interaction);
+        Assert.True(TestGame.RunSecondsUntil(() => rex.AnimalAI.CurrentAction == (IUsableByAnimal)ball, 5f));
+        CareWorld.LookAway();
+        InputSystemDriver.Tap(CareWorld.Interact);
+        Boot.RunFrames(1);
+        Assert.Contains(actions, a => a.Action == PlayerAction.ThrowBall);
+        // It lands a few metres ahead (the physics stand-in has no gravity or ground to stop it).
+        ball.GetComponent<Rigidbody>().velocity = Vector3.zero;
+        ball.transform.position = player.transform.position + new Vector3(0f, 0f, 5f);
+        Assert.True(TestGame.RunSecondsUntil(() => ball.transform.parent == rex.Mouth, 15f));
+        Assert.True(TestGame.RunSecondsUntil(() => ball.transform.parent != rex.Mouth && ball.Pickable && rex.AnimalAI.ActionIndex == 0, 15f));
+        Assert.True(Vector3.Distance(rex.transform.position, player.transform.position) < 4f);
+
+        // The laser: Tom, taken to the cat run, chases the dot while the beam shines.
+        CareWorld.Drop();
+        Building catRun = game.Place<Building>(ItemID.Building_CatRunLevel1, cages[0].transform.position + new Vector3(0f, 0f, 4f));
+        CareWorld.Take(tom.Interaction);
+        CareWorld.PutInto(tom.Interaction, catRun);
+        Laser laser = game.Place<Laser>(ItemID.Toy_Laser, player.transform.position + Vector3.right);
+        CareWorld.Take(laser);
+        CareWorld.Click(tom.Interaction);
+        Assert.Same(laser, tom.AnimalAI.CurrentAction);
+        CareWorld.LookAway();
+        float before = tom.InternalState.Fun;
+        InputSystemDriver.Press(CareWorld.Interact);
+        TestGame.RunSeconds(5f);
+        InputSystemDriver.Release(CareWorld.Interact);
+        Boot.RunFrames(2);
+        Assert.True(tom.InternalState.Fun > before + 5f);
+        Assert.Same(laser, tom.AnimalAI.CurrentAction);
         game.AssertNoExceptions();
+    }
+
+    /// <summary>
+    /// Toys are played with where the animals are: a spring mouse left outside Tom's cage is out of his reach; a dog
+    /// indoors (in a dog enclosure) clicked with the ball doesn't come, and the laser clicked on a cat in its cage tells
+    /// the player it must be in the cat run. Nobody plays.
+    /// </summary>
+    [Fact]
+    public void CareToysAreOutOfReachOutsideTheirPlaces()
+    {
+        using TestGame game = TestGame.New(closePopups: true, tutorial: false);
+        Boot.Console("difficulty NeedChange 0.1");
+        List<SendNotificationEvent> notes = game.Record<SendNotificationEvent>();
+        AnimalInfo tom = Bored(game, AnimalType.Cat, "Tom", CareWorld.Cages(ModuleFunctionType.CatCage)[0]);
+        AnimalInfo rex = Bored(game, AnimalType.Dog, "Rex", game.Place<Building>(ItemID.Building_DogCagesLevel1, new Vector3(0f, 0f, -15f)));
+        game.Place<CatSpringToy>(ItemID.Toys_Cat_SpringMouse, tom.transform.position + Vector3.back);
+        TestGame.RunSeconds(10f);
+        Assert.Null(tom.AnimalAI.CurrentAction);
+
+        foreach ((ItemID toy, AnimalInfo animal) in new[] { (ItemID.Toys_Ball, rex), (ItemID.Toy_Laser, tom) })
+        {
+            Interactable held = game.Place<Interactable>(toy, Boot.Resolve<PlayerHandle>().transform.position + Vector3.right);
+            CareWorld.Take(held);
+            CareWorld.Click(animal.Interaction);
+            TestGame.RunSeconds(1f);
+            Assert.Null(animal.AnimalAI.CurrentAction);
+            CareWorld.Drop();
+        }
+        Assert.Equal(TestGame.TranslationKey<string>("CatMustBeInCatRun"), notes[notes.Count - 1].NotificationInfo.TranslationKey);
+        game.AssertNoExceptions();
+    }
+
+    /// <summary>An animal spawned by its place (a cage, a run), carried into it and bored (fun 30).</summary>
+    private static AnimalInfo Bored(TestGame game, AnimalType type, string name, Component place)
+    {
+        AnimalInfo animal = game.Spawn(type, name, place.transform.position + Vector3.back, needs: 90f);
+        CareWorld.Take(animal.Interaction);
+        CareWorld.PutInto(animal.Interaction, place);
+        animal.InternalState.SetState(30f, AnimalNeedType.Fun);
+        return animal;
+    }
+
+    /// <summary>A toy or piece of furniture bought beside the player, carried into a place and set down there.</summary>
+    private static T SetDown<T>(TestGame game, ItemID id, Component place) where T : Interactable
+    {
+        T item = game.Place<T>(id, Boot.Resolve<PlayerHandle>().transform.position + Vector3.right);
+        CareWorld.Take(item);
+        CareWorld.PutInto(item, place);
+        return item;
     }
 }

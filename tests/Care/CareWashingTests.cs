@@ -61,7 +61,7 @@ public class CareWashingTests
         TestGame.RunSeconds(1f);
         Assert.Null(place.CurrAnimal);
         Assert.Same(tom.Interaction, player.HeldInteractable());
-        CareWorld.PutIntoCage(tom, CareWorld.Cages(ModuleFunctionType.CatCage)[0]);
+        CareWorld.PutInto(tom.Interaction, CareWorld.Cages(ModuleFunctionType.CatCage)[0]);
 
         BrushingTool brush = game.Place<BrushingTool>(ItemID.Higiene_Brush, player.transform.position + Vector3.right);
         CareWorld.Take(brush);

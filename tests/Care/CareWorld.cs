@@ -107,25 +107,20 @@ internal static class CareWorld
     }
 
     /// <summary>
-    /// The player walks with what they hold into a place: its location checker leaves the trigger it was in and
-    /// enters the place's (what physics would report).
+    /// The player walks with what they hold into a place (a cage, a building) and sets it down there: its location
+    /// checker leaves the trigger it was in and enters the place's (what physics would report).
     /// </summary>
-    public static void CarryInto(Interactable held, Location place)
+    public static void PutInto(Interactable held, Component place)
     {
-        Boot.Resolve<PlayerHandle>().transform.position = place.transform.position;
+        Location location = place.GetComponentInChildren<Location>();
+        Boot.Resolve<PlayerHandle>().transform.position = location.transform.position;
         LocationChecker checker = held.GetComponentInChildren<LocationChecker>();
         if (checker.Location != null)
         {
             checker.SendMessage("OnTriggerExit", checker.Location.GetComponent<Collider>());
         }
-        checker.SendMessage("OnTriggerEnter", place.GetComponent<Collider>());
+        checker.SendMessage("OnTriggerEnter", location.GetComponent<Collider>());
         Boot.RunFrames(2);
-    }
-
-    /// <summary>A carried animal put into a cage: carried into it and set down there.</summary>
-    public static void PutIntoCage(AnimalInfo animal, Cage cage)
-    {
-        CarryInto(animal.Interaction, cage.GetComponent<Location>());
         Drop();
     }
 }
