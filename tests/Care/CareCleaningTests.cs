@@ -7,10 +7,10 @@ using Xunit;
 public class CareCleaningTests
 {
     /// <summary>
-    /// Cleaning up after two cats, each item placed as the game spawns one. With no litter box, cats that need
-    /// to go leave their poop on the floor: the shelter's dirt. A poop bag aimed at each takes it in (the dirt is
-    /// gone); full with two, it can't take a third. A litter box filled with grit from the grit bag (held over it)
-    /// is used by the next cat that needs to go, and a fresh poop bag scoops its dropping.
+    /// Cleaning up after two cats, each item placed as the game spawns one. With no litter box, cats that need to go
+    /// leave their poop on the floor: the shelter's dirt. A poop bag aimed at each takes it in (the dirt is gone); full
+    /// with two, it can't take a third, and it is thrown into the bin. A litter box filled with grit from the grit bag
+    /// (held over it) is used by the next cat that needs to go, and a fresh poop bag scoops its dropping.
     /// </summary>
     [Fact]
     public void CarePoopBagAndLitterBoxCleanUpAfterTwoCats()
@@ -40,7 +40,10 @@ public class CareCleaningTests
         Scoop(third);
         Assert.NotNull(third);
         Assert.Equal(1, dirt.GetPoopsCount());
-        CareWorld.Drop();
+        CareWorld.Click(TestGame.Find<Bin>());
+        TestGame.RunSeconds(1f);
+        Assert.True(bag == null);
+        Assert.Null(player.HeldInteractable());
 
         LitterBox box = game.Place<LitterBox>(ItemID.Accessories_LitterBox, new Vector3(0f, 0f, 6f));
         GritBag grit = game.Place<GritBag>(ItemID.Other_GritBag, player.transform.position + Vector3.right);
