@@ -14,8 +14,8 @@ namespace Player
     {
         /// <summary>
         /// The main category (shown when the Buildings button sets that build mode state) and its two categories, the
-        /// buildings (the cage enclosures furnished, with their shells as the unfurnished choice; the runs) and the
-        /// furniture and modules the data lists.
+        /// buildings (the cage enclosures and the stable furnished, with their shells as the unfurnished choice; the runs)
+        /// and the furniture and modules the data lists.
         /// </summary>
         public static void Categories(BuildModeCategoryManager menu, RectTransform panel)
         {
@@ -32,12 +32,13 @@ namespace Player
                 Prefabs.SetField(button.GetComponent<BuildModeCategoryButton>(), "_category", category);
                 Prefabs.SetField(category, "_button", button);
             }
-            foreach (ItemID id in new[] { ItemID.Building_CatCagesLevel1, ItemID.Building_DogCagesLevel1, ItemID.Building_CatRunLevel1, ItemID.Building_DogRunLevel1 })
+            foreach (ItemID id in new[] { ItemID.Building_CatCagesLevel1, ItemID.Building_DogCagesLevel1, ItemID.Building_CatRunLevel1, ItemID.Building_DogRunLevel1,
+                ItemID.Building_Stablelvl1 })
             {
                 BuyButton(buildings, Prefabs.Building(id, null, true), Resources.Load<GameObject>("Prefabs/" + id).GetComponent<Placeable>());
             }
             foreach (ItemID id in new[] { ItemID.Furniture_CatCageLevel1, ItemID.Furniture_DogCageLevel1, ItemID.Other_DroneLandingPad,
-                ItemID.Furniture_FeedTrough, ItemID.Furniture_WateringTrough })
+                ItemID.Furniture_FeedTrough, ItemID.Furniture_WateringTrough, ItemID.Furniture_HorseBoxlvl1 })
             {
                 Placeable item = Resources.Load<GameObject>("Prefabs/" + id).GetComponent<Placeable>();
                 BuyButton(furniture, item, item);

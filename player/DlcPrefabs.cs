@@ -75,8 +75,8 @@ namespace Player
         }
 
         /// <summary>
-        /// A horse's appearance: one blank mane and tail (a cloth with its brush collider) spawned at their points from
-        /// the databases, one body mesh and one riding bridle for the one body type; no hair or eye materials.
+        /// A horse's appearance: a blank mane and tail (a cloth with its brush collider) spawned at their points from the
+        /// databases (two of each), one body mesh and one riding bridle for the one body type; no hair or eye materials.
         /// </summary>
         private static void HorseAppearance(HorseAppearance appearance)
         {
@@ -87,8 +87,7 @@ namespace Player
                 Prefabs.SetField(appearance, "_" + part.ToLowerInvariant() + "Point", point);
                 HorseHair example = Hair(part + " Example", root.transform);
                 Prefabs.SetField(appearance, "_" + part.ToLowerInvariant() + "Example", example);
-                IHorseHairDatabase database = part == "Mane" ? ScriptableObject.CreateInstance<HorseManesDatabase>() : ScriptableObject.CreateInstance<HorseTailsDatabase>();
-                database.Hair.Add(Hair(part, null));
+                IHorseHairDatabase database = part == "Mane" ? HairDatabase<HorseManesDatabase>(part) : HairDatabase<HorseTailsDatabase>(part);
                 Prefabs.SetField(appearance, "_" + part.ToLowerInvariant() + "sDatabase", database);
             }
             HorseBodyMeshesDatabase bodies = ScriptableObject.CreateInstance<HorseBodyMeshesDatabase>();
@@ -103,6 +102,17 @@ namespace Player
             {
                 Prefabs.SetField(appearance, part, Renderer<SkinnedMeshRenderer>(root, part.TrimStart('_')).gameObject);
             }
+        }
+
+        /// <summary>The manes or the tails a horse may have (the horses' and the styling sets'): two blank ones.</summary>
+        public static T HairDatabase<T>(string part) where T : IHorseHairDatabase
+        {
+            T database = ScriptableObject.CreateInstance<T>();
+            for (int i = 1; i <= 2; i++)
+            {
+                database.Hair.Add(Hair(part + " " + i, null));
+            }
+            return database;
         }
 
         /// <summary>A horse's hair: a skinned cloth with a brush collider; a prefab when no parent is given.</summary>

@@ -14,12 +14,11 @@ namespace Player
         public static readonly Vector3 HorseAreaPosition = new Vector3(-140f, 0f, -25f);
 
         /// <summary>
-        /// The shop's ticket page: the button prefab ComputerShopList instantiates for each of its five tickets, and their
-        /// costs (each the ticket button's own default, 30000).
+        /// A computer's shop's ticket page: the button prefab ComputerShopList instantiates for each of its five tickets, and
+        /// their costs (each the ticket button's own default, 30000).
         /// </summary>
-        public static void Tickets()
+        public static void Tickets(ComputerShopList shop)
         {
-            ComputerShopList shop = Object.FindObjectOfType<ComputerShopList>();
             ExpandTicketBuyButton button = Prefabs.New<ExpandTicketBuyButton>("Expand Ticket Button");
             Prefabs.SetField(button, "_costText", Prefabs.Child<TextMeshProUGUI>(button.gameObject, "Cost"));
             Prefabs.SetField(button, "_boughtBaner", Prefabs.Child<Transform>(button.gameObject, "Bought").gameObject);

@@ -27,7 +27,7 @@ namespace Player
             Resources.RegisterPrefab("Prefabs/" + ItemID.Other_HorsePoop, () => Poop().gameObject);
             Resources.RegisterPrefab("Prefabs/Halter", () => Halter().gameObject);
             Resources.RegisterPrefab("Prefabs/" + ItemID.Other_LeadingHarness, () => LeadingHarness().gameObject);
-            Resources.RegisterPrefab("Prefabs/" + ItemID.Accessories_StylingSet, () => StylingSet().gameObject);
+            Resources.RegisterPrefab("Prefabs/" + ItemID.Accessories_StylingSet, () => StylingSet(Prefabs.New<Cage>("Horse Box")).gameObject);
         }
 
         /// <summary>
@@ -97,10 +97,14 @@ namespace Player
             return carrier;
         }
 
-        /// <summary>A horse item's root: its ItemInfo (the add-on's, for the horse shelter) with its checker, a body, a model child, the T on it.</summary>
-        private static T Item<T>(ItemID id, ItemType type, InteractableTypes interactable) where T : Interactable
+        /// <summary>
+        /// A horse item's root: its ItemInfo (the add-on's, for the horse shelter) with its checker, a body, a model child,
+        /// the T on it. A prefab, or a part of the parent given.
+        /// </summary>
+        private static T Item<T>(ItemID id, ItemType type, InteractableTypes interactable, Transform parent = null) where T : Interactable
         {
-            GameObject root = PlayerLoop.CreatePrefab(id.ToString());
+            GameObject root = parent == null ? PlayerLoop.CreatePrefab(id.ToString()) : new GameObject(id.ToString());
+            root.transform.SetParent(parent, false);
             ItemInfo info = root.AddComponent<ItemInfo>();
             Prefabs.SetField(info, "_id", id);
             Prefabs.SetField(info, "_type", type);
@@ -267,20 +271,35 @@ namespace Player
         }
 
         /// <summary>
-        /// The styling set of a horse box: used while its box holds a horse, it poses the horse and opens the appearance
-        /// view (its canvas, camera and databases are blank here). Horse boxes are not composed: its box is a blank one
-        /// that holds no horse.
+        /// The styling set of a horse box (a part of the box given as parent, which brings it back with a save; else the
+        /// prefab ItemsFiles lists, whose box is a blank one): used while its box holds a horse, it poses the horse in the
+        /// box facing the set and opens the appearance view, whose canvas's buttons step the horse's mane and tail through
+        /// the manes and tails there are (blank art; its camera is blank too).
         /// </summary>
-        public static HorseStylizationSet StylingSet()
+        public static HorseStylizationSet StylingSet(Cage box, Transform parent = null)
         {
-            HorseStylizationSet set = Item<HorseStylizationSet>(ItemID.Accessories_StylingSet, ItemType.Accessorie, InteractableTypes.Default);
-            Prefabs.SetField(set, "_horseBox", Prefabs.New<Cage>("Horse Box"));
+            HorseStylizationSet set = Item<HorseStylizationSet>(ItemID.Accessories_StylingSet, ItemType.Accessorie, InteractableTypes.Default, parent);
+            set.GetComponent<ItemInfo>().CanBeSaved = parent == null;
+            Prefabs.SetField(set, "_horseBox", box);
             HorsePoseAction pose = Prefabs.Child<HorsePoseAction>(set.gameObject, "Pose Action");
+            Prefabs.SetField(pose, "_goToPoint", box.transform);
+            Prefabs.SetField(pose, "_lookAtPoint", set.transform);
             Prefabs.SetField(set, "_poseActionObject", pose.gameObject);
+            Prefabs.SetField(set, "_manesDatabase", DlcPrefabs.HairDatabase<HorseManesDatabase>("Mane"));
+            Prefabs.SetField(set, "_tailsDatabase", DlcPrefabs.HairDatabase<HorseTailsDatabase>("Tail"));
             GameObject canvas = Prefabs.Child<Transform>(set.gameObject, "Canvas").gameObject;
+            foreach ((string button, string method, int step) in new[] { ("Next Mane", nameof(HorseStylizationSet.ChangeMane), 1),
+                ("Previous Mane", nameof(HorseStylizationSet.ChangeMane), -1), ("Next Tail", nameof(HorseStylizationSet.ChangeTail), 1),
+                ("Previous Tail", nameof(HorseStylizationSet.ChangeTail), -1) })
+            {
+                PersistentListener.Add(Prefabs.Child<UnityEngine.UI.Button>(canvas, button), set, method, step);
+            }
             canvas.SetActive(false);
             Prefabs.SetField(set, "_canvas", canvas);
-            Placeholders.FillHierarchy(set.gameObject);
+            if (parent == null)
+            {
+                Placeholders.FillHierarchy(set.gameObject);
+            }
             return set;
         }
     }

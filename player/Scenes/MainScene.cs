@@ -23,11 +23,12 @@ namespace Player.Scenes
             WashAndAdoptPrefabs.Shelter(scene);
             PrologueAndAnalytics.Compose(scene);
             OtherItemPrefabs.Shelter();
-            ExpandPrefabs.Tickets();
+            ExpandPrefabs.Tickets(Object.FindObjectOfType<ComputerShopList>());
             HorsePrefabs.TakeIn(scene);
             PhotoPrefabs.Shelter(scene);
             PhotographerPrefabs.BuildMenu();
             TakeInPrefabs.Crocodile(scene);
+            StablePrefabs.HorseShelter(scene);
             scene.Run();
         }
 
