@@ -279,7 +279,8 @@ namespace Player
         public static HorseStylizationSet StylingSet(Cage box, Transform parent = null)
         {
             HorseStylizationSet set = Item<HorseStylizationSet>(ItemID.Accessories_StylingSet, ItemType.Accessorie, InteractableTypes.Default, parent);
-            set.GetComponent<ItemInfo>().CanBeSaved = parent == null;
+            // A box's set is fixed to it: not carried off, and saved with the box.
+            set.Pickable = set.GetComponent<ItemInfo>().CanBeSaved = parent == null;
             Prefabs.SetField(set, "_horseBox", box);
             HorsePoseAction pose = Prefabs.Child<HorsePoseAction>(set.gameObject, "Pose Action");
             Prefabs.SetField(pose, "_goToPoint", box.transform);

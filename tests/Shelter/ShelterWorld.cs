@@ -1,3 +1,4 @@
+using System.Linq;
 using Player;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -29,6 +30,17 @@ internal static class ShelterWorld
         TestGame.DismissPopups();
         return computer;
     }
+
+    /// <summary>The player goes through the main shelter's gate to the horse shelter (the Horses add-on owned).</summary>
+    public static void ToHorseShelter()
+    {
+        Boot.Resolve<ExpandSystemController>().GetExpandArea(ShelterName.Main).Gate.GetComponentInChildren<GateToShelter>().Use();
+        TestGame.RunSeconds(3f);
+    }
+
+    /// <summary>The horse shelter's computer.</summary>
+    public static ComputerManager HorseComputer() =>
+        Object.FindObjectsOfType<ComputerManager>().Single(c => c.GetItemInfo().LocationChecker.ShelterName == ShelterName.Horses);
 
     /// <summary>Escape leaves build mode (back at the computer).</summary>
     public static void LeaveBuildMode()
