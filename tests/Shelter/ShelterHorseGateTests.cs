@@ -42,8 +42,9 @@ public class ShelterHorseGateTests
     }
 
     /// <summary>
-    /// Without the Horses add-on: the gate to the horse shelter stays off and the horse shelter has no plots; the shop
-    /// lists no horse hygiene items and the build menu's furniture category hides the troughs.
+    /// Without the Horses add-on: the gate to the horse shelter stays off and the horse shelter has no plots, no stable
+    /// and no computer; the shop lists no horse hygiene items and the build menu's furniture category hides the troughs
+    /// and the horse box.
     /// </summary>
     [Fact]
     public void ShelterHorseShelterAndItemsStayOffWithoutTheAddOn()
@@ -51,6 +52,8 @@ public class ShelterHorseGateTests
         using TestGame game = BuildWorld.NewGame();
         Assert.False(MainGate().gameObject.activeSelf);
         Assert.DoesNotContain(Object.FindObjectsOfType<Parcell>(), p => HorseArea().IsWithinBounds(p.transform.position));
+        Assert.Equal(0, Boot.Resolve<ShelterDatabase>().GetNumberOfCagesOfType(ModuleFunctionType.HorseStall));
+        Assert.Single(Object.FindObjectsOfType<ComputerManager>());
 
         OfficeWorld.LogIn();
         OfficeWorld.Click("Shop Icon");
@@ -70,6 +73,7 @@ public class ShelterHorseGateTests
         Transform furniture = menu.transform.Find("Panel/Furniture/Content");
         Assert.True(furniture.Find("Buy " + ItemID.Furniture_CatCageLevel1).gameObject.activeInHierarchy);
         Assert.False(furniture.Find("Buy " + ItemID.Furniture_WateringTrough).gameObject.activeSelf);
+        Assert.False(furniture.Find("Buy " + ItemID.Furniture_HorseBoxlvl1).gameObject.activeSelf);
         game.AssertNoExceptions();
     }
 
