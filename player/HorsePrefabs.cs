@@ -25,6 +25,7 @@ namespace Player
             Resources.RegisterPrefab("Prefabs/" + ItemID.Hygiene_HorseShovel, () => Shovel().gameObject);
             Resources.RegisterPrefab("Prefabs/" + ItemID.Hygiene_HorsePoopBag, () => PoopBag().gameObject);
             Resources.RegisterPrefab("Prefabs/" + ItemID.Other_HorsePoop, () => Poop().gameObject);
+            Resources.RegisterPrefab("Prefabs/Horse Poop Single", () => PoopPiece());
             Resources.RegisterPrefab("Prefabs/Halter", () => Halter().gameObject);
             Resources.RegisterPrefab("Prefabs/" + ItemID.Other_LeadingHarness, () => LeadingHarness().gameObject);
             Resources.RegisterPrefab("Prefabs/" + ItemID.Accessories_StylingSet, () => StylingSet(Prefabs.New<Cage>("Horse Box")).gameObject);
@@ -231,16 +232,32 @@ namespace Player
             return bag;
         }
 
-        /// <summary>A heap of horse poop: its main heap, outlined, and where a bag takes it from.</summary>
+        /// <summary>
+        /// A heap of horse poop (AnimalSetting's, plainly instantiated by a pooping horse, so its context injects it): its
+        /// main heap, outlined, and where a bag takes it from; the shovel takes it up, not the hands.
+        /// </summary>
         public static HorsePoop Poop()
         {
             HorsePoop poop = Item<HorsePoop>(ItemID.Other_HorsePoop, ItemType.Other, InteractableTypes.HorsePoop);
+            poop.gameObject.AddComponent<Zenject.GameObjectContext>();
+            poop.Pickable = false;
             GameObject main = poop.transform.Find("Model").gameObject;
             main.AddComponent<OutlineObject>();
             Prefabs.SetField(poop, "_mainPoopObject", main);
             Prefabs.SetField(poop, "<TakingPoopBagPos>k__BackingField", Prefabs.Child<Transform>(poop.gameObject, "Taking Poop Bag Position"));
             Placeholders.FillHierarchy(poop.gameObject);
             return poop;
+        }
+
+        /// <summary>One more piece a pooping horse lets fall on its heap (AnimalSetting's single horse poops): its outlined model.</summary>
+        public static GameObject PoopPiece()
+        {
+            GameObject piece = PlayerLoop.CreatePrefab("Horse Poop Single");
+            piece.AddComponent<MeshFilter>();
+            piece.AddComponent<MeshRenderer>().sharedMaterial = new Material();
+            piece.AddComponent<OutlineObject>();
+            Placeholders.FillHierarchy(piece);
+            return piece;
         }
 
         /// <summary>
