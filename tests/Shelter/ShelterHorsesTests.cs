@@ -2,7 +2,10 @@ using System.Collections.Generic;
 using System.Linq;
 using Game.Databases.Upgrades;
 using Player;
+using TMPro;
 using UnityEngine;
+using UnityEngine.InputSystem;
+using UnityEngine.UI;
 using Xunit;
 
 public class ShelterHorsesTests
@@ -10,52 +13,82 @@ public class ShelterHorsesTests
     private static readonly AnimalType[] AllButHorses = { AnimalType.Cat, AnimalType.Dog, AnimalType.Puppy, AnimalType.Kitten };
 
     /// <summary>
-    /// Horses at the horse shelter (the Horses add-on owned): there, two horse offers taken in from the computer come one
-    /// after the other by the horse van; opened, its carrier walks each horse down the ramp in a halter and hands the
-    /// player its lead, and the horse joins the shelter's animals. Let off their leads, the hungry horse eats the hay
-    /// the console set down, the thirsty one drinks at the watering trough. Every other horse item comes from the
-    /// console too.
+    /// Horses taken in at the horse shelter (the Horses add-on owned): through the gate, at the horse shelter's computer
+    /// the player selects a horse offer, clicks the take-in button and names the horse in the naming panel, then a
+    /// second one. The horse van brings them one after the other: opened, its carrier walks each horse down the ramp in
+    /// a halter and hands the player its lead, and the horse joins the shelter's animals; led into a box of the stable
+    /// and let off its lead there, it is in that box. A third horse finds no free box: its offer shows so (the no-cages
+    /// icon) and cannot be picked, so the take-in button takes nothing in. The hungry horse eats the hay the console
+    /// made, set down in its box, the thirsty one drinks at the watering trough in its box; every other horse item comes
+    /// from the console too.
     /// </summary>
     [Fact]
-    public void ShelterHorsesComeByTheHorseVanAndEatAndDrinkFromTheirItems()
+    public void ShelterHorsesTakenInComeByTheHorseVanIntoTheStablesBoxes()
     {
         using TestGame game = BuildWorld.NewGame(owned: DLCName.Horses);
         Boot.Console("difficulty NeedChange 0.1");
         MyAnimalsDataBase animals = Boot.Resolve<MyAnimalsDataBase>();
-        ComputerManager computer = Object.FindObjectOfType<ComputerManager>();
         TakeInController takeIn = Object.FindObjectsOfType<TakeInController>().Single(t => t.TypesToTake.Contains(AnimalType.Horse));
         List<PassActionEvent> actions = game.Record<PassActionEvent>();
-        Boot.Resolve<ExpandSystemController>().GetExpandArea(ShelterName.Main).Gate.GetComponentInChildren<GateToShelter>().Use();
-        TestGame.RunSeconds(3f);
+        AnimalToTakeInfo[] offered = { OfferHealthyHorse(game), OfferHealthyHorse(game), OfferHealthyHorse(game) };
+        Cage[] boxes = Object.FindObjectsOfType<Cage>().Where(c => c.FunctionType == ModuleFunctionType.HorseStall).ToArray();
+        ShelterWorld.ToHorseShelter();
+        ComputerManager computer = ShelterWorld.HorseComputer();
+        SetPetNamePanel naming = computer.GetComponentInChildren<SetPetNamePanel>(true);
+        computer.Use();
+        TestGame.DismissPopups();
+        TestGame.RunSeconds(1f);
+        foreach ((AnimalToTakeInfo offer, string name) in new[] { (offered[0], "Storm"), (offered[1], "Blaze") })
+        {
+            SelectAndTakeIn(computer, offer);
+            Assert.True(naming.gameObject.activeSelf);
+            naming.GetComponentInChildren<TMP_InputField>().text = name;
+            naming.transform.Find("Apply Button").GetComponent<Button>().onClick.Invoke();
+            TestGame.RunSeconds(1f);
+        }
+        InputSystemDriver.Tap("<Keyboard>/escape");
+        TestGame.RunSeconds(0.5f);
 
         List<AnimalInfo> horses = new List<AnimalInfo>();
+        HorseCarrier carrier = null;
         foreach (string name in new[] { "Storm", "Blaze" })
         {
-            computer.SelectAnimalToAdopt(Boot.Resolve<AnimalsToTake>().GetRandomAnimal(AllButHorses), true, true);
-            computer.NameChosenTakeAnimal(name);
-            Assert.True(TestGame.RunSecondsUntil(() => Object.FindObjectOfType<HorseCarrier>() is HorseCarrier c && !(bool)Prefabs.GetField(c, "_locked"), 30f));
-            Object.FindObjectOfType<HorseCarrier>().Use();
+            HorseCarrier previous = carrier;
+            Assert.True(TestGame.RunSecondsUntil(() => (carrier = Object.FindObjectOfType<HorseCarrier>()) != null && carrier != previous
+                && !(bool)Prefabs.GetField(carrier, "_locked"), 90f));
+            carrier.Use();
             Assert.True(TestGame.RunSecondsUntil(() => actions.Count(a => a.Action == PlayerAction.AnimalReleased) == horses.Count + 1, 10f));
             AnimalInfo horse = animals.GetAnimals().Last().AnimalInfo;
             Assert.Equal((name, AnimalType.Horse), (horse.Name, horse.Type));
             Assert.IsType<BridleHalter>(horse.AnimalEquipment.GetInteractableOfType(InteractableTypes.HorseBridle));
-            Assert.Contains(Object.FindObjectsOfType<Halter>(), h => h.Animal == horse.AnimalAI);
+            ShelterWorld.LeadInto(horse, boxes[horses.Count]);
+            Assert.Equal(new[] { horse }, boxes[horses.Count].AssignedAnimals);
+            Assert.Empty(Object.FindObjectsOfType<Halter>());
             horses.Add(horse);
-            Assert.True(TestGame.RunSecondsUntil(() => !takeIn.DuringTakeIn, 30f));
         }
-        Assert.Equal(2, animals.GetAnimals().Count(a => a.AnimalInfo.Type == AnimalType.Horse));
+        Assert.True(TestGame.RunSecondsUntil(() => !takeIn.DuringTakeIn, 30f));
         Assert.All(horses, h => Assert.Equal(ShelterName.Horses, h.LocationChecker.ShelterName));
 
+        computer.Use();
+        TestGame.RunSeconds(1f);
+        AnimalComputerPanel third = Panel(computer, offered[2]);
+        Assert.True(((GameObject)Prefabs.GetField(third, "_noCagesIcon")).activeSelf);
+        SelectAndTakeIn(computer, offered[2]);
+        Assert.Null(Prefabs.GetField(computer, "_selectedAnimalToAdopt"));
+        Assert.Empty(takeIn.AnimalsToTakeIn);
+        Assert.False(naming.gameObject.activeSelf);
+        InputSystemDriver.Tap("<Keyboard>/escape");
+        TestGame.RunSeconds(0.5f);
+
+        // The player sets the console's hay down in the first horse's box; the console's watering trough stands in the
+        // second's.
         Boot.Console("spawn_item " + ItemID.Other_HorseFeedHay);
         Hay hay = Object.FindObjectOfType<Hay>();
+        CareWorld.Take(hay);
+        CareWorld.PutInto(hay, boxes[0]);
         Boot.Console("spawn_item " + ItemID.Furniture_WateringTrough);
         WateringTrough trough = Object.FindObjectOfType<WateringTrough>();
-        trough.transform.position += new Vector3(4f, 0f, 0f);
-        // The player lets both horses off their leads (the lead used on its horse; the focus ray that picks the horse finds nothing here).
-        foreach (Halter lead in Object.FindObjectsOfType<Halter>())
-        {
-            lead.UnBind();
-        }
+        ShelterWorld.SetInto(trough, boxes[1]);
         foreach (AnimalNeedType need in new[] { AnimalNeedType.Hunger, AnimalNeedType.Thirst, AnimalNeedType.Fun, AnimalNeedType.Bladder })
         {
             horses[0].InternalState.SetState(need == AnimalNeedType.Hunger ? 40f : 95f, need);
@@ -73,5 +106,31 @@ public class ShelterHorsesTests
         }
         Boot.RunFrames(2);
         game.AssertNoExceptions();
+    }
+
+    /// <summary>
+    /// A healthy horse offered for taking in (as a mission offers a specified animal), so the test does not rest on the
+    /// random offers' health.
+    /// </summary>
+    private static AnimalToTakeInfo OfferHealthyHorse(TestGame game)
+    {
+        AnimalToTakeInfo horse = Boot.Resolve<AnimalsToTake>().GetRandomAnimal(AllButHorses);
+        horse.IsSick = horse.IsHurt = horse.IsWounded = horse.HasPoundedItem = horse.HasBrokenLimb = horse.IsDirty = false;
+        game.Signals.Fire(new AddSpecifiedAnimalToTakeEvent { AnimalToTakeInfo = horse });
+        return horse;
+    }
+
+    private static AnimalComputerPanel Panel(ComputerManager computer, AnimalToTakeInfo offer) =>
+        computer.GetComponentsInChildren<AnimalComputerPanel>().Single(p => p.ToAdoptAnimal == offer);
+
+    private static Button TakeInButton(ComputerManager computer) =>
+        computer.GetComponentsInChildren<Button>(true).Single(b => b.name == "Take In Button");
+
+    /// <summary>The offer's entry on the computer clicked (its toggle), then the take-in button.</summary>
+    private static void SelectAndTakeIn(ComputerManager computer, AnimalToTakeInfo offer)
+    {
+        ((Toggle)Prefabs.GetField(Panel(computer, offer), "_toggle")).OnPointerClick(null);
+        TakeInButton(computer).onClick.Invoke();
+        Boot.RunFrames(1);
     }
 }

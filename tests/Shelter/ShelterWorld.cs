@@ -42,6 +42,26 @@ internal static class ShelterWorld
     public static ComputerManager HorseComputer() =>
         Object.FindObjectsOfType<ComputerManager>().Single(c => c.GetItemInfo().LocationChecker.ShelterName == ShelterName.Horses);
 
+    /// <summary>
+    /// The player leads the horse on its lead into a box and lets it off there: the horse walks after the player into
+    /// the box, its location checker enters the box's place (what physics reports), and the lead is used on the horse.
+    /// </summary>
+    public static void LeadInto(AnimalInfo horse, Cage box)
+    {
+        Boot.Resolve<PlayerHandle>().transform.position = box.transform.position;
+        Xunit.Assert.True(TestGame.RunSecondsUntil(() => Vector3.Distance(horse.transform.position, box.transform.position) < 3f, 30f));
+        horse.LocationChecker.SendMessage("OnTriggerEnter", box.GetComponent<Collider>());
+        CareWorld.Click(horse.Interaction);
+    }
+
+    /// <summary>An item made to stand in a box: its location checker enters the box's place (what physics reports).</summary>
+    public static void SetInto(Interactable item, Cage box)
+    {
+        item.transform.position = box.transform.position + new Vector3(0.5f, 0f, 0.5f);
+        item.GetItemInfo().LocationChecker.SendMessage("OnTriggerEnter", box.GetComponent<Collider>());
+        Boot.RunFrames(1);
+    }
+
     /// <summary>Escape leaves build mode (back at the computer).</summary>
     public static void LeaveBuildMode()
     {
