@@ -186,8 +186,8 @@ public class ShelterDatabase : MonoBehaviour
     }
 
     /// <summary>
-    /// Despite the name this sums free slots, not cages: two cat cages with 1 and 2 free slots
-    /// return 3.
+    /// Sums the animal slots of the cages of a type, taken and free: two cat cages of one slot each
+    /// return 2.
     /// </summary>
     public int  GetNumberOfCagesOfType(ModuleFunctionType moduleType)
     {
@@ -197,7 +197,7 @@ public class ShelterDatabase : MonoBehaviour
         {
             if (_cages[i].FunctionType == moduleType)
             {
-                modulesCount += _cages[i].GetFreeSlots();
+                modulesCount += _cages[i].GetFreeSlots() + _cages[i].AssignedAnimals.Count;
             }
         }
 

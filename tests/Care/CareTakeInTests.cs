@@ -77,6 +77,13 @@ public class CareTakeInTests
             Assert.Equal(new[] { cat }, cages[i].AssignedAnimals);
         }
         Assert.Equal(new[] { "Mittens", "Tiger" }, animals.GetAnimals().Select(a => a.AnimalInfo.Name));
+
+        // Two of the four cages are taken: the third cat still finds room.
+        OfficeWorld.LogIn();
+        TestGame.RunSeconds(1f);
+        ((Toggle)Prefabs.GetField(Object.FindObjectsOfType<AnimalComputerPanel>().Single(p => p.ToAdoptAnimal == third), "_toggle")).OnPointerClick(null);
+        OfficeWorld.Click("Take In Button");
+        Assert.True(TestGame.Find<SetPetNamePanel>().gameObject.activeSelf);
         game.AssertNoExceptions();
     }
 
