@@ -28,10 +28,7 @@ namespace Player
         public static T Item<T>(ItemID id, ItemType type, InteractableTypes interactable) where T : Interactable
         {
             GameObject root = PlayerLoop.CreatePrefab(id.ToString());
-            ItemInfo info = root.AddComponent<ItemInfo>();
-            Prefabs.SetField(info, "_id", id);
-            Prefabs.SetField(info, "_type", type);
-            Prefabs.SetField(info, "destinedDestinedShelter", DestinedShelter.MainShelter);
+            Prefabs.Info(root, id, type, checker: false);
             root.AddComponent<Rigidbody>();
             root.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.15f, 0.4f);
             root.AddComponent<AudioSource>();

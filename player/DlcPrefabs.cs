@@ -137,10 +137,7 @@ namespace Player
         private static T Item<T>(ItemID id, ItemType type, InteractableTypes interactable, out GameObject root) where T : Interactable
         {
             root = PlayerLoop.CreatePrefab(id.ToString());
-            ItemInfo info = root.AddComponent<ItemInfo>();
-            Prefabs.SetField(info, "_id", id);
-            Prefabs.SetField(info, "_type", type);
-            Prefabs.SetField(info, "locationChecker", Prefabs.Child<LocationChecker>(root, "Location Checker"));
+            Prefabs.Info(root, id, type, shelter: 0);
             root.AddComponent<Rigidbody>();
             root.AddComponent<BoxCollider>();
             root.AddComponent<MeshFilter>();

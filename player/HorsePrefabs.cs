@@ -106,12 +106,7 @@ namespace Player
         {
             GameObject root = parent == null ? PlayerLoop.CreatePrefab(id.ToString()) : new GameObject(id.ToString());
             root.transform.SetParent(parent, false);
-            ItemInfo info = root.AddComponent<ItemInfo>();
-            Prefabs.SetField(info, "_id", id);
-            Prefabs.SetField(info, "_type", type);
-            Prefabs.SetField(info, "destinedDestinedShelter", DestinedShelter.HorseShelter);
-            Prefabs.SetField(info, "<DLC>k__BackingField", DLCName.Horses);
-            Prefabs.SetField(info, "locationChecker", Prefabs.Child<LocationChecker>(root, "Location Checker"));
+            Prefabs.Info(root, id, type, DLCName.Horses, DestinedShelter.HorseShelter);
             root.AddComponent<Rigidbody>();
             root.AddComponent<BoxCollider>();
             GameObject model = new GameObject("Model", typeof(MeshFilter), typeof(MeshRenderer));

@@ -20,23 +20,11 @@ namespace Player
             Resources.RegisterPrefab("Prefabs/" + ItemID.Higiene_CleaningTissue, () => Tissue().gameObject);
         }
 
-        /// <summary>An item's ItemInfo (its id, type and add-on: Basic for the base game's) with its location checker.</summary>
-        public static ItemInfo Info(GameObject root, ItemID id, ItemType type, DLCName dlc)
-        {
-            ItemInfo info = root.GetComponent<ItemInfo>() ?? root.AddComponent<ItemInfo>();
-            Prefabs.SetField(info, "_id", id);
-            Prefabs.SetField(info, "_type", type);
-            Prefabs.SetField(info, "<DLC>k__BackingField", dlc);
-            Prefabs.SetField(info, "destinedDestinedShelter", DestinedShelter.MainShelter);
-            Prefabs.SetField(info, "locationChecker", Prefabs.Child<LocationChecker>(root, "Location Checker"));
-            return info;
-        }
-
         /// <summary>A piece of furniture: its ItemInfo, a body, the Furniture (Placeable) with the buildings it goes in.</summary>
         public static T Furniture<T>(ItemID id, DLCName dlc, Vector3 size, params ItemID[] buildings) where T : Furniture
         {
             GameObject root = PlayerLoop.CreatePrefab(id.ToString());
-            ItemInfo info = Info(root, id, ItemType.Furniture, dlc);
+            ItemInfo info = Prefabs.Info(root, id, ItemType.Furniture, dlc);
             root.AddComponent<Rigidbody>();
             root.AddComponent<BoxCollider>().size = size;
             T furniture = root.AddComponent<T>();
@@ -131,7 +119,7 @@ namespace Player
         public static PuppiesTissue Tissue()
         {
             GameObject root = PlayerLoop.CreatePrefab(ItemID.Higiene_CleaningTissue.ToString());
-            Info(root, ItemID.Higiene_CleaningTissue, ItemType.Higiene, DLCName.KittensAndPuppies);
+            Prefabs.Info(root, ItemID.Higiene_CleaningTissue, ItemType.Higiene, DLCName.KittensAndPuppies);
             root.AddComponent<Rigidbody>();
             root.AddComponent<BoxCollider>().size = new Vector3(0.2f, 0.05f, 0.2f);
             root.AddComponent<AudioSource>();

@@ -39,10 +39,7 @@ namespace Player
         public static Bin TrashBin()
         {
             GameObject root = PlayerLoop.CreatePrefab(ItemID.Other_TrashBin.ToString());
-            ItemInfo info = root.AddComponent<ItemInfo>();
-            Prefabs.SetField(info, "_id", ItemID.Other_TrashBin);
-            Prefabs.SetField(info, "_type", ItemType.Other);
-            Prefabs.SetField(info, "destinedDestinedShelter", DestinedShelter.MainShelter);
+            Prefabs.Info(root, ItemID.Other_TrashBin, ItemType.Other, checker: false);
             root.AddComponent<Rigidbody>().isKinematic = true;
             root.AddComponent<BoxCollider>().size = new Vector3(0.6f, 1f, 0.6f);
             Bin bin = root.AddComponent<Bin>();

@@ -41,7 +41,7 @@ namespace Player
         public static CameraInfo Camera(ItemID id)
         {
             GameObject root = PlayerLoop.CreatePrefab(id.ToString());
-            KittenPuppyPrefabs.Info(root, id, ItemType.Accessorie, DLCName.Basic);
+            Prefabs.Info(root, id, ItemType.Accessorie);
             root.AddComponent<Rigidbody>();
             root.AddComponent<BoxCollider>().size = new Vector3(0.15f, 0.1f, 0.1f);
             AudioSource audio = root.AddComponent<AudioSource>();
@@ -142,7 +142,7 @@ namespace Player
         {
             GameObject root = PlayerLoop.CreatePrefab(id.ToString());
             root.AddComponent<GameObjectContext>();
-            KittenPuppyPrefabs.Info(root, id, type, DLCName.Basic);
+            Prefabs.Info(root, id, type);
             root.AddComponent<Rigidbody>();
             root.AddComponent<BoxCollider>().size = new Vector3(0.15f, 0.01f, 0.1f);
             MeshRenderer picture = Prefabs.Child<MeshRenderer>(root, "Picture");
@@ -170,7 +170,7 @@ namespace Player
         public static Scanner Scanner()
         {
             GameObject root = PlayerLoop.CreatePrefab(ItemID.Other_Scanner.ToString());
-            KittenPuppyPrefabs.Info(root, ItemID.Other_Scanner, ItemType.Other, DLCName.Basic);
+            Prefabs.Info(root, ItemID.Other_Scanner, ItemType.Other);
             root.AddComponent<Rigidbody>();
             root.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.1f, 0.4f);
             AudioSource audio = root.AddComponent<AudioSource>();

@@ -49,12 +49,8 @@ namespace Player
         public static PhotoStation PhotoStation()
         {
             GameObject root = PlayerLoop.CreatePrefab(ItemID.Furniture_PhotoStation.ToString());
-            ItemInfo info = root.AddComponent<ItemInfo>();
-            Prefabs.SetField(info, "_id", ItemID.Furniture_PhotoStation);
-            Prefabs.SetField(info, "_type", ItemType.Furniture);
+            ItemInfo info = Prefabs.Info(root, ItemID.Furniture_PhotoStation, ItemType.Furniture);
             Prefabs.SetField(info, "_function", ModuleFunctionType.PhotoTable);
-            Prefabs.SetField(info, "destinedDestinedShelter", DestinedShelter.MainShelter);
-            Prefabs.SetField(info, "locationChecker", Prefabs.Child<LocationChecker>(root, "Location Checker"));
             root.AddComponent<Rigidbody>();
             root.AddComponent<BoxCollider>().size = new Vector3(1.5f, 1f, 1f);
             Furniture furniture = root.AddComponent<Furniture>();

@@ -52,7 +52,7 @@ namespace Player
         private static T Item<T>(ItemID id, ItemType type, InteractableTypes interactable) where T : Interactable
         {
             GameObject root = PlayerLoop.CreatePrefab(id.ToString());
-            Info(root, id, type);
+            Prefabs.Info(root, id, type);
             root.AddComponent<Rigidbody>();
             root.AddComponent<BoxCollider>().size = new Vector3(0.2f, 0.2f, 0.2f);
             root.AddComponent<AudioSource>();
@@ -63,21 +63,11 @@ namespace Player
             return item;
         }
 
-        private static ItemInfo Info(GameObject root, ItemID id, ItemType type)
-        {
-            ItemInfo info = root.AddComponent<ItemInfo>();
-            Prefabs.SetField(info, "_id", id);
-            Prefabs.SetField(info, "_type", type);
-            Prefabs.SetField(info, "destinedDestinedShelter", DestinedShelter.MainShelter);
-            Prefabs.SetField(info, "locationChecker", Prefabs.Child<LocationChecker>(root, "Location Checker"));
-            return info;
-        }
-
         /// <summary>A furniture of a building (placed in build mode): its item info and its function there.</summary>
         private static GameObject Furniture(ItemID id, ModuleFunctionType function, ItemID building, Vector3 size)
         {
             GameObject root = PlayerLoop.CreatePrefab(id.ToString());
-            ItemInfo info = Info(root, id, ItemType.Furniture);
+            ItemInfo info = Prefabs.Info(root, id, ItemType.Furniture);
             Prefabs.SetField(info, "_function", function);
             root.AddComponent<Rigidbody>();
             root.AddComponent<BoxCollider>().size = size;

@@ -30,7 +30,7 @@ namespace Player
         public static Furniture WashingPool()
         {
             GameObject root = PlayerLoop.CreatePrefab(ItemID.Furniture_WashingPadlingPool.ToString());
-            ItemInfo info = Info(root, ItemID.Furniture_WashingPadlingPool, ItemType.Furniture);
+            ItemInfo info = Prefabs.Info(root, ItemID.Furniture_WashingPadlingPool, ItemType.Furniture);
             Prefabs.SetField(info, "_function", ModuleFunctionType.Shower);
             root.AddComponent<Rigidbody>();
             root.AddComponent<BoxCollider>().size = new Vector3(2f, 0.5f, 2f);
@@ -113,7 +113,7 @@ namespace Player
         /// </summary>
         private static T Tool<T>(GameObject root, ItemID id, InteractableTypes type, GameObject model = null) where T : Interactable
         {
-            Info(root, id, ItemType.Higiene);
+            Prefabs.Info(root, id, ItemType.Higiene);
             root.AddComponent<Rigidbody>();
             root.AddComponent<BoxCollider>().size = new Vector3(0.2f, 0.2f, 0.3f);
             root.AddComponent<AudioSource>();
@@ -206,16 +206,6 @@ namespace Player
         public static void DressAnimal(GameObject animal)
         {
             animal.GetComponent<AnimalInteraction>().Interactions.Add(new Interaction("", InteractableTypes.Carrier, InteractionTypes.UseFocused));
-        }
-
-        private static ItemInfo Info(GameObject root, ItemID id, ItemType type)
-        {
-            ItemInfo info = root.AddComponent<ItemInfo>();
-            Prefabs.SetField(info, "_id", id);
-            Prefabs.SetField(info, "_type", type);
-            Prefabs.SetField(info, "destinedDestinedShelter", DestinedShelter.MainShelter);
-            Prefabs.SetField(info, "locationChecker", Prefabs.Child<LocationChecker>(root, "Location Checker"));
-            return info;
         }
     }
 }
