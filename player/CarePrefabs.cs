@@ -24,18 +24,9 @@ namespace Player
             Resources.RegisterPrefab("Prefabs/" + ItemID.Medical_StuckPlaster, () => Prefabs.Item(ItemID.Medical_StuckPlaster, ItemType.Medical).gameObject);
         }
 
-        /// <summary>A care item's root: its ItemInfo, a body to pick up, the T on it.</summary>
+        /// <summary>A care item's root (Prefabs.Item): its ItemInfo, a body to pick up, a sound, the T on it.</summary>
         public static T Item<T>(ItemID id, ItemType type, InteractableTypes interactable) where T : Interactable
-        {
-            GameObject root = PlayerLoop.CreatePrefab(id.ToString());
-            Prefabs.Info(root, id, type, checker: false);
-            root.AddComponent<Rigidbody>();
-            root.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.15f, 0.4f);
-            root.AddComponent<AudioSource>();
-            T item = root.AddComponent<T>();
-            item.InteractableType = interactable;
-            return item;
-        }
+            => Prefabs.Item<T>(id, type, interactable, new Vector3(0.4f, 0.15f, 0.4f), sound: true, checker: false);
 
         /// <summary>
         /// The food bowl: bought empty (a bowl holds one food type, and a pack pours only into an empty bowl or one of

@@ -133,27 +133,14 @@ namespace Player
             return renderer;
         }
 
-        /// <summary>An item the player holds (ItemsFiles' "Prefabs/&lt;id&gt;"): its ItemInfo with its checker, a body, a mesh.</summary>
-        private static T Item<T>(ItemID id, ItemType type, InteractableTypes interactable, out GameObject root) where T : Interactable
-        {
-            root = PlayerLoop.CreatePrefab(id.ToString());
-            Prefabs.Info(root, id, type, shelter: 0);
-            root.AddComponent<Rigidbody>();
-            root.AddComponent<BoxCollider>();
-            root.AddComponent<MeshFilter>();
-            root.AddComponent<MeshRenderer>().sharedMaterial = new Material();
-            T item = root.AddComponent<T>();
-            item.InteractableType = interactable;
-            return item;
-        }
-
         /// <summary>
         /// The saddle: put on a horse it rides with it; mounted (Mount fires HorseMountedEvent) it runs the horse in
         /// four gaits, with its camera, its status UI (stamina bar, gait icons) and its bobbing animator.
         /// </summary>
         public static Saddle Saddle()
         {
-            Saddle saddle = Item<Saddle>(ItemID.Accessories_Saddle, ItemType.Accessorie, InteractableTypes.Saddle, out GameObject root);
+            Saddle saddle = Prefabs.Item<Saddle>(ItemID.Accessories_Saddle, ItemType.Accessorie, InteractableTypes.Saddle, Vector3.one, mesh: true, shelter: 0);
+            GameObject root = saddle.gameObject;
             root.AddComponent<Animator>();
             Prefabs.SetField(saddle, "_rigidbody", root.GetComponent<Rigidbody>());
             SaddleAppearance appearance = root.AddComponent<SaddleAppearance>();
@@ -206,7 +193,8 @@ namespace Player
         /// <summary>The riding harness (a bridle a saddle's rider steers by): its two colliders and its reins (a cloth, hidden until mounted).</summary>
         public static BridleSaddle RidingHarness()
         {
-            BridleSaddle bridle = Item<BridleSaddle>(ItemID.Other_RidingHarness, ItemType.Other, InteractableTypes.HorseBridle, out GameObject root);
+            BridleSaddle bridle = Prefabs.Item<BridleSaddle>(ItemID.Other_RidingHarness, ItemType.Other, InteractableTypes.HorseBridle, Vector3.one, mesh: true, shelter: 0);
+            GameObject root = bridle.gameObject;
             Prefabs.SetField(bridle, "_baseCollider", root.GetComponent<BoxCollider>());
             Prefabs.SetField(bridle, "_onHorseCollider", Prefabs.Child<BoxCollider>(root, "On Horse Collider"));
             Reins reins = Prefabs.Child<Reins>(root, "Reins");
@@ -223,7 +211,8 @@ namespace Player
         /// </summary>
         public static Leash Leash()
         {
-            Leash leash = Item<Leash>(ItemID.Accesories_Leash, ItemType.Accessorie, InteractableTypes.Leash, out GameObject root);
+            Leash leash = Prefabs.Item<Leash>(ItemID.Accesories_Leash, ItemType.Accessorie, InteractableTypes.Leash, Vector3.one, mesh: true, shelter: 0);
+            GameObject root = leash.gameObject;
             Prefabs.SetField(root.GetComponent<LeashVisualization>(), "_linePoint", Prefabs.Child<Transform>(root, "Line Point"));
             Prefabs.SetField(leash, "_maxLength", 3f);
             Prefabs.SetField(leash, "_runCurve", AnimationCurve.Linear(0f, 0.5f, 1f, 1f));

@@ -99,21 +99,15 @@ namespace Player
         }
 
         /// <summary>
-        /// A horse item's root: its ItemInfo (the add-on's, for the horse shelter) with its checker, a body, a model child,
-        /// the T on it. A prefab, or a part of the parent given.
+        /// A horse item's root (Prefabs.Item): its ItemInfo (the add-on's, for the horse shelter) with its checker, a body,
+        /// a model child, the T on it. A prefab, or a part of the parent given.
         /// </summary>
         private static T Item<T>(ItemID id, ItemType type, InteractableTypes interactable, Transform parent = null) where T : Interactable
         {
-            GameObject root = parent == null ? PlayerLoop.CreatePrefab(id.ToString()) : new GameObject(id.ToString());
-            root.transform.SetParent(parent, false);
-            Prefabs.Info(root, id, type, DLCName.Horses, DestinedShelter.HorseShelter);
-            root.AddComponent<Rigidbody>();
-            root.AddComponent<BoxCollider>();
+            T item = Prefabs.Item<T>(id, type, interactable, Vector3.one, dlc: DLCName.Horses, shelter: DestinedShelter.HorseShelter, parent: parent);
             GameObject model = new GameObject("Model", typeof(MeshFilter), typeof(MeshRenderer));
-            model.transform.SetParent(root.transform, false);
+            model.transform.SetParent(item.transform, false);
             model.GetComponent<MeshRenderer>().sharedMaterial = new Material();
-            T item = root.AddComponent<T>();
-            item.InteractableType = interactable;
             return item;
         }
 

@@ -38,12 +38,9 @@ namespace Player
         /// </summary>
         public static Bin TrashBin()
         {
-            GameObject root = PlayerLoop.CreatePrefab(ItemID.Other_TrashBin.ToString());
-            Prefabs.Info(root, ItemID.Other_TrashBin, ItemType.Other, checker: false);
-            root.AddComponent<Rigidbody>().isKinematic = true;
-            root.AddComponent<BoxCollider>().size = new Vector3(0.6f, 1f, 0.6f);
-            Bin bin = root.AddComponent<Bin>();
-            bin.InteractableType = InteractableTypes.Bin;
+            Bin bin = Prefabs.Item<Bin>(ItemID.Other_TrashBin, ItemType.Other, InteractableTypes.Bin, new Vector3(0.6f, 1f, 0.6f), checker: false);
+            GameObject root = bin.gameObject;
+            root.GetComponent<Rigidbody>().isKinematic = true;
             bin.ThrowPoint = Prefabs.Child<Transform>(root, "Throw Point");
             bin.ThrowPoint.localPosition = new Vector3(0f, 1f, 0f);
             Prefabs.SetField(bin, "_trash", Prefabs.Child<Transform>(root, "Trash"));

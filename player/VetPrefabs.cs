@@ -48,20 +48,9 @@ namespace Player
             });
         }
 
-        /// <summary>An item held in the hand: its ItemInfo with its checker, a body, a sound, a mesh, the T on it.</summary>
+        /// <summary>An item held in the hand (Prefabs.Item): its ItemInfo with its checker, a body, a sound, a mesh, the T on it.</summary>
         private static T Item<T>(ItemID id, ItemType type, InteractableTypes interactable) where T : Interactable
-        {
-            GameObject root = PlayerLoop.CreatePrefab(id.ToString());
-            Prefabs.Info(root, id, type);
-            root.AddComponent<Rigidbody>();
-            root.AddComponent<BoxCollider>().size = new Vector3(0.2f, 0.2f, 0.2f);
-            root.AddComponent<AudioSource>();
-            root.AddComponent<MeshFilter>();
-            root.AddComponent<MeshRenderer>().sharedMaterial = new Material();
-            T item = root.AddComponent<T>();
-            item.InteractableType = interactable;
-            return item;
-        }
+            => Prefabs.Item<T>(id, type, interactable, new Vector3(0.2f, 0.2f, 0.2f), sound: true, mesh: true);
 
         /// <summary>A furniture of a building (placed in build mode): its item info and its function there.</summary>
         private static GameObject Furniture(ItemID id, ModuleFunctionType function, ItemID building, Vector3 size)
