@@ -20,19 +20,6 @@ namespace Player
             Resources.RegisterPrefab("Prefabs/" + ItemID.Higiene_CleaningTissue, () => Tissue().gameObject);
         }
 
-        /// <summary>A piece of furniture: its ItemInfo, a body, the Furniture (Placeable) with the buildings it goes in.</summary>
-        public static T Furniture<T>(ItemID id, DLCName dlc, Vector3 size, params ItemID[] buildings) where T : Furniture
-        {
-            GameObject root = PlayerLoop.CreatePrefab(id.ToString());
-            ItemInfo info = Prefabs.Info(root, id, ItemType.Furniture, dlc);
-            root.AddComponent<Rigidbody>();
-            root.AddComponent<BoxCollider>().size = size;
-            T furniture = root.AddComponent<T>();
-            Prefabs.SetField(furniture, "_info", info);
-            Prefabs.SetField(furniture, "_compatibleBuildings", buildings);
-            return furniture;
-        }
-
         /// <summary>
         /// A kitten's or a puppy's cage, with its own context (CageInstaller declares its location's door signal): the
         /// KittensCage (one place, where the animal sits) with the Location an animal is put in and the
@@ -41,9 +28,9 @@ namespace Player
         public static CageFurniture Cage(ItemID id)
         {
             bool kitten = id == ItemID.Furniture_KittenCage;
-            CageFurniture furniture = Furniture<CageFurniture>(id, DLCName.KittensAndPuppies, new Vector3(1f, 1f, 1f), ItemID.ANY);
+            CageFurniture furniture = Prefabs.Furniture<CageFurniture>(id, kitten ? ModuleFunctionType.KittenCage : ModuleFunctionType.PuppyCage,
+                DLCName.KittensAndPuppies, new Vector3(1f, 1f, 1f), ItemID.ANY);
             GameObject root = furniture.gameObject;
-            Prefabs.SetField(furniture.Info, "_function", kitten ? ModuleFunctionType.KittenCage : ModuleFunctionType.PuppyCage);
             root.AddComponent<GameObjectContext>();
             root.AddComponent<CageInstaller>();
 
@@ -98,7 +85,8 @@ namespace Player
         /// </summary>
         public static Furniture WashingShelf()
         {
-            Furniture shelf = Furniture<Furniture>(ItemID.Furniture_ShelfPuppyWashing, DLCName.KittensAndPuppies, new Vector3(1.2f, 0.9f, 0.6f), ItemID.ANY);
+            Furniture shelf = Prefabs.Furniture<Furniture>(ItemID.Furniture_ShelfPuppyWashing, ModuleFunctionType.Default, DLCName.KittensAndPuppies,
+                new Vector3(1.2f, 0.9f, 0.6f), ItemID.ANY);
             GameObject root = shelf.gameObject;
             WashingPuppyShelf table = root.AddComponent<WashingPuppyShelf>();
             table.InteractableType = InteractableTypes.WashingPuppiesStation;

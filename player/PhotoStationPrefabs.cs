@@ -48,14 +48,8 @@ namespace Player
         /// </summary>
         public static PhotoStation PhotoStation()
         {
-            GameObject root = PlayerLoop.CreatePrefab(ItemID.Furniture_PhotoStation.ToString());
-            ItemInfo info = Prefabs.Info(root, ItemID.Furniture_PhotoStation, ItemType.Furniture);
-            Prefabs.SetField(info, "_function", ModuleFunctionType.PhotoTable);
-            root.AddComponent<Rigidbody>();
-            root.AddComponent<BoxCollider>().size = new Vector3(1.5f, 1f, 1f);
-            Furniture furniture = root.AddComponent<Furniture>();
-            Prefabs.SetField(furniture, "_info", info);
-            Prefabs.SetField(furniture, "_compatibleBuildings", new ItemID[0]);
+            GameObject root = Prefabs.Furniture<Furniture>(ItemID.Furniture_PhotoStation, ModuleFunctionType.PhotoTable, DLCName.Basic,
+                new Vector3(1.5f, 1f, 1f)).gameObject;
             PhotoStation station = root.AddComponent<PhotoStation>();
             station.InteractableType = InteractableTypes.PhotoTable;
             station.Pickable = false;

@@ -145,9 +145,9 @@ namespace Player
         /// </summary>
         public static Furniture PhotoTable()
         {
-            Furniture furniture = KittenPuppyPrefabs.Furniture<Furniture>(ItemID.Furniture_PhotoTable, DLCName.Photographer, new Vector3(1.2f, 0.8f, 0.8f), StudioBuildings);
+            Furniture furniture = Prefabs.Furniture<Furniture>(ItemID.Furniture_PhotoTable, ModuleFunctionType.PhotoTable, DLCName.Photographer,
+                new Vector3(1.2f, 0.8f, 0.8f), StudioBuildings);
             GameObject root = furniture.gameObject;
-            Prefabs.SetField(furniture.Info, "_function", ModuleFunctionType.PhotoTable);
             PhotoTableTop top = Prefabs.Child<PhotoTableTop>(root, "Table Top");
             top.gameObject.AddComponent<BoxCollider>().size = new Vector3(1.2f, 0.05f, 0.8f);
             PhotoTable table = root.AddComponent<PhotoTable>();
@@ -163,7 +163,7 @@ namespace Player
         /// <summary>A piece of the studio's furniture with the T the player clicks on its root.</summary>
         private static T Clicked<T>(ItemID id, Vector3 size) where T : Interactable
         {
-            Furniture furniture = KittenPuppyPrefabs.Furniture<Furniture>(id, DLCName.Photographer, size, StudioBuildings);
+            Furniture furniture = Prefabs.Furniture<Furniture>(id, ModuleFunctionType.Default, DLCName.Photographer, size, StudioBuildings);
             T part = furniture.gameObject.AddComponent<T>();
             part.Pickable = false;
             part.Clickable = true;

@@ -52,20 +52,6 @@ namespace Player
         private static T Item<T>(ItemID id, ItemType type, InteractableTypes interactable) where T : Interactable
             => Prefabs.Item<T>(id, type, interactable, new Vector3(0.2f, 0.2f, 0.2f), sound: true, mesh: true);
 
-        /// <summary>A furniture of a building (placed in build mode): its item info and its function there.</summary>
-        private static GameObject Furniture(ItemID id, ModuleFunctionType function, ItemID building, Vector3 size)
-        {
-            GameObject root = PlayerLoop.CreatePrefab(id.ToString());
-            ItemInfo info = Prefabs.Info(root, id, ItemType.Furniture);
-            Prefabs.SetField(info, "_function", function);
-            root.AddComponent<Rigidbody>();
-            root.AddComponent<BoxCollider>().size = size;
-            global::Furniture furniture = root.AddComponent<global::Furniture>();
-            Prefabs.SetField(furniture, "_info", info);
-            Prefabs.SetField(furniture, "_compatibleBuildings", new[] { building });
-            return root;
-        }
-
         /// <summary>What the held item does with the focused kind of object.</summary>
         private static void Interaction(Interactable item, InteractableTypes other, InteractionTypes action)
         {
@@ -84,7 +70,8 @@ namespace Player
         /// <summary>The sink (a furniture of the washing building): a water bottle put in it is filled.</summary>
         private static GameObject Sink()
         {
-            GameObject root = Furniture(ItemID.Sink, ModuleFunctionType.Default, ItemID.Building_WashingLevel1, new Vector3(1f, 1f, 0.6f));
+            GameObject root = Prefabs.Furniture<Furniture>(ItemID.Sink, ModuleFunctionType.Default, DLCName.Basic, new Vector3(1f, 1f, 0.6f),
+                ItemID.Building_WashingLevel1).gameObject;
             Sink sink = Prefabs.Child<Sink>(root, "Sink");
             sink.InteractableType = InteractableTypes.Sink;
             sink.Pickable = false;
@@ -263,7 +250,8 @@ namespace Player
         /// </summary>
         private static GameObject SurgeryTable()
         {
-            GameObject root = Furniture(ItemID.Medical_SurgeryTable, ModuleFunctionType.Surgery, ItemID.Building_HealingLevel1, new Vector3(1.5f, 1f, 1f));
+            GameObject root = Prefabs.Furniture<Furniture>(ItemID.Medical_SurgeryTable, ModuleFunctionType.Surgery, DLCName.Basic, new Vector3(1.5f, 1f, 1f),
+                ItemID.Building_HealingLevel1).gameObject;
             SurgeryTable table = Prefabs.Child<SurgeryTable>(root, "Table");
             table.InteractableType = InteractableTypes.SurgeryTable;
             table.Pickable = false;

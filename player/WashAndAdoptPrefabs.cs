@@ -29,14 +29,9 @@ namespace Player
         /// </summary>
         public static Furniture WashingPool()
         {
-            GameObject root = PlayerLoop.CreatePrefab(ItemID.Furniture_WashingPadlingPool.ToString());
-            ItemInfo info = Prefabs.Info(root, ItemID.Furniture_WashingPadlingPool, ItemType.Furniture);
-            Prefabs.SetField(info, "_function", ModuleFunctionType.Shower);
-            root.AddComponent<Rigidbody>();
-            root.AddComponent<BoxCollider>().size = new Vector3(2f, 0.5f, 2f);
-            Furniture pool = root.AddComponent<Furniture>();
-            Prefabs.SetField(pool, "_info", info);
-            Prefabs.SetField(pool, "_compatibleBuildings", new[] { ItemID.Building_WashingLevel1 });
+            Furniture pool = Prefabs.Furniture<Furniture>(ItemID.Furniture_WashingPadlingPool, ModuleFunctionType.Shower, DLCName.Basic, new Vector3(2f, 0.5f, 2f),
+                ItemID.Building_WashingLevel1);
+            GameObject root = pool.gameObject;
 
             WashingPlace place = Prefabs.Child<WashingPlace>(root, "Washing Place");
             place.InteractableType = InteractableTypes.WashingPlace;
