@@ -46,8 +46,7 @@ namespace Player
             Prefabs.SetField(menu, "_mainCategory", main);
             Prefabs.SetField(menu, "_mainCategories", new System.Collections.Generic.List<CategoryObject> { main });
             Prefabs.SetField(menu, "_mainContent", panel);
-            Button back = Prefabs.Child<Button>(panel.gameObject, "Back Button");
-            back.onClick.AddListener(() => menu.SwitchTo());
+            Button back = Prefabs.Button(panel.gameObject, "Back Button", () => menu.SwitchTo());
             Prefabs.SetField(menu, "_backButton", back.gameObject.AddComponent<Animator>());
         }
 

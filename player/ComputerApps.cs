@@ -1,6 +1,5 @@
 using TMPro;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace Player
@@ -19,7 +18,7 @@ namespace Player
             GameObject root = computer.gameObject;
             Canvas screen = Prefabs.Child<Canvas>(root, "Screen");
             Prefabs.SetField(computer, "_screen", screen);
-            Button exit = Button(root, "Exit On Click Canvas", computer.LogOut);
+            Button exit = Prefabs.Button(root, "Exit On Click Canvas", computer.LogOut);
             exit.gameObject.SetActive(false);
             Prefabs.SetField(computer, "_exitOnClickCanvas", exit.gameObject);
 
@@ -27,20 +26,20 @@ namespace Player
             GameObject emailsApp = Prefabs.Child<Transform>(screen.gameObject, "Emails App").gameObject;
             Inbox(inbox, emailsApp);
             ComputerInfoAnimalShelter office = root.GetComponentInChildren<ComputerInfoAnimalShelter>(true);
-            Button(office.gameObject, "Pay Off Debt Button", office.PayOffDebt);
+            Prefabs.Button(office.gameObject, "Pay Off Debt Button", office.PayOffDebt);
             Leaderboard ranking = root.GetComponentInChildren<Leaderboard>(true);
 
             GameObject desktop = Prefabs.Child<Transform>(screen.gameObject, "Desktop").gameObject;
             GameObject shopApp = ComputerShop.Add(root, screen.gameObject);
             AppWindow[] apps = { App(emailsApp), App(office.gameObject), App(ranking.gameObject), App(shopApp) };
-            Button(desktop, "Emails Icon", apps[0].Show, inbox.EnterEmails);
-            Button(desktop, "Office Icon", apps[1].Show, computer.RefreshShelterCleanliness);
-            Button(desktop, "Leaderboard Icon", apps[2].Show);
-            Button(desktop, "Shop Icon", apps[3].Show, root.GetComponent<ComputerShopList>().GeneratePanelOnOpened);
-            Button(desktop, "Build Mode Icon", computer.EnterBuildMode);
+            Prefabs.Button(desktop, "Emails Icon", apps[0].Show, inbox.EnterEmails);
+            Prefabs.Button(desktop, "Office Icon", apps[1].Show, computer.RefreshShelterCleanliness);
+            Prefabs.Button(desktop, "Leaderboard Icon", apps[2].Show);
+            Prefabs.Button(desktop, "Shop Icon", apps[3].Show, root.GetComponent<ComputerShopList>().GeneratePanelOnOpened);
+            Prefabs.Button(desktop, "Build Mode Icon", computer.EnterBuildMode);
             ComputerHideAllApps home = Prefabs.Child<ComputerHideAllApps>(desktop, "Home");
             Prefabs.SetField(home, "_apps", apps);
-            Button(home.gameObject, "Home Button", home.HideAllApps);
+            Prefabs.Button(home.gameObject, "Home Button", home.HideAllApps);
 
             ScreenSaver(screen.gameObject, computer);
         }
@@ -51,7 +50,7 @@ namespace Player
             AppWindow app = window.AddComponent<AppWindow>();
             Prefabs.SetField(app, "_animator", window.AddComponent<Animator>());
             window.AddComponent<AnimatorClips>().Add("Hide", (0.3f, nameof(AppWindow.DoneHide)));
-            Button(window, "Close Button", app.Hide);
+            Prefabs.Button(window, "Close Button", app.Hide);
             window.SetActive(false);
             return app;
         }
@@ -64,22 +63,22 @@ namespace Player
         private static void Inbox(ComputerEmailsList inbox, GameObject app)
         {
             Prefabs.SetField(inbox, "_app", app);
-            Prefabs.SetField(inbox, "_otherButton", Button(app, "New Tab", inbox.SwitchToNew));
-            Prefabs.SetField(inbox, "_financesButton", Button(app, "Read Tab", inbox.SwitchToRead));
-            Prefabs.SetField(inbox, "_markAllAsReadButtonObj", Button(app, "Mark All As Read Button", inbox.MarkAllAsRead).gameObject);
-            Button(app, "Mark As Read Button", inbox.MarkAsRead);
-            Prefabs.SetField(inbox, "_deleteButton", Button(app, "Delete Button", inbox.DeleteEmail));
-            Prefabs.SetField(inbox, "_answerButton", Button(app, "Answer Button", inbox.ShowAnswerScreen));
+            Prefabs.SetField(inbox, "_otherButton", Prefabs.Button(app, "New Tab", inbox.SwitchToNew));
+            Prefabs.SetField(inbox, "_financesButton", Prefabs.Button(app, "Read Tab", inbox.SwitchToRead));
+            Prefabs.SetField(inbox, "_markAllAsReadButtonObj", Prefabs.Button(app, "Mark All As Read Button", inbox.MarkAllAsRead).gameObject);
+            Prefabs.Button(app, "Mark As Read Button", inbox.MarkAsRead);
+            Prefabs.SetField(inbox, "_deleteButton", Prefabs.Button(app, "Delete Button", inbox.DeleteEmail));
+            Prefabs.SetField(inbox, "_answerButton", Prefabs.Button(app, "Answer Button", inbox.ShowAnswerScreen));
             GameObject answers = Prefabs.Child<Transform>(app, "Answer Screen").gameObject;
             answers.SetActive(false);
             Prefabs.SetField(inbox, "_answerScreen", answers);
-            Button positive = Button(answers, "Positive Answer Button", inbox.AnswerPositive);
+            Button positive = Prefabs.Button(answers, "Positive Answer Button", inbox.AnswerPositive);
             Prefabs.SetField(inbox, "_positiveAnswerButton", positive.gameObject);
             Prefabs.SetField(inbox, "_positiveAnswer", Prefabs.Child<TextMeshProUGUI>(positive.gameObject, "Label"));
-            Button negative = Button(answers, "Negative Answer Button", inbox.AnswerNegative);
+            Button negative = Prefabs.Button(answers, "Negative Answer Button", inbox.AnswerNegative);
             Prefabs.SetField(inbox, "_negativeAnswerButton", negative.gameObject);
             Prefabs.SetField(inbox, "_negativeAnswer", Prefabs.Child<TextMeshProUGUI>(negative.gameObject, "Label"));
-            Button(answers, "Back Button", inbox.HideAnswerScreen);
+            Prefabs.Button(answers, "Back Button", inbox.HideAnswerScreen);
         }
 
         /// <summary>The screen saver: its picture (hidden until the computer has stood idle) with the logo moving on it.</summary>
@@ -92,16 +91,6 @@ namespace Player
             Prefabs.SetField(saver, "_movingPicture", Prefabs.Child<RectTransform>(picture, "Logo"));
             Prefabs.SetField(saver, "_computerManager", computer);
             return saver;
-        }
-
-        public static Button Button(GameObject parent, string name, params UnityAction[] onClick)
-        {
-            Button button = Prefabs.Child<Button>(parent, name);
-            foreach (UnityAction action in onClick)
-            {
-                button.onClick.AddListener(action);
-            }
-            return button;
         }
     }
 }

@@ -88,11 +88,11 @@ namespace Player
             ComputerChangeShelterNameController screen = Prefabs.Child<ComputerChangeShelterNameController>(computer, "Shelter Name Screen");
             GameObject root = screen.gameObject;
             Prefabs.SetField(screen, "_shelterName", Prefabs.Child<TextMeshProUGUI>(root, "Shelter Name"));
-            Prefabs.Child<Button>(root, "Change Name Button").onClick.AddListener(screen.ChangeNameButton);
+            Prefabs.Button(root, "Change Name Button", screen.ChangeNameButton);
             GameObject panel = Prefabs.Child<Transform>(root, "Change Name Panel").gameObject;
             Prefabs.SetField(screen, "_changeNamePanel", panel);
             Prefabs.SetField(screen, "_shelterNameInput", Prefabs.Child<TMP_InputField>(panel, "Name Field"));
-            Prefabs.Child<Button>(panel, "Apply Button").onClick.AddListener(screen.ApplyNameButton);
+            Prefabs.Button(panel, "Apply Button", screen.ApplyNameButton);
             panel.SetActive(false);
             return screen;
         }

@@ -21,13 +21,13 @@ namespace Player
             Prefabs.SetField(shop, "_shopScreen", list);
             Prefabs.SetField(shop, "_categoryLocalize", Prefabs.Child<Localize>(list, "Category"));
             Prefabs.SetField(shop, "_panelParent", Prefabs.Child<Transform>(list, "Items"));
-            ComputerApps.Button(list, "Food Tab", shop.GenerateFoodPanels);
-            ComputerApps.Button(list, "Medicine Tab", shop.GenerateMedicinePanels);
-            ComputerApps.Button(list, "Hygiene Tab", shop.GenerateHygienePanels);
-            ComputerApps.Button(list, "Toys Tab", shop.GenerateToysPanels);
-            ComputerApps.Button(list, "Decorations Tab", shop.GenerateDecorationsPanels);
-            ComputerApps.Button(list, "Other Tab", shop.GenerateOtherPanels);
-            ComputerApps.Button(list, "Expand Tickets Tab", shop.GenerateExpandTicketsPanel);
+            Prefabs.Button(list, "Food Tab", shop.GenerateFoodPanels);
+            Prefabs.Button(list, "Medicine Tab", shop.GenerateMedicinePanels);
+            Prefabs.Button(list, "Hygiene Tab", shop.GenerateHygienePanels);
+            Prefabs.Button(list, "Toys Tab", shop.GenerateToysPanels);
+            Prefabs.Button(list, "Decorations Tab", shop.GenerateDecorationsPanels);
+            Prefabs.Button(list, "Other Tab", shop.GenerateOtherPanels);
+            Prefabs.Button(list, "Expand Tickets Tab", shop.GenerateExpandTicketsPanel);
             Prefabs.SetField(shop, "_queryDropdown", AnimalFilter(list));
             Prefabs.SetField(shop, "_computerProductInfoScreen", Product(app));
             Cart(app, computer.GetComponent<ComputerCartManager>());
@@ -42,7 +42,7 @@ namespace Player
         {
             QueryDropdown filter = Prefabs.Child<QueryDropdown>(parent, "Animal Filter");
             Prefabs.SetField(filter, "_animalTypeFilterQuery", true);
-            ComputerApps.Button(filter.gameObject, "Filter Button", filter.OnDropDownClicked);
+            Prefabs.Button(filter.gameObject, "Filter Button", filter.OnDropDownClicked);
             RectTransform template = Prefabs.Child<RectTransform>(filter.gameObject, "Filters");
             Prefabs.SetField(filter, "_animalTypeTemplate", template);
             foreach (AnimalTypeFilter type in System.Enum.GetValues(typeof(AnimalTypeFilter)))
@@ -68,9 +68,9 @@ namespace Player
             amount.text = "1";
             amount.onSubmit.AddListener(_ => product.CheckIfInputIsRight());
             Prefabs.SetField(product, "_amountInputField", amount);
-            ComputerApps.Button(root, "Minus Button", () => product.ModifyAmount(-1));
-            ComputerApps.Button(root, "Plus Button", () => product.ModifyAmount(1));
-            ComputerApps.Button(root, "Buy Button", product.BuyProduct);
+            Prefabs.Button(root, "Minus Button", () => product.ModifyAmount(-1));
+            Prefabs.Button(root, "Plus Button", () => product.ModifyAmount(1));
+            Prefabs.Button(root, "Buy Button", product.BuyProduct);
             Prefabs.SetField(product, "_goBackButton", Prefabs.Child<Button>(root, "Back To Shop Button"));
             root.SetActive(false);
             return product;
@@ -82,7 +82,7 @@ namespace Player
         /// </summary>
         private static void Cart(GameObject app, ComputerCartManager cart)
         {
-            Button button = ComputerApps.Button(app, "Cart Button", cart.ShowHideCart);
+            Button button = Prefabs.Button(app, "Cart Button", cart.ShowHideCart);
             Prefabs.SetField(cart, "_cartButtonText", Prefabs.Child<TextMeshProUGUI>(button.gameObject, "Label"));
             Prefabs.SetField(cart, "_cartTextAnimator", button.gameObject.AddComponent<Animator>());
             Prefabs.SetField(cart, "_cartArrowAnimator", Prefabs.Child<Animator>(button.gameObject, "Arrow"));
@@ -91,7 +91,7 @@ namespace Player
             Prefabs.SetField(cart, "_cartParent", Prefabs.Child<Transform>(view, "Items"));
             Prefabs.SetField(cart, "_totalCost", Prefabs.Child<TextMeshProUGUI>(view, "Total Cost"));
             Prefabs.SetField(cart, "_emptyCartInformation", Prefabs.Child<TextMeshProUGUI>(view, "Empty Cart"));
-            ComputerApps.Button(view, "Order Button", cart.Order);
+            Prefabs.Button(view, "Order Button", cart.Order);
             view.SetActive(false);
 
             GameObject summary = Prefabs.Child<Transform>(app, "Summary").gameObject;
@@ -99,8 +99,8 @@ namespace Player
             Prefabs.SetField(cart, "_summaryParent", Prefabs.Child<Transform>(summary, "Items"));
             Prefabs.SetField(cart, "_summaryTotalCost", Prefabs.Child<TextMeshProUGUI>(summary, "Total Cost"));
             Prefabs.SetField(cart, "_summaryMoney", Prefabs.Child<TextMeshProUGUI>(summary, "Money"));
-            ComputerApps.Button(summary, "Place Order Button", cart.PlaceOrder);
-            ComputerApps.Button(summary, "Close Summary Button", () => summary.SetActive(false));
+            Prefabs.Button(summary, "Place Order Button", cart.PlaceOrder);
+            Prefabs.Button(summary, "Close Summary Button", () => summary.SetActive(false));
             summary.SetActive(false);
         }
     }

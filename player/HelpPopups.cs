@@ -178,9 +178,9 @@ namespace Player
             Prefabs.SetField(encyclopedia, "_tutorials", entries);
             Prefabs.SetField(encyclopedia, "_buttons", buttons);
             Prefabs.SetField(encyclopedia, "_pages", Prefabs.Child<TextMeshProUGUI>(root, "Pages"));
-            Prefabs.Child<Button>(root, "Next Page Button").onClick.AddListener(encyclopedia.NextPage);
-            Prefabs.Child<Button>(root, "Previous Page Button").onClick.AddListener(encyclopedia.PrevPage);
-            Prefabs.Child<Button>(computer, "Encyclopedia Button").onClick.AddListener(encyclopedia.InitEncyclopediaButtons);
+            Prefabs.Button(root, "Next Page Button", encyclopedia.NextPage);
+            Prefabs.Button(root, "Previous Page Button", encyclopedia.PrevPage);
+            Prefabs.Button(computer, "Encyclopedia Button", encyclopedia.InitEncyclopediaButtons);
             return encyclopedia;
         }
 
@@ -193,7 +193,7 @@ namespace Player
                 ("Discord Button", help.Discord), ("Email Button", help.Email)
             })
             {
-                Prefabs.Child<Button>(help.gameObject, name).onClick.AddListener(() => click());
+                Prefabs.Button(help.gameObject, name, () => click());
             }
         }
 

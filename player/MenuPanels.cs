@@ -21,7 +21,7 @@ namespace Player
             GameObject stores = new GameObject("DLC Stores");
             Store(stores, DLCName.KittensAndPuppies, menu.PuppiesAndKittensDLC);
             Store(stores, DLCName.Horses, menu.HorsesDLC);
-            SettingsPanel.Button(menu.gameObject, "Exit Button", menu.Exit);
+            Prefabs.Button(menu.gameObject, "Exit Button", menu.Exit);
             Languages();
         }
 
@@ -41,7 +41,7 @@ namespace Player
             Warning warning = scene.Add<Warning>("Warning");
             Prefabs.UnscaledAnimator(warning);
             warning.gameObject.AddComponent<AnimatorClips>().Add("Hide", (0.3f, nameof(global::Warning.Close)));
-            SettingsPanel.Button(warning.gameObject, "OK Button", warning.StartHide);
+            Prefabs.Button(warning.gameObject, "OK Button", warning.StartHide);
             return warning;
         }
 
@@ -51,8 +51,8 @@ namespace Player
             AnalyticsAcceptancePanel panel = scene.Add<AnalyticsAcceptancePanel>("Analytics Acceptance Panel");
             Prefabs.UnscaledAnimator(panel);
             panel.gameObject.AddComponent<AnimatorClips>().Add("Hide", (0.3f, nameof(AnalyticsAcceptancePanel.Close)));
-            SettingsPanel.Button(panel.gameObject, "Accept Button", panel.Accept);
-            SettingsPanel.Button(panel.gameObject, "Decline Button", panel.Decline);
+            Prefabs.Button(panel.gameObject, "Accept Button", panel.Accept);
+            Prefabs.Button(panel.gameObject, "Decline Button", panel.Decline);
             return panel;
         }
 
@@ -65,7 +65,7 @@ namespace Player
             DLCBlockButton block = Prefabs.Child<DLCBlockButton>(stores, dlc + " Store");
             Prefabs.SetField(block, "DLC", dlc);
             Prefabs.SetField(block, "_disableIfDLCPresent", true);
-            SettingsPanel.Button(block.gameObject, "Store Button", open);
+            Prefabs.Button(block.gameObject, "Store Button", open);
             return block;
         }
 

@@ -26,8 +26,7 @@ namespace Player
         {
             Object.Instantiate(Resources.Load<GameObject>("Prefabs/" + ItemID.Other_TrashBin), new Vector3(4f, 0f, 4f), Quaternion.identity);
             HUDController hud = Object.FindObjectOfType<HUDController>();
-            Button toggle = Prefabs.Child<Button>(hud.gameObject, "Toggle Tablet View Button");
-            toggle.onClick.AddListener(hud.ToggleTabletView);
+            Button toggle = Prefabs.Button(hud.gameObject, "Toggle Tablet View Button", hud.ToggleTabletView);
             Prefabs.SetField(hud, "_toggleTabletViewButton", toggle.gameObject);
             Prefabs.SetField(hud, "_toggleTabletText", Prefabs.Child<Localize>(toggle.gameObject, "Label"));
         }

@@ -229,11 +229,11 @@ namespace Player
             GameObject computer = photos.transform.parent.gameObject;
             AppWindow gallery = ComputerApps.App(photos.gameObject);
             GameObject desktop = computer.transform.Find("Screen/Desktop").gameObject;
-            Button(desktop, "Photos Icon", gallery.Show);
+            Prefabs.Button(desktop, "Photos Icon", gallery.Show);
             ComputerHideAllApps home = desktop.GetComponentInChildren<ComputerHideAllApps>(true);
             Prefabs.SetField(home, "_apps", new List<AppWindow>((AppWindow[])Prefabs.GetField(home, "_apps")) { gallery }.ToArray());
-            Button(photos.gameObject, "Photos Delete Mode Button", photos.SwitchDeleteMode);
-            Button cancel = Button(photos.gameObject, "Photos Cancel Button", photos.CancelSend);
+            Prefabs.Button(photos.gameObject, "Photos Delete Mode Button", photos.SwitchDeleteMode);
+            Button cancel = Prefabs.Button(photos.gameObject, "Photos Cancel Button", photos.CancelSend);
             cancel.gameObject.SetActive(false);
             Prefabs.SetField(photos, "_cancelButton", cancel.gameObject);
             PhotoPreviewScreen preview = Prefabs.Child<PhotoPreviewScreen>(computer, "Photo Preview");
@@ -244,25 +244,17 @@ namespace Player
             Prefabs.SetField(preview, "_editPhotoScreen", EditScreen(computer));
             Prefabs.SetField(preview, "_sharePhotoScreen", ShareScreen(computer));
             Prefabs.SetField(preview, "_orderFrameScreen", FrameOrderScreen(computer));
-            Button upload = Button(preview.gameObject, "Upload Photo Button", preview.SendImage);
+            Button upload = Prefabs.Button(preview.gameObject, "Upload Photo Button", preview.SendImage);
             upload.gameObject.SetActive(false);
             Prefabs.SetField(preview, "_uploadButton", upload.gameObject);
             Prefabs.SetField(preview, "_buttonsToDisableWhileSelectingPhoto", new List<GameObject>
             {
-                Button(preview.gameObject, "Print Photo Button", preview.Print).gameObject,
-                Button(preview.gameObject, "Edit Photo Button", preview.EditPhoto).gameObject,
-                Button(preview.gameObject, "Share Photo Button", preview.SharePhoto).gameObject,
-                Button(preview.gameObject, "Order Frame Button", preview.OrderPicture).gameObject,
-                Button(preview.gameObject, "Delete Photo Button", preview.Delete).gameObject
+                Prefabs.Button(preview.gameObject, "Print Photo Button", preview.Print).gameObject,
+                Prefabs.Button(preview.gameObject, "Edit Photo Button", preview.EditPhoto).gameObject,
+                Prefabs.Button(preview.gameObject, "Share Photo Button", preview.SharePhoto).gameObject,
+                Prefabs.Button(preview.gameObject, "Order Frame Button", preview.OrderPicture).gameObject,
+                Prefabs.Button(preview.gameObject, "Delete Photo Button", preview.Delete).gameObject
             });
-        }
-
-        /// <summary>A button (a child of parent) wired to its handler.</summary>
-        private static Button Button(GameObject parent, string name, UnityEngine.Events.UnityAction handler)
-        {
-            Button button = Prefabs.Child<Button>(parent, name);
-            button.onClick.AddListener(handler);
-            return button;
         }
 
         /// <summary>The editor: its preview, the colour and grey sliders (their ranges, the values the code adds), the effect, reset and save buttons.</summary>
@@ -284,10 +276,10 @@ namespace Player
                 sliders.Add(slider);
             }
             Prefabs.SetField(edit, "_slidersToReset", sliders.ToArray());
-            Button(edit.gameObject, "Next Effect Button", edit.SetNextPhotoEffect);
-            Button(edit.gameObject, "Previous Effect Button", edit.SetPrevPhotoEffect);
-            Button(edit.gameObject, "Reset Effects Button", edit.ResetButton);
-            Button(edit.gameObject, "Save Copy Button", edit.SaveCopy);
+            Prefabs.Button(edit.gameObject, "Next Effect Button", edit.SetNextPhotoEffect);
+            Prefabs.Button(edit.gameObject, "Previous Effect Button", edit.SetPrevPhotoEffect);
+            Prefabs.Button(edit.gameObject, "Reset Effects Button", edit.ResetButton);
+            Prefabs.Button(edit.gameObject, "Save Copy Button", edit.SaveCopy);
             return edit;
         }
 
@@ -297,9 +289,9 @@ namespace Player
             ComputerSharePictureWindow share = Prefabs.Child<ComputerSharePictureWindow>(computer, "Share Photo Screen");
             share.gameObject.SetActive(false);
             Prefabs.SetField(share, "_photoPreview", Prefabs.Child<Image>(share.gameObject, "Preview"));
-            Button(share.gameObject, "Save Photo Button", share.SaveToDisc);
-            Button(share.gameObject, "Open Photos Folder Button", share.OpenFolder);
-            Button(share.gameObject, "Share On Steam Button", share.SharePhotoOnSteam);
+            Prefabs.Button(share.gameObject, "Save Photo Button", share.SaveToDisc);
+            Prefabs.Button(share.gameObject, "Open Photos Folder Button", share.OpenFolder);
+            Prefabs.Button(share.gameObject, "Share On Steam Button", share.SharePhotoOnSteam);
             return share;
         }
 
@@ -318,7 +310,7 @@ namespace Player
             Prefabs.SetField(order, "_panelPrefab", panel.gameObject);
             Prefabs.SetField(order, "_panelsParent", Prefabs.Child<Transform>(order.gameObject, "Frames"));
             Prefabs.SetField(order, "_frameColors", new[] { Color.white, Color.black, Color.red, Color.green, Color.blue });
-            Button(order.gameObject, "Place Frame Order Button", order.Order);
+            Prefabs.Button(order.gameObject, "Place Frame Order Button", order.Order);
             return order;
         }
     }

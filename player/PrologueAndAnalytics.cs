@@ -43,9 +43,9 @@ namespace Player
             GameObject root = popup.gameObject;
             Prefabs.SetField(popup, "_currentlyPlayingAsDog", new[] { Prefabs.Child<Transform>(root, "Playing As Dog").gameObject });
             Prefabs.SetField(popup, "_currentlyPlayingAsCat", new[] { Prefabs.Child<Transform>(root, "Playing As Cat").gameObject });
-            SettingsPanel.Button(root, "Play Again As Cat Button", popup.PlayAgainAsCat);
-            SettingsPanel.Button(root, "Play Again As Dog Button", popup.PlayAgainAsDog);
-            SettingsPanel.Button(root, "Main Menu Button", popup.GoToMainMenu);
+            Prefabs.Button(root, "Play Again As Cat Button", popup.PlayAgainAsCat);
+            Prefabs.Button(root, "Play Again As Dog Button", popup.PlayAgainAsDog);
+            Prefabs.Button(root, "Main Menu Button", popup.GoToMainMenu);
             GameObject loading = Prefabs.Child<Transform>(root, "Loading Screen").gameObject;
             Prefabs.SetField(popup, "_sceneLoadingScreen", loading);
             Prefabs.SetField(popup, "_progressSlider", Prefabs.Child<Slider>(loading, "Progress"));

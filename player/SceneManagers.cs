@@ -88,7 +88,7 @@ namespace Player
             GameOverSummary summary = scene.Add<GameOverSummary>("Game Over Summary");
             GameObject root = summary.gameObject;
             Prefabs.UnscaledAnimator(summary);
-            Button(root, "Main Menu Button").onClick.AddListener(summary.GoToMainMenu);
+            Prefabs.Button(root, "Main Menu Button", summary.GoToMainMenu);
             GameObject loading = Prefabs.Child<Transform>(root, "Loading Screen").gameObject;
             Prefabs.SetField(summary, "_sceneLoadingScreen", loading);
             Prefabs.SetField(summary, "_progressSlider", Prefabs.Child<Slider>(loading, "Progress"));
@@ -119,7 +119,7 @@ namespace Player
             {
                 Prefabs.SetField(summary, field, new[] { Prefabs.BlankSprite(field.TrimStart('_')) });
             }
-            Button(root, "Close Button").onClick.AddListener(summary.Close);
+            Prefabs.Button(root, "Close Button", summary.Close);
             return summary;
         }
 
@@ -163,14 +163,12 @@ namespace Player
             HelpPopups.HelpWindowButtons(help);
 
             GameObject buttons = Prefabs.Child<Transform>(root, "Buttons").gameObject;
-            Button(buttons, "Resume Button").onClick.AddListener(pause.Resume);
-            Button saveToFile = Button(buttons, "Save To File Button");
-            saveToFile.onClick.AddListener(pause.SaveToLastLoadedFile);
-            Button saveAs = Button(buttons, "Save As Button");
-            saveAs.onClick.AddListener(() => save.gameObject.SetActive(true));
-            Button(buttons, "Help Button").onClick.AddListener(() => help.gameObject.SetActive(true));
-            Button(buttons, "Exit To Menu Button").onClick.AddListener(pause.ExitToMainMenu);
-            Button(buttons, "Exit Game Button").onClick.AddListener(pause.ExitGame);
+            Prefabs.Button(buttons, "Resume Button", pause.Resume);
+            Button saveToFile = Prefabs.Button(buttons, "Save To File Button", pause.SaveToLastLoadedFile);
+            Button saveAs = Prefabs.Button(buttons, "Save As Button", () => save.gameObject.SetActive(true));
+            Prefabs.Button(buttons, "Help Button", () => help.gameObject.SetActive(true));
+            Prefabs.Button(buttons, "Exit To Menu Button", pause.ExitToMainMenu);
+            Prefabs.Button(buttons, "Exit Game Button", pause.ExitGame);
             SaveButtonLocker locker = buttons.AddComponent<SaveButtonLocker>();
             Prefabs.SetField(locker, "_buttonSaveAs", LockedButton(saveAs));
             Prefabs.SetField(locker, "_buttonSaveToFile", LockedButton(saveToFile));
@@ -189,10 +187,8 @@ namespace Player
             Prefabs.SetField(save, "_filePanelPrefab", Prefabs.SaveFilePanel());
             Prefabs.SetField(save, "_filesParent", Prefabs.Child<ToggleGroup>(save.gameObject, "Files"));
             Prefabs.SetField(save, "_inputFileName", Prefabs.Child<TMP_InputField>(save.gameObject, "File Name"));
-            Button saveButton = Button(save.gameObject, "Save Button");
-            saveButton.onClick.AddListener(save.SaveGameButton);
-            Button deleteButton = Button(save.gameObject, "Delete Button");
-            deleteButton.onClick.AddListener(save.DeleteButton);
+            Button saveButton = Prefabs.Button(save.gameObject, "Save Button", save.SaveGameButton);
+            Button deleteButton = Prefabs.Button(save.gameObject, "Delete Button", save.DeleteButton);
             Prefabs.SetField(save, "_deleteButton", deleteButton);
             return save;
         }
@@ -223,10 +219,10 @@ namespace Player
             GameObject root = dialog.gameObject;
             Prefabs.SetField(dialog, "_title", Prefabs.Child<TextMeshProUGUI>(root, "Title"));
             Prefabs.SetField(dialog, "_notificationText", Prefabs.Child<TextMeshProUGUI>(root, "Text"));
-            Button positive = Button(root, "Positive Button");
+            Button positive = Prefabs.Button(root, "Positive Button");
             Prefabs.SetField(dialog, "_positiveButton", positive.gameObject);
             Prefabs.SetField(dialog, "_positiveTextButton", Prefabs.Child<TextMeshProUGUI>(positive.gameObject, "Label"));
-            Button negative = Button(root, "Negative Button");
+            Button negative = Prefabs.Button(root, "Negative Button");
             Prefabs.SetField(dialog, "_negativeButton", negative.gameObject);
             Prefabs.SetField(dialog, "_negativeTextButton", Prefabs.Child<TextMeshProUGUI>(negative.gameObject, "Label"));
             PersistentListener.Add(positive, dialog, nameof(Notification.PositiveAnswer));
@@ -243,14 +239,14 @@ namespace Player
             Prefabs.SetField(hud, "_audioSource", root.AddComponent<AudioSource>());
             NotificationPanel message = Prefabs.New<NotificationPanel>("Notification Message");
             Prefabs.SetField(message, "_text", Prefabs.Child<TextMeshProUGUI>(message.gameObject, "Text"));
-            Prefabs.SetField(message, "_exitButton", Button(message.gameObject, "Exit Button"));
-            Prefabs.SetField(message, "_xButton", Button(message.gameObject, "X Button"));
+            Prefabs.SetField(message, "_exitButton", Prefabs.Button(message.gameObject, "Exit Button"));
+            Prefabs.SetField(message, "_xButton", Prefabs.Button(message.gameObject, "X Button"));
             Prefabs.SetField(message, "_bg", message.gameObject.AddComponent<Image>());
             Placeholders.FillHierarchy(message.gameObject);
             Prefabs.SetField(hud, "_notificationMessage", message.gameObject);
             Prefabs.SetField(hud, "_runtimeNotificationsParent", Prefabs.Child<Transform>(root, "Runtime Notifications"));
             Prefabs.SetField(hud, "_moreInfoNotificationsParent", Prefabs.Child<Transform>(root, "More Info Notifications"));
-            ClearAllNotificationsButton clear = Button(root, "Clear All Button").gameObject.AddComponent<ClearAllNotificationsButton>();
+            ClearAllNotificationsButton clear = Prefabs.Button(root, "Clear All Button").gameObject.AddComponent<ClearAllNotificationsButton>();
             clear.gameObject.AddComponent<Image>();
             clear.gameObject.AddComponent<ChangeCursorOnOver>();
             clear.GetComponent<Button>().onClick.AddListener(hud.ClearAllNotifications);
@@ -287,12 +283,6 @@ namespace Player
             Prefabs.SetField(arrow, "_outline", model.AddComponent<OutlineObject>());
             content.SetActive(false);
             return arrow;
-        }
-
-        private static Button Button(GameObject parent, string name)
-        {
-            Button button = Prefabs.Child<Button>(parent, name);
-            return button;
         }
     }
 }

@@ -1,6 +1,5 @@
 using TMPro;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace Player
@@ -36,9 +35,9 @@ namespace Player
                 slider.maxValue = max;
                 Prefabs.SetField(settings, field, slider);
             }
-            Button(root, "Apply Button", settings.ApplyChanges);
-            Button(root, "Cancel Button", settings.Cancel);
-            Button(root, "Default Button", settings.SetDefaultSettings);
+            Prefabs.Button(root, "Apply Button", settings.ApplyChanges);
+            Prefabs.Button(root, "Cancel Button", settings.Cancel);
+            Prefabs.Button(root, "Default Button", settings.SetDefaultSettings);
             Prefabs.SetField(settings, "_customizationWindow", CustomizationWindow(root));
             AnalyticsOptOut(root);
         }
@@ -69,11 +68,11 @@ namespace Player
             }
             Preset(window, "_easy", 0.5f, 1.5f, 1.5f, 0.5f);
             Preset(window, "_hard", 2f, 0.5f, 0.5f, 1.5f);
-            Button(root, "Easy Button", window.SetEasyDifficulty);
-            Button(root, "Default Button", window.SetDefaultDifficulty);
-            Button(root, "Hard Button", window.SetHardDifficulty);
-            Button(root, "Save Button", window.Save);
-            Button(root, "Cancel Button", window.CancelChanges);
+            Prefabs.Button(root, "Easy Button", window.SetEasyDifficulty);
+            Prefabs.Button(root, "Default Button", window.SetDefaultDifficulty);
+            Prefabs.Button(root, "Hard Button", window.SetHardDifficulty);
+            Prefabs.Button(root, "Save Button", window.Save);
+            Prefabs.Button(root, "Cancel Button", window.CancelChanges);
             return window;
         }
 
@@ -90,22 +89,13 @@ namespace Player
         private static AnalyticsOptOutPanel AnalyticsOptOut(GameObject settings)
         {
             AnalyticsOptOutPanel panel = Prefabs.Child<AnalyticsOptOutPanel>(settings, "Analytics Opt Out");
-            Prefabs.SetField(panel, "_optOutButton", Button(panel.gameObject, "Opt Out Button", panel.OpenAreYouSurePanel));
+            Prefabs.SetField(panel, "_optOutButton", Prefabs.Button(panel.gameObject, "Opt Out Button", panel.OpenAreYouSurePanel));
             GameObject sure = Prefabs.Child<Transform>(panel.gameObject, "Are You Sure Panel").gameObject;
             sure.SetActive(false);
             Prefabs.SetField(panel, "_areYouSurePanel", sure);
-            Button yes = Button(sure, "Yes Button", panel.OptOut);
-            yes.onClick.AddListener(() => sure.SetActive(false));
-            Button(sure, "No Button", () => sure.SetActive(false));
+            Prefabs.Button(sure, "Yes Button", panel.OptOut, () => sure.SetActive(false));
+            Prefabs.Button(sure, "No Button", () => sure.SetActive(false));
             return panel;
-        }
-
-        /// <summary>A new child Button whose click calls the handler.</summary>
-        public static Button Button(GameObject parent, string name, UnityAction handler)
-        {
-            Button button = Prefabs.Child<Button>(parent, name);
-            button.onClick.AddListener(handler);
-            return button;
         }
     }
 }

@@ -20,14 +20,13 @@ namespace Player
         public static void TakeInScreen(ComputerManager computer)
         {
             GameObject root = computer.gameObject;
-            Button takeIn = Prefabs.Child<Button>(root, "Take In Button");
-            takeIn.onClick.AddListener(computer.Adopt);
+            Button takeIn = Prefabs.Button(root, "Take In Button", computer.Adopt);
             Prefabs.SetField(computer, "_takeInButton", takeIn);
 
             SetPetNamePanel naming = Prefabs.Child<SetPetNamePanel>(root, "Set Pet Name Panel");
             Prefabs.SetField(naming, "_enterNameNotificationInputField", Prefabs.Child<TMP_InputField>(naming.gameObject, "Name Field"));
-            Prefabs.Child<Button>(naming.gameObject, "Apply Button").onClick.AddListener(naming.Apply);
-            Prefabs.Child<Button>(naming.gameObject, "Cancel Button").onClick.AddListener(naming.Cancel);
+            Prefabs.Button(naming.gameObject, "Apply Button", naming.Apply);
+            Prefabs.Button(naming.gameObject, "Cancel Button", naming.Cancel);
             Prefabs.SetField(naming, "_animator", naming.gameObject.AddComponent<Animator>());
             naming.gameObject.AddComponent<AnimatorClips>().Add("Hide", (0.3f, nameof(AppWindow.DoneHide)));
             naming.gameObject.SetActive(false);

@@ -39,11 +39,9 @@ namespace Player.Scenes
             Prefabs.SetField(load, "_loadPanel", true);
             Prefabs.SetField(load, "_filePanelPrefab", Prefabs.SaveFilePanel());
             Prefabs.SetField(load, "_filesParent", Prefabs.Child<ToggleGroup>(load.gameObject, "Files"));
-            Button loadButton = Prefabs.Child<Button>(load.gameObject, "Load Button");
-            loadButton.onClick.AddListener(load.LoadGameButton);
+            Button loadButton = Prefabs.Button(load.gameObject, "Load Button", load.LoadGameButton);
             Prefabs.SetField(load, "_loadButton", loadButton);
-            Button deleteButton = Prefabs.Child<Button>(load.gameObject, "Delete Button");
-            deleteButton.onClick.AddListener(load.DeleteButton);
+            Button deleteButton = Prefabs.Button(load.gameObject, "Delete Button", load.DeleteButton);
             Prefabs.SetField(load, "_deleteButton", deleteButton);
 
             scene.Run();
