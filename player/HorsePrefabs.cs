@@ -299,7 +299,7 @@ namespace Player
                 ("Previous Mane", nameof(HorseStylizationSet.ChangeMane), -1), ("Next Tail", nameof(HorseStylizationSet.ChangeTail), 1),
                 ("Previous Tail", nameof(HorseStylizationSet.ChangeTail), -1) })
             {
-                PersistentListener.Add(Prefabs.Child<UnityEngine.UI.Button>(canvas, button), set, method, step);
+                PersistentListener.Button(canvas, button, set, method, step);
             }
             canvas.SetActive(false);
             Prefabs.SetField(set, "_canvas", canvas);

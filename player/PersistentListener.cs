@@ -24,6 +24,12 @@ namespace Player
             listener._arguments = arguments;
         }
 
+        /// <summary>A new child Button of parent, wired to target.method(arguments) as in the inspector.</summary>
+        public static void Button(GameObject parent, string name, Component target, string method, params int[] arguments)
+        {
+            Add(Prefabs.Child<Button>(parent, name), target, method, arguments);
+        }
+
         private void Awake()
         {
             if (TryGetComponent(out Button button))

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Game.Databases.Upgrades;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace Player
 {
@@ -90,7 +89,7 @@ namespace Player
             Prefabs.SetField(ui, "_colors", Panel(backgrounds, "Colors"));
             Prefabs.SetField(ui, "_poses", Panel(backgrounds, "Poses"));
             GameObject exit = Panel(panel, "Exit");
-            Button(exit, "Exit Button", station, nameof(global::PhotoStation.ExitTable));
+            PersistentListener.Button(exit, "Exit Button", station, nameof(global::PhotoStation.ExitTable));
             Prefabs.SetField(ui, "_exit", exit);
             GameObject decorations = Panel(panel, "Animal Decorations");
             Prefabs.SetField(ui, "_animalDecorations", decorations);
@@ -98,8 +97,8 @@ namespace Player
             foreach (DecorationType type in Enum.GetValues(typeof(DecorationType)))
             {
                 GameObject slot = Panel(decorations, type.ToString());
-                Button(slot, "Previous", decoration, "Change" + type + "Index", -1);
-                Button(slot, "Next", decoration, "Change" + type + "Index", 1);
+                PersistentListener.Button(slot, "Previous", decoration, "Change" + type + "Index", -1);
+                PersistentListener.Button(slot, "Next", decoration, "Change" + type + "Index", 1);
                 panels.Add(new AnimalPhotoUI.DecorationsPanel { Panel = slot, Type = type });
             }
             Prefabs.SetField(ui, "_decorationsPanels", panels);
@@ -108,10 +107,5 @@ namespace Player
         }
 
         private static GameObject Panel(GameObject parent, string name) => Prefabs.Child<RectTransform>(parent, name).gameObject;
-
-        private static void Button(GameObject parent, string name, Component target, string method, params int[] arguments)
-        {
-            PersistentListener.Add(Prefabs.Child<Button>(parent, name), target, method, arguments);
-        }
     }
 }

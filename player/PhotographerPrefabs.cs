@@ -108,13 +108,13 @@ namespace Player
             Prefabs.SetField(softbox, "_blackWhiteSlider", Slider(canvas, "Shade Slider", softbox, nameof(global::Softbox.UpdateCustomColor)));
             Prefabs.SetField(softbox, "_intensitySlider", Slider(canvas, "Intensity Slider", softbox, nameof(global::Softbox.UpdateCustomIntensity)));
             Prefabs.SetField(softbox, "_imagesToUpdateByColor", new[] { Prefabs.Child<Image>(canvas, "Custom Colour") });
-            Button(canvas, "Light Button", softbox, nameof(global::Softbox.ToggleLight));
-            Button(canvas, "Lift Up Button", softbox, nameof(global::Softbox.LiftUp), 0);
-            Button(canvas, "Lift Down Button", softbox, nameof(global::Softbox.LiftDown), 0);
-            Button(canvas, "Turn Left Button", softbox, nameof(global::Softbox.RotateLeft), 0);
-            Button(canvas, "Turn Right Button", softbox, nameof(global::Softbox.RotateRight), 0);
-            Button(canvas, "Stop Button", softbox, nameof(global::Softbox.ResetMovement));
-            Button(canvas, "Close Button", softbox, nameof(global::Softbox.EndUse));
+            PersistentListener.Button(canvas, "Light Button", softbox, nameof(global::Softbox.ToggleLight));
+            PersistentListener.Button(canvas, "Lift Up Button", softbox, nameof(global::Softbox.LiftUp), 0);
+            PersistentListener.Button(canvas, "Lift Down Button", softbox, nameof(global::Softbox.LiftDown), 0);
+            PersistentListener.Button(canvas, "Turn Left Button", softbox, nameof(global::Softbox.RotateLeft), 0);
+            PersistentListener.Button(canvas, "Turn Right Button", softbox, nameof(global::Softbox.RotateRight), 0);
+            PersistentListener.Button(canvas, "Stop Button", softbox, nameof(global::Softbox.ResetMovement));
+            PersistentListener.Button(canvas, "Close Button", softbox, nameof(global::Softbox.EndUse));
             Placeholders.FillHierarchy(root);
             return softbox.GetComponent<Furniture>();
         }
@@ -132,9 +132,9 @@ namespace Player
             Prefabs.SetField(monitor, "_cameraController", Prefabs.Child<ItemCameraController>(root, "Camera Controller"));
             GameObject canvas = Canvas(monitor);
             Prefabs.SetField(monitor, "_changeCameraArrows", Prefabs.Child<Transform>(canvas, "Arrows").gameObject);
-            Button(canvas, "Next Camera Button", monitor, nameof(MonitorWall.NextCamera));
-            Button(canvas, "Previous Camera Button", monitor, nameof(MonitorWall.PreviousCamera));
-            Button(canvas, "Close Button", monitor, nameof(MonitorWall.EndUse));
+            PersistentListener.Button(canvas, "Next Camera Button", monitor, nameof(MonitorWall.NextCamera));
+            PersistentListener.Button(canvas, "Previous Camera Button", monitor, nameof(MonitorWall.PreviousCamera));
+            PersistentListener.Button(canvas, "Close Button", monitor, nameof(MonitorWall.EndUse));
             Placeholders.FillHierarchy(root);
             return monitor.GetComponent<Furniture>();
         }
@@ -153,9 +153,9 @@ namespace Player
             PhotoTable table = root.AddComponent<PhotoTable>();
             Prefabs.SetField(table, "_furnitureLift", Lift(root, top.gameObject, false));
             GameObject canvas = Prefabs.Child<Transform>(root, "Canvas").gameObject;
-            Button(canvas, "Lift Up Button", table, nameof(global::PhotoTable.LiftUpAll));
-            Button(canvas, "Lift Down Button", table, nameof(global::PhotoTable.LiftDownAll));
-            Button(canvas, "Stop Button", table, nameof(global::PhotoTable.ResetMovement));
+            PersistentListener.Button(canvas, "Lift Up Button", table, nameof(global::PhotoTable.LiftUpAll));
+            PersistentListener.Button(canvas, "Lift Down Button", table, nameof(global::PhotoTable.LiftDownAll));
+            PersistentListener.Button(canvas, "Stop Button", table, nameof(global::PhotoTable.ResetMovement));
             Placeholders.FillHierarchy(root);
             return furniture;
         }
@@ -196,12 +196,6 @@ namespace Player
             Slider slider = Prefabs.Child<Slider>(parent, name);
             PersistentListener.Add(slider, target, method);
             return slider;
-        }
-
-        /// <summary>A button of a prefab's panel, wired to the target's method (with its arguments) as in the inspector.</summary>
-        private static void Button(GameObject parent, string name, Component target, string method, params int[] arguments)
-        {
-            PersistentListener.Add(Prefabs.Child<Button>(parent, name), target, method, arguments);
         }
     }
 }
