@@ -70,8 +70,7 @@ namespace Player
         public static ComputerPhotosList PhotosList(GameObject computer)
         {
             ComputerPhotosList photos = Prefabs.Child<ComputerPhotosList>(computer, "Photos Screen");
-            ImagePanel panel = Prefabs.New<ImagePanel>("Image Panel");
-            panel.gameObject.AddComponent<Button>();
+            ImagePanel panel = Prefabs.Panel<ImagePanel>("Image Panel");
             Prefabs.SetField(panel, "_image", panel.gameObject.AddComponent<Image>());
             Placeholders.FillHierarchy(panel.gameObject);
             Prefabs.SetField(photos, "_panel", panel.gameObject);

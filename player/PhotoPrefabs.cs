@@ -303,8 +303,7 @@ namespace Player
         {
             ComputerFrameOrderScreen order = Prefabs.Child<ComputerFrameOrderScreen>(computer, "Frame Order Screen");
             order.gameObject.SetActive(false);
-            FramePanel panel = Prefabs.New<FramePanel>("Frame Panel");
-            panel.gameObject.AddComponent<Button>();
+            FramePanel panel = Prefabs.Panel<FramePanel>("Frame Panel");
             Prefabs.SetField(panel, "_audioSrc", panel.gameObject.AddComponent<AudioSource>());
             Placeholders.FillHierarchy(panel.gameObject);
             Prefabs.SetField(order, "_panelPrefab", panel.gameObject);
