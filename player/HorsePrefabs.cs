@@ -37,33 +37,13 @@ namespace Player
         /// </summary>
         public static TakeInController TakeIn(Scenes.SceneKit scene)
         {
-            AdoptionManager adoption = Object.FindObjectOfType<AdoptionManager>();
-            TakeInController takeIn = scene.Add<TakeInController>("Horse Take In");
+            TakeInController takeIn = Prefabs.TakeIn(scene, "Horse Take In", Object.FindObjectOfType<AdoptionManager>(), "Horse Van", out HorseVan van,
+                AnimalType.Horse);
             takeIn.transform.position = ExpandPrefabs.HorseAreaPosition + new Vector3(36f, 0f, -2f);
-            takeIn.gameObject.AddComponent<Animator>();
-            takeIn.gameObject.AddComponent<AnimatorClips>()
-                .Add("Start", (5f, nameof(TakeInController.VehicleArrived)))
-                .Add("DriveIn", (4f, nameof(TakeInController.StartVehicleAnimation)))
-                .Add("GoAway", (3f, nameof(TakeInController.DestroyCarrier)), (6f, nameof(TakeInController.Finished)));
-            takeIn.TypesToTake.Add(AnimalType.Horse);
-            HorseVan van = Prefabs.Child<HorseVan>(takeIn.gameObject, "Horse Van");
-            GameObject root = van.gameObject;
-            Transform wheel = Prefabs.Child<Transform>(root, "Wheel");
-            Prefabs.SetField(van, "_animator", root.AddComponent<Animator>());
-            // The ramp let down (the clip pauses until the horse is out), then closed.
-            root.AddComponent<AnimatorClips>()
-                .Add("PutCarrier", (2f, nameof(Van.PutTransporter)), (4f, nameof(Van.Finished)));
-            Prefabs.SetField(van, "_audio", root.AddComponent<AudioSource>());
-            Prefabs.SetField(van, "_wheels", new[] { wheel });
-            Prefabs.SetField(van, "_frontWheels", new[] { wheel });
-            Prefabs.SetField(van, "_targetFrontWheelsRotate", van.transform);
-            Prefabs.SetField(van, "_takeInController", takeIn);
-            Transform point = Prefabs.Child<Transform>(root, "Horse Carrier Point");
+            Transform point = Prefabs.Child<Transform>(van.gameObject, "Horse Carrier Point");
             point.localPosition = new Vector3(0f, 0f, -2f);
             Prefabs.SetField(van, "_horseCarrierPoint", point);
             Prefabs.SetField(van, "_horseCarrierPrefab", Carrier().gameObject);
-            Prefabs.SetField(takeIn, "_van", van);
-            ((List<TakeInController>)Prefabs.GetField(adoption, "_takeInControllers")).Add(takeIn);
             return takeIn;
         }
 
