@@ -96,8 +96,7 @@ namespace Player
             List<GameObject> excrements = new List<GameObject>();
             for (int i = 0; i < LitterBoxDroppings; i++)
             {
-                GameObject dropping = Prefabs.Child<Transform>(droppings.gameObject, "Dropping " + (i + 1)).gameObject;
-                dropping.SetActive(false);
+                GameObject dropping = Prefabs.Hidden(droppings.gameObject, "Dropping " + (i + 1));
                 excrements.Add(dropping);
             }
             Prefabs.SetField(box, "_excrements", excrements);

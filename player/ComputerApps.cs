@@ -69,8 +69,7 @@ namespace Player
             Prefabs.Button(app, "Mark As Read Button", inbox.MarkAsRead);
             Prefabs.SetField(inbox, "_deleteButton", Prefabs.Button(app, "Delete Button", inbox.DeleteEmail));
             Prefabs.SetField(inbox, "_answerButton", Prefabs.Button(app, "Answer Button", inbox.ShowAnswerScreen));
-            GameObject answers = Prefabs.Child<Transform>(app, "Answer Screen").gameObject;
-            answers.SetActive(false);
+            GameObject answers = Prefabs.Hidden(app, "Answer Screen");
             Prefabs.SetField(inbox, "_answerScreen", answers);
             Button positive = Prefabs.Button(answers, "Positive Answer Button", inbox.AnswerPositive);
             Prefabs.SetField(inbox, "_positiveAnswerButton", positive.gameObject);
@@ -85,8 +84,7 @@ namespace Player
         private static ScreenSaver ScreenSaver(GameObject screen, ComputerManager computer)
         {
             ScreenSaver saver = Prefabs.Child<ScreenSaver>(screen, "Screen Saver");
-            GameObject picture = Prefabs.Child<Transform>(saver.gameObject, "Picture").gameObject;
-            picture.SetActive(false);
+            GameObject picture = Prefabs.Hidden(saver.gameObject, "Picture");
             Prefabs.SetField(saver, "_screenSaver", picture);
             Prefabs.SetField(saver, "_movingPicture", Prefabs.Child<RectTransform>(picture, "Logo"));
             Prefabs.SetField(saver, "_computerManager", computer);

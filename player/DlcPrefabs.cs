@@ -146,8 +146,7 @@ namespace Player
             SaddleAppearance appearance = root.AddComponent<SaddleAppearance>();
             Prefabs.SetField(appearance, "_saddleTypes", new List<SaddleType> { new SaddleType { Type = HorseBodyType.Heavy, Mesh = new Mesh { name = "Saddle" } } });
             Prefabs.SetField(saddle, "_saddleAppearance", appearance);
-            GameObject cameraParent = Prefabs.Child<Transform>(root, "Camera Parent").gameObject;
-            cameraParent.SetActive(false);
+            GameObject cameraParent = Prefabs.Hidden(root, "Camera Parent");
             Prefabs.SetField(saddle, "_cameraParent", cameraParent);
             Prefabs.SetField(saddle, "_camera", Prefabs.Child<Camera>(cameraParent, "Camera").gameObject);
             Transform cameraPoint = Prefabs.Child<Transform>(root, "Camera Point");

@@ -111,8 +111,7 @@ namespace Player
                 thumbnail.transform.localPosition = new Vector3(-300f + 300f * i, -200f, 0f);
                 int page = i;
                 thumbnail.onClick.AddListener(() => pages.SetPage(page));
-                GameObject gray = Prefabs.Child<Transform>(thumbnail.gameObject, "Gray").gameObject;
-                gray.SetActive(false);
+                GameObject gray = Prefabs.Hidden(thumbnail.gameObject, "Gray");
                 object entry = Activator.CreateInstance(pageType, true);
                 Prefabs.SetField(entry, "BigPage", big);
                 Prefabs.SetField(entry, "Thumbnal", thumbnail.gameObject);

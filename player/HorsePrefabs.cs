@@ -178,8 +178,7 @@ namespace Player
         {
             HorsePoopShovel shovel = Item<HorsePoopShovel>(ItemID.Hygiene_HorseShovel, ItemType.Higiene, InteractableTypes.Default);
             Prefabs.SetField(shovel, "_audioSrc", shovel.gameObject.AddComponent<AudioSource>());
-            GameObject dirt = Prefabs.Child<Transform>(shovel.gameObject, "Dirt").gameObject;
-            dirt.SetActive(false);
+            GameObject dirt = Prefabs.Hidden(shovel.gameObject, "Dirt");
             Prefabs.SetField(shovel, "_dirtObject", dirt);
             shovel.Interactions.Add(new Interaction("", InteractableTypes.HorsePoop, InteractionTypes.UseBoth));
             shovel.Interactions.Add(new Interaction("", InteractableTypes.HorsePoopBag, InteractionTypes.UseBoth));

@@ -63,11 +63,11 @@ namespace Player
             lens.targetTexture = new RenderTexture(160, 90, 24);
             lens.gameObject.SetActive(false);
             Prefabs.SetField(camera, "_camera", lens);
-            Prefabs.SetField(camera, "_screen", Hidden(root, "Screen"));
+            Prefabs.SetField(camera, "_screen", Prefabs.Hidden(root, "Screen"));
             Prefabs.SetField(camera, "_animalNameText", Prefabs.Child<TextMeshProUGUI>(root, "Animal Name"));
-            Prefabs.SetField(camera, "_detectedAnimalIcon", Hidden(root, "Detected Animal Icon"));
-            Prefabs.SetField(camera, "_obstacleIndicator", Hidden(root, "Obstacle Indicator"));
-            Prefabs.SetField(camera, "_moreSettingText", Hidden(root, "More Setting Text"));
+            Prefabs.SetField(camera, "_detectedAnimalIcon", Prefabs.Hidden(root, "Detected Animal Icon"));
+            Prefabs.SetField(camera, "_obstacleIndicator", Prefabs.Hidden(root, "Obstacle Indicator"));
+            Prefabs.SetField(camera, "_moreSettingText", Prefabs.Hidden(root, "More Setting Text"));
             Slider zoom = Prefabs.Child<Slider>(root, "Zoom Bar");
             Prefabs.SetField(camera, "_zoomBar", zoom);
             Prefabs.SetField(camera, "_zoomAnimator", zoom.gameObject.AddComponent<Animator>());
@@ -97,7 +97,7 @@ namespace Player
             Prefabs.SetField(settings, "_cameraInfo", camera);
             Prefabs.SetField(settings, "_camera", lens);
             Prefabs.SetField(settings, "_postProcessingVolume", postprocessing);
-            Prefabs.SetField(settings, "_settingObject", Hidden(settings.gameObject, "Panel"));
+            Prefabs.SetField(settings, "_settingObject", Prefabs.Hidden(settings.gameObject, "Panel"));
             List<CameraMoreSettingController.SettingPanel> rows = new List<CameraMoreSettingController.SettingPanel>();
             foreach ((PhotoCameraSetting setting, float min, float max) in new[]
             {
@@ -125,13 +125,6 @@ namespace Player
             }
             Prefabs.SetField(settings, "_settingPanels", rows);
             return settings;
-        }
-
-        private static GameObject Hidden(GameObject parent, string name)
-        {
-            GameObject go = Prefabs.Child<Transform>(parent, name).gameObject;
-            go.SetActive(false);
-            return go;
         }
 
         /// <summary>

@@ -173,8 +173,7 @@ namespace Player
         /// <summary>The panel (hidden until used) its use opens.</summary>
         private static GameObject Canvas(Interactable owner)
         {
-            GameObject canvas = Prefabs.Child<Transform>(owner.gameObject, "Canvas").gameObject;
-            canvas.SetActive(false);
+            GameObject canvas = Prefabs.Hidden(owner.gameObject, "Canvas");
             Prefabs.SetField(owner, "_canvas", canvas);
             return canvas;
         }

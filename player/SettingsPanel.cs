@@ -90,8 +90,7 @@ namespace Player
         {
             AnalyticsOptOutPanel panel = Prefabs.Child<AnalyticsOptOutPanel>(settings, "Analytics Opt Out");
             Prefabs.SetField(panel, "_optOutButton", Prefabs.Button(panel.gameObject, "Opt Out Button", panel.OpenAreYouSurePanel));
-            GameObject sure = Prefabs.Child<Transform>(panel.gameObject, "Are You Sure Panel").gameObject;
-            sure.SetActive(false);
+            GameObject sure = Prefabs.Hidden(panel.gameObject, "Are You Sure Panel");
             Prefabs.SetField(panel, "_areYouSurePanel", sure);
             Prefabs.Button(sure, "Yes Button", panel.OptOut, () => sure.SetActive(false));
             Prefabs.Button(sure, "No Button", () => sure.SetActive(false));

@@ -153,8 +153,7 @@ namespace Player
             PoopCollecter collecter = Item<PoopCollecter>(ItemID.Collecter_Poop, ItemType.Medical, InteractableTypes.Default);
             Interaction(collecter, InteractableTypes.Poop, InteractionTypes.UseHeld);
             Prefabs.SetField(collecter, "_spoonForPoop", Prefabs.Child<Transform>(collecter.gameObject, "Spoon").gameObject);
-            GameObject poop = Prefabs.Child<Transform>(collecter.gameObject, "Collected Poop").gameObject;
-            poop.SetActive(false);
+            GameObject poop = Prefabs.Hidden(collecter.gameObject, "Collected Poop");
             Prefabs.SetField(collecter, "_collectedPoop", poop);
             Collector(collecter.gameObject, ItemID.Probe_Poop, SamplerType.Poop);
             return collecter.gameObject;
