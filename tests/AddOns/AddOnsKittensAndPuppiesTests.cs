@@ -32,8 +32,9 @@ public class AddOnsKittensAndPuppiesTests
         door.Use();
         TestGame.RunSeconds(1.5f);
         Assert.Equal(0.45f, door.transform.localPosition.y, 0.01f);
-        AddOnsWorld.Take(player, mia.Interaction);
-        AddOnsWorld.ClickWithHeld(player, cage.GetComponentInChildren<KittenCageInteractable>());
+        CareWorld.Take(mia.Interaction);
+        CareWorld.Click(cage.GetComponentInChildren<KittenCageInteractable>());
+        TestGame.RunSeconds(1f);
         Assert.Null(player.HeldInteractable());
         Assert.Equal(new[] { mia }, cage.GetComponentInChildren<KittensCage>().AssignedAnimals);
         player.transform.position = new Vector3(-5f, 0f, -5f);
@@ -41,16 +42,19 @@ public class AddOnsKittensAndPuppiesTests
         Assert.Equal(0f, door.transform.localPosition.y, 0.01f);
 
         WashingPuppyShelf shelf = game.Place<WashingPuppyShelf>(ItemID.Furniture_ShelfPuppyWashing, new Vector3(-4f, 0f, -3f));
-        AddOnsWorld.Take(player, bo.Interaction);
-        AddOnsWorld.ClickWithHeld(player, shelf);
+        CareWorld.Take(bo.Interaction);
+        CareWorld.Click(shelf);
+        TestGame.RunSeconds(1f);
         Assert.True(shelf.AnimalOnTable());
         Assert.Contains(actions, a => a.Action == PlayerAction.AnimalOnSurgeryTable);
 
         PuppiesTissue tissue = game.Place<PuppiesTissue>(ItemID.Higiene_CleaningTissue, player.transform.position + Vector3.right);
-        AddOnsWorld.Take(player, tissue);
-        AddOnsWorld.ClickWithHeld(player, tom.Interaction);
+        CareWorld.Take(tissue);
+        CareWorld.Click(tom.Interaction);
+        TestGame.RunSeconds(1f);
         Assert.False(player.UsableMode);
-        AddOnsWorld.ClickWithHeld(player, bo.Interaction);
+        CareWorld.Click(bo.Interaction);
+        TestGame.RunSeconds(1f);
         Assert.True(player.UsableMode);
         Assert.True(AddOnsWorld.Rub(() => bo.InternalState.Hygiene > 95f, 20f));
         AddOnsWorld.StepAway(player);

@@ -26,14 +26,14 @@ public class AddOnsPhotographerTests
     {
         Assert.Equal(new bool[5], AddOnsWorld.BuyEntriesShown(Studio));
 
-        using TestGame game = BuildWorld.NewGame(owned: DLCName.Photographer);
+        using TestGame game = ShelterWorld.NewGame(owned: DLCName.Photographer);
         PlayerHandle player = Boot.Resolve<PlayerHandle>();
         List<CameraPutOnTripodEvent> putOn = game.Record<CameraPutOnTripodEvent>();
         List<CameraTakenFromTripodEvent> takenOff = game.Record<CameraTakenFromTripodEvent>();
-        BuildWorld.AimMainCameraDown();
+        ShelterWorld.AimMainCameraDown();
         ComputerManager computer = ShelterWorld.EnterBuildMode();
         ShelterWorld.Click(AddOnsWorld.OpenBuyEntry(ItemID.Building_PhotographerLvl1));
-        BuildWorld.Click();
+        ShelterWorld.LeftClick();
         Building studio = Object.FindObjectsOfType<Building>().Single(b => b.Info.ID == ItemID.Building_PhotographerLvl1);
         Assert.False(studio.IsBeingDragged);
         foreach (ItemID id in Studio.Skip(1))
@@ -43,7 +43,7 @@ public class AddOnsPhotographerTests
             // Dragged over the studio (what its trigger would tell), the click places it.
             Furniture item = Object.FindObjectsOfType<Furniture>().Single(f => f.IsBeingDragged);
             item.ProcessCollisions(studio.GetComponent<BoxCollider>(), true);
-            BuildWorld.Click();
+            ShelterWorld.LeftClick();
             Assert.False(item.IsBeingDragged);
         }
         ShelterWorld.LeaveBuildMode();
@@ -63,8 +63,9 @@ public class AddOnsPhotographerTests
 
         // The camera put on the tripod: the monitor shows it.
         CameraInfo camera = game.Place<CameraInfo>(ItemID.Accessories_Camera, player.transform.position + Vector3.right);
-        AddOnsWorld.Take(player, camera);
-        AddOnsWorld.ClickWithHeld(player, tripod);
+        CareWorld.Take(camera);
+        CareWorld.Click(tripod);
+        TestGame.RunSeconds(1f);
         Assert.Null(player.HeldInteractable());
         CameraPutOnTripodEvent put = Assert.Single(putOn);
         Assert.Same(camera.Camera, put.Camera);
@@ -91,28 +92,28 @@ public class AddOnsPhotographerTests
         // The monitor's and the softbox's panels (a click on them) and the photo table's buttons.
         monitor.Use();
         Assert.Equal(ActionMap.UI, Boot.Resolve<InputData>().ActionMap);
-        AddOnsWorld.Click(monitor, "Close Button");
+        OfficeWorld.Click("Close Button", monitor);
         Assert.Equal(ActionMap.Player, Boot.Resolve<InputData>().ActionMap);
-        AddOnsWorld.DropHere(player);
+        CareWorld.Drop();
         Softbox softbox = Object.FindObjectOfType<Softbox>();
         softbox.Use();
-        AddOnsWorld.Click(softbox, "Red Button");
-        AddOnsWorld.Click(softbox, "Light Button");
+        OfficeWorld.Click("Red Button", softbox);
+        OfficeWorld.Click("Light Button", softbox);
         Light light = softbox.GetComponentInChildren<Light>(true);
         Assert.Equal(Color.red, light.color);
         Assert.False(light.gameObject.activeSelf);
-        AddOnsWorld.Click(softbox, "Close Button");
+        OfficeWorld.Click("Close Button", softbox);
         Assert.Equal(ActionMap.Player, Boot.Resolve<InputData>().ActionMap);
         PhotoTable table = Object.FindObjectOfType<PhotoTable>();
         Transform top = table.GetComponentInChildren<PhotoTableTop>().transform;
         float low = top.localPosition.y;
-        AddOnsWorld.Click(table, "Lift Up Button");
+        OfficeWorld.Click("Lift Up Button", table);
         TestGame.RunSeconds(1f);
-        AddOnsWorld.Click(table, "Stop Button");
+        OfficeWorld.Click("Stop Button", table);
         Assert.True(top.localPosition.y > low);
 
         // Taken off the tripod, the camera leaves the monitor.
-        AddOnsWorld.Take(player, camera);
+        CareWorld.Take(camera);
         Assert.Same(camera.Camera, Assert.Single(takenOff).Camera);
         Assert.False(screen.activeSelf);
         game.AssertNoExceptions();
@@ -161,7 +162,7 @@ public class AddOnsPhotographerTests
     {
         PlayerHandle player = Boot.Resolve<PlayerHandle>();
         CameraInfo camera = game.Place<CameraInfo>(ItemID.Accessories_Camera, player.transform.position + Vector3.right);
-        AddOnsWorld.Take(player, camera);
+        CareWorld.Take(camera);
         InputSystemDriver.Tap("<Mouse>/leftButton");
         Boot.RunFrames(2);
         Assert.True(camera._closeToEyes);

@@ -30,7 +30,7 @@ public class AddOnsPhotosTests
         AnimalInfo rex = game.Spawn(AnimalType.Dog, "Rex", new Vector3(1f, 0f, 2f));
 
         CameraInfo camera = game.Place<CameraInfo>(ItemID.Accessories_Camera, player.transform.position + Vector3.right);
-        AddOnsWorld.Take(player, camera);
+        CareWorld.Take(camera);
         AddOnsWorld.Shoot(camera, tom);
         PhotoInfo tomPhoto = Assert.Single(photos.GetPhotos());
         Assert.Same(tom, tomPhoto.Animal);
@@ -43,35 +43,36 @@ public class AddOnsPhotosTests
         Assert.Equal(tomPhoto.Key, printed.GetPhotoKey());
 
         Scanner scanner = game.Place<Scanner>(ItemID.Other_Scanner, player.transform.position + Vector3.forward);
-        AddOnsWorld.ClickWithHeld(player, scanner);
+        CareWorld.Click(scanner);
+        TestGame.RunSeconds(1f);
         Assert.True(scanner.InUse);
         Assert.True(TestGame.RunSecondsUntil(() => !scanner.InUse, 10f));
         Assert.True(tomPhoto.ComputerVisible);
 
-        AddOnsWorld.DropHere(player);
+        CareWorld.Drop();
         CameraInfo toComputer = game.Place<CameraInfo>(ItemID.Accessories_CameraNoPrint, player.transform.position + Vector3.right);
-        AddOnsWorld.Take(player, toComputer);
+        CareWorld.Take(toComputer);
         AddOnsWorld.Shoot(toComputer, rex);
         PhotoInfo rexPhoto = photos.GetPhotos().Single(p => p.Animal == rex);
         Assert.True(rexPhoto.ComputerVisible);
         AddOnsWorld.Lower();
-        AddOnsWorld.DropHere(player);
+        CareWorld.Drop();
         Assert.Equal(2, photos.GetPhotos().Count);
 
         // At the computer, in its gallery: Rex's photo printed, edited (a copy saved redder), exported to the pictures folder.
         OfficeWorld.LogIn();
         OfficeWorld.Click("Photos Icon");
         AddOnsWorld.OpenPhoto(rexPhoto);
-        AddOnsWorld.Click(computer, "Print Photo Button");
+        OfficeWorld.Click("Print Photo Button", computer);
         Assert.True(TestGame.RunSecondsUntil(() => Object.FindObjectsOfType<Photo>().Any(p => p.GetPhotoKey() == rexPhoto.Key && p.Pickable), 5f));
-        AddOnsWorld.Click(computer, "Edit Photo Button");
+        OfficeWorld.Click("Edit Photo Button", computer);
         TestGame.Find<ComputerEditPhoto>().transform.Find("Red Slider").GetComponent<Slider>().value = 50f;
-        AddOnsWorld.Click(computer, "Save Copy Button");
+        OfficeWorld.Click("Save Copy Button", computer);
         PhotoInfo copy = photos.GetPhotos().Last();
         Assert.Equal(3, photos.GetPhotos().Count);
         Assert.Equal(rexPhoto.photo.GetPixel(0, 0).r + 50f / 255f, copy.photo.GetPixel(0, 0).r, 0.01f);
-        AddOnsWorld.Click(computer, "Share Photo Button");
-        AddOnsWorld.Click(computer, "Save Photo Button");
+        OfficeWorld.Click("Share Photo Button", computer);
+        OfficeWorld.Click("Save Photo Button", computer);
         string exported = Path.Combine(game.DataPath, "Home", "Pictures", "Animal Shelter", "Photos", rexPhoto.Key + ".png");
         Assert.True(File.Exists(exported));
 
@@ -79,9 +80,9 @@ public class AddOnsPhotosTests
         FundsManager funds = Boot.Resolve<FundsManager>();
         int before = funds.AvailableFunds;
         AddOnsWorld.OpenPhoto(tomPhoto);
-        AddOnsWorld.Click(computer, "Order Frame Button");
+        OfficeWorld.Click("Order Frame Button", computer);
         Object.FindObjectsOfType<FramePanel>().Single(f => f.FrameId == ItemID.PictureFrame2).GetComponent<Button>().onClick.Invoke();
-        AddOnsWorld.Click(computer, "Place Frame Order Button");
+        OfficeWorld.Click("Place Frame Order Button", computer);
         Assert.Equal(before - 50, funds.AvailableFunds);
         OfficeWorld.Click("Exit On Click Canvas");
         Photo frame = AddOnsWorld.Unpack<Photo>(game, player, ItemID.PictureFrame2);
@@ -115,20 +116,20 @@ public class AddOnsPhotosTests
         List<SendComputerMessageEvent> messages = game.Record<SendComputerMessageEvent>(computer.GetComponent<Zenject.GameObjectContext>().Container);
         AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", new Vector3(0f, 0f, 2f));
         CameraInfo camera = game.Place<CameraInfo>(ItemID.Accessories_CameraNoPrint, player.transform.position + Vector3.right);
-        AddOnsWorld.Take(player, camera);
+        CareWorld.Take(camera);
         AddOnsWorld.Shoot(camera, tom);
         AddOnsWorld.Lower();
-        AddOnsWorld.DropHere(player);
+        CareWorld.Drop();
         OfficeWorld.LogIn();
         OfficeWorld.Click("Photos Icon");
         AddOnsWorld.OpenPhoto(Boot.Resolve<PhotosDatabase>().GetPhotos()[0]);
-        AddOnsWorld.Click(computer, "Order Frame Button");
+        OfficeWorld.Click("Order Frame Button", computer);
 
-        AddOnsWorld.Click(computer, "Place Frame Order Button");
+        OfficeWorld.Click("Place Frame Order Button", computer);
         Assert.Empty(messages);
         Object.FindObjectsOfType<FramePanel>().Single(f => f.FrameId == ItemID.PictureFrame1).GetComponent<Button>().onClick.Invoke();
         funds.Buy(funds.AvailableFunds - 49);
-        AddOnsWorld.Click(computer, "Place Frame Order Button");
+        OfficeWorld.Click("Place Frame Order Button", computer);
         Assert.True(Assert.Single(messages).ItsError);
         Assert.Equal(49, funds.AvailableFunds);
         TestGame.RunSeconds(10f);

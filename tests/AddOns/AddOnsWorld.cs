@@ -15,7 +15,7 @@ internal static class AddOnsWorld
     /// </summary>
     public static bool[] BuyEntriesShown(ItemID[] items, params DLCName[] owned)
     {
-        using TestGame game = BuildWorld.NewGame(owned: owned);
+        using TestGame game = ShelterWorld.NewGame(owned: owned);
         ShelterWorld.EnterBuildMode();
         List<bool> shown = new List<bool>();
         foreach (ItemID id in items)
@@ -37,32 +37,6 @@ internal static class AddOnsWorld
         ShelterWorld.Click(ShelterWorld.Part<Button>(menu, "Panel/Categories/Content/" + category + " Button"));
         Boot.RunFrames(1);
         return ShelterWorld.Part<Button>(menu, "Panel/" + category + "/Content/Buy " + item);
-    }
-
-    /// <summary>
-    /// The player picks the item (or animal) up; an animal busy with an action of its own refuses the first try (which
-    /// stops the action), so the player tries again, as a player clicks again.
-    /// </summary>
-    public static void Take(PlayerHandle player, Interactable item)
-    {
-        for (int i = 0; i < 3 && player.HeldInteractable() != item; i++)
-        {
-            player.PickUp(item);
-            TestGame.RunSeconds(1f);
-        }
-        Assert.Same(item, player.HeldInteractable());
-    }
-
-    /// <summary>
-    /// The player, holding something, clicks the target it aims at (physics finds nothing here: the focus is set);
-    /// what is held interacts with it as the game decides.
-    /// </summary>
-    public static void ClickWithHeld(PlayerHandle player, Interactable target)
-    {
-        Prefabs.SetField(player.GetPlayerFocus(), "_focusedInteractable", target);
-        player.HeldInteractable().ShowInteractInfoWithOtherObject(target);
-        player.HeldInteractable().TryToInteractWith(target);
-        TestGame.RunSeconds(1f);
     }
 
     /// <summary>The player moves the mouse (the tool in usable mode rubs to and fro) until done or the seconds pass.</summary>
@@ -121,13 +95,6 @@ internal static class AddOnsWorld
         Boot.RunFrames(2);
     }
 
-    /// <summary>Clicks the shown button of that name on the object (a panel, the computer).</summary>
-    public static void Click(Component owner, string button)
-    {
-        owner.GetComponentsInChildren<UnityEngine.UI.Button>().Single(b => b.name == button).onClick.Invoke();
-        Boot.RunFrames(2);
-    }
-
     /// <summary>
     /// The courier's drone drops the package with the ordered item in the yard; the player opens it and clicks the
     /// item's entry, which takes the item out into the player's hands.
@@ -143,13 +110,6 @@ internal static class AddOnsWorld
         entry.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
         TestGame.RunSeconds(1f);
         return Assert.IsAssignableFrom<T>(player.HeldInteractable());
-    }
-
-    /// <summary>Sets what the player holds down where they stand.</summary>
-    public static void DropHere(PlayerHandle player)
-    {
-        Assert.True(player.TryToDropObject(null, false, true, true));
-        TestGame.RunSeconds(1f);
     }
 
     /// <summary>The player steps more than 3 m away for a frame (which ends the use of a tool) and back.</summary>

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Game.Databases.Upgrades;
 using Player;
-using TMPro;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.UI;
@@ -14,43 +13,35 @@ public class CareTakeInTests
     /// Take-in on the computer: the player selects a cat's offer, clicks the take-in button, names it in the naming
     /// panel and applies; then a second cat. A third offer's time is extended for its cost (confirmed in the dialog);
     /// with too little money left the extension is refused with the can't-afford dialog. The van brings the cats one
-    /// after the other: each lifted out of its carrier is put into a free cat cage, and only then is the next one let
-    /// out. Both are the shelter's, with their names, each in its cage.
+    /// after the other: each carrier stays locked until the van has come in, then lifted out of it the cat, named and
+    /// with the needs it came with, is put into a free cat cage, and only then is the next one let out; the van then
+    /// leaves. With two of the four cages taken the third cat still finds room.
     /// </summary>
     [Fact]
     public void CareTwoCatsTakenInFromTheComputerGoIntoCages()
     {
-        using TestGame game = TestGame.New(closePopups: true, tutorial: false);
+        using TestGame game = ShelterWorld.NewGame();
         FundsManager funds = Boot.Resolve<FundsManager>();
         GameplaySettings settings = Boot.Resolve<GameplaySettings>();
+        TakeInController van = Object.FindObjectsOfType<TakeInController>().Single(t => t.TypesToTake.Contains(AnimalType.Cat));
         List<CreateNotificationEvent> dialogs = game.Record<CreateNotificationEvent>();
-        AnimalToTakeInfo[] offered = { OfferHealthyCat(game), OfferHealthyCat(game), OfferHealthyCat(game) };
+        List<PassActionEvent> actions = game.Record<PassActionEvent>();
+        AnimalToTakeInfo[] offered = { CareWorld.OfferHealthy(game, AnimalType.Cat), CareWorld.OfferHealthy(game, AnimalType.Cat), CareWorld.OfferHealthy(game, AnimalType.Cat) };
         ComputerManager computer = OfficeWorld.LogIn();
         TestGame.RunSeconds(1f);
-        AnimalComputerPanel[] cats = offered.Select(o => Object.FindObjectsOfType<AnimalComputerPanel>().Single(p => p.ToAdoptAnimal == o)).ToArray();
-        Assert.All(cats, c => Assert.True(c.AbleToTakeAPet));
+        AnimalComputerPanel third = Object.FindObjectsOfType<AnimalComputerPanel>().Single(p => p.ToAdoptAnimal == offered[2]);
+        Assert.True(third.AbleToTakeAPet);
+        CareWorld.TakeIn(computer, offered[0], "Mittens");
+        CareWorld.TakeIn(computer, offered[1], "Tiger");
 
-        foreach ((AnimalComputerPanel offer, string name) in new[] { (cats[0], "Mittens"), (cats[1], "Tiger") })
-        {
-            ((Toggle)Prefabs.GetField(offer, "_toggle")).OnPointerClick(null);
-            OfficeWorld.Click("Take In Button");
-            SetPetNamePanel naming = TestGame.Find<SetPetNamePanel>();
-            Assert.True(naming.gameObject.activeSelf);
-            naming.GetComponentInChildren<TMP_InputField>().text = name;
-            naming.transform.Find("Apply Button").GetComponent<Button>().onClick.Invoke();
-            TestGame.RunSeconds(1f);
-            Assert.False(naming.gameObject.activeSelf);
-        }
-
-        AnimalToTakeInfo third = cats[2].ToAdoptAnimal;
-        float timer = third.Timer;
+        float timer = offered[2].Timer;
         int before = funds.AvailableFunds;
-        ExtendButton(cats[2]).onClick.Invoke();
+        ExtendButton(third).onClick.Invoke();
         TestGame.Answer(true);
         Assert.Equal(before - settings.AnimalTimeExtensionCost, funds.AvailableFunds);
-        Assert.InRange(third.Timer, timer + settings.AnimalTimeExtensionDuration - 5f, timer + settings.AnimalTimeExtensionDuration);
+        Assert.InRange(offered[2].Timer, timer + settings.AnimalTimeExtensionDuration - 5f, timer + settings.AnimalTimeExtensionDuration);
         funds.Buy(funds.AvailableFunds - settings.AnimalTimeExtensionCost + 1);
-        ExtendButton(cats[2]).onClick.Invoke();
+        ExtendButton(third).onClick.Invoke();
         Assert.Equal(TestGame.TranslationKey<string>("CannotAffordTitle"), dialogs.Last().TitleKey);
         TestGame.Answer(true);
         Assert.Equal(settings.AnimalTimeExtensionCost - 1, funds.AvailableFunds);
@@ -61,29 +52,33 @@ public class CareTakeInTests
         PlayerHandle player = Boot.Resolve<PlayerHandle>();
         Cage[] cages = CareWorld.Cages(ModuleFunctionType.CatCage);
         MyAnimalsDataBase animals = Boot.Resolve<MyAnimalsDataBase>();
-        CatDogCarrier previous = null;
+        CatDogCarrier carrier = null;
+        Assert.True(TestGame.RunSecondsUntil(() => (carrier = Object.FindObjectOfType<CatDogCarrier>()) != null, 10f));
+        carrier.Use();
+        TestGame.RunSeconds(1f);
+        Assert.Equal(0, animals.GetAnimalsCount());
         for (int i = 0; i < 2; i++)
         {
-            CatDogCarrier carrier = null;
+            CatDogCarrier previous = i == 0 ? null : carrier;
             Assert.True(TestGame.RunSecondsUntil(() => (carrier = Object.FindObjectOfType<CatDogCarrier>()) != null && carrier != previous
                 && !(bool)Prefabs.GetField(carrier, "_locked"), 90f));
-            previous = carrier;
             carrier.Use();
             TestGame.RunSeconds(3f);
             AnimalInfo cat = animals.GetAnimals()[i].AnimalInfo;
             Assert.Same(cat.Interaction, player.HeldInteractable());
+            Assert.InRange(cat.InternalState.Hunger, offered[i].Hunger - 5f, offered[i].Hunger);
             CareWorld.PutInto(cat.Interaction, cages[i]);
             Assert.Null(player.HeldInteractable());
             Assert.Equal(new[] { cat }, cages[i].AssignedAnimals);
         }
         Assert.Equal(new[] { "Mittens", "Tiger" }, animals.GetAnimals().Select(a => a.AnimalInfo.Name));
+        Assert.Equal(2, actions.Count(a => a.Action == PlayerAction.AnimalReleased));
+        Assert.True(TestGame.RunSecondsUntil(() => !van.DuringTakeIn, 30f));
 
-        // Two of the four cages are taken: the third cat still finds room.
         OfficeWorld.LogIn();
         TestGame.RunSeconds(1f);
-        ((Toggle)Prefabs.GetField(Object.FindObjectsOfType<AnimalComputerPanel>().Single(p => p.ToAdoptAnimal == third), "_toggle")).OnPointerClick(null);
-        OfficeWorld.Click("Take In Button");
-        Assert.True(TestGame.Find<SetPetNamePanel>().gameObject.activeSelf);
+        CareWorld.TakeIn(computer, offered[2]);
+        Assert.True(computer.GetComponentInChildren<SetPetNamePanel>(true).gameObject.activeSelf);
         game.AssertNoExceptions();
     }
 
@@ -95,7 +90,7 @@ public class CareTakeInTests
     [Fact]
     public void CareCatsPutIntoFreeCagesOnly()
     {
-        using TestGame game = TestGame.New(closePopups: true, tutorial: false);
+        using TestGame game = ShelterWorld.NewGame();
         PlayerHandle player = Boot.Resolve<PlayerHandle>();
         Cage[] cages = CareWorld.Cages(ModuleFunctionType.CatCage);
         AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", new Vector3(0f, 0f, 3f), needs: 90f);
@@ -118,18 +113,6 @@ public class CareTakeInTests
         Assert.Equal(new[] { tom }, cages[0].AssignedAnimals);
         Assert.Equal(new[] { kit }, cages[1].AssignedAnimals);
         game.AssertNoExceptions();
-    }
-
-    /// <summary>
-    /// A healthy, clean cat offered for taking in (as a mission offers a specified animal), so the test does not
-    /// rest on the random offers' health: a sick or hurt one is blocked until the shelter has a surgery.
-    /// </summary>
-    private static AnimalToTakeInfo OfferHealthyCat(TestGame game)
-    {
-        AnimalToTakeInfo cat = Boot.Resolve<AnimalsToTake>().GetRandomAnimal(new[] { AnimalType.Dog, AnimalType.Puppy, AnimalType.Kitten, AnimalType.Horse });
-        cat.IsSick = cat.IsHurt = cat.IsWounded = cat.HasPoundedItem = cat.HasBrokenLimb = cat.IsDirty = false;
-        game.Signals.Fire(new AddSpecifiedAnimalToTakeEvent { AnimalToTakeInfo = cat });
-        return cat;
     }
 
     private static Button ExtendButton(AnimalComputerPanel offer) => offer.transform.Find("Extend Button").GetComponent<Button>();

@@ -14,6 +14,39 @@ internal static class CareWorld
     public const string Interact = "<Mouse>/leftButton";
     public const string Secondary = "<Mouse>/rightButton";
 
+    /// <summary>
+    /// A healthy, clean animal of the kind offered for taking in (as a mission offers a specified animal), so a test does
+    /// not rest on the random offers' health: a sick or hurt one is blocked until the shelter has a surgery.
+    /// </summary>
+    public static AnimalToTakeInfo OfferHealthy(TestGame game, AnimalType type)
+    {
+        AnimalType[] others = new[] { AnimalType.Cat, AnimalType.Dog, AnimalType.Puppy, AnimalType.Kitten, AnimalType.Horse }.Where(t => t != type).ToArray();
+        AnimalToTakeInfo animal = Boot.Resolve<AnimalsToTake>().GetRandomAnimal(others);
+        animal.IsSick = animal.IsHurt = animal.IsWounded = animal.HasPoundedItem = animal.HasBrokenLimb = animal.IsDirty = false;
+        game.Signals.Fire(new AddSpecifiedAnimalToTakeEvent { AnimalToTakeInfo = animal });
+        return animal;
+    }
+
+    /// <summary>
+    /// At the computer the player sits at: the offer's entry clicked (its toggle), then the take-in button; given a
+    /// name, it is typed into the naming panel that opens and applied.
+    /// </summary>
+    public static void TakeIn(ComputerManager computer, AnimalToTakeInfo offer, string name = null)
+    {
+        AnimalComputerPanel entry = computer.GetComponentsInChildren<AnimalComputerPanel>().Single(p => p.ToAdoptAnimal == offer);
+        ((UnityEngine.UI.Toggle)Prefabs.GetField(entry, "_toggle")).OnPointerClick(null);
+        OfficeWorld.Click("Take In Button", computer);
+        if (name != null)
+        {
+            SetPetNamePanel naming = computer.GetComponentInChildren<SetPetNamePanel>(true);
+            Assert.True(naming.gameObject.activeSelf);
+            naming.GetComponentInChildren<TMPro.TMP_InputField>().text = name;
+            naming.transform.Find("Apply Button").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            TestGame.RunSeconds(1f);
+            Assert.False(naming.gameObject.activeSelf);
+        }
+    }
+
     /// <summary>The cages of a kind (the starting enclosure's), in their order.</summary>
     public static Cage[] Cages(ModuleFunctionType kind) =>
         Object.FindObjectsOfType<Cage>().Where(c => c.FunctionType == kind).ToArray();

@@ -23,7 +23,7 @@ public class EconomyShopTests
     [Fact]
     public void EconomyTwoItemsBoughtThroughTheShopComeInAPackage()
     {
-        using TestGame game = OfficeWorld.NewGame();
+        using TestGame game = ShelterWorld.NewGame();
         FundsManager funds = Boot.Resolve<FundsManager>();
         CartStuffDatabase cart = Boot.Resolve<CartStuffDatabase>();
         List<PassActionEvent> actions = game.Record<PassActionEvent>();

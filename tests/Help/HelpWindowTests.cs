@@ -8,18 +8,23 @@ using Xunit;
 public class HelpWindowTests
 {
     /// <summary>
-    /// Job: the pause menu's help window. Logs opens the game's data folder, Discord and Email their links (the
-    /// stand-in only records them); Reset Position puts the player back at the shelter's start; Bug Report hides
-    /// the pause menu while it asks for the report window (OpenBugReportEvent), then shows it again.
+    /// Job: the pause menu (Escape opens it, pausing the game, the input on the UI map) and its help window. Logs opens
+    /// the game's data folder, Discord and Email their links (the stand-in only records them); Reset Position puts the
+    /// player back at the shelter's start; Bug Report hides the pause menu while it asks for the report window
+    /// (OpenBugReportEvent), then shows it again.
     /// </summary>
     [Fact]
     public void HelpWindowButtonsOpenLinksResetThePlayerAndAskForABugReport()
     {
         using TestGame game = TestGame.New(AnimalType.Cat, closePopups: true);
         List<OpenBugReportEvent> reports = game.Record<OpenBugReportEvent>();
+        Assert.Equal(ActionMap.Player, Boot.Resolve<InputData>().ActionMap);
         InputSystemDriver.Tap("<Keyboard>/escape");
         Boot.RunFrames(2);
         Transform pause = TestGame.Find<PauseMenu>().transform;
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(Boot.Resolve<GameTimeController>().PausedByThis(pause.GetComponent<PauseMenu>()));
+        Assert.Equal(ActionMap.UI, Boot.Resolve<InputData>().ActionMap);
         pause.Find("Buttons/Help Button").GetComponent<Button>().onClick.Invoke();
         Boot.RunFrames(1);
         Transform help = pause.Find("Help Window");

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using I2.Loc;
 using Player;
 using TMPro;
 using UnityEngine;
@@ -10,9 +11,10 @@ using Xunit;
 public class MenuSettingsTests
 {
     /// <summary>
-    /// Job: the settings panel. The invert toggles, the field of view, the cursor size and shadows turned off (the
-    /// graphics dropdown shows Custom) are applied and come back at the next start; a key already taken by another
-    /// action is refused with a notice and the binding kept.
+    /// Job: the settings panel. The invert toggles, the field of view, the cursor size, shadows turned off (the graphics
+    /// dropdown shows Custom) and the language (I2's current one) are applied and come back at the next start; so does
+    /// Interact rebound to a free key, while a key already taken by another action is refused with a notice and the
+    /// binding kept. The menu's own language buttons set the CSV LanguageManager's language, whose UIText follows.
     /// </summary>
     [Fact]
     public void MenuSettingsAppliedComeBackAndATakenKeyIsRefused()
@@ -37,8 +39,15 @@ public class MenuSettingsTests
             Assert.Equal(TestGame.TranslationKey<string>("KeyIsTaken"), Assert.Single(notices).NotificationKey);
             TestGame.Answer(true);
             Assert.Equal("<Mouse>/leftButton", interact.Action.bindings[0].effectivePath);
+            interact.Button.onClick.Invoke();
+            InputSystemDriver.Tap("<Keyboard>/e");
+            Boot.RunFrames(30);
+            Assert.Equal("<Keyboard>/e", interact.Action.bindings[0].effectivePath);
+            Assert.Equal("E", interact.Text.text);
+            Control<TMP_Dropdown>(panel, "_language").value = LocalizationManager.GetAllLanguages().IndexOf("Polish");
 
             MenuWorld.Click("Settings/Apply Button");
+            Assert.Equal("Polish", LocalizationManager.CurrentLanguage);
             game.AssertNoExceptions();
         }
 
@@ -54,6 +63,16 @@ public class MenuSettingsTests
             Assert.Equal(90f, MenuWorld.Get<Slider>("Settings/fieldOfView").value);
             Assert.True(Control<Toggle>(panel, "_invertMouseCursorHorizontally").isOn);
             Assert.False(Control<Toggle>(panel, "_shadowsOn").isOn);
+            Assert.Equal("<Keyboard>/e", Boot.Resolve<InputController>().PlayerInput.actions.FindAction("Player/Interact").bindings[0].effectivePath);
+            Assert.Equal("Polish", LocalizationManager.CurrentLanguage);
+
+            LanguageManager csv = Boot.Resolve<LanguageManager>();
+            Assert.Equal(Game.Databases.Upgrades.Languages.ENGLISH, csv.currentLanguage);
+            Text label = TestGame.Find<UIText>().GetComponent<Text>();
+            Assert.Equal("ENGLISH", label.text);
+            MenuWorld.Click("POLISH Button");
+            Assert.Equal(Game.Databases.Upgrades.Languages.POLISH, csv.currentLanguage);
+            Assert.Equal("POLISH", label.text);
             game.AssertNoExceptions();
         }
     }

@@ -19,7 +19,7 @@ public class OfficeComputerTests
     [Fact]
     public void OfficeTheComputersDesktopOpensItsApps()
     {
-        using TestGame game = OfficeWorld.NewGame();
+        using TestGame game = ShelterWorld.NewGame();
         ComputerManager computer = TestGame.Find<ComputerManager>();
         GameObject saver = computer.GetComponentInChildren<ScreenSaver>().transform.GetChild(0).gameObject;
         TestGame.RunSeconds(19f);
@@ -72,7 +72,7 @@ public class OfficeComputerTests
     [Fact]
     public void OfficeTheInboxOpensMarksAnswersAndDeletesEmails()
     {
-        using TestGame game = OfficeWorld.NewGame();
+        using TestGame game = ShelterWorld.NewGame();
         FundsManager funds = Boot.Resolve<FundsManager>();
         EmailsDatabase inbox = Boot.Resolve<EmailsDatabase>();
         List<AnswerEmailEvent> answers = game.Record<AnswerEmailEvent>();
@@ -116,7 +116,7 @@ public class OfficeComputerTests
     [Fact]
     public void OfficeABoughtTabletUnlocksTheTabletView()
     {
-        using TestGame game = OfficeWorld.NewGame();
+        using TestGame game = ShelterWorld.NewGame();
         FundsManager funds = Boot.Resolve<FundsManager>();
         HUDController hud = TestGame.Find<HUDController>();
         int start = funds.AvailableFunds;

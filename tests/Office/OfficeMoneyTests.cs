@@ -16,7 +16,7 @@ public class OfficeMoneyTests
     [Fact]
     public void OfficeGrantsAndBillsFollowTheReputationLevel()
     {
-        using TestGame game = OfficeWorld.NewGame();
+        using TestGame game = ShelterWorld.NewGame();
         FundsManager funds = Boot.Resolve<FundsManager>();
         List<SendEmailEvent> emails = game.Record<SendEmailEvent>();
         int Grant() => int.Parse(emails.First(e => e.Topic.EndsWith("fundation")).ContentParameters[0].Value);
@@ -75,7 +75,7 @@ public class OfficeMoneyTests
     [Fact]
     public void OfficeTheLeaderboardRanksTheShelterAmongItsRivals()
     {
-        using TestGame game = OfficeWorld.NewGame();
+        using TestGame game = ShelterWorld.NewGame();
         List<SendEmailEvent> emails = game.Record<SendEmailEvent>();
         OfficeWorld.LogIn();
         OfficeWorld.Click("Leaderboard Icon");

@@ -16,7 +16,7 @@ public class OfficePlayerTests
     [Fact]
     public void OfficeThePlayerWalksRunsAndDropsWhatItHolds()
     {
-        using TestGame game = OfficeWorld.NewGame();
+        using TestGame game = ShelterWorld.NewGame();
         Transform player = TestGame.Find<PlayerInfo>().transform;
         float Walk(params string[] keys)
         {
@@ -63,7 +63,7 @@ public class OfficePlayerTests
     [Fact]
     public void OfficeHeldItemsAreThrownIntoTheBin()
     {
-        using TestGame game = OfficeWorld.NewGame();
+        using TestGame game = ShelterWorld.NewGame();
         List<PassActionEvent> actions = game.Record<PassActionEvent>();
         PlayerHandle hand = Boot.Resolve<PlayerHandle>();
         Bin bin = TestGame.Find<Bin>();

@@ -10,21 +10,27 @@ using UnityEngine.UI;
 /// <summary>The Office tests' steps on the started shelter: the computer's buttons, its shop, its inbox, fast game time.</summary>
 internal static class OfficeWorld
 {
-    /// <summary>A new free game (no tutorial), its welcome popups closed.</summary>
-    public static TestGame NewGame() => TestGame.New(closePopups: true, tutorial: false);
-
-    /// <summary>One of the computer's buttons (its desktop icons, the apps' buttons) by name.</summary>
-    public static Button Button(string name)
+    /// <summary>A Button of the computer (the main shelter's unless another owner is given: its desktop icons, the apps' buttons) by name.</summary>
+    public static Button Button(string name, Component owner = null)
     {
-        return TestGame.Find<ComputerManager>().GetComponentsInChildren<Button>(true).Single(b => b.name == name);
+        owner = owner ?? TestGame.Find<ComputerManager>();
+        return owner.GetComponentsInChildren<Button>(true).Single(b => b.name == name);
     }
 
-    public static void Click(string button) => Button(button).onClick.Invoke();
-
-    /// <summary>Sits down at the computer, as clicking it in the player's focus does, and closes the help popup that brings.</summary>
-    public static ComputerManager LogIn()
+    /// <summary>Clicks the Button of that name (see Button), then runs two frames.</summary>
+    public static void Click(string button, Component owner = null)
     {
-        ComputerManager computer = TestGame.Find<ComputerManager>();
+        Button(button, owner).onClick.Invoke();
+        Boot.RunFrames(2);
+    }
+
+    /// <summary>
+    /// Sits down at the computer (the main shelter's unless another is given), as clicking it in the player's focus
+    /// does, and closes the help popup that brings.
+    /// </summary>
+    public static ComputerManager LogIn(ComputerManager computer = null)
+    {
+        computer = computer ?? TestGame.Find<ComputerManager>();
         computer.Use();
         TestGame.DismissPopups();
         return computer;

@@ -9,15 +9,15 @@ public class ShelterBuildMenuTests
 {
     /// <summary>
     /// Build mode from the computer: the menu's Buildings button shows its categories; the Buildings category button
-    /// shows that category's buy buttons (and the back button); a furnished cat enclosure is bought and placed for its price with its cages. With
-    /// too little money for a furnished dog enclosure its button is refused, so the player turns the unfurnished toggle
-    /// on, which makes the dog enclosure a cheaper shell to buy. The demolish toggle then sells the shell back for 80 %;
-    /// the back button returns to the categories; Escape leaves.
+    /// shows that category's buy buttons (and the back button); a furnished cat enclosure is bought and placed for its
+    /// price with its cages, and moved for nothing. With too little money for a furnished dog enclosure its button is
+    /// refused, so the player turns the unfurnished toggle on, which makes the dog enclosure a cheaper shell to buy. The
+    /// demolish toggle then sells the shell back for 80 %; the back button returns to the categories; Escape leaves.
     /// </summary>
     [Fact]
     public void ShelterBuildMenuBuysTwoEnclosuresThroughItsCategoriesAndToggles()
     {
-        using TestGame game = BuildWorld.NewGame();
+        using TestGame game = ShelterWorld.NewGame();
         FundsManager funds = Boot.Resolve<FundsManager>();
         ShelterDatabase shelter = Boot.Resolve<ShelterDatabase>();
         BuildMode buildMode = Boot.Resolve<BuildMode>();
@@ -26,7 +26,7 @@ public class ShelterBuildMenuTests
         CategoryObject main = ShelterWorld.Part<CategoryObject>(menu, "Panel/Categories");
         CategoryObject buildings = ShelterWorld.Part<CategoryObject>(menu, "Panel/Buildings");
         Button back = ShelterWorld.Part<Button>(menu, "Panel/Back Button");
-        BuildWorld.AimMainCameraDown();
+        ShelterWorld.AimMainCameraDown();
 
         Assert.False(main.gameObject.activeInHierarchy);
         ShelterWorld.EnterBuildMode();
@@ -44,10 +44,18 @@ public class ShelterBuildMenuTests
         int before = funds.AvailableFunds;
         int buildingsBefore = shelter.Modules.Count(m => m is Building);
         ShelterWorld.Click(ShelterWorld.Part<Button>(buildings, "Content/Buy Building_CatCagesLevel1"));
-        BuildWorld.Click();
+        ShelterWorld.LeftClick();
         Building cats = shelter.Modules.OfType<Building>().Last();
         Assert.Equal(before - 500, funds.AvailableFunds);
         Assert.Equal(Prefabs.EnclosureCages, cats.GetComponentsInChildren<CageFurniture>().Length);
+
+        // Picked up again (the hover highlight stands in for the physics pick) and set down: a move costs nothing.
+        cats.Highlight();
+        ShelterWorld.LeftClick();
+        Assert.True(cats.IsBeingDragged);
+        ShelterWorld.LeftClick();
+        Assert.False(cats.IsBeingDragged);
+        Assert.Equal(before - 500, funds.AvailableFunds);
 
         // Too little for a furnished dog enclosure: its button is refused and shows why.
         funds.Buy(funds.AvailableFunds - 300);
@@ -62,7 +70,7 @@ public class ShelterBuildMenuTests
         Assert.False(buildMode.FurnishedBuildings);
         Assert.False(ShelterWorld.Part<Toggle>(states, "Furnished Toggle").isOn);
         ShelterWorld.Click(dogs);
-        BuildWorld.Click();
+        ShelterWorld.LeftClick();
         Building shell = shelter.Modules.OfType<Building>().Last();
         Assert.Equal(200, funds.AvailableFunds);
         Assert.Empty(shell.GetComponentsInChildren<CageFurniture>());
@@ -71,7 +79,7 @@ public class ShelterBuildMenuTests
         ShelterWorld.Click(ShelterWorld.Part<Toggle>(states, "Demolish Toggle"));
         Assert.True(buildMode.Demolishing);
         shell.Highlight();
-        BuildWorld.Click();
+        ShelterWorld.LeftClick();
         TestGame.Answer(true);
         Assert.Equal(280, funds.AvailableFunds);
         Assert.Single(questions);

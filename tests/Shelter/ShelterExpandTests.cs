@@ -16,7 +16,7 @@ public class ShelterExpandTests
     [Fact]
     public void ShelterExpandTwoPlotsThenATicketBoughtForTheThird()
     {
-        using TestGame game = BuildWorld.NewGame();
+        using TestGame game = ShelterWorld.NewGame();
         FundsManager funds = Boot.Resolve<FundsManager>();
         List<CreateNotificationEvent> questions = game.Record<CreateNotificationEvent>();
         List<SendNotificationEvent> notices = game.Record<SendNotificationEvent>();

@@ -16,7 +16,7 @@ public class ShelterHorseGateTests
     [Fact]
     public void ShelterHorseGateLeadsToTheHorseShelterAndBack()
     {
-        using TestGame game = BuildWorld.NewGame(owned: DLCName.Horses);
+        using TestGame game = ShelterWorld.NewGame(owned: DLCName.Horses);
         List<PlayerMoveToOtherShelterEvent> moves = game.Record<PlayerMoveToOtherShelterEvent>();
         List<PassActionEvent> actions = game.Record<PassActionEvent>();
         PlayerInfo player = Boot.Resolve<PlayerInfo>();
@@ -49,7 +49,7 @@ public class ShelterHorseGateTests
     [Fact]
     public void ShelterHorseShelterAndItemsStayOffWithoutTheAddOn()
     {
-        using TestGame game = BuildWorld.NewGame();
+        using TestGame game = ShelterWorld.NewGame();
         Assert.False(MainGate().gameObject.activeSelf);
         Assert.DoesNotContain(Object.FindObjectsOfType<Parcell>(), p => HorseArea().IsWithinBounds(p.transform.position));
         Assert.Equal(0, Boot.Resolve<ShelterDatabase>().GetNumberOfCagesOfType(ModuleFunctionType.HorseStall));
@@ -63,8 +63,7 @@ public class ShelterHorseGateTests
         Assert.Contains(ItemID.Higiene_Brush, sold);
         Assert.DoesNotContain(ItemID.Hygiene_HorseBrush, sold);
 
-        OfficeWorld.Click("Build Mode Icon");
-        TestGame.DismissPopups();
+        ShelterWorld.EnterBuildMode();
         BuildModeCategoryManager menu = TestGame.Find<BuildModeCategoryManager>();
         ShelterWorld.Click(ShelterWorld.Part<Button>(menu, "Panel/Buildings Mode Button"));
         TestGame.RunSeconds(0.5f);

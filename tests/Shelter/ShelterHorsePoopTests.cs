@@ -12,7 +12,7 @@ public class ShelterHorsePoopTests
     [Fact]
     public void ShelterHorsePoopIsShovelledIntoTheHorsePoopBag()
     {
-        using TestGame game = BuildWorld.NewGame(owned: DLCName.Horses);
+        using TestGame game = ShelterWorld.NewGame(owned: DLCName.Horses);
         ShelterWorld.ToHorseShelter();
         Vector3 here = Boot.Resolve<PlayerInfo>().transform.position;
         AnimalInfo horse = game.Spawn(AnimalType.Horse, "Storm", here + new Vector3(3f, 0f, 3f), needs: 90f);

@@ -2,22 +2,18 @@ using System.Collections.Generic;
 using System.Linq;
 using Game.Databases.Upgrades;
 using Player;
-using TMPro;
 using UnityEngine;
 using UnityEngine.InputSystem;
-using UnityEngine.UI;
 using Xunit;
 
 public class ShelterHorsesTests
 {
-    private static readonly AnimalType[] AllButHorses = { AnimalType.Cat, AnimalType.Dog, AnimalType.Puppy, AnimalType.Kitten };
-
     /// <summary>
     /// Horses taken in at the horse shelter (the Horses add-on owned): through the gate, at the horse shelter's computer
     /// the player selects a horse offer, clicks the take-in button and names the horse in the naming panel, then a
-    /// second one. The horse van brings them one after the other: opened, its carrier walks each horse down the ramp in
-    /// a halter and hands the player its lead, and the horse joins the shelter's animals; led into a box of the stable
-    /// and let off its lead there, it is in that box. A third horse finds no free box: its offer shows so (the no-cages
+    /// second one. The horse van brings them one after the other (the cats' and dogs' van takes none): opened, its
+    /// carrier walks each horse down the ramp in a halter and hands the player its lead, and the horse joins the
+    /// shelter's animals; led into a box of the stable and let off its lead there, it is in that box. A third horse finds no free box: its offer shows so (the no-cages
     /// icon) and cannot be picked, so the take-in button takes nothing in. The hungry horse eats the hay the console
     /// made, set down in its box, the thirsty one drinks at the watering trough in its box; every other horse item comes
     /// from the console too.
@@ -25,27 +21,22 @@ public class ShelterHorsesTests
     [Fact]
     public void ShelterHorsesTakenInComeByTheHorseVanIntoTheStablesBoxes()
     {
-        using TestGame game = BuildWorld.NewGame(owned: DLCName.Horses);
+        using TestGame game = ShelterWorld.NewGame(owned: DLCName.Horses);
         Boot.Console("difficulty NeedChange 0.1");
         MyAnimalsDataBase animals = Boot.Resolve<MyAnimalsDataBase>();
         TakeInController takeIn = Object.FindObjectsOfType<TakeInController>().Single(t => t.TypesToTake.Contains(AnimalType.Horse));
+        TakeInController catsAndDogs = Object.FindObjectsOfType<TakeInController>().Single(t => t.TypesToTake.Contains(AnimalType.Cat));
         List<PassActionEvent> actions = game.Record<PassActionEvent>();
-        AnimalToTakeInfo[] offered = { OfferHealthyHorse(game), OfferHealthyHorse(game), OfferHealthyHorse(game) };
+        AnimalToTakeInfo[] offered = { CareWorld.OfferHealthy(game, AnimalType.Horse), CareWorld.OfferHealthy(game, AnimalType.Horse), CareWorld.OfferHealthy(game, AnimalType.Horse) };
         Cage[] boxes = Object.FindObjectsOfType<Cage>().Where(c => c.FunctionType == ModuleFunctionType.HorseStall).ToArray();
         ShelterWorld.ToHorseShelter();
         ComputerManager computer = ShelterWorld.HorseComputer();
         SetPetNamePanel naming = computer.GetComponentInChildren<SetPetNamePanel>(true);
-        computer.Use();
-        TestGame.DismissPopups();
+        OfficeWorld.LogIn(computer);
         TestGame.RunSeconds(1f);
-        foreach ((AnimalToTakeInfo offer, string name) in new[] { (offered[0], "Storm"), (offered[1], "Blaze") })
-        {
-            SelectAndTakeIn(computer, offer);
-            Assert.True(naming.gameObject.activeSelf);
-            naming.GetComponentInChildren<TMP_InputField>().text = name;
-            naming.transform.Find("Apply Button").GetComponent<Button>().onClick.Invoke();
-            TestGame.RunSeconds(1f);
-        }
+        CareWorld.TakeIn(computer, offered[0], "Storm");
+        CareWorld.TakeIn(computer, offered[1], "Blaze");
+        Assert.Empty(catsAndDogs.AnimalsToTakeIn);
         InputSystemDriver.Tap("<Keyboard>/escape");
         TestGame.RunSeconds(0.5f);
 
@@ -69,11 +60,13 @@ public class ShelterHorsesTests
         Assert.True(TestGame.RunSecondsUntil(() => !takeIn.DuringTakeIn, 30f));
         Assert.All(horses, h => Assert.Equal(ShelterName.Horses, h.LocationChecker.ShelterName));
 
-        computer.Use();
+        Assert.Null(Object.FindObjectOfType<CatDogCarrier>());
+
+        OfficeWorld.LogIn(computer);
         TestGame.RunSeconds(1f);
-        AnimalComputerPanel third = Panel(computer, offered[2]);
+        AnimalComputerPanel third = computer.GetComponentsInChildren<AnimalComputerPanel>().Single(p => p.ToAdoptAnimal == offered[2]);
         Assert.True(((GameObject)Prefabs.GetField(third, "_noCagesIcon")).activeSelf);
-        SelectAndTakeIn(computer, offered[2]);
+        CareWorld.TakeIn(computer, offered[2]);
         Assert.Null(Prefabs.GetField(computer, "_selectedAnimalToAdopt"));
         Assert.Empty(takeIn.AnimalsToTakeIn);
         Assert.False(naming.gameObject.activeSelf);
@@ -106,31 +99,5 @@ public class ShelterHorsesTests
         }
         Boot.RunFrames(2);
         game.AssertNoExceptions();
-    }
-
-    /// <summary>
-    /// A healthy horse offered for taking in (as a mission offers a specified animal), so the test does not rest on the
-    /// random offers' health.
-    /// </summary>
-    private static AnimalToTakeInfo OfferHealthyHorse(TestGame game)
-    {
-        AnimalToTakeInfo horse = Boot.Resolve<AnimalsToTake>().GetRandomAnimal(AllButHorses);
-        horse.IsSick = horse.IsHurt = horse.IsWounded = horse.HasPoundedItem = horse.HasBrokenLimb = horse.IsDirty = false;
-        game.Signals.Fire(new AddSpecifiedAnimalToTakeEvent { AnimalToTakeInfo = horse });
-        return horse;
-    }
-
-    private static AnimalComputerPanel Panel(ComputerManager computer, AnimalToTakeInfo offer) =>
-        computer.GetComponentsInChildren<AnimalComputerPanel>().Single(p => p.ToAdoptAnimal == offer);
-
-    private static Button TakeInButton(ComputerManager computer) =>
-        computer.GetComponentsInChildren<Button>(true).Single(b => b.name == "Take In Button");
-
-    /// <summary>The offer's entry on the computer clicked (its toggle), then the take-in button.</summary>
-    private static void SelectAndTakeIn(ComputerManager computer, AnimalToTakeInfo offer)
-    {
-        ((Toggle)Prefabs.GetField(Panel(computer, offer), "_toggle")).OnPointerClick(null);
-        TakeInButton(computer).onClick.Invoke();
-        Boot.RunFrames(1);
     }
 }

@@ -15,18 +15,14 @@ public class ShelterStableTests
     [Fact]
     public void ShelterStableBoughtInBuildModeAtTheHorseShelter()
     {
-        using TestGame game = BuildWorld.NewGame(owned: DLCName.Horses);
+        using TestGame game = ShelterWorld.NewGame(owned: DLCName.Horses);
         FundsManager funds = Boot.Resolve<FundsManager>();
         ShelterDatabase shelter = Boot.Resolve<ShelterDatabase>();
         BuildMode buildMode = Boot.Resolve<BuildMode>();
         Assert.Equal(2, shelter.GetNumberOfCagesOfType(ModuleFunctionType.HorseStall));
         ShelterWorld.ToHorseShelter();
 
-        ComputerManager computer = ShelterWorld.HorseComputer();
-        computer.Use();
-        TestGame.DismissPopups();
-        ShelterWorld.Click(computer.GetComponentsInChildren<Button>(true).Single(b => b.name == "Build Mode Icon"));
-        TestGame.DismissPopups();
+        ShelterWorld.EnterBuildMode(ShelterWorld.HorseComputer());
         Assert.Equal(ShelterName.Horses, buildMode.CurrentShelter);
         BuildModeCategoryManager menu = TestGame.Find<BuildModeCategoryManager>();
         ShelterWorld.Click(ShelterWorld.Part<Button>(menu, "Panel/Buildings Mode Button"));
@@ -42,7 +38,7 @@ public class ShelterStableTests
         int before = funds.AvailableFunds;
         ShelterWorld.Click(buildings.Find("Buy " + ItemID.Building_Stablelvl1).GetComponent<Button>());
         Assert.True(buildMode.IsDragging);
-        BuildWorld.Click();
+        ShelterWorld.LeftClick();
         Assert.False(buildMode.IsDragging);
         Assert.Equal(before - 600, funds.AvailableFunds);
         Assert.Equal(4, shelter.GetNumberOfCagesOfType(ModuleFunctionType.HorseStall));
@@ -57,7 +53,7 @@ public class ShelterStableTests
     [Fact]
     public void ShelterStylingSetStylesTheManeAndTailOfTheHorseInItsBox()
     {
-        using TestGame game = BuildWorld.NewGame(owned: DLCName.Horses);
+        using TestGame game = ShelterWorld.NewGame(owned: DLCName.Horses);
         Cage box = Object.FindObjectsOfType<Cage>().First(c => c.FunctionType == ModuleFunctionType.HorseStall);
         HorseStylizationSet set = box.GetComponentInParent<CageFurniture>().GetComponentInChildren<HorseStylizationSet>();
         GameObject view = (GameObject)Prefabs.GetField(set, "_canvas");

@@ -1,4 +1,5 @@
 using System.Linq;
+using Game.Databases.Upgrades;
 using Player;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -8,6 +9,15 @@ using UnityEngine.UI;
 /// <summary>What the Shelter tests do in the started shelter: clicks on its Buttons and Toggles, the computer's build mode.</summary>
 internal static class ShelterWorld
 {
+    /// <summary>
+    /// Boots to the shelter with a new free (no tutorial: build mode unlocked) cat or dog game, its welcome popups closed
+    /// (dataPath reuses a folder, e.g. to see saved PlayerPrefs).
+    /// </summary>
+    public static TestGame NewGame(AnimalType animal = AnimalType.Cat, string dataPath = null, params DLCName[] owned)
+    {
+        return TestGame.New(animal, dataPath, closePopups: true, tutorial: false, owned: owned);
+    }
+
     /// <summary>A left click on a Button or Toggle, as the pointer gives it (refused while it or its canvas group is not interactable); then a frame.</summary>
     public static void Click(Component control)
     {
@@ -15,18 +25,35 @@ internal static class ShelterWorld
         Boot.RunFrames(1);
     }
 
+    /// <summary>A left click in the world (the UI map's "Interact UI": in build mode it places what is dragged), seen by the next frame's Update.</summary>
+    public static void LeftClick()
+    {
+        InputSystemDriver.Tap("<Mouse>/leftButton");
+        Boot.RunFrames(2);
+    }
+
     /// <summary>The T on the object at the path under root (names joined by '/').</summary>
     public static T Part<T>(Component root, string path) where T : Component => root.transform.Find(path).GetComponent<T>();
 
-    /// <summary>
-    /// The player sits at the shelter's computer (what its Use puts input on: the UI map) and enters build mode from it,
-    /// closing the help popups that come up.
-    /// </summary>
-    public static ComputerManager EnterBuildMode()
+    /// <summary>The build-mode view: the main camera above the ground, looking down.</summary>
+    public static void AimMainCameraDown()
     {
-        ComputerManager computer = Object.FindObjectOfType<ComputerManager>();
-        Boot.Resolve<Zenject.SignalBus>().Fire(new SwitchInputActionMapEvent(ActionMap.UI, computer));
-        computer.EnterBuildMode();
+        Camera.main.transform.position = new Vector3(0, 10, 0);
+        Camera.main.transform.rotation = Quaternion.Euler(90, 0, 0);
+    }
+
+    /// <summary>
+    /// The player sits at the computer (the main shelter's unless another is given), unless already there, and clicks
+    /// its build mode icon, closing the help popups that come up.
+    /// </summary>
+    public static ComputerManager EnterBuildMode(ComputerManager computer = null)
+    {
+        computer = computer ?? TestGame.Find<ComputerManager>();
+        if (!computer.Using)
+        {
+            OfficeWorld.LogIn(computer);
+        }
+        OfficeWorld.Click("Build Mode Icon", computer);
         TestGame.DismissPopups();
         return computer;
     }
