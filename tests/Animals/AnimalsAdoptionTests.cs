@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Game.Databases.Upgrades;
 using Player;
 using UnityEngine;
 using Xunit;
@@ -7,61 +8,155 @@ using Zenject;
 public class AnimalsAdoptionTests
 {
     /// <summary>
-    /// The computer's match system offers a match only between an animal and a human who wants its kind; an animal
-    /// not yet at general status level 4 is refused with the computer's error; a ready one, once the player confirms,
-    /// is linked to the human, who is sent for; then it is matched to that human and compatible with no one else.
+    /// A calm cat matched on the computer to a cat lover who wishes for a calm cat. The match button shows only for a
+    /// human who wants its kind; while the cat is below general status level 4 the match is refused with the computer's
+    /// error; at the top status, confirmed in the dialog, the cat is linked to the human, who is sent for. About 3 s
+    /// later the adopter's vehicle comes, about 5 s later it arrives and the gate opens. The player carries the cat to
+    /// the vehicle and clicks its carrier; the cat goes in (the gate held open meanwhile), the door closes and the
+    /// summary pauses the game: the shelter is paid 130 reputation (100, 5 for the wish met, 25 for the status) and the
+    /// thank-you funds (the grant bounds times that bonus). Closed (the first press skips to the end), the vehicle
+    /// leaves with the cat, which is gone from the shelter's list.
     /// </summary>
     [Fact]
-    public void AnimalsMatchSystemLinksAReadyAnimalToAHumanWhoWantsItsKind()
+    public void AnimalsCatAdoptedLeavesInTheVehicleAndPays()
     {
-        using TestGame game = TestGame.New(closePopups: true);
+        using TestGame game = ShelterWorld.NewGame();
+        AnimalPerk calm = Resources.Load<AnimalPerk>("Perks/Calm");
         AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", needs: 90f);
-        AdoptionMatchSystem match = Object.FindObjectOfType<AdoptionMatchSystem>(true);
-        DiContainer computer = match.GetComponentInParent<GameObjectContext>().Container;
-        List<SendComputerMessageEvent> messages = game.Record<SendComputerMessageEvent>(computer);
-        List<CreateNotificationEvent> asks = game.Record<CreateNotificationEvent>();
-        List<PassHumanWaitingToArriveEvent> sentFor = game.Record<PassHumanWaitingToArriveEvent>();
-        Human catLover = new Human { Key = "cat lover", AnimalType = AnimalType.Cat };
-        Human dogLover = new Human { Key = "dog lover", AnimalType = AnimalType.Dog };
+        tom.Parameters.RemoveAllPerks();
+        tom.Parameters.AddPerk(calm);
+        tom.Parameters.DesiredConditions.Clear();
+        tom.Parameters.NotDesiredConditions.Clear();
+        Human catLover = new Human { Key = "cat lover", AnimalType = AnimalType.Cat, PositivePerks = { calm } };
+        AdoptionMatchSystem match = TestGame.Find<AdoptionMatchSystem>();
         GameObject button = ((UnityEngine.UI.Button)Prefabs.GetField(match, "_matchButton")).gameObject;
         GameObject notMatchable = (GameObject)Prefabs.GetField(match, "_notMatchablefeedback");
-        GameObject matched = (GameObject)Prefabs.GetField(match, "_matchedFeedback");
+        List<SendComputerMessageEvent> messages = game.Record<SendComputerMessageEvent>(match.GetComponentInParent<GameObjectContext>().Container);
+        List<CreateNotificationEvent> asks = game.Record<CreateNotificationEvent>();
+        List<PassHumanWaitingToArriveEvent> sentFor = game.Record<PassHumanWaitingToArriveEvent>();
+        FundsManager funds = Boot.Resolve<FundsManager>();
+        GameplaySettings settings = Boot.Resolve<GameplaySettings>();
+        MyAnimalsDataBase shelter = Boot.Resolve<MyAnimalsDataBase>();
+        Gate gate = TestGame.Find<Gate>();
+        int fundsBefore = funds.AvailableFunds, animalsBefore = shelter.GetAnimalsCount();
+        List<PassActionEvent> actions = game.Record<PassActionEvent>();
+        List<BlockCloseGateEvent> blocks = game.Record<BlockCloseGateEvent>();
+        List<AnimalInVehicleEvent> inVehicle = game.Record<AnimalInVehicleEvent>();
+        List<ChangeReputationEvent> reputation = game.Record<ChangeReputationEvent>();
 
-        // The player picks a human (the animal list narrows to the kind the human wants), then the animal's panel.
-        match.SetHuman(catLover);
+        match.SetHuman(new Human { Key = "dog lover", AnimalType = AnimalType.Dog });
         match.SetAnimal(tom);
-        Assert.Same(tom, match.Animal);
-        Assert.True(button.activeSelf && !notMatchable.activeSelf && !matched.activeSelf);
-        Assert.False(match.AreCompatible(tom, dogLover));
-
+        Assert.True(!button.activeSelf && notMatchable.activeSelf);
         tom.InternalState.SetState(Constants.StatusLevel3, AnimalNeedType.GeneralStatus);
         TestGame.RunSeconds(16f);
-        match.PerformAdoptionButton();
+        CallAdopter(match, catLover, tom);
         Assert.Empty(asks);
-        Assert.Single(messages);
-        Assert.True(messages[0].ItsError);
+        Assert.True(Assert.Single(messages).ItsError);
 
         tom.InternalState.SetState(Constants.StatusLevel5, AnimalNeedType.GeneralStatus);
         TestGame.RunSeconds(16f);
-        match.PerformAdoptionButton();
+        CallAdopter(match, catLover, tom);
         Assert.Single(asks);
         TestGame.Answer(true);
         Assert.Same(tom, catLover.Animal);
         Assert.Equal(catLover.Key, tom.MatchedToHumanKey);
         Assert.Contains(sentFor, e => e.Human == catLover);
-        Assert.True(match.AreMatched(tom, catLover));
-        Assert.False(match.AreCompatible(tom, new Human { Key = "another cat lover", AnimalType = AnimalType.Cat }));
+
+        Assert.False(TestGame.RunSecondsUntil(() => Object.FindObjectOfType<Vehicle>() != null, 2.5f));
+        Assert.True(TestGame.RunSecondsUntil(() => Object.FindObjectOfType<Vehicle>() != null, 1f));
+        Vehicle vehicle = Object.FindObjectOfType<Vehicle>();
+        Assert.False(gate.IsOpened());
+        Assert.True(TestGame.RunSecondsUntil(() => actions.Exists(a => a.Action == PlayerAction.VehicleArrive), 6f));
+        Assert.True(gate.IsOpened());
+        TestGame.RunSeconds(2.5f);
+
+        PlayerHandle player = Boot.Resolve<PlayerHandle>();
+        player.transform.position = vehicle.transform.position + new Vector3(2f, 0f, 0f);
+        CareWorld.Take(tom.Interaction);
+        CareWorld.Click(vehicle.GetComponentInChildren<CatDogCarrier>(true));
+        TestGame.RunSeconds(0.5f);
+        Assert.Equal(new[] { true }, blocks.ConvertAll(b => b.Blocked));
+        player.transform.position = Vector3.zero;
+        AdoptionSummary summary = TestGame.Find<AdoptionSummary>();
+        Assert.True(TestGame.RunSecondsUntil(() => (bool)Prefabs.GetField(summary, "_shown"), 15f));
+        Assert.Single(inVehicle);
+        Assert.Equal(new[] { true, false }, blocks.ConvertAll(b => b.Blocked));
+        Assert.Null(player.HeldInteractable());
+        Assert.False(gate.IsOpened());
+        Assert.Equal(0f, Time.timeScale);
+
+        summary.Close();
+        Assert.True(TestGame.RunSecondsUntil(() => !(bool)Prefabs.GetField(summary, "_animating"), 30f));
+        summary.Close();
+        Assert.True(TestGame.RunSecondsUntil(() => tom == null && Object.FindObjectOfType<Vehicle>() == null, 15f));
+        Assert.Equal(new[] { 130 }, reputation.ConvertAll(r => r.ReputationChange));
+        Assert.InRange(funds.AvailableFunds - fundsBefore, Mathf.RoundToInt(settings.FundsMin * 1.3f), Mathf.RoundToInt(settings.FundsMax * 1.3f));
+        Assert.Equal(animalsBefore - 1, shelter.GetAnimalsCount());
+        Assert.Contains(actions, a => a.Action == PlayerAction.VehicleGoneCat);
+        Assert.Equal(1f, Time.timeScale);
         game.AssertNoExceptions();
     }
 
     /// <summary>
-    /// The player adopts one animal of the shelter (the computer's adopt button): its needs then decline at the
-    /// adopted-animal rate (0.7 of the others'); a second adoption is refused until the first is revoked.
+    /// At the adopter's vehicle: another cat put to its carrier is refused (the player is told the adopter waits for
+    /// their cat; it stays in the player's hands, nothing starts). While the right cat is loading, a close of the gate
+    /// (as a take-in van's leaving asks) waits: the gate stays open and closes once the cat is in. A second later the
+    /// vehicle closes its door for that cat's adopter (the summary).
+    /// </summary>
+    [Fact]
+    public void AnimalsAdopterVehicleTakesOnlyItsCatAndHoldsTheGateOpenWhileLoading()
+    {
+        using TestGame game = ShelterWorld.NewGame();
+        AnimalInfo tom = ReadyCat(game);
+        Gate gate = TestGame.Find<Gate>();
+        List<SendNotificationEvent> notes = game.Record<SendNotificationEvent>();
+        List<PassActionEvent> actions = game.Record<PassActionEvent>();
+        List<BlockCloseGateEvent> blocks = game.Record<BlockCloseGateEvent>();
+        List<AnimalInVehicleEvent> inVehicle = game.Record<AnimalInVehicleEvent>();
+        List<AdoptionSummaryEvent> summaries = game.Record<AdoptionSummaryEvent>();
+        CallAdopter(TestGame.Find<AdoptionMatchSystem>(), new Human { Key = "cat lover", AnimalType = AnimalType.Cat }, tom);
+        TestGame.Answer(true);
+        Assert.True(TestGame.RunSecondsUntil(() => actions.Exists(a => a.Action == PlayerAction.VehicleArrive), 10f));
+        TestGame.RunSeconds(2.5f);
+        Vehicle vehicle = Object.FindObjectOfType<Vehicle>();
+        CatDogCarrier carrier = vehicle.GetComponentInChildren<CatDogCarrier>(true);
+        PlayerHandle player = Boot.Resolve<PlayerHandle>();
+        player.transform.position = vehicle.transform.position + new Vector3(2f, 0f, 0f);
+        AnimalInfo kit = game.Spawn(AnimalType.Cat, "Kit", player.transform.position + Vector3.forward, needs: 90f);
+
+        CareWorld.Take(kit.Interaction);
+        CareWorld.Click(carrier);
+        TestGame.RunSeconds(1f);
+        Assert.Contains(notes, n => n.NotificationInfo.TranslationKey == TestGame.TranslationKey<string>("WrongAnimalWaitingFor"));
+        Assert.Same(kit.Interaction, player.HeldInteractable());
+        Assert.Empty(blocks);
+        CareWorld.PutInto(kit.Interaction, CareWorld.Cages(ModuleFunctionType.CatCage)[0]);
+        player.transform.position = vehicle.transform.position + new Vector3(2f, 0f, 0f);
+
+        CareWorld.Take(tom.Interaction);
+        CareWorld.Click(carrier);
+        TestGame.RunSeconds(0.5f);
+        game.Signals.Fire(new ToggleGateEvent(true));
+        TestGame.RunSeconds(0.5f);
+        Assert.True(gate.IsOpened());
+        Assert.True(TestGame.RunSecondsUntil(() => inVehicle.Count == 1, 10f));
+        Assert.False(gate.IsOpened());
+        Assert.Equal(new[] { true, false }, blocks.ConvertAll(b => b.Blocked));
+
+        Assert.True(TestGame.RunSecondsUntil(() => summaries.Count == 1, 2f));
+        Assert.Same(tom, summaries[0].Human.Animal);
+        game.AssertNoExceptions();
+    }
+
+    /// <summary>
+    /// The player adopts one animal of the shelter (what the computer's adopt button calls: the start does not wire it):
+    /// its needs then decline at the adopted-animal rate (0.7 of the others'); a second adoption is refused until the
+    /// first is revoked.
     /// </summary>
     [Fact]
     public void AnimalsPlayerAdoptsOneAnimalWhoseNeedsDeclineSlower()
     {
-        using TestGame game = TestGame.New(closePopups: true);
+        using TestGame game = ShelterWorld.NewGame();
         AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", needs: 90f);
         AnimalInfo kit = game.Spawn(AnimalType.Cat, "Kit", needs: 90f);
         PlayerAdoptionsManager adoptions = Boot.Resolve<PlayerAdoptionsManager>();
@@ -83,5 +178,26 @@ public class AnimalsAdoptionTests
         Assert.False(tom.PlayerOwnAdoptionInfo.IsAdopted);
         Assert.True(adoptions.IsAnimalPlayerAdopted(kit));
         game.AssertNoExceptions();
+    }
+
+    /// <summary>
+    /// The player picks the human and the animal in the computer's adoption lists (their entries are not wired by the
+    /// start: what their clicks call) and clicks the match button.
+    /// </summary>
+    private static void CallAdopter(AdoptionMatchSystem match, Human human, AnimalInfo animal)
+    {
+        match.SetHuman(human);
+        match.SetAnimal(animal);
+        ((UnityEngine.UI.Button)Prefabs.GetField(match, "_matchButton")).onClick.Invoke();
+        Boot.RunFrames(1);
+    }
+
+    /// <summary>Tom, a cat at the top general status, which its status needs some seconds to show.</summary>
+    private static AnimalInfo ReadyCat(TestGame game)
+    {
+        AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", needs: 90f);
+        tom.InternalState.SetState(Constants.StatusLevel5, AnimalNeedType.GeneralStatus);
+        TestGame.RunSeconds(16f);
+        return tom;
     }
 }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Player;
+using UnityEngine.InputSystem;
 using Xunit;
 
 public class AnimalsNeedsTests
@@ -11,12 +12,13 @@ public class AnimalsNeedsTests
 
     /// <summary>
     /// An animal's needs decline with game time (hunger one point a second at the default difficulty); the console's
-    /// "difficulty NeedChange 2" doubles the decline; while the game is paused they stand still.
+    /// "difficulty NeedChange 2" doubles the decline; while the game is paused (Escape's pause menu, until its Resume)
+    /// they stand still.
     /// </summary>
     [Fact]
     public void AnimalsNeedsDeclineWithGameTimeScaledByTheDifficulty()
     {
-        using TestGame game = TestGame.New(closePopups: true, tutorial: false);
+        using TestGame game = ShelterWorld.NewGame();
         AnimalInfo cat = game.Spawn(AnimalType.Cat, "Tom", needs: 90f);
         AnimalInternalState state = cat.InternalState;
 
@@ -31,13 +33,13 @@ public class AnimalsNeedsTests
         TestGame.RunSeconds(10f);
         Assert.InRange(hunger - state.Hunger, 1.9f * normal, 2.1f * normal);
 
-        HUDController pauser = UnityEngine.Object.FindObjectOfType<HUDController>();
-        game.Signals.Fire(new PauseEvent { PauseGame = true, caller = pauser });
+        InputSystemDriver.Tap("<Keyboard>/escape");
+        Boot.RunFrames(2);
         hunger = state.Hunger;
         Boot.RunFrames(100);
         Assert.Equal(hunger, state.Hunger);
-        game.Signals.Fire(new PauseEvent { PauseGame = false, caller = pauser });
-        Boot.RunFrames(10);
+        MenuWorld.Click("Pause Menu/Buttons/Resume Button");
+        Boot.RunFrames(40);
         Assert.True(state.Hunger < hunger);
         game.AssertNoExceptions();
     }

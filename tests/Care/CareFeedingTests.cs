@@ -68,4 +68,42 @@ public class CareFeedingTests
         Assert.Equal(2, actions.FindAll(a => a.Action == PlayerAction.SnackGiven).Count);
         game.AssertNoExceptions();
     }
+
+    /// <summary>
+    /// Bowls filled from the food packs the player holds over them: a bowl stays closed to animals until 2 s after the
+    /// last pour. A hungry cat passes the nearer bowl of dog food for the one of cat food, eats until its hunger reaches
+    /// 99, leaves the rest and frees the bowl.
+    /// </summary>
+    [Fact]
+    public void CareCatEatsOnlyCatFoodUntilFull()
+    {
+        using TestGame game = ShelterWorld.NewGame();
+        Boot.Console("difficulty NeedChange 0.1");
+        PlayerHandle player = Boot.Resolve<PlayerHandle>();
+        AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", new Vector3(0f, 0f, 5f), needs: 90f);
+        FoodBowl dogFood = game.Place<FoodBowl>(ItemID.Accessories_FoodBowl, new Vector3(1f, 0f, 3f));
+        FoodBowl catFood = game.Place<FoodBowl>(ItemID.Accessories_FoodBowl, new Vector3(-3f, 0f, 3f));
+        foreach ((ItemID food, FoodBowl bowl) in new[] { (ItemID.Food_Dog_Food_lvl1, dogFood), (ItemID.Food_Cat_Food_lvl1, catFood) })
+        {
+            CareWorld.Take(game.Place<FoodInfo>(food, player.transform.position + Vector3.right));
+            CareWorld.Hold(bowl, () => false, 10f);
+            Assert.True(bowl.UnableToUse);
+            TestGame.RunSeconds(1.7f);
+            Assert.True(bowl.UnableToUse);
+            TestGame.RunSeconds(0.4f);
+            Assert.False(bowl.UnableToUse);
+            CareWorld.Drop();
+        }
+        int poured = catFood.GetAmount(), dogPoured = dogFood.GetAmount();
+        Assert.True(poured > 80, "poured " + poured);
+
+        tom.InternalState.SetState(40f, AnimalNeedType.Hunger);
+        Assert.True(TestGame.RunSecondsUntil(() => catFood.GetAnimal() == tom, 30f));
+        Assert.True(TestGame.RunSecondsUntil(() => catFood.GetAnimal() == null, 60f));
+        Assert.InRange(tom.InternalState.Hunger, 98.5f, 100f);
+        Assert.InRange(catFood.GetAmount(), poured - 62, poured - 55);
+        Assert.Equal(dogPoured, dogFood.GetAmount());
+        Assert.False(catFood.InUse || catFood.CurrentlyUsed || catFood.UnableToUse);
+        game.AssertNoExceptions();
+    }
 }

@@ -55,4 +55,70 @@ public class CareHealingTests
         Assert.Equal(100f, tom.InternalState.Health, 3);
         game.AssertNoExceptions();
     }
+
+    /// <summary>
+    /// A cat with a wound and a tick, on the surgery table. A plaster held on the wound can't be used while the fur
+    /// around it is unshaved: it stays in the player's hands. The razor's shave and the plaster's sticking follow the
+    /// physics ray on the skin, which finds nothing here: the test does what their ends do (the wound cut out; the
+    /// plaster stuck, with its medicine), which cures the wound. Saved and loaded back, the cat has the stuck plaster on
+    /// the wound's skin point and no wound disease, its tick still in.
+    /// </summary>
+    [Fact]
+    public void CareWoundPlasteredOnlyOnceShavedIsSavedWithThePlaster()
+    {
+        using TestGame game = ShelterWorld.NewGame();
+        AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", new Vector3(0f, 0f, 2f), needs: 90f, wounded: true, tick: true);
+        PlayerHandle player = Boot.Resolve<PlayerHandle>();
+        SurgeryTable table = game.Place<Furniture>(ItemID.Medical_SurgeryTable, new Vector3(2f, 0f, 2f)).GetComponentInChildren<SurgeryTable>();
+        CareWorld.Take(tom.Interaction);
+        CareWorld.ClickSecondary(table);
+        TestGame.RunSeconds(2f);
+        Wound wound = tom.Wounds.NearestWound(tom.transform.position, HealingWoundState.Wound);
+        Assert.NotNull(tom.DiseasesController.GetDiseaseOfType(Diseases.Wound));
+
+        Plaster plaster = game.Place<Plaster>(ItemID.Medical_Plaster_Bandaid, player.transform.position + Vector3.right);
+        CareWorld.Take(plaster);
+        CareWorld.AimAt(tom.Interaction, wound.Position.position);
+        Assert.False(CareWorld.Hold(tom.Interaction, () => player.UsableMode, 1f));
+        Assert.Same(plaster, player.HeldInteractable());
+        Assert.Equal(HealingWoundState.Wound, wound.CurrentState);
+
+        wound.CutOutOnPoint();
+        wound.PlasterStuck(new GameObject("Plaster"));
+        tom.DiseasesController.ApplyMedicine(Medicine.Plaster);
+        TestGame.RunSeconds(6f);
+        Assert.Equal(HealingWoundState.Plastered, wound.CurrentState);
+        Assert.Null(tom.DiseasesController.GetDiseaseOfType(Diseases.Wound));
+        string key = tom.Key;
+        Assert.NotNull(Boot.Save("wounds"));
+
+        TestGame.ReloadFromMenu("wounds");
+        AnimalInfo loaded = Boot.Resolve<MyAnimalsDataBase>().GetAnimalByKey(key);
+        Wound plastered = loaded.Wounds.NearestWound(loaded.transform.position, HealingWoundState.Plastered);
+        Assert.StartsWith(ItemID.Medical_StuckPlaster.ToString(), plastered.Plaster.name);
+        Assert.Same(plastered.Position.parent.parent, plastered.Plaster.transform.parent);
+        Assert.Null(loaded.DiseasesController.GetDiseaseOfType(Diseases.Wound));
+        Assert.NotNull(loaded.Wounds.NearestPoundedItem(loaded.transform.position));
+        Assert.NotNull(loaded.DiseasesController.GetDiseaseOfType(Diseases.Tick));
+        // The shaved patch around a loaded wound is found by a ray onto the skin, which the Physics stand-in never
+        // hits: WoundsSystem.LoadShavedPlaceAround logs that (and shaves nothing); nothing else may go wrong.
+        Assert.All(game.Exceptions, e => Assert.StartsWith("Exception: nie znaleziono", e));
+    }
+
+    /// <summary>The console's heal_all cures every animal's every disease, and the shelter counts no sick animal.</summary>
+    [Fact]
+    public void CareHealAllCuresEveryAnimal()
+    {
+        using TestGame game = ShelterWorld.NewGame();
+        AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", needs: 90f, wounded: true, tick: true);
+        AnimalInfo kit = game.Spawn(AnimalType.Cat, "Kit", needs: 90f, tick: true);
+        Assert.Equal(2, Boot.Resolve<MyAnimalsDataBase>().GetSickAnimalsCount());
+
+        Boot.Console("heal_all");
+        TestGame.RunSeconds(1f);
+        Assert.False(tom.DiseasesController.IsSick());
+        Assert.False(kit.DiseasesController.IsSick());
+        Assert.Equal(0, Boot.Resolve<MyAnimalsDataBase>().GetSickAnimalsCount());
+        game.AssertNoExceptions();
+    }
 }

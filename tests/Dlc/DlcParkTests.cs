@@ -9,7 +9,7 @@ using Object = UnityEngine.Object;
 public class DlcParkTests
 {
     /// <summary>
-    /// Walking a dog to the park: the dog put on a leash (its Bind) and walked into the shelter's park zone asks to
+    /// Walking a dog to the park: the dog put on the leash the player holds (clicked with it) and walked into the shelter's park zone asks to
     /// move; the OK saves with the dog as the one taken to the park and loads the park, where ParkInitializer brings
     /// the dog on a new leash; there, and never in the shelter, the dog does its park actions over time (sniffs, barks
     /// at the tree, pees, which empties its bladder); the player walking into the park's back-home zone asks to go
@@ -18,15 +18,20 @@ public class DlcParkTests
     [Fact]
     public void DlcParkWalkTakesTheLeashedDogToTheParkAndBack()
     {
-        using TestGame game = TestGame.New(AnimalType.Dog, closePopups: true, tutorial: false);
+        using TestGame game = ShelterWorld.NewGame(AnimalType.Dog);
         Boot.Resolve<FundsManager>().Buy(77);
         int funds = Boot.Resolve<FundsManager>().AvailableFunds;
         List<CreateNotificationEvent> prompts = game.Record<CreateNotificationEvent>();
         AnimalInfo dog = game.Spawn(AnimalType.Dog, "Rex", new Vector3(20f, 0f, 20f));
         Assert.False(dog.GetComponentInChildren<PeeOnObject>().CanDoAction(dog.AnimalAI), "a dog in the shelter");
 
-        game.Place<Leash>(ItemID.Accesories_Leash, dog.transform.position).Bind(dog);
-        Boot.RunFrames(10);
+        PlayerHandle player = Boot.Resolve<PlayerHandle>();
+        player.transform.position = dog.transform.position + new Vector3(1.5f, 0f, 0f);
+        CareWorld.Take(game.Place<Leash>(ItemID.Accesories_Leash, player.transform.position + Vector3.right));
+        CareWorld.Click(dog.Interaction);
+        TestGame.RunSeconds(1f);
+        // The leash reaches the hand (saving is locked until it does).
+        Assert.True(TestGame.RunSecondsUntil(() => !Boot.Resolve<GameplaySettings>().BlockedSave.Locked, 10f));
         Vector3 leftFrom = DlcWorld.LeaveThroughZone(dog, DlcPrefabs.ParkZone, prompts, "Teleport to park", "Free Park DLC");
 
         ParkManager park = Boot.Resolve<ParkManager>();

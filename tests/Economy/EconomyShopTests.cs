@@ -17,8 +17,9 @@ public class EconomyShopTests
     /// food, none both. The cat food's entry opens its product screen: plus twice makes 3, buy puts them in the cart; back
     /// to the list, the hygiene tab, the brush's entry: a typed 12 is set back to 1, a typed 2 is bought. The cart lists
     /// the two, its order button shows the summary; placing an order the funds can't cover is refused with the computer's
-    /// "can't afford" message, nothing taken. With the money the order takes the cart's total, passes a Buy action for each
-    /// line and empties the cart; the courier's drone drops a package with the two.
+    /// "can't afford" message, nothing taken. With the money the order takes the cart's total (every last coin: the
+    /// BANKRUPT achievement), passes a Buy action for each line and empties the cart; the courier's drone drops a
+    /// package with the two.
     /// </summary>
     [Fact]
     public void EconomyTwoItemsBoughtThroughTheShopComeInAPackage()
@@ -26,6 +27,8 @@ public class EconomyShopTests
         using TestGame game = ShelterWorld.NewGame();
         FundsManager funds = Boot.Resolve<FundsManager>();
         CartStuffDatabase cart = Boot.Resolve<CartStuffDatabase>();
+        SteamCommunicator steam = Boot.Resolve<SteamCommunicator>();
+        steam.ResetAllStats();
         List<PassActionEvent> actions = game.Record<PassActionEvent>();
         ComputerManager computer = OfficeWorld.LogIn();
         List<SendComputerMessageEvent> messages = game.Record<SendComputerMessageEvent>(computer.GetComponent<GameObjectContext>().Container);
@@ -68,8 +71,10 @@ public class EconomyShopTests
         Assert.Equal(total, cart.GetTotalCost());
 
         game.Signals.Fire(new AddFundsEvent { Value = 1 });
+        Assert.False(steam.GetAchievement("BANKRUPT"));
         OfficeWorld.Click("Place Order Button");
         Assert.Equal(0, funds.AvailableFunds);
+        Assert.True(steam.GetAchievement("BANKRUPT"));
         Assert.Equal(2, actions.Count(a => a.Action == PlayerAction.Buy));
         Assert.Empty(cart.GetDictionary());
         OfficeWorld.Click("Exit On Click Canvas");

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using Zenject;
 
-public class TestGameTimeTests
+public class FlowGameTimeTests
 {
     /// <summary>
     /// Job: game time. A popup pauses time (scale 0, the popup counted as a pauser); time runs again only when every

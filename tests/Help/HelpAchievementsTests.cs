@@ -1,7 +1,5 @@
 using Player;
-using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 
 public class HelpAchievementsTests
@@ -11,7 +9,8 @@ public class HelpAchievementsTests
     /// <summary>
     /// Job: the achievement and stat lists of the Steam installer asset. A new game moves the games-started stat and
     /// finishing the tutorial (skipped from the console) unlocks its achievement; neither happens in a game started
-    /// with the Easy preset of the gameplay customisation, which turns achievements off.
+    /// with the Easy preset of the gameplay customisation, which turns achievements off. The reputation watcher
+    /// unlocks Reputation_Max at the top level (the console's make_me_famous2), not at the first (make_me_famous).
     /// </summary>
     [Fact]
     public void HelpActionsUnlockAchievementsAndMoveStatsUnlessTurnedOff()
@@ -19,8 +18,8 @@ public class HelpAchievementsTests
         using TestGame game = TestGame.Menu();
         SteamCommunicator steam = Boot.Resolve<SteamCommunicator>();
         steam.ResetAllStats();
-        Click(Window + "Easy Button");
-        Click(Window + "Save Button");
+        MenuWorld.Click(Window + "Easy Button");
+        MenuWorld.Click(Window + "Save Button");
         Assert.True(Boot.NewGame(AnimalType.Cat));
         TestGame.DismissPopups();
         Assert.Contains("> skip_mission", Boot.Console("skip_mission"));
@@ -29,16 +28,18 @@ public class HelpAchievementsTests
 
         SceneManager.LoadScene("Main Menu");
         Boot.RunFrames(3);
-        Click(Window + "Default Button");
-        Click(Window + "Save Button");
+        MenuWorld.Click(Window + "Default Button");
+        MenuWorld.Click(Window + "Save Button");
         Assert.True(Boot.NewGame(AnimalType.Dog));
         TestGame.DismissPopups();
         Assert.Equal(1, steam.GetIntStat("ACH_STARTED_NEW_GAME"));
         Boot.Console("skip_mission");
         Assert.True(steam.GetAchievement("ACH_TUTORIAL_FINISHED"));
         Assert.False(steam.GetAchievement("ACH_PROLOGUE_FINISHED"));
+        Boot.Console("make_me_famous");
+        Assert.False(steam.GetAchievement("Reputation_Max"));
+        Boot.Console("make_me_famous2");
+        Assert.True(steam.GetAchievement("Reputation_Max"));
         game.AssertNoExceptions();
     }
-
-    private static void Click(string path) => GameObject.Find(path).GetComponent<Button>().onClick.Invoke();
 }

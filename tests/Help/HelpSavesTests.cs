@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using Game.Databases.Upgrades;
 using Player;
 using Player.Scenes;
 using TMPro;
@@ -13,8 +14,9 @@ public class HelpSavesTests
 {
     /// <summary>
     /// Job: saves. Two games saved from the pause menu's save panel under the names typed (a name left empty is
-    /// refused with a dialog and nothing is written); in the main menu's load panel one is deleted through its Delete
-    /// button and the dialog's OK, and deleting the other is cancelled: it stays, listed.
+    /// refused with a dialog and nothing is written); the main menu's load panel lists them but not a file that is no
+    /// save (skipped with an error); one is deleted through its Delete button and the dialog's OK, and deleting the
+    /// other is cancelled: it stays, listed.
     /// </summary>
     [Fact]
     public void HelpSavesMadeInThePauseMenuAreDeletedFromTheMainMenu()
@@ -48,11 +50,15 @@ public class HelpSavesTests
         Assert.True(File.Exists(Path.Combine(saves, "first.smile")));
         Assert.True(File.Exists(Path.Combine(saves, "second.smile")));
 
+        File.WriteAllText(Path.Combine(saves, "broken.smile"), "not a save");
+
         SceneManager.LoadScene("Main Menu");
         Boot.RunFrames(3);
         SaveLoadGamePanel load = TestGame.Find<SaveLoadGamePanel>();
         load.gameObject.SetActive(true);
         Boot.RunFrames(1);
+        Assert.Equal(new[] { "first", "second" }, load.GetComponentsInChildren<SaveFilePanel>().Select(p => p.SaveFileName).OrderBy(n => n));
+        Assert.Contains(game.Errors, e => e.StartsWith("Couldn't load save file broken.smile"));
         Button delete = load.transform.Find("Delete Button").GetComponent<Button>();
         Assert.True(MainMenuScene.SelectSave(load, "first"));
         delete.onClick.Invoke();
@@ -63,6 +69,96 @@ public class HelpSavesTests
         TestGame.Answer(false);
         Assert.True(File.Exists(Path.Combine(saves, "second.smile")));
         Assert.Equal(new[] { "second" }, load.GetComponentsInChildren<SaveFilePanel>().Select(p => p.SaveFileName));
+        game.AssertNoExceptions();
+    }
+
+    /// <summary>
+    /// Saving (as the pause menu's save does) and loading through the main menu's load panel bring back the funds, the
+    /// bill owed, the e-mails and the placed items (the new game's cat enclosure, rebuilt from the save, and only it).
+    /// </summary>
+    [Fact]
+    public void HelpSavedGameLoadedFromTheMenuBringsBackFundsBillsEmailsAndPlacedItems()
+    {
+        using TestGame game = ShelterWorld.NewGame();
+        FundsManager funds = Boot.Resolve<FundsManager>();
+        Assert.True(OfficeWorld.RunGameTimeUntil(() => funds.Remittance > 0));
+        int fundsSaved = funds.AvailableFunds, owed = funds.Remittance;
+        Boot.Console("send_email");
+        int emails = Boot.Resolve<EmailsDatabase>().GetEmailsList().Count;
+        Assert.NotNull(Boot.Save("flow"));
+        Assert.True(File.Exists(Path.Combine(game.DataPath, "Saves", "flow.smile")));
+
+        funds.Buy(1000);
+        TestGame.ReloadFromMenu("flow");
+
+        Assert.Equal("Main", SceneManager.GetActiveScene().name);
+        Assert.Equal((fundsSaved, owed), (Boot.Resolve<FundsManager>().AvailableFunds, Boot.Resolve<FundsManager>().Remittance));
+        Assert.Equal(emails, Boot.Resolve<EmailsDatabase>().GetEmailsList().Count);
+        Assert.Contains(Boot.Resolve<EmailsDatabase>().GetEmailsList()[0].TopicParameters, p => p.Value == "Azor");
+        ItemID[] buildings = Object.FindObjectsOfType<Building>().Select(b => b.GetComponent<ItemInfo>().ID).ToArray();
+        Assert.Equal(new[] { ItemID.Building_CatCagesLevel1 }, buildings);
+        game.AssertNoExceptions();
+    }
+
+    /// <summary>
+    /// Saving over a file first copies it to SavesBackup (the copy beside it in Saves is removed after a good save);
+    /// SavesBackup keeps at most five copies, the oldest going first.
+    /// </summary>
+    [Fact]
+    public void HelpSavingOverAFileKeepsABackupOfAtMostFive()
+    {
+        using TestGame game = ShelterWorld.NewGame();
+        string saves = Path.Combine(game.DataPath, "Saves");
+        string backups = Path.Combine(game.DataPath, "SavesBackup");
+
+        Boot.Save("one");
+        Assert.Empty(Directory.GetFiles(backups));
+        Boot.Save("one");
+        Assert.True(File.Exists(Path.Combine(backups, "one_copy.smile")));
+        Assert.False(File.Exists(Path.Combine(saves, "one_copy.smile")));
+
+        foreach (string name in new[] { "two", "three", "four", "five", "six" })
+        {
+            Boot.Save(name);
+            Boot.Save(name);
+        }
+        string[] kept = Directory.GetFiles(backups).Select(Path.GetFileName).OrderBy(n => n).ToArray();
+        Assert.Equal(5, kept.Length);
+        Assert.DoesNotContain("one_copy.smile", kept);
+        game.AssertNoExceptions();
+    }
+
+    /// <summary>
+    /// Autosave: with "1 min" picked in the settings' autosave list and applied, a minute of play writes Auto_save; while
+    /// saving is blocked (the player holds an animal) the timer stands still and nothing is written.
+    /// </summary>
+    [Fact]
+    public void HelpAutosaveWritesAfterTheChosenIntervalUnlessSavingIsBlocked()
+    {
+        using TestGame game = ShelterWorld.NewGame();
+        string autoSave = Path.Combine(game.DataPath, "Saves", "Auto_save.smile");
+        AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", new Vector3(0f, 0f, 2f), needs: 90f);
+        MenuWorld.Get<TMP_Dropdown>("Settings/autoSave").value = 1;
+        MenuWorld.Click("Settings/Apply Button");
+        CareWorld.Take(tom.Interaction);
+
+        float frameDelta = PlayerLoop.FrameDelta;
+        try
+        {
+            PlayerLoop.FrameDelta = 0.25f;
+            Boot.RunFrames(300);
+            Assert.False(File.Exists(autoSave));
+
+            CareWorld.PutInto(tom.Interaction, CareWorld.Cages(ModuleFunctionType.CatCage)[0]);
+            Boot.RunFrames(200);
+            Assert.False(File.Exists(autoSave));
+            Boot.RunFrames(60);
+            Assert.True(File.Exists(autoSave));
+        }
+        finally
+        {
+            PlayerLoop.FrameDelta = frameDelta;
+        }
         game.AssertNoExceptions();
     }
 }

@@ -9,8 +9,9 @@ public class MenuCustomizationTests
 
     /// <summary>
     /// Job: the gameplay customisation window before a new game. Easy and Hard put their presets on the sliders (Easy
-    /// turns achievements off, Hard keeps them); Save sets the game's difficulty, which the new game's window shows,
-    /// is saved with the game and comes back with it at the next start.
+    /// turns achievements off, Hard keeps them); with infinite money ticked too, Save sets the game's difficulty, which
+    /// the new game's window shows (infinite money can't be unticked there), whose funds are the fixed infinite balance,
+    /// and which is saved with the game and comes back with it at the next start.
     /// </summary>
     [Fact]
     public void MenuCustomizationPresetGoesIntoTheGameAndItsSave()
@@ -32,12 +33,16 @@ public class MenuCustomizationTests
             Assert.Equal(15f, price.value);
             Assert.Equal(20f, MenuWorld.Get<Slider>(Window + "needChange").value);
             Assert.False(noAchievements.activeSelf);
+            ShelterWorld.Click(MenuWorld.Get<Toggle>(Window + "infiniteMoney"));
             MenuWorld.Click(Window + "Save Button");
             Assert.Equal(1.5f, Boot.Resolve<GameDifficulty>().PriceMultiplier);
 
             Assert.True(Boot.NewGame(AnimalType.Cat));
             TestGame.DismissPopups();
             Assert.Equal(15f, MenuWorld.Get<Slider>(Window + "price").value);
+            Toggle infiniteMoney = MenuWorld.Get<Toggle>(Window + "infiniteMoney");
+            Assert.True(infiniteMoney.isOn && !infiniteMoney.interactable);
+            Assert.Equal(9999999, Boot.Resolve<FundsManager>().AvailableFunds);
             Assert.NotNull(Boot.Save("hard"));
             game.AssertNoExceptions();
         }
@@ -48,6 +53,7 @@ public class MenuCustomizationTests
             Assert.Equal(2f, difficulty.NeedChangeMultiplier);
             Assert.Equal(0.5f, difficulty.BaseGrantsMultiplier);
             Assert.Equal(1.5f, difficulty.PriceMultiplier);
+            Assert.Equal(9999999, Boot.Resolve<FundsManager>().AvailableFunds);
             game.AssertNoExceptions();
         }
     }

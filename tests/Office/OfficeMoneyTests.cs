@@ -9,9 +9,10 @@ public class OfficeMoneyTests
 {
     /// <summary>
     /// The job: grants and bills follow the reputation level (FundsSetting's rows): at level 0 a grant of 500 to 999
-    /// and a bill of 100 to 199, which the office screen shows and its pay button pays; at level 3 a grant of 750 to
-    /// 1499 plus 3 × 500 and a bill of 400 to 799 (here a hundredfold, through the console's difficulty). That debt,
-    /// larger than the funds, is refused at the office screen with the bank's e-mail, and again by answering it.
+    /// and a bill of 100 to 199, which the office screen shows and its pay button pays (with nothing owed it only brings
+    /// the bank's no-bills e-mail); at level 3 a grant of 750 to 1499 plus 3 × 500 and a bill of 400 to 799, both
+    /// scaled by the console's difficulty (grants twofold, bills a hundredfold). That debt, larger than the funds, is
+    /// refused at the office screen with the bank's e-mail, and again by answering it.
     /// </summary>
     [Fact]
     public void OfficeGrantsAndBillsFollowTheReputationLevel()
@@ -35,6 +36,9 @@ public class OfficeMoneyTests
         OfficeWorld.Click("Pay Off Debt Button");
         Assert.Equal((available - bill, 0), (funds.AvailableFunds, funds.Remittance));
         Assert.Equal("0", ToPay());
+        OfficeWorld.Click("Pay Off Debt Button");
+        Assert.EndsWith("No bills", emails.Last().Topic);
+        Assert.Equal(available - bill, funds.AvailableFunds);
         InputSystemDriver.Tap("<Keyboard>/escape");
         Boot.RunFrames(2);
 
@@ -44,11 +48,12 @@ public class OfficeMoneyTests
         }
         Assert.Equal(3, Boot.Resolve<ReputationManager>().GetReputationLevel(ShelterName.Main));
         Boot.Console("difficulty BillAmount 100");
+        Boot.Console("difficulty BaseGrants 2");
         TestGame.DismissPopups();
         OfficeWorld.Stir();
         emails.Clear();
         Assert.True(OfficeWorld.RunGameTimeUntil(() => funds.Remittance > 0));
-        Assert.InRange(Grant(), 2250 + bonus, 2999 + bonus);
+        Assert.InRange(Grant(), (2250 + bonus) * 2, (2999 + bonus) * 2);
         int debt = funds.Remittance;
         Assert.InRange(debt, 40000, 79900);
         available = funds.AvailableFunds;
@@ -64,6 +69,26 @@ public class OfficeMoneyTests
         OfficeWorld.Click("Answer Button");
         OfficeWorld.Click("Positive Answer Button");
         Assert.Equal((available, debt), (funds.AvailableFunds, funds.Remittance));
+        game.AssertNoExceptions();
+    }
+
+    /// <summary>
+    /// While the introduction missions run, the funds process is locked: game time brings no grant and no bill. Once
+    /// they are skipped (the console's skip_mission) the bills come.
+    /// </summary>
+    [Fact]
+    public void OfficeNoGrantsOrBillsDuringTheTutorial()
+    {
+        using TestGame game = TestGame.New(closePopups: true);
+        FundsManager funds = Boot.Resolve<FundsManager>();
+        List<SendEmailEvent> emails = game.Record<SendEmailEvent>();
+        int available = funds.AvailableFunds;
+        Assert.False(OfficeWorld.RunGameTimeUntil(() => funds.Remittance > 0 || funds.AvailableFunds != available));
+        Assert.DoesNotContain(emails, e => e.Type == EmailType.Finances);
+
+        Boot.Console("skip_mission");
+        TestGame.DismissPopups();
+        Assert.True(OfficeWorld.RunGameTimeUntil(() => funds.Remittance > 0));
         game.AssertNoExceptions();
     }
 
