@@ -20,7 +20,7 @@ public class AddOnsKittensAndPuppiesTests
         Assert.Equal(new[] { false, false, false }, AddOnsWorld.BuyEntriesShown(Furniture));
         Assert.Equal(new[] { true, true, true }, AddOnsWorld.BuyEntriesShown(Furniture, DLCName.KittensAndPuppies));
 
-        using TestGame game = TestGame.New(closePopups: true, tutorial: false, owned: DLCName.KittensAndPuppies);
+        using TestGame game = ShelterWorld.NewGame(owned: DLCName.KittensAndPuppies);
         PlayerHandle player = Boot.Resolve<PlayerHandle>();
         List<PassActionEvent> actions = game.Record<PassActionEvent>();
         AnimalInfo mia = game.Spawn(AnimalType.Kitten, "Mia", new Vector3(1f, 0f, 1f));

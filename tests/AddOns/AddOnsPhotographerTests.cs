@@ -32,14 +32,14 @@ public class AddOnsPhotographerTests
         List<CameraTakenFromTripodEvent> takenOff = game.Record<CameraTakenFromTripodEvent>();
         ShelterWorld.AimMainCameraDown();
         ComputerManager computer = ShelterWorld.EnterBuildMode();
-        ShelterWorld.Click(AddOnsWorld.OpenBuyEntry(ItemID.Building_PhotographerLvl1));
+        ShelterWorld.Click(ShelterWorld.OpenBuyEntry(ItemID.Building_PhotographerLvl1));
         ShelterWorld.LeftClick();
         Building studio = Object.FindObjectsOfType<Building>().Single(b => b.Info.ID == ItemID.Building_PhotographerLvl1);
         Assert.False(studio.IsBeingDragged);
         foreach (ItemID id in Studio.Skip(1))
         {
             ShelterWorld.Click(ShelterWorld.Part<UnityEngine.UI.Button>(TestGame.Find<BuildModeCategoryManager>(), "Panel/Back Button"));
-            ShelterWorld.Click(AddOnsWorld.OpenBuyEntry(id));
+            ShelterWorld.Click(ShelterWorld.OpenBuyEntry(id));
             // Dragged over the studio (what its trigger would tell), the click places it.
             Furniture item = Object.FindObjectsOfType<Furniture>().Single(f => f.IsBeingDragged);
             item.ProcessCollisions(studio.GetComponent<BoxCollider>(), true);
@@ -126,7 +126,7 @@ public class AddOnsPhotographerTests
     [Fact]
     public void AddOnsCameraMoreSettingsOnlyWithTheAddOn()
     {
-        using (TestGame game = TestGame.New(closePopups: true, tutorial: false))
+        using (TestGame game = ShelterWorld.NewGame())
         {
             CameraInfo locked = RaisedCamera(game);
             Assert.False(((GameObject)Prefabs.GetField(locked, "_moreSettingController")).activeSelf);
@@ -134,7 +134,7 @@ public class AddOnsPhotographerTests
             game.AssertNoExceptions();
         }
 
-        using (TestGame game = TestGame.New(closePopups: true, tutorial: false, owned: DLCName.Photographer))
+        using (TestGame game = ShelterWorld.NewGame(owned: DLCName.Photographer))
         {
             CameraInfo camera = RaisedCamera(game);
             CameraMoreSettingController settings = camera.GetComponentInChildren<CameraMoreSettingController>();

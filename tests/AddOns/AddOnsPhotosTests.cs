@@ -21,7 +21,7 @@ public class AddOnsPhotosTests
     [Fact]
     public void AddOnsPhotosTakenPrintedScannedEditedExportedFramedAndLoadedBack()
     {
-        using TestGame game = TestGame.New(closePopups: true, tutorial: false);
+        using TestGame game = ShelterWorld.NewGame();
         using AddOnsWorld.Home home = new AddOnsWorld.Home(Path.Combine(game.DataPath, "Home"));
         PlayerHandle player = Boot.Resolve<PlayerHandle>();
         PhotosDatabase photos = Boot.Resolve<PhotosDatabase>();
@@ -109,7 +109,7 @@ public class AddOnsPhotosTests
     [Fact]
     public void AddOnsFrameOrderRefusedWithoutMoneyOrAFrame()
     {
-        using TestGame game = TestGame.New(closePopups: true, tutorial: false);
+        using TestGame game = ShelterWorld.NewGame();
         PlayerHandle player = Boot.Resolve<PlayerHandle>();
         FundsManager funds = Boot.Resolve<FundsManager>();
         ComputerManager computer = TestGame.Find<ComputerManager>();

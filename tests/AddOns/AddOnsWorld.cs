@@ -20,23 +20,11 @@ internal static class AddOnsWorld
         List<bool> shown = new List<bool>();
         foreach (ItemID id in items)
         {
-            shown.Add(OpenBuyEntry(id).gameObject.activeSelf);
+            shown.Add(ShelterWorld.OpenBuyEntry(id).gameObject.activeSelf);
             ShelterWorld.Click(ShelterWorld.Part<Button>(TestGame.Find<BuildModeCategoryManager>(), "Panel/Back Button"));
         }
         game.AssertNoExceptions();
         return shown.ToArray();
-    }
-
-    /// <summary>In build mode, the menu's Buildings button, then the category (buildings or furniture) with the item's buy entry.</summary>
-    public static Button OpenBuyEntry(ItemID item)
-    {
-        BuildModeCategoryManager menu = TestGame.Find<BuildModeCategoryManager>();
-        ShelterWorld.Click(ShelterWorld.Part<Button>(menu, "Panel/Buildings Mode Button"));
-        TestGame.RunSeconds(0.5f);
-        string category = item.ToString().StartsWith("Building") ? "Buildings" : "Furniture";
-        ShelterWorld.Click(ShelterWorld.Part<Button>(menu, "Panel/Categories/Content/" + category + " Button"));
-        Boot.RunFrames(1);
-        return ShelterWorld.Part<Button>(menu, "Panel/" + category + "/Content/Buy " + item);
     }
 
     /// <summary>The player moves the mouse (the tool in usable mode rubs to and fro) until done or the seconds pass.</summary>

@@ -13,7 +13,7 @@ public class AnimalsCageDirtTests
     [Fact]
     public void AnimalsCageFloorGetsDirtyWhileSomethingDirtyIsInIt()
     {
-        using TestGame game = TestGame.New(closePopups: true, tutorial: false);
+        using TestGame game = ShelterWorld.NewGame();
         CageDirtiness[] cages = Object.FindObjectsOfType<CageDirtiness>();
         GameObject poop = new GameObject("Poop");
         poop.SetActive(false);

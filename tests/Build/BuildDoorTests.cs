@@ -12,7 +12,7 @@ public class BuildDoorTests
     [Fact]
     public void BuildDoorOpensAndClosesItsBuildingOnly()
     {
-        using TestGame game = TestGame.New(closePopups: true, tutorial: false);
+        using TestGame game = ShelterWorld.NewGame();
         Building cats = (Building)Prefabs.GetField(TestGame.Find<OnStartGame>(), "_catEnclosure");
         Building dogs = (Building)Prefabs.GetField(TestGame.Find<OnStartGame>(), "_dogEnclosure");
         Door door = cats.GetComponentInChildren<Door>();

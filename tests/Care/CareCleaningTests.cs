@@ -15,7 +15,7 @@ public class CareCleaningTests
     [Fact]
     public void CarePoopBagAndLitterBoxCleanUpAfterTwoCats()
     {
-        using TestGame game = TestGame.New(closePopups: true, tutorial: false);
+        using TestGame game = ShelterWorld.NewGame();
         Boot.Console("difficulty NeedChange 0.1");
         PlayerHandle player = Boot.Resolve<PlayerHandle>();
         DirtManager dirt = Object.FindObjectOfType<DirtManager>();

@@ -14,7 +14,7 @@ public class CareCrocodileTests
     [Fact]
     public void CareCrocodileTurnsUpInAnEmptyCage()
     {
-        using TestGame game = TestGame.New(closePopups: true, tutorial: false);
+        using TestGame game = ShelterWorld.NewGame();
         List<SendNotificationEvent> notes = game.Record<SendNotificationEvent>();
         string appeared = TestGame.TranslationKey<string>("CrocodileAppeared");
         // The scene's tuning (a try each half hour of play, one in ten) set to a certain try every 10 s, the running

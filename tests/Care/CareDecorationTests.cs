@@ -14,7 +14,7 @@ public class CareDecorationTests
     [Fact]
     public void CareDogDecoratedOnThePhotoStationKeepsItsHat()
     {
-        using TestGame game = TestGame.New(AnimalType.Dog, closePopups: true, tutorial: false);
+        using TestGame game = ShelterWorld.NewGame(AnimalType.Dog);
         AnimalInfo rex = game.Spawn(AnimalType.Dog, "Rex", new Vector3(0f, 0f, 2f), needs: 90f);
         AnimalInfo max = game.Spawn(AnimalType.Dog, "Max", new Vector3(-2f, 0f, 2f), needs: 90f);
         PlayerHandle player = Boot.Resolve<PlayerHandle>();

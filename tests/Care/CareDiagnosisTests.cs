@@ -14,7 +14,7 @@ public class CareDiagnosisTests
     [Fact]
     public void CareBloodProbesSentToTheVetBringTheHealthEmails()
     {
-        using TestGame game = TestGame.New(closePopups: true, tutorial: false);
+        using TestGame game = ShelterWorld.NewGame();
         AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", new Vector3(0f, 0f, 2f), needs: 90f, tick: true);
         AnimalInfo kit = game.Spawn(AnimalType.Cat, "Kit", new Vector3(-2f, 0f, 2f), needs: 90f);
         List<SendEmailEvent> emails = game.Record<SendEmailEvent>();

@@ -16,7 +16,7 @@ public class CareFeedingTests
     [Fact]
     public void CareDispensersFeedTwoCatsAndSnacksAreGivenFromTheHand()
     {
-        using TestGame game = TestGame.New(closePopups: true, tutorial: false);
+        using TestGame game = ShelterWorld.NewGame();
         Boot.Console("difficulty NeedChange 0.1");
         PlayerHandle player = Boot.Resolve<PlayerHandle>();
         List<PassActionEvent> actions = game.Record<PassActionEvent>();

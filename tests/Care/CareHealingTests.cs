@@ -15,7 +15,7 @@ public class CareHealingTests
     [Fact]
     public void CareTickPulledOutOnTheSurgeryTableAfterTheWrongPills()
     {
-        using TestGame game = TestGame.New(closePopups: true, tutorial: false);
+        using TestGame game = ShelterWorld.NewGame();
         AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", new Vector3(0f, 0f, 2f), needs: 90f, tick: true);
         List<PassActionEvent> actions = game.Record<PassActionEvent>();
         PlayerHandle player = Boot.Resolve<PlayerHandle>();

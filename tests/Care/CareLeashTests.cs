@@ -13,7 +13,7 @@ public class CareLeashTests
     [Fact]
     public void CareLeashedDogFollowsThePlayer()
     {
-        using TestGame game = TestGame.New(AnimalType.Dog, closePopups: true, tutorial: false);
+        using TestGame game = ShelterWorld.NewGame(AnimalType.Dog);
         AnimalInfo rex = game.Spawn(AnimalType.Dog, "Rex", new Vector3(0f, 0f, 2f), needs: 90f);
         AnimalInfo max = game.Spawn(AnimalType.Dog, "Max", new Vector3(10f, 0f, 4f), needs: 90f);
         List<AnimalBoundToLeashEvent> bound = game.Record<AnimalBoundToLeashEvent>();

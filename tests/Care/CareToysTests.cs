@@ -18,7 +18,7 @@ public class CareToysTests
     [Fact]
     public void CareToysAndFurnitureAmuseTwoCatsAndTwoDogs()
     {
-        using TestGame game = TestGame.New(closePopups: true, tutorial: false);
+        using TestGame game = ShelterWorld.NewGame();
         Boot.Console("difficulty NeedChange 0.1");
         PlayerHandle player = Boot.Resolve<PlayerHandle>();
         List<PassActionEvent> actions = game.Record<PassActionEvent>();
@@ -105,7 +105,7 @@ public class CareToysTests
     [Fact]
     public void CareToysAreOutOfReachOutsideTheirPlaces()
     {
-        using TestGame game = TestGame.New(closePopups: true, tutorial: false);
+        using TestGame game = ShelterWorld.NewGame();
         Boot.Console("difficulty NeedChange 0.1");
         List<SendNotificationEvent> notes = game.Record<SendNotificationEvent>();
         AnimalInfo tom = Bored(game, AnimalType.Cat, "Tom", CareWorld.Cages(ModuleFunctionType.CatCage)[0]);

@@ -14,7 +14,7 @@ public class CareWashingTests
     [Fact]
     public void CareDirtyDogWashedInThePool()
     {
-        using TestGame game = TestGame.New(AnimalType.Dog, closePopups: true, tutorial: false);
+        using TestGame game = ShelterWorld.NewGame(AnimalType.Dog);
         AnimalInfo rex = game.Spawn(AnimalType.Dog, "Rex", needs: 60f);
         AnimalInfo max = game.Spawn(AnimalType.Dog, "Max", new Vector3(-2f, 0f, 0f), needs: 40f);
         List<PassActionEvent> actions = game.Record<PassActionEvent>();
@@ -51,7 +51,7 @@ public class CareWashingTests
     [Fact]
     public void CareCatIsNotPutInThePoolButBrushed()
     {
-        using TestGame game = TestGame.New(closePopups: true, tutorial: false);
+        using TestGame game = ShelterWorld.NewGame();
         AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", needs: 40f);
         PlayerHandle player = Boot.Resolve<PlayerHandle>();
         WashingPlace place = game.Place<Furniture>(ItemID.Furniture_WashingPadlingPool, new Vector3(3f, 0f, 3f)).GetComponentInChildren<WashingPlace>();

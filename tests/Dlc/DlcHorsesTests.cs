@@ -17,7 +17,7 @@ public class DlcHorsesTests
     [Fact]
     public void DlcHorseRideTakesTheMountedHorseToTheMapAndBack()
     {
-        using TestGame game = TestGame.New(AnimalType.Cat, closePopups: true, tutorial: false, owned: DLCName.Horses);
+        using TestGame game = ShelterWorld.NewGame(owned: DLCName.Horses);
         List<CreateNotificationEvent> prompts = game.Record<CreateNotificationEvent>();
         AnimalInfo horse = game.Spawn(AnimalType.Horse, "Storm", new Vector3(30f, 0f, 30f));
         string key = horse.Key;

@@ -16,7 +16,7 @@ public class FlowScenesTests
     [Fact]
     public void FlowGoToHorseRidesTheMountedHorseToTheMap()
     {
-        using TestGame game = TestGame.New(AnimalType.Cat, closePopups: true, tutorial: false, owned: DLCName.Horses);
+        using TestGame game = ShelterWorld.NewGame(owned: DLCName.Horses);
         AnimalInfo horse = game.Spawn(AnimalType.Horse, "Storm", new Vector3(30f, 0f, 30f));
         Assert.False(Boot.GoTo(SceneName.HorseRiding));
         Assert.StartsWith("No horse is mounted", game.Errors.Last());
@@ -40,7 +40,7 @@ public class FlowScenesTests
     [Fact]
     public void FlowGoToParkWalksADogOnALeashThere()
     {
-        using TestGame game = TestGame.New(AnimalType.Cat, closePopups: true, tutorial: false);
+        using TestGame game = ShelterWorld.NewGame();
         Assert.False(Boot.GoTo(SceneName.Park));
         Assert.StartsWith("No dog", game.Errors.Last());
 

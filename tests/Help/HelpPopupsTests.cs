@@ -36,20 +36,20 @@ public class HelpPopupsTests
         Transform encyclopedia = TestGame.Find<ComputerEncycopedia>().transform;
         TMP_Text pages = encyclopedia.Find("Pages").GetComponent<TMP_Text>();
         encyclopedia.parent.Find("Encyclopedia Button").GetComponent<Button>().onClick.Invoke();
-        Click(encyclopedia, "Categories/Shelter");
+        ShelterWorld.Click(ShelterWorld.Part<Button>(encyclopedia, "Categories/Shelter"));
         Assert.True(encyclopedia.Find("Articles/Shelter/Page 1").gameObject.activeInHierarchy);
         Assert.Equal("1/2", pages.text);
-        Click(encyclopedia, "Next Page Button");
-        Click(encyclopedia, "Next Page Button");
+        ShelterWorld.Click(ShelterWorld.Part<Button>(encyclopedia, "Next Page Button"));
+        ShelterWorld.Click(ShelterWorld.Part<Button>(encyclopedia, "Next Page Button"));
         Assert.Equal("2/2", pages.text);
-        Click(encyclopedia, "Categories/Computer");
+        ShelterWorld.Click(ShelterWorld.Part<Button>(encyclopedia, "Categories/Computer"));
         Assert.Equal("1/2", pages.text);
         Assert.False(encyclopedia.Find("Articles/Shelter").gameObject.activeSelf);
 
-        Click(encyclopedia, "Categories/BuildMode");
+        ShelterWorld.Click(ShelterWorld.Part<Button>(encyclopedia, "Categories/BuildMode"));
         Assert.False(encyclopedia.Find("Articles/BuildMode").gameObject.activeSelf);
         Assert.True(encyclopedia.Find("Articles/Computer").gameObject.activeSelf);
-        Click(encyclopedia, "Categories/Washing");
+        ShelterWorld.Click(ShelterWorld.Part<Button>(encyclopedia, "Categories/Washing"));
         Assert.True(encyclopedia.Find("Articles/Washing").gameObject.activeSelf);
         Assert.False(encyclopedia.Find("Categories/Horses").gameObject.activeSelf);
         game.AssertNoExceptions();
@@ -62,6 +62,4 @@ public class HelpPopupsTests
         popup.transform.Find("Close").GetComponent<PopupCloser>().OnPointerClick(null);
         Assert.True(Boot.RunUntil(() => !popup.activeSelf, 300), popup.name + " did not close");
     }
-
-    private static void Click(Transform root, string button) => root.Find(button).GetComponent<Button>().OnPointerClick(null);
 }

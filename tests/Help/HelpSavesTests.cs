@@ -21,7 +21,7 @@ public class HelpSavesTests
     [Fact]
     public void HelpSavesMadeInThePauseMenuAreDeletedFromTheMainMenu()
     {
-        using TestGame game = TestGame.New(AnimalType.Cat, closePopups: true, tutorial: false);
+        using TestGame game = ShelterWorld.NewGame();
         string saves = Path.Combine(game.DataPath, "Saves");
         InputSystemDriver.Tap("<Keyboard>/escape");
         Boot.RunFrames(2);

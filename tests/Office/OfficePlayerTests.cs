@@ -43,9 +43,8 @@ public class OfficePlayerTests
 
         Interactable basket = game.Place<Interactable>(ItemID.Decoration_Basket, player.position + player.forward);
         PlayerHandle hand = Boot.Resolve<PlayerHandle>();
-        hand.PickUp(basket);
-        TestGame.RunSeconds(0.5f);
-        Assert.Equal(basket, hand.HeldInteractable());
+        CareWorld.Take(basket);
+        CareWorld.LookAway();
         InputSystemDriver.Press("<Mouse>/rightButton");
         TestGame.RunSeconds(0.5f);
         Assert.True(hand.Projecting);
@@ -69,26 +68,23 @@ public class OfficePlayerTests
         Bin bin = TestGame.Find<Bin>();
 
         FoodInfo pack = game.Place<FoodInfo>(ItemID.Food_Cat_Food_lvl1, new Vector3(1f, 0f, 1f));
-        hand.PickUp(pack);
-        TestGame.RunSeconds(0.5f);
-        // What the interact click does with the bin in the player's focus.
-        hand.HeldInteractable().TryToInteractWith(bin);
+        CareWorld.Take(pack);
+        CareWorld.Click(bin);
         TestGame.RunSeconds(1f);
         Assert.True(pack == null);
         Assert.Null(hand.HeldInteractable());
         Assert.Equal(ItemID.Food_Cat_Food_lvl1, actions.Single(a => a.Action == PlayerAction.ThrowOutItem).Id);
 
         Package package = OfficeWorld.Buy(game, ItemID.Other_TrashBin);
-        hand.PickUp(package);
-        TestGame.RunSeconds(0.5f);
-        hand.HeldInteractable().TryToInteractWith(bin);
+        CareWorld.Take(package);
+        CareWorld.Click(bin);
         TestGame.Answer(false);
         TestGame.RunSeconds(1f);
         Assert.True(package != null);
         Assert.Equal(1, Time.timeScale);
         Assert.Single(actions, a => a.Action == PlayerAction.ThrowOutItem);
 
-        hand.HeldInteractable().TryToInteractWith(bin);
+        CareWorld.Click(bin);
         TestGame.Answer(true);
         TestGame.RunSeconds(1f);
         Assert.True(package == null);

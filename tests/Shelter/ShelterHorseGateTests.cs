@@ -64,13 +64,9 @@ public class ShelterHorseGateTests
         Assert.DoesNotContain(ItemID.Hygiene_HorseBrush, sold);
 
         ShelterWorld.EnterBuildMode();
-        BuildModeCategoryManager menu = TestGame.Find<BuildModeCategoryManager>();
-        ShelterWorld.Click(ShelterWorld.Part<Button>(menu, "Panel/Buildings Mode Button"));
-        TestGame.RunSeconds(0.5f);
-        ShelterWorld.Click(ShelterWorld.Part<Button>(menu, "Panel/Categories/Content/Furniture Button"));
-        Boot.RunFrames(1);
-        Transform furniture = menu.transform.Find("Panel/Furniture/Content");
-        Assert.True(furniture.Find("Buy " + ItemID.Furniture_CatCageLevel1).gameObject.activeInHierarchy);
+        Button cage = ShelterWorld.OpenBuyEntry(ItemID.Furniture_CatCageLevel1);
+        Transform furniture = cage.transform.parent;
+        Assert.True(cage.gameObject.activeInHierarchy);
         Assert.False(furniture.Find("Buy " + ItemID.Furniture_WateringTrough).gameObject.activeSelf);
         Assert.False(furniture.Find("Buy " + ItemID.Furniture_HorseBoxlvl1).gameObject.activeSelf);
         game.AssertNoExceptions();

@@ -24,12 +24,7 @@ public class ShelterStableTests
 
         ShelterWorld.EnterBuildMode(ShelterWorld.HorseComputer());
         Assert.Equal(ShelterName.Horses, buildMode.CurrentShelter);
-        BuildModeCategoryManager menu = TestGame.Find<BuildModeCategoryManager>();
-        ShelterWorld.Click(ShelterWorld.Part<Button>(menu, "Panel/Buildings Mode Button"));
-        TestGame.RunSeconds(0.5f);
-        ShelterWorld.Click(ShelterWorld.Part<Button>(menu, "Panel/Categories/Content/Buildings Button"));
-        Boot.RunFrames(1);
-        Transform buildings = menu.transform.Find("Panel/Buildings/Content");
+        Transform buildings = ShelterWorld.OpenBuyEntry(ItemID.Building_CatCagesLevel1).transform.parent;
         // The build-mode view over the horse shelter.
         Camera.main.transform.SetPositionAndRotation(ExpandPrefabs.HorseAreaPosition + new Vector3(50f, 10f, 20f), Quaternion.Euler(90, 0, 0));
 

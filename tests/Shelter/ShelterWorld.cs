@@ -58,6 +58,18 @@ internal static class ShelterWorld
         return computer;
     }
 
+    /// <summary>In build mode, the menu's Buildings button, then the category (buildings or furniture) with the item's buy entry.</summary>
+    public static Button OpenBuyEntry(ItemID item)
+    {
+        BuildModeCategoryManager menu = TestGame.Find<BuildModeCategoryManager>();
+        Click(Part<Button>(menu, "Panel/Buildings Mode Button"));
+        TestGame.RunSeconds(0.5f);
+        string category = item.ToString().StartsWith("Building") ? "Buildings" : "Furniture";
+        Click(Part<Button>(menu, "Panel/Categories/Content/" + category + " Button"));
+        Boot.RunFrames(1);
+        return Part<Button>(menu, "Panel/" + category + "/Content/Buy " + item);
+    }
+
     /// <summary>The player goes through the main shelter's gate to the horse shelter (the Horses add-on owned).</summary>
     public static void ToHorseShelter()
     {
