@@ -6,8 +6,7 @@ using UnityEngine;
 /// <summary>
 /// The game's session log. Created once from its prefab by the project context and injected where needed. Every
 /// entry is appended to this session's file under persistentDataPath/Logs (the developer console reads it back
-/// through GetCurrentLogFileName) and echoed to the Unity console. Messages logged through Debug by anything else
-/// are written to the file too, under the "Unity debug" category.
+/// through GetCurrentLogFileName) and echoed to the Unity console.
 /// </summary>
 public class Logger : MonoBehaviour
 {
@@ -15,21 +14,10 @@ public class Logger : MonoBehaviour
 
     private readonly object _fileLock = new object();
     private string _logFileName;
-    private bool _echoing;
 
     private void Awake()
     {
         EnsureLogFile();
-    }
-
-    private void OnEnable()
-    {
-        Application.logMessageReceived += OnUnityLog;
-    }
-
-    private void OnDisable()
-    {
-        Application.logMessageReceived -= OnUnityLog;
     }
 
     /// <summary>
@@ -78,46 +66,21 @@ public class Logger : MonoBehaviour
         Echo(type, text, context as UnityEngine.Object);
     }
 
-    private void OnUnityLog(string condition, string stackTrace, LogType type)
-    {
-        if (_echoing)
-        {
-            return;
-        }
-        string text = $"[{LogCategory.UnityDebug}] {condition}";
-        if ((type == LogType.Error || type == LogType.Exception || type == LogType.Assert) && !string.IsNullOrEmpty(stackTrace))
-        {
-            text += Environment.NewLine + "    " + stackTrace.TrimEnd();
-        }
-        WriteLine(type, text);
-    }
-
-    /// <summary>
-    /// The entry goes to the Unity console as well; the flag keeps OnUnityLog from writing it a second time.
-    /// </summary>
     private void Echo(LogType type, string text, UnityEngine.Object context)
     {
-        _echoing = true;
-        try
+        switch (type)
         {
-            switch (type)
-            {
-                case LogType.Error:
-                case LogType.Exception:
-                case LogType.Assert:
-                    Debug.LogError(text, context);
-                    break;
-                case LogType.Warning:
-                    Debug.LogWarning(text, context);
-                    break;
-                default:
-                    Debug.Log(text, context);
-                    break;
-            }
-        }
-        finally
-        {
-            _echoing = false;
+            case LogType.Error:
+            case LogType.Exception:
+            case LogType.Assert:
+                Debug.LogError(text, context);
+                break;
+            case LogType.Warning:
+                Debug.LogWarning(text, context);
+                break;
+            default:
+                Debug.Log(text, context);
+                break;
         }
     }
 

@@ -1,6 +1,5 @@
 using Steamworks;
 using System;
-using UnityEngine;
 using Zenject;
 
 /// <summary>
@@ -11,9 +10,6 @@ using Zenject;
 [Serializable]
 public class SteamCommunicator : IInitializable
 {
-    [SerializeField]
-    private bool _logCalls;
-
     private static bool SteamReady => SteamManager.Initialized;
 
     public void Initialize()
@@ -37,11 +33,6 @@ public class SteamCommunicator : IInitializable
         if (!SteamReady)
             return;
 
-        // Already unlocked achievements are not stored again.
-        if (SteamUserStats.GetAchievement(name, out bool achieved) && achieved)
-            return;
-
-        Log($"Set achievement {name}");
         SteamUserStats.SetAchievement(name);
         SteamUserStats.StoreStats();
     }
@@ -59,7 +50,6 @@ public class SteamCommunicator : IInitializable
         if (!SteamReady)
             return;
 
-        Log($"Set stat {name} to {value}");
         SteamUserStats.SetStat(name, value);
         SteamUserStats.StoreStats();
     }
@@ -69,7 +59,6 @@ public class SteamCommunicator : IInitializable
         if (!SteamReady)
             return;
 
-        Log($"Set stat {name} to {value}");
         SteamUserStats.SetStat(name, value);
         SteamUserStats.StoreStats();
     }
@@ -108,7 +97,6 @@ public class SteamCommunicator : IInitializable
         if (!SteamReady)
             return;
 
-        Log("Reset all stats and achievements");
         SteamUserStats.ResetAllStats(true);
         SteamUserStats.StoreStats();
     }
@@ -122,11 +110,5 @@ public class SteamCommunicator : IInitializable
             return false;
 
         return SteamApps.BIsDlcInstalled(dlc.AppID);
-    }
-
-    private void Log(string message)
-    {
-        if (_logCalls)
-            Debug.Log("Steam Communicator: " + message);
     }
 }

@@ -1,6 +1,7 @@
-// Stand-in for third-party namespaces that src/ imports with `using` but takes nothing from
+// Stand-in for third-party and engine namespaces that src/ imports with `using` but takes nothing from
 // (Sirenix.Utilities, NaughtyAttributes, Pathfinding, Animancer, RenderHeads.Media.AVProVideo,
-// StarterAssets, UnityEditor, Knife.Dimension_Switch.Scripts, DG.Tweening.Plugins).
+// StarterAssets, UnityEditor, Knife.Dimension_Switch.Scripts, DG.Tweening.Plugins, UnityEngine.Playables,
+// UnityEngine.U2D).
 // A namespace only exists in a referenced assembly when a type lives in it, so each gets one
 // internal placeholder class and nothing else.
 
@@ -61,6 +62,20 @@ namespace Knife.Dimension_Switch.Scripts
 }
 
 namespace DG.Tweening.Plugins
+{
+    internal static class NamespacePlaceholder
+    {
+    }
+}
+
+namespace UnityEngine.Playables
+{
+    internal static class NamespacePlaceholder
+    {
+    }
+}
+
+namespace UnityEngine.U2D
 {
     internal static class NamespacePlaceholder
     {

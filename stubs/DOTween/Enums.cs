@@ -24,8 +24,7 @@ namespace DG.Tweening
     {
         Normal,
         Late,
-        Fixed,
-        Manual
+        Fixed
     }
 
     public enum RotateMode
@@ -38,7 +37,6 @@ namespace DG.Tweening
 
     public enum PathType
     {
-        Linear,
-        CatmullRom
+        Linear
     }
 }

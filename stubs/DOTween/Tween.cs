@@ -40,16 +40,6 @@ namespace DG.Tweening
         /// <summary>Elapsed time in seconds, from 0 to the duration.</summary>
         public float position { get; internal set; }
 
-        public float Duration()
-        {
-            return duration;
-        }
-
-        public bool IsActive()
-        {
-            return active;
-        }
-
         public bool IsPlaying()
         {
             return active && isPlaying;

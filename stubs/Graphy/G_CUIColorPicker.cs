@@ -1,4 +1,4 @@
-// Stand-in for Tayx.Graphy's customization-scene colour picker (a UI widget): keeps the colour and calls back on Apply.
+// Stand-in for Tayx.Graphy's customization-scene colour picker (a UI widget): keeps the colour; no picker is shown, so its apply callback never runs.
 using System;
 using UnityEngine;
 
@@ -8,8 +8,6 @@ namespace Tayx.Graphy.CustomizationScene
     {
         [SerializeField] private Color _color = Color.white;
 
-        private Action<Color> _onApply;
-
         public Color Color
         {
             get => _color;
@@ -18,13 +16,6 @@ namespace Tayx.Graphy.CustomizationScene
 
         public void SetOnApply(Action<Color> onApply)
         {
-            _onApply = onApply;
-        }
-
-        /// <summary>What the picker's apply button does: hands the chosen colour to the callback.</summary>
-        public void Apply()
-        {
-            _onApply?.Invoke(_color);
         }
     }
 }

@@ -38,7 +38,6 @@ namespace I2.Loc
     public class TermData
     {
         public string Term = string.Empty;
-        public string Description = string.Empty;
 
         /// <summary>One translation per language, in the order of LanguageSourceData.mLanguages.</summary>
         public string[] Languages = new string[0];

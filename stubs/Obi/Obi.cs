@@ -15,8 +15,6 @@ namespace Obi
 
     public class ObiRope : MonoBehaviour
     {
-        public float restLength = 1f;
-
         public int[] solverIndices = new int[0];
 
         public ObiSolver solver => GetComponentInParent<ObiSolver>();
@@ -42,11 +40,6 @@ namespace Obi
     {
         public void ChangeLength(float newLength)
         {
-            ObiRope rope = GetComponent<ObiRope>();
-            if (rope != null)
-            {
-                rope.restLength = newLength;
-            }
         }
     }
 }

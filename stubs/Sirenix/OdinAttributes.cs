@@ -11,10 +11,7 @@ namespace Sirenix.OdinInspector
     {
         public FoldoutGroupAttribute(string groupName)
         {
-            GroupName = groupName;
         }
-
-        public string GroupName { get; }
     }
 
     public class HideLabelAttribute : Attribute

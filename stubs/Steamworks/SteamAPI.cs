@@ -14,7 +14,7 @@ namespace Steamworks
             return true;
         }
 
-        public static bool RestartAppIfNecessary(AppId_t unOwnAppID)
+        public static bool RestartAppIfNecessary(AppId_t appID)
         {
             return false;
         }

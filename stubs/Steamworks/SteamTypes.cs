@@ -8,56 +8,34 @@ namespace Steamworks
     {
         public static readonly AppId_t Invalid = new AppId_t(0);
 
-        public uint m_AppId;
+        private uint _id;
 
-        public AppId_t(uint value)
+        public AppId_t(uint id)
         {
-            m_AppId = value;
+            _id = id;
         }
 
-        public static explicit operator AppId_t(uint value) => new AppId_t(value);
+        public bool Equals(AppId_t other) => _id == other._id;
 
-        public static explicit operator uint(AppId_t that) => that.m_AppId;
+        public override bool Equals(object other) => other is AppId_t appID && Equals(appID);
 
-        public static bool operator ==(AppId_t x, AppId_t y) => x.m_AppId == y.m_AppId;
+        public override int GetHashCode() => _id.GetHashCode();
 
-        public static bool operator !=(AppId_t x, AppId_t y) => !(x == y);
-
-        public bool Equals(AppId_t other) => m_AppId == other.m_AppId;
-
-        public override bool Equals(object other) => other is AppId_t id && Equals(id);
-
-        public override int GetHashCode() => m_AppId.GetHashCode();
-
-        public override string ToString() => m_AppId.ToString();
+        public override string ToString() => _id.ToString();
     }
 
     [Serializable]
-    public struct ScreenshotHandle : IEquatable<ScreenshotHandle>
+    public struct ScreenshotHandle
     {
         public static readonly ScreenshotHandle Invalid = new ScreenshotHandle(0);
 
-        public uint m_ScreenshotHandle;
+        private readonly uint _handle;
 
-        public ScreenshotHandle(uint value)
+        public ScreenshotHandle(uint handle)
         {
-            m_ScreenshotHandle = value;
+            _handle = handle;
         }
 
-        public static explicit operator ScreenshotHandle(uint value) => new ScreenshotHandle(value);
-
-        public static explicit operator uint(ScreenshotHandle that) => that.m_ScreenshotHandle;
-
-        public static bool operator ==(ScreenshotHandle x, ScreenshotHandle y) => x.m_ScreenshotHandle == y.m_ScreenshotHandle;
-
-        public static bool operator !=(ScreenshotHandle x, ScreenshotHandle y) => !(x == y);
-
-        public bool Equals(ScreenshotHandle other) => m_ScreenshotHandle == other.m_ScreenshotHandle;
-
-        public override bool Equals(object other) => other is ScreenshotHandle handle && Equals(handle);
-
-        public override int GetHashCode() => m_ScreenshotHandle.GetHashCode();
-
-        public override string ToString() => m_ScreenshotHandle.ToString();
+        public override string ToString() => _handle.ToString();
     }
 }

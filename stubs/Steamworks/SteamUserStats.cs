@@ -14,72 +14,72 @@ namespace Steamworks
             return SteamAPI.IsInitialized;
         }
 
-        public static bool SetAchievement(string pchName)
+        public static bool SetAchievement(string name)
         {
-            if (!SteamAPI.IsInitialized || string.IsNullOrEmpty(pchName))
+            if (!SteamAPI.IsInitialized || string.IsNullOrEmpty(name))
             {
                 return false;
             }
 
-            _achievements[pchName] = true;
+            _achievements[name] = true;
             return true;
         }
 
-        public static bool GetAchievement(string pchName, out bool pbAchieved)
+        public static bool GetAchievement(string name, out bool achieved)
         {
-            pbAchieved = false;
-            if (!SteamAPI.IsInitialized || string.IsNullOrEmpty(pchName))
+            achieved = false;
+            if (!SteamAPI.IsInitialized || string.IsNullOrEmpty(name))
             {
                 return false;
             }
 
-            _achievements.TryGetValue(pchName, out pbAchieved);
+            _achievements.TryGetValue(name, out achieved);
             return true;
         }
 
-        public static bool SetStat(string pchName, int nData)
+        public static bool SetStat(string name, int value)
         {
-            if (!SteamAPI.IsInitialized || string.IsNullOrEmpty(pchName))
+            if (!SteamAPI.IsInitialized || string.IsNullOrEmpty(name))
             {
                 return false;
             }
 
-            _intStats[pchName] = nData;
+            _intStats[name] = value;
             return true;
         }
 
-        public static bool SetStat(string pchName, float fData)
+        public static bool SetStat(string name, float value)
         {
-            if (!SteamAPI.IsInitialized || string.IsNullOrEmpty(pchName))
+            if (!SteamAPI.IsInitialized || string.IsNullOrEmpty(name))
             {
                 return false;
             }
 
-            _floatStats[pchName] = fData;
+            _floatStats[name] = value;
             return true;
         }
 
-        public static bool GetStat(string pchName, out int pData)
+        public static bool GetStat(string name, out int value)
         {
-            pData = 0;
-            if (!SteamAPI.IsInitialized || string.IsNullOrEmpty(pchName))
+            value = 0;
+            if (!SteamAPI.IsInitialized || string.IsNullOrEmpty(name))
             {
                 return false;
             }
 
-            _intStats.TryGetValue(pchName, out pData);
+            _intStats.TryGetValue(name, out value);
             return true;
         }
 
-        public static bool GetStat(string pchName, out float pData)
+        public static bool GetStat(string name, out float value)
         {
-            pData = 0f;
-            if (!SteamAPI.IsInitialized || string.IsNullOrEmpty(pchName))
+            value = 0f;
+            if (!SteamAPI.IsInitialized || string.IsNullOrEmpty(name))
             {
                 return false;
             }
 
-            _floatStats.TryGetValue(pchName, out pData);
+            _floatStats.TryGetValue(name, out value);
             return true;
         }
 
@@ -93,7 +93,7 @@ namespace Steamworks
             return true;
         }
 
-        public static bool ResetAllStats(bool bAchievementsToo)
+        public static bool ResetAllStats(bool achievementsToo)
         {
             if (!SteamAPI.IsInitialized)
             {
@@ -102,7 +102,7 @@ namespace Steamworks
 
             _intStats.Clear();
             _floatStats.Clear();
-            if (bAchievementsToo)
+            if (achievementsToo)
             {
                 _achievements.Clear();
             }

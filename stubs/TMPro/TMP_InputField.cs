@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    public class TMP_InputField : Selectable, ISubmitHandler
+    public class TMP_InputField : Selectable
     {
         [Serializable]
         public class OnChangeEvent : UnityEvent<string>

@@ -21,17 +21,6 @@ namespace TMPro
             set { m_fontSize = value; }
         }
 
-        public float alpha
-        {
-            get { return color.a; }
-            set
-            {
-                Color c = color;
-                c.a = value;
-                color = c;
-            }
-        }
-
         /// <summary>
         /// No mesh exists here, so there is nothing to regenerate.
         /// </summary>

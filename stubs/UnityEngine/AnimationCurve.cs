@@ -49,33 +49,9 @@ namespace UnityEngine
             Sort();
         }
 
-        public Keyframe[] keys
-        {
-            get => _keys.ToArray();
-            set
-            {
-                _keys.Clear();
-                if (value != null) _keys.AddRange(value);
-                Sort();
-            }
-        }
-
         public int length => _keys.Count;
 
         public Keyframe this[int index] => _keys[index];
-
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-
-        public int AddKey(Keyframe key)
-        {
-            for (int i = 0; i < _keys.Count; i++)
-            {
-                if (_keys[i].time == key.time) return -1;
-            }
-            _keys.Add(key);
-            Sort();
-            return _keys.IndexOf(key);
-        }
 
         public float Evaluate(float time)
         {
@@ -111,11 +87,6 @@ namespace UnityEngine
             if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
             float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
-        }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-        {
-            return Linear(timeStart, value, timeEnd, value);
         }
 
         private void Sort()

@@ -15,8 +15,6 @@ namespace UnityEngine
 
     public enum AnimatorUpdateMode
     {
-        Normal = 0,
-        AnimatePhysics = 1,
         UnscaledTime = 2
     }
 
@@ -44,21 +42,15 @@ namespace UnityEngine
         private readonly string _layerName;
         private readonly string _stateName;
 
-        internal AnimatorStateInfo(string layerName, string stateName, float normalizedTime, float speed, float length)
+        internal AnimatorStateInfo(string layerName, string stateName, float normalizedTime)
         {
             _layerName = layerName ?? "";
             _stateName = stateName ?? "";
             this.normalizedTime = normalizedTime;
-            this.speed = speed;
-            this.length = length;
         }
 
         public float normalizedTime { get; }
-        public float speed { get; }
-        public float length { get; }
-        public bool loop => false;
         public int fullPathHash => Animator.StringToHash((_layerName ?? "") + "." + (_stateName ?? ""));
-        public int nameHash => fullPathHash;
 
         public bool IsName(string name)
         {
@@ -68,7 +60,6 @@ namespace UnityEngine
             }
             return name == _stateName || name == _layerName + "." + _stateName;
         }
-
     }
 
     public class Animator : Behaviour
@@ -219,15 +210,11 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) => SetFloat(Declare(name, AnimatorControllerParameterType.Float).nameHash, value);
         public void SetFloat(int id, float value) { EnsureDeclared(id, AnimatorControllerParameterType.Float); _floats[id] = value; }
-        public void SetFloat(string name, float value, float dampTime, float deltaTime) => SetFloat(name, value);
-        public void SetFloat(int id, float value, float dampTime, float deltaTime) => SetFloat(id, value);
         public float GetFloat(string name) => GetFloat(StringToHash(name));
         public float GetFloat(int id) => _floats.TryGetValue(id, out var v) ? v : 0f;
 
         public void SetInteger(string name, int value) => SetInteger(Declare(name, AnimatorControllerParameterType.Int).nameHash, value);
         public void SetInteger(int id, int value) { EnsureDeclared(id, AnimatorControllerParameterType.Int); _ints[id] = value; }
-        public int GetInteger(string name) => GetInteger(StringToHash(name));
-        public int GetInteger(int id) => _ints.TryGetValue(id, out var v) ? v : 0;
 
         public void SetBool(string name, bool value) => SetBool(Declare(name, AnimatorControllerParameterType.Bool).nameHash, value);
         public void SetBool(int id, bool value) { EnsureDeclared(id, AnimatorControllerParameterType.Bool); _bools[id] = value; }
@@ -290,22 +277,12 @@ namespace UnityEngine
         }
 
         public void Play(int stateNameHash) => Play(NameOf(stateNameHash));
-        public void Play(int stateNameHash, int layer) => Play(NameOf(stateNameHash), layer);
         public void Play(int stateNameHash, int layer, float normalizedTime) => Play(NameOf(stateNameHash), layer, normalizedTime);
 
         public void PlayInFixedTime(string stateName) => Play(stateName);
-        public void PlayInFixedTime(string stateName, int layer) => Play(stateName, layer);
-        public void PlayInFixedTime(string stateName, int layer, float fixedTime) => Play(stateName, layer);
-        public void PlayInFixedTime(int stateNameHash) => Play(stateNameHash);
 
         // A state's clip lasts a second here, so a transition's normalized duration is its time in seconds.
         public void CrossFade(string stateName, float normalizedTransitionDuration) => CrossFadeInFixedTime(stateName, normalizedTransitionDuration, -1);
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer) => CrossFadeInFixedTime(stateName, normalizedTransitionDuration, layer);
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer, float normalizedTimeOffset) => CrossFadeInFixedTime(stateName, normalizedTransitionDuration, layer);
-        public void CrossFade(int stateHashName, float normalizedTransitionDuration) => CrossFadeInFixedTime(NameOf(stateHashName), normalizedTransitionDuration, -1);
-        public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer) => CrossFadeInFixedTime(NameOf(stateHashName), normalizedTransitionDuration, layer);
-        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration) => CrossFadeInFixedTime(stateName, fixedTransitionDuration, -1);
-        public void CrossFadeInFixedTime(int stateHashName, float fixedTransitionDuration) => CrossFadeInFixedTime(NameOf(stateHashName), fixedTransitionDuration, -1);
 
         /// <summary>A transition into the state: the current state stays (and IsInTransition holds) for the seconds given.</summary>
         public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer)
@@ -333,7 +310,7 @@ namespace UnityEngine
             EndTransition(layerIndex);
             _currentStates.TryGetValue(layerIndex, out var state);
             _currentTimes.TryGetValue(layerIndex, out var time);
-            return new AnimatorStateInfo(GetLayerName(layerIndex), state, time, speed, 1f);
+            return new AnimatorStateInfo(GetLayerName(layerIndex), state, time);
         }
 
         /// <summary>The state a transition goes into (no state when none is under way).</summary>
@@ -341,7 +318,7 @@ namespace UnityEngine
         {
             EndTransition(layerIndex);
             _nextStates.TryGetValue(layerIndex, out var state);
-            return new AnimatorStateInfo(GetLayerName(layerIndex), state, 0f, speed, 1f);
+            return new AnimatorStateInfo(GetLayerName(layerIndex), state, 0f);
         }
 
         public bool IsInTransition(int layerIndex)
@@ -375,20 +352,5 @@ namespace UnityEngine
         public void StopPlayback()
         {
         }
-
-        public void StartPlayback()
-        {
-        }
-
-        public void Rebind()
-        {
-            _currentStates.Clear();
-            _currentTimes.Clear();
-            _nextStates.Clear();
-        }
-    }
-
-    public class Avatar : Object
-    {
     }
 }

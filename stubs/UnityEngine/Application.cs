@@ -57,18 +57,7 @@ namespace UnityEngine
     public enum ThreadPriority
     {
         Low = 0,
-        BelowNormal = 1,
-        Normal = 2,
-        High = 4
-    }
-
-    public enum RuntimePlatform
-    {
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
-        LinuxPlayer = 13,
-        LinuxEditor = 16
+        Normal = 2
     }
 
     public static class Application
@@ -89,11 +78,6 @@ namespace UnityEngine
         public static bool isEditor => false;
 
         public static string version { get; set; } = "1.0.0";
-
-        public static string identifier => "com.studio.game";
-
-        public static RuntimePlatform platform => OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer
-            : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
 
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 

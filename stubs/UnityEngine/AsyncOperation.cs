@@ -17,8 +17,6 @@ namespace UnityEngine
 
         public float progress { get; internal set; }
 
-        public int priority { get; set; }
-
         public bool allowSceneActivation { get; set; } = true;
 
         public event Action<AsyncOperation> completed

@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine.AudioSource (Unity engine): keeps its settings and a play state; makes no sound.
-using UnityEngine.Audio;
-
 namespace UnityEngine
 {
 
@@ -13,21 +11,14 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
         public float time { get; set; }
-        public float minDistance { get; set; } = 1f;
         public float maxDistance { get; set; } = 500f;
-        public int priority { get; set; } = 128;
-        public float spread { get; set; }
 
         /// <summary>Set by Play, cleared by Stop or when a non-looping clip has run its length.</summary>
         public bool isPlaying => _playing && !_paused;
 
         /// <summary>Number of PlayOneShot calls, for checks; one-shots never change isPlaying.</summary>
         public int oneShotCount { get; private set; }
-
-        public AudioClip lastOneShotClip { get; private set; }
 
         public void Play()
         {
@@ -36,14 +27,11 @@ namespace UnityEngine
             time = 0f;
         }
 
-        public void Play(ulong delay) => Play();
-
         public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
 
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
             oneShotCount++;
-            lastOneShotClip = clip;
         }
 
         public void Stop()
@@ -86,7 +74,5 @@ namespace UnityEngine
 
     public class AudioListener : Behaviour
     {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 }

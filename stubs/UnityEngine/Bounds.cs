@@ -17,7 +17,6 @@ namespace UnityEngine
 
         public Vector3 center { get => _center; set => _center = value; }
         public Vector3 size { get => _extents * 2f; set => _extents = value * 0.5f; }
-        public Vector3 extents { get => _extents; set => _extents = value; }
         public Vector3 min => _center - _extents;
         public Vector3 max => _center + _extents;
 
@@ -35,9 +34,6 @@ namespace UnityEngine
             Vector3 hi = max;
             return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
         }
-
-        public static bool operator ==(Bounds lhs, Bounds rhs) => lhs.center == rhs.center && lhs.extents == rhs.extents;
-        public static bool operator !=(Bounds lhs, Bounds rhs) => !(lhs == rhs);
 
         public bool Equals(Bounds other) => _center.Equals(other._center) && _extents.Equals(other._extents);
         public override bool Equals(object other) => other is Bounds b && Equals(b);

@@ -34,24 +34,6 @@ namespace UnityEngine
             }
         }
 
-        public static Camera current => main;
-
-        public static Camera[] allCameras
-        {
-            get
-            {
-                var result = new List<Camera>();
-                foreach (var camera in Live())
-                {
-                    if (camera.isActiveAndEnabled)
-                    {
-                        result.Add(camera);
-                    }
-                }
-                return result.ToArray();
-            }
-        }
-
         private static List<Camera> Live()
         {
             lock (s_cameras)
@@ -63,11 +45,6 @@ namespace UnityEngine
 
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public bool orthographic { get; set; }
-        public float orthographicSize { get; set; } = 5f;
-        public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
-        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
         public RenderTexture targetTexture { get; set; }
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 
@@ -96,31 +73,12 @@ namespace UnityEngine
         public Vector3 WorldToViewportPoint(Vector3 position)
         {
             Vector3 local = ToCameraSpace(position);
-            if (orthographic)
-            {
-                return new Vector3(
-                    local.x / (2f * orthographicSize * aspect) + 0.5f,
-                    local.y / (2f * orthographicSize) + 0.5f,
-                    local.z);
-            }
             float z = Mathf.Abs(local.z) < 1e-6f ? 1e-6f : local.z;
             float tan = TanHalfFov;
             return new Vector3(
                 (local.x / (z * tan * aspect)) * 0.5f + 0.5f,
                 (local.y / (z * tan)) * 0.5f + 0.5f,
                 local.z);
-        }
-
-        public Vector3 ViewportToWorldPoint(Vector3 position)
-        {
-            float nx = position.x * 2f - 1f;
-            float ny = position.y * 2f - 1f;
-            if (orthographic)
-            {
-                return FromCameraSpace(new Vector3(nx * orthographicSize * aspect, ny * orthographicSize, position.z));
-            }
-            float tan = TanHalfFov;
-            return FromCameraSpace(new Vector3(nx * tan * aspect * position.z, ny * tan * position.z, position.z));
         }
 
         public Vector3 WorldToScreenPoint(Vector3 position)
@@ -135,11 +93,6 @@ namespace UnityEngine
         {
             float nx = position.x * 2f - 1f;
             float ny = position.y * 2f - 1f;
-            if (orthographic)
-            {
-                Vector3 origin = FromCameraSpace(new Vector3(nx * orthographicSize * aspect, ny * orthographicSize, nearClipPlane));
-                return new Ray(origin, transform.rotation * Vector3.forward);
-            }
             float tan = TanHalfFov;
             Vector3 local = new Vector3(nx * tan * aspect, ny * tan, 1f);
             return new Ray(FromCameraSpace(local * nearClipPlane), transform.rotation * local.normalized);

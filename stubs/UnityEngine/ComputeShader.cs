@@ -7,13 +7,7 @@ namespace UnityEngine
 {
     public enum ComputeBufferType
     {
-        Default = 0,
-        Raw = 1,
-        Append = 2,
-        Counter = 4,
-        Constant = 8,
-        Structured = 16,
-        IndirectArguments = 256
+        Default = 0
     }
 
     public class ComputeShader : Object
@@ -37,27 +31,12 @@ namespace UnityEngine
         }
 
         public void SetInt(string name, int val) => _values[name] = val;
-        public void SetInt(int nameID, int val) => _values[Shader.NameOfId(nameID)] = val;
         public void SetFloat(string name, float val) => _values[name] = val;
-        public void SetFloat(int nameID, float val) => _values[Shader.NameOfId(nameID)] = val;
-        public void SetBool(string name, bool val) => _values[name] = val;
         public void SetVector(string name, Vector4 val) => _values[name] = val;
-        public void SetVector(int nameID, Vector4 val) => _values[Shader.NameOfId(nameID)] = val;
-        public void SetVectorArray(string name, Vector4[] values) => _values[name] = (Vector4[])values.Clone();
         public void SetTexture(int kernelIndex, string name, Texture texture) => _values[kernelIndex + ":" + name] = texture;
-        public void SetTexture(int kernelIndex, int nameID, Texture texture) => SetTexture(kernelIndex, Shader.NameOfId(nameID), texture);
         public void SetBuffer(int kernelIndex, string name, ComputeBuffer buffer) => _values[kernelIndex + ":" + name] = buffer;
-        public void SetBuffer(int kernelIndex, int nameID, ComputeBuffer buffer) => SetBuffer(kernelIndex, Shader.NameOfId(nameID), buffer);
 
         public void Dispatch(int kernelIndex, int threadGroupsX, int threadGroupsY, int threadGroupsZ) => dispatchCount++;
-
-        public void EnableKeyword(string keyword)
-        {
-        }
-
-        public void DisableKeyword(string keyword)
-        {
-        }
     }
 
     public class ComputeBuffer : IDisposable
@@ -74,22 +53,15 @@ namespace UnityEngine
             {
                 throw new ArgumentException("ComputeBuffer count and stride must be positive");
             }
-            this.count = count;
             this.stride = stride;
-            bufferType = type;
             _data = new byte[count * stride];
         }
 
-        public int count { get; }
         public int stride { get; }
-        public ComputeBufferType bufferType { get; }
-        public string name { get; set; }
 
         public bool IsValid() => _data != null;
 
         public void SetData(Array data) => SetData(data, 0, 0, data.Length);
-
-        public void SetData<T>(List<T> data) where T : struct => SetData(data.ToArray());
 
         public void SetData(Array data, int managedBufferStartIndex, int computeBufferStartIndex, int count)
         {

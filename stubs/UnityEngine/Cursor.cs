@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Cursor, CursorMode and CursorLockMode (Unity engine): keeps the cursor state it is given.
+// Stand-in for UnityEngine.Cursor, CursorMode and CursorLockMode (Unity engine): keeps the visibility and lock state it is given;
+// draws no cursor.
 namespace UnityEngine
 {
     public enum CursorMode
@@ -16,19 +17,12 @@ namespace UnityEngine
 
     public static class Cursor
     {
-        private static Texture2D _texture;
-        private static Vector2 _hotspot;
-        private static CursorMode _mode;
-
         public static bool visible { get; set; } = true;
 
         public static CursorLockMode lockState { get; set; } = CursorLockMode.None;
 
         public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode)
         {
-            _texture = texture;
-            _hotspot = hotspot;
-            _mode = cursorMode;
         }
     }
 }

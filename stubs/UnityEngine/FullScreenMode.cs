@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         ExclusiveFullScreen = 0,
         FullScreenWindow = 1,
-        MaximizedWindow = 2,
         Windowed = 3
     }
 }

@@ -162,7 +162,7 @@ namespace UnityEngine
             s_addingRequired.Add((this, componentType));
             foreach (RequireComponent require in (RequireComponent[])Attribute.GetCustomAttributes(componentType, typeof(RequireComponent), true))
             {
-                foreach (Type required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
+                foreach (Type required in new[] { require.m_Type0, require.m_Type1 })
                 {
                     if (required == null || required.IsAbstract || required.IsInterface) continue;
                     if (GetComponent(required) == null && !IsBeingAdded(required)) AddComponent(required);
@@ -225,24 +225,9 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in _components)
-            {
-                if (c.GetType().Name == type && !c._destroyed) return c;
-            }
-            return null;
-        }
-
         public bool TryGetComponent<T>(out T component)
         {
             component = GetComponent<T>();
-            return component != null;
-        }
-
-        public bool TryGetComponent(Type type, out Component component)
-        {
-            component = GetComponent(type);
             return component != null;
         }
 
@@ -262,16 +247,6 @@ namespace UnityEngine
             }
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> result = new List<Component>();
-            foreach (Component c in _components)
-            {
-                if (type.IsInstanceOfType(c) && !c._destroyed) result.Add(c);
-            }
-            return result.ToArray();
-        }
-
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 
         public T GetComponentInChildren<T>(bool includeInactive)
@@ -287,8 +262,6 @@ namespace UnityEngine
             }
             return default;
         }
-
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
 
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
@@ -307,8 +280,6 @@ namespace UnityEngine
             GetComponentsInChildren(includeInactive, result);
             return result.ToArray();
         }
-
-        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
 
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
         {
@@ -348,35 +319,6 @@ namespace UnityEngine
                 if (found != null) return found;
             }
             return default;
-        }
-
-        public Component GetComponentInParent(Type type) => GetComponentInParent(type, false);
-
-        public Component GetComponentInParent(Type type, bool includeInactive)
-        {
-            for (Transform t = _transform; t != null; t = t._parent)
-            {
-                if (!includeInactive && !t._gameObject.ActiveInOwnHierarchy) continue;
-                Component found = t._gameObject.GetComponent(type);
-                if (found != null) return found;
-            }
-            return null;
-        }
-
-        public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            List<T> result = new List<T>();
-            for (Transform t = _transform; t != null; t = t._parent)
-            {
-                if (!includeInactive && !t._gameObject.ActiveInOwnHierarchy) continue;
-                foreach (Component c in t._gameObject._components)
-                {
-                    if (c is T found && !c._destroyed) result.Add(found);
-                }
-            }
-            return result.ToArray();
         }
 
         public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
@@ -440,16 +382,11 @@ namespace UnityEngine
 
     public enum SendMessageOptions
     {
-        RequireReceiver = 0,
-        DontRequireReceiver = 1
+        RequireReceiver = 0
     }
 
     public class UnityException : Exception
     {
-        public UnityException()
-        {
-        }
-
         public UnityException(string message) : base(message)
         {
         }
@@ -457,10 +394,6 @@ namespace UnityEngine
 
     public class MissingReferenceException : Exception
     {
-        public MissingReferenceException()
-        {
-        }
-
         public MissingReferenceException(string message) : base(message)
         {
         }

@@ -7,18 +7,6 @@ namespace UnityEngine
         public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor, float depth = 1f)
         {
         }
-
-        public static void Flush()
-        {
-        }
-
-        public static void End()
-        {
-        }
-
-        public static void Color(Color c)
-        {
-        }
     }
 
     public static class Graphics
@@ -27,31 +15,11 @@ namespace UnityEngine
         {
         }
 
-        public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1)
-        {
-        }
-
-        public static void Blit(Texture source, Material mat, int pass = -1)
-        {
-        }
-
     }
 
     public static class Gizmos
     {
         public static Color color { get; set; } = Color.white;
-
-        public static void DrawLine(Vector3 from, Vector3 to)
-        {
-        }
-
-        public static void DrawRay(Vector3 from, Vector3 direction)
-        {
-        }
-
-        public static void DrawRay(Ray r)
-        {
-        }
 
         public static void DrawSphere(Vector3 center, float radius)
         {

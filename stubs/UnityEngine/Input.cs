@@ -71,8 +71,6 @@ namespace UnityEngine
             }
         }
 
-        public static bool anyKey => InputSystem.Keyboard.current?.anyKey.isPressed ?? false;
-
         public static bool GetKeyDown(KeyCode key)
         {
             return Find(key)?.wasPressedThisFrame ?? false;

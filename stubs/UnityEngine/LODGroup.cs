@@ -31,7 +31,6 @@ namespace UnityEngine
         private List<Level> _levels = new List<Level>();
 
         public bool enabled { get; set; } = true;
-        public float size { get; set; } = 1f;
 
         public LOD[] GetLODs()
         {
@@ -58,10 +57,6 @@ namespace UnityEngine
                     renderers = lod.renderers == null ? new Renderer[0] : (Renderer[])lod.renderers.Clone()
                 });
             }
-        }
-
-        public void RecalculateBounds()
-        {
         }
 
     }

@@ -1,38 +1,22 @@
 // Stand-in for UnityEngine.Mesh (Unity engine): keeps the geometry arrays it is given; draws nothing.
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
-    public enum MeshTopology
-    {
-        Triangles = 0,
-        Quads = 2,
-        Lines = 3,
-        LineStrip = 4,
-        Points = 5
-    }
-
     public class Mesh : Object
     {
         private Vector3[] _vertices = new Vector3[0];
         private Vector3[] _normals = new Vector3[0];
-        private Vector4[] _tangents = new Vector4[0];
         private Vector2[] _uv = new Vector2[0];
-        private Vector2[] _uv2 = new Vector2[0];
         private Color[] _colors = new Color[0];
         private int[] _triangles = new int[0];
-        private BoneWeight[] _boneWeights = new BoneWeight[0];
-        private readonly List<string> _blendShapes = new List<string>();
 
         public Bounds bounds { get; set; }
-        public bool isReadable => true;
         public int vertexCount => _vertices.Length;
-        public int blendShapeCount => _blendShapes.Count;
+        /// <summary>No blend shapes are ever added here.</summary>
+        public int blendShapeCount => 0;
 
         public Vector3[] vertices { get => (Vector3[])_vertices.Clone(); set { _vertices = Copy(value); RecalculateBounds(); } }
         public Vector3[] normals { get => (Vector3[])_normals.Clone(); set => _normals = Copy(value); }
         public Vector2[] uv { get => (Vector2[])_uv.Clone(); set => _uv = Copy(value); }
-        public Vector2[] uv2 { get => (Vector2[])_uv2.Clone(); set => _uv2 = Copy(value); }
         public Color[] colors { get => (Color[])_colors.Clone(); set => _colors = Copy(value); }
         public int[] triangles { get => (int[])_triangles.Clone(); set => _triangles = Copy(value); }
 
@@ -44,16 +28,11 @@ namespace UnityEngine
         {
             _vertices = new Vector3[0];
             _normals = new Vector3[0];
-            _tangents = new Vector4[0];
             _uv = new Vector2[0];
-            _uv2 = new Vector2[0];
             _colors = new Color[0];
             _triangles = new int[0];
             bounds = default;
         }
-
-        public void SetTriangles(int[] triangles, int submesh) => this.triangles = triangles;
-        public void SetTriangles(List<int> triangles, int submesh) => this.triangles = triangles.ToArray();
 
         public void RecalculateBounds()
         {
@@ -70,9 +49,5 @@ namespace UnityEngine
             bounds = b;
         }
 
-    }
-
-    public struct BoneWeight
-    {
     }
 }

@@ -11,7 +11,7 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) throw new System.NullReferenceException("routine is null");
-            return PlayerLoop.StartCoroutine(this, routine, null);
+            return PlayerLoop.StartCoroutine(this, routine);
         }
 
         public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
@@ -20,14 +20,12 @@ namespace UnityEngine
         {
             IEnumerator routine = PlayerLoop.CreateRoutineByName(this, methodName, value);
             if (routine == null) return null;
-            return PlayerLoop.StartCoroutine(this, routine, methodName);
+            return PlayerLoop.StartCoroutine(this, routine);
         }
 
         public void StopCoroutine(IEnumerator routine) => PlayerLoop.StopCoroutine(this, routine);
 
         public void StopCoroutine(Coroutine routine) => PlayerLoop.StopCoroutine(this, routine);
-
-        public void StopCoroutine(string methodName) => PlayerLoop.StopCoroutine(this, methodName);
 
         public void StopAllCoroutines() => PlayerLoop.StopAllCoroutines(this);
 
@@ -41,8 +39,6 @@ namespace UnityEngine
         public void CancelInvoke() => PlayerLoop.CancelInvoke(this, null);
 
         public void CancelInvoke(string methodName) => PlayerLoop.CancelInvoke(this, methodName);
-
-        public bool IsInvoking() => PlayerLoop.IsInvoking(this, null);
 
         public bool IsInvoking(string methodName) => PlayerLoop.IsInvoking(this, methodName);
     }

@@ -74,11 +74,6 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original, Transform parent) => ObjectCloner.Instantiate(original, parent, false, null, null);
 
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return ObjectCloner.Instantiate(original, parent, instantiateInWorldSpace, null, null);
-        }
-
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
             return ObjectCloner.Instantiate(original, null, true, position, rotation);
@@ -92,11 +87,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Instantiate((Object)original, parent, worldPositionStays);
-        }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
@@ -177,23 +167,10 @@ namespace UnityEngine
             found.CopyTo(result);
             return result;
         }
-
-        public static T FindAnyObjectByType<T>() where T : Object => FindObjectOfType<T>();
-
-        public static T FindFirstObjectByType<T>() where T : Object => FindObjectOfType<T>();
     }
 
     [Flags]
     public enum HideFlags
     {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSaveInEditor = 4,
-        NotEditable = 8,
-        DontSaveInBuild = 16,
-        DontUnloadUnusedAsset = 32,
-        DontSave = 52,
-        HideAndDontSave = 61
     }
 }

@@ -2,7 +2,7 @@
 // deferred destruction and Time, one frame per call.
 //
 // API (public, static):
-//   PlayerLoop.RunFrame()            runs one frame; PlayerLoop.RunFrames(n) runs n frames.
+//   PlayerLoop.RunFrame()            runs one frame.
 //   PlayerLoop.FrameDelta            unscaled seconds per frame (default 1/60). 0 or less: real elapsed time.
 //   PlayerLoop.OnUpdate              event raised every frame after the Updates (and Invokes/coroutines);
 //                                    DOTween-like libraries advance here (Time.deltaTime/unscaledDeltaTime valid).
@@ -103,13 +103,6 @@ namespace UnityEngine
         public static Action<GameObject> BeforeAwake;
 
         internal static double RealClock => s_clock.Elapsed.TotalSeconds;
-
-        // ---- frames ----
-
-        public static void RunFrames(int count)
-        {
-            for (int i = 0; i < count; i++) RunFrame();
-        }
 
         public static void RunFrame()
         {
@@ -705,14 +698,14 @@ namespace UnityEngine
             return null;
         }
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (owner._destroyed || owner._gameObject == null || !owner._gameObject.activeInHierarchy)
             {
                 Debug.LogError($"Coroutine couldn't be started because the the game object '{owner.name}' is inactive!");
                 return null;
             }
-            Coroutine co = new Coroutine(owner, routine, methodName);
+            Coroutine co = new Coroutine(owner, routine);
             s_coroutines.Add(co);
             Step(co);
             return co;
@@ -729,14 +722,6 @@ namespace UnityEngine
         internal static void StopCoroutine(MonoBehaviour owner, Coroutine routine)
         {
             if (routine != null && ReferenceEquals(routine._owner, owner)) Finish(routine);
-        }
-
-        internal static void StopCoroutine(MonoBehaviour owner, string methodName)
-        {
-            foreach (Coroutine co in s_coroutines.ToArray())
-            {
-                if (ReferenceEquals(co._owner, owner) && co._methodName == methodName) Finish(co);
-            }
         }
 
         internal static void StopAllCoroutines(MonoBehaviour owner)

@@ -2,7 +2,6 @@
 // written by Save (and at quit/exit).
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Text.Json;
 
@@ -49,16 +48,12 @@ namespace UnityEngine
 
         public static void SetString(string key, string value) => Set(key, JsonSerializer.SerializeToElement(value ?? ""));
 
-        public static int GetInt(string key) => GetInt(key, 0);
-
         public static int GetInt(string key, int defaultValue)
         {
             if (!Values.TryGetValue(key, out JsonElement e)) return defaultValue;
             if (e.ValueKind == JsonValueKind.Number && e.TryGetInt32(out int i)) return i;
             return defaultValue;
         }
-
-        public static float GetFloat(string key) => GetFloat(key, 0f);
 
         public static float GetFloat(string key, float defaultValue)
         {

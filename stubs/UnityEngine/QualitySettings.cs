@@ -3,12 +3,6 @@ using UnityEngine.Rendering;
 
 namespace UnityEngine
 {
-    public enum ShadowQuality
-    {
-        Disable = 0,
-        HardOnly = 1,
-        All = 2
-    }
 
     public static class QualitySettings
     {
@@ -16,30 +10,8 @@ namespace UnityEngine
         private static RenderPipelineAsset[] s_pipelines = new RenderPipelineAsset[s_names.Length];
         private static int s_level = 2;
 
-        public static string[] names
-        {
-            get => (string[])s_names.Clone();
-            set
-            {
-                s_names = value == null || value.Length == 0 ? new[] { "Default" } : (string[])value.Clone();
-                var pipelines = new RenderPipelineAsset[s_names.Length];
-                System.Array.Copy(s_pipelines, pipelines, System.Math.Min(s_pipelines.Length, pipelines.Length));
-                s_pipelines = pipelines;
-                s_level = Mathf.Clamp(s_level, 0, s_names.Length - 1);
-            }
-        }
-
         public static int masterTextureLimit { get; set; }
         public static int vSyncCount { get; set; } = 1;
-        public static int antiAliasing { get; set; }
-        public static ShadowQuality shadows { get; set; } = ShadowQuality.All;
-
-        /// <summary>The pipeline of the current level (null means the default one).</summary>
-        public static RenderPipelineAsset renderPipeline
-        {
-            get => s_pipelines[s_level];
-            set => s_pipelines[s_level] = value;
-        }
 
         public static int count => s_names.Length;
 

@@ -33,24 +33,6 @@ namespace UnityEngine
             _distance = -Vector3.Dot(_normal, inPoint);
         }
 
-        public Plane(Vector3 inNormal, float d)
-        {
-            _normal = inNormal.normalized;
-            _distance = d;
-        }
-
-        public Plane(Vector3 a, Vector3 b, Vector3 c)
-        {
-            _normal = Vector3.Cross(b - a, c - a).normalized;
-            _distance = -Vector3.Dot(_normal, a);
-        }
-
-        public Vector3 normal { get => _normal; set => _normal = value; }
-        public float distance { get => _distance; set => _distance = value; }
-
-        public float GetDistanceToPoint(Vector3 point) => Vector3.Dot(_normal, point) + _distance;
-        public bool GetSide(Vector3 point) => GetDistanceToPoint(point) > 0f;
-
         public bool Raycast(Ray ray, out float enter)
         {
             float vdot = Vector3.Dot(ray.direction, _normal);

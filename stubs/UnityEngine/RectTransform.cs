@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.RectTransform (Unity engine): keeps anchors, pivot and size; rect and anchoredPosition
 // computed from them and the parent rect the way Unity's layout does.
-using System;
 
 namespace UnityEngine
 {
@@ -8,8 +7,7 @@ namespace UnityEngine
     {
         public enum Axis
         {
-            Horizontal = 0,
-            Vertical = 1
+            Horizontal = 0
         }
 
         private Vector2 _anchorMin = new Vector2(0.5f, 0.5f);
@@ -63,20 +61,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 anchoredPosition3D
-        {
-            get
-            {
-                Vector2 a = anchoredPosition;
-                return new Vector3(a.x, a.y, _localPosition.z);
-            }
-            set
-            {
-                anchoredPosition = new Vector2(value.x, value.y);
-                _localPosition.z = value.z;
-            }
-        }
-
         public Rect rect
         {
             get
@@ -86,48 +70,12 @@ namespace UnityEngine
             }
         }
 
-        public Vector2 offsetMin
-        {
-            get => anchoredPosition - Vector2.Scale(_sizeDelta, _pivot);
-            set
-            {
-                Vector2 offset = value - offsetMin;
-                _sizeDelta -= offset;
-                anchoredPosition += Vector2.Scale(offset, Vector2.one - _pivot);
-            }
-        }
-
-        public Vector2 offsetMax
-        {
-            get => anchoredPosition + Vector2.Scale(_sizeDelta, Vector2.one - _pivot);
-            set
-            {
-                Vector2 offset = value - offsetMax;
-                _sizeDelta += offset;
-                anchoredPosition += Vector2.Scale(offset, _pivot);
-            }
-        }
-
         public void SetSizeWithCurrentAnchors(Axis axis, float size)
         {
             int i = (int)axis;
             Vector2 delta = _sizeDelta;
             delta[i] = size - ParentSize[i] * (_anchorMax[i] - _anchorMin[i]);
             _sizeDelta = delta;
-        }
-
-        public void GetLocalCorners(Vector3[] fourCornersArray)
-        {
-            if (fourCornersArray == null || fourCornersArray.Length < 4)
-            {
-                Debug.LogError("Calling GetLocalCorners with an array that is null or has less than 4 elements.");
-                return;
-            }
-            Rect r = rect;
-            fourCornersArray[0] = new Vector3(r.xMin, r.yMin, 0f);
-            fourCornersArray[1] = new Vector3(r.xMin, r.yMax, 0f);
-            fourCornersArray[2] = new Vector3(r.xMax, r.yMax, 0f);
-            fourCornersArray[3] = new Vector3(r.xMax, r.yMin, 0f);
         }
 
     }

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Renderer and its kinds (Unity engine): keep materials, meshes and settings; draw nothing.
 using System.Collections.Generic;
-using UnityEngine.Rendering;
 
 namespace UnityEngine
 {
@@ -8,7 +7,6 @@ namespace UnityEngine
     {
         private Material[] _sharedMaterials = new Material[0];
         private InstanceSet _instanceSet;
-        private MaterialPropertyBlock _propertyBlock;
 
         /// <summary>
         /// The materials this renderer made or was given as its own. Instantiate copies engine fields shallowly,
@@ -33,7 +31,6 @@ namespace UnityEngine
         }
 
         public bool enabled { get; set; } = true;
-        public int sortingOrder { get; set; }
 
         /// <summary>Visible while enabled on an active object (there are no cameras rendering here).</summary>
         public bool isVisible => enabled && gameObject.activeInHierarchy;
@@ -134,42 +131,10 @@ namespace UnityEngine
             _instances.Add(copy);
             return copy;
         }
-
-        public void GetPropertyBlock(MaterialPropertyBlock properties)
-        {
-            properties.Clear();
-            if (_propertyBlock != null)
-            {
-                properties.CopyFrom(_propertyBlock);
-            }
-        }
-
-        public void GetPropertyBlock(MaterialPropertyBlock properties, int materialIndex) => GetPropertyBlock(properties);
-
-        public void SetPropertyBlock(MaterialPropertyBlock properties)
-        {
-            if (properties == null)
-            {
-                _propertyBlock = null;
-                return;
-            }
-            _propertyBlock = new MaterialPropertyBlock();
-            _propertyBlock.CopyFrom(properties);
-        }
-
-        public void SetPropertyBlock(MaterialPropertyBlock properties, int materialIndex) => SetPropertyBlock(properties);
     }
 
     public class MeshRenderer : Renderer
     {
-    }
-
-    public enum SkinQuality
-    {
-        Auto = 0,
-        Bone1 = 1,
-        Bone2 = 2,
-        Bone4 = 4
     }
 
     public class SkinnedMeshRenderer : Renderer
@@ -180,7 +145,6 @@ namespace UnityEngine
 
         public Mesh sharedMesh { get; set; }
         public Transform rootBone { get; set; }
-        public SkinQuality quality { get; set; }
 
         public Transform[] bones
         {
@@ -257,9 +221,6 @@ namespace UnityEngine
     {
         private Vector3[] _positions = new Vector3[0];
 
-        public bool loop { get; set; }
-        public Color startColor { get; set; } = Color.white;
-
         public int positionCount
         {
             get => _positions.Length;
@@ -272,8 +233,6 @@ namespace UnityEngine
         }
 
         public void SetPosition(int index, Vector3 position) => _positions[index] = position;
-
-        public Vector3 GetPosition(int index) => _positions[index];
 
         public void SetPositions(Vector3[] positions)
         {

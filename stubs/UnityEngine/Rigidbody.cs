@@ -8,8 +8,6 @@ namespace UnityEngine
     {
         private static readonly List<Rigidbody> s_bodies = new List<Rigidbody>();
 
-        private bool _sleeping;
-
         public Rigidbody()
         {
             s_bodies.Add(this);
@@ -29,12 +27,10 @@ namespace UnityEngine
         }
 
         public Vector3 velocity { get; set; }
-        public Vector3 angularVelocity { get; set; }
         public bool isKinematic { get; set; }
         public bool useGravity { get; set; } = true;
         public bool freezeRotation { get; set; }
         public float mass { get; set; } = 1f;
-        public float drag { get; set; }
         public CollisionDetectionMode collisionDetectionMode { get; set; }
 
         public Vector3 position
@@ -55,7 +51,6 @@ namespace UnityEngine
             {
                 return;
             }
-            _sleeping = false;
             switch (mode)
             {
                 case ForceMode.Impulse:
@@ -73,21 +68,15 @@ namespace UnityEngine
             }
         }
 
-        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
-
-        public void MovePosition(Vector3 position) => transform.position = position;
-
         public void MoveRotation(Quaternion rot) => transform.rotation = rot;
 
         public void Sleep()
         {
-            _sleeping = true;
             velocity = Vector3.zero;
-            angularVelocity = Vector3.zero;
         }
 
-        public void WakeUp() => _sleeping = false;
-
-        public bool IsSleeping() => _sleeping;
+        public void WakeUp()
+        {
+        }
     }
 }

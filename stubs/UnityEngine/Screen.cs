@@ -29,11 +29,6 @@ namespace UnityEngine
             get { return _height; }
         }
 
-        public static float dpi
-        {
-            get { return 96f; }
-        }
-
         public static Resolution currentResolution
         {
             get { return _currentResolution; }
@@ -53,18 +48,6 @@ namespace UnityEngine
             set { _fullScreenMode = value; }
         }
 
-        public static bool fullScreen
-        {
-            get { return _fullScreenMode != FullScreenMode.Windowed; }
-            set
-            {
-                if (value != fullScreen)
-                {
-                    _fullScreenMode = value ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed;
-                }
-            }
-        }
-
         public static DisplayInfo mainWindowDisplayInfo
         {
             get { return _display; }
@@ -81,16 +64,6 @@ namespace UnityEngine
                 height = height,
                 refreshRate = preferredRefreshRate > 0 ? preferredRefreshRate : _currentResolution.refreshRate
             };
-        }
-
-        public static void SetResolution(int width, int height, FullScreenMode fullscreenMode)
-        {
-            SetResolution(width, height, fullscreenMode, 0);
-        }
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            SetResolution(width, height, fullscreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed, 0);
         }
 
         public static void GetDisplayLayout(List<DisplayInfo> displayLayout)

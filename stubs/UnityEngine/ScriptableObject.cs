@@ -21,16 +21,6 @@ namespace UnityEngine
             return instance;
         }
 
-        public static ScriptableObject CreateInstance(string className)
-        {
-            foreach (System.Reflection.Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                Type type = assembly.GetType(className);
-                if (type != null && typeof(ScriptableObject).IsAssignableFrom(type)) return CreateInstance(type);
-            }
-            return null;
-        }
-
         /// <summary>Constructs without sending Awake/OnEnable, so a loader can fill the fields first.</summary>
         internal static ScriptableObject CreateUninitialized(Type type)
         {

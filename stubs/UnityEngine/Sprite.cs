@@ -13,39 +13,10 @@ namespace UnityEngine
         private Rect _rect;
         private Vector2 _pivot;
         private float _pixelsPerUnit = 100f;
-        private Vector4 _border;
 
         public Texture2D texture
         {
             get { return _texture; }
-        }
-
-        public Rect rect
-        {
-            get { return _rect; }
-        }
-
-        public Rect textureRect
-        {
-            get { return _rect; }
-        }
-
-        /// <summary>
-        /// In pixels from the rect's bottom left corner, as in Unity.
-        /// </summary>
-        public Vector2 pivot
-        {
-            get { return _pivot; }
-        }
-
-        public float pixelsPerUnit
-        {
-            get { return _pixelsPerUnit; }
-        }
-
-        public Vector4 border
-        {
-            get { return _border; }
         }
 
         /// <summary>
@@ -69,11 +40,6 @@ namespace UnityEngine
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
             return Create(texture, rect, pivot, pixelsPerUnit, 0, SpriteMeshType.Tight, Vector4.zero, false);
-        }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude)
-        {
-            return Create(texture, rect, pivot, pixelsPerUnit, extrude, SpriteMeshType.Tight, Vector4.zero, false);
         }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType)
@@ -102,7 +68,6 @@ namespace UnityEngine
             sprite._rect = rect;
             sprite._pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height);
             sprite._pixelsPerUnit = pixelsPerUnit > 0f ? pixelsPerUnit : 100f;
-            sprite._border = border;
             return sprite;
         }
     }

@@ -1,5 +1,8 @@
-// Stand-in for UnityEngine.SystemInfo (Unity engine): facts from the running machine where .NET has them, fixed values for the graphics card.
+// Stand-in for UnityEngine.SystemInfo (Unity engine): facts from the running machine where .NET or /proc/cpuinfo has them, fixed
+// values for the graphics card.
 using System;
+using System.Globalization;
+using System.IO;
 using System.Runtime.InteropServices;
 using UnityEngine.Rendering;
 
@@ -15,8 +18,6 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
-
-        public static string deviceName => Environment.MachineName;
         public static string operatingSystem => RuntimeInformation.OSDescription;
 
         public static OperatingSystemFamily operatingSystemFamily
@@ -31,8 +32,22 @@ namespace UnityEngine
         }
 
         public static string processorType => RuntimeInformation.ProcessArchitecture + " processor";
-        /// <summary>MHz; .NET does not report it, so a fixed value.</summary>
-        public static int processorFrequency => 3000;
+        /// <summary>MHz, from the "cpu MHz" line of /proc/cpuinfo where there is one (Linux); else 0.</summary>
+        public static int processorFrequency
+        {
+            get
+            {
+                if (!File.Exists("/proc/cpuinfo")) return 0;
+                foreach (string line in File.ReadLines("/proc/cpuinfo"))
+                {
+                    if (line.StartsWith("cpu MHz") && double.TryParse(line.Substring(line.IndexOf(':') + 1), NumberStyles.Float, CultureInfo.InvariantCulture, out double mhz))
+                    {
+                        return (int)mhz;
+                    }
+                }
+                return 0;
+            }
+        }
 
         /// <summary>MB of memory available to the process.</summary>
         public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Terrain and TerrainData (Unity engine): keep the terrain's size, layers, alphamaps, heights and trees; render nothing.
+// Stand-in for UnityEngine.Terrain and TerrainData (Unity engine): keep the terrain's size, layers, alphamaps and trees; render nothing.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -13,8 +13,6 @@ namespace UnityEngine
         public Vector3 position;
         public float widthScale;
         public float heightScale;
-        public float rotation;
-        public Color32 color;
         public int prototypeIndex;
     }
 
@@ -26,7 +24,6 @@ namespace UnityEngine
     public sealed class TerrainData : Object
     {
         private float[,,] _alphamaps = new float[1, 1, 1] { { { 1f } } };
-        private float[,] _heights = new float[1, 1];
         private TreeInstance[] _treeInstances = new TreeInstance[0];
 
         public Vector3 size { get; set; } = new Vector3(1000f, 600f, 1000f);
@@ -67,30 +64,6 @@ namespace UnityEngine
         public int alphamapWidth => _alphamaps.GetLength(1);
         public int alphamapHeight => _alphamaps.GetLength(0);
         public int alphamapLayers => _alphamaps.GetLength(2);
-        public int alphamapResolution
-        {
-            get => alphamapWidth;
-            set
-            {
-                var map = new float[value, value, System.Math.Max(1, alphamapLayers)];
-                for (int y = 0; y < value; y++)
-                {
-                    for (int x = 0; x < value; x++)
-                    {
-                        map[y, x, 0] = 1f;
-                    }
-                }
-                _alphamaps = map;
-            }
-        }
-
-        public int heightmapResolution
-        {
-            get => _heights.GetLength(0);
-            set => _heights = new float[value, value];
-        }
-
-        public Bounds bounds => new Bounds(size * 0.5f, size);
 
         /// <summary>Alphamap values [y, x, layer], clamped to the map.</summary>
         public float[,,] GetAlphamaps(int x, int y, int width, int height)
@@ -110,15 +83,6 @@ namespace UnityEngine
                 }
             }
             return result;
-        }
-
-        /// <summary>Height in world units at normalized coordinates (nearest sample).</summary>
-        public float GetInterpolatedHeight(float x, float y)
-        {
-            int res = _heights.GetLength(0);
-            int ix = Mathf.Clamp(Mathf.RoundToInt(x * (res - 1)), 0, res - 1);
-            int iy = Mathf.Clamp(Mathf.RoundToInt(y * (res - 1)), 0, res - 1);
-            return _heights[iy, ix] * size.y;
         }
 
     }
@@ -161,16 +125,5 @@ namespace UnityEngine
                 return new List<Terrain>(s_terrains);
             }
         }
-
-        public Vector3 GetPosition() => transform.position;
-
-        public void Flush()
-        {
-        }
-    }
-
-    public class TerrainCollider : Collider
-    {
-        public TerrainData terrainData { get; set; }
     }
 }

@@ -30,8 +30,6 @@ namespace UnityEngine
             }
         }
 
-        public byte[] bytes => (byte[])_bytes.Clone();
-
         public override string ToString() => text;
     }
 }

@@ -18,10 +18,5 @@ namespace UnityEngine
         {
             get { return false; }
         }
-
-        public Vector2 texelSize
-        {
-            get { return new Vector2(width > 0 ? 1f / width : 0f, height > 0 ? 1f / height : 0f); }
-        }
     }
 }

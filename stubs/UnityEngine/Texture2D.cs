@@ -167,12 +167,6 @@ namespace UnityEngine
             EnsureReadable();
         }
 
-        public bool Reinitialize(int width, int height)
-        {
-            Allocate(width, height);
-            return true;
-        }
-
         public bool Reinitialize(int width, int height, TextureFormat format, bool hasMipMap)
         {
             _format = format;
@@ -226,40 +220,6 @@ namespace UnityEngine
                 }
             }
             return data;
-        }
-
-        public void LoadRawTextureData(byte[] data)
-        {
-            int bytesPerPixel = BytesPerPixel(_format);
-            if (data == null || data.Length < Pixels.Length * bytesPerPixel)
-            {
-                throw new InvalidOperationException("LoadRawTextureData: not enough data provided (will result in overread).");
-            }
-            for (int i = 0; i < Pixels.Length; i++)
-            {
-                int o = i * bytesPerPixel;
-                switch (_format)
-                {
-                    case TextureFormat.RGB24:
-                        Pixels[i] = new Color32(data[o], data[o + 1], data[o + 2], 255);
-                        break;
-                    case TextureFormat.Alpha8:
-                        Pixels[i] = new Color32(255, 255, 255, data[o]);
-                        break;
-                    case TextureFormat.R8:
-                        Pixels[i] = new Color32(data[o], 0, 0, 255);
-                        break;
-                    case TextureFormat.ARGB32:
-                        Pixels[i] = new Color32(data[o + 1], data[o + 2], data[o + 3], data[o]);
-                        break;
-                    case TextureFormat.BGRA32:
-                        Pixels[i] = new Color32(data[o + 2], data[o + 1], data[o], data[o + 3]);
-                        break;
-                    default:
-                        Pixels[i] = new Color32(data[o], data[o + 1], data[o + 2], data[o + 3]);
-                        break;
-                }
-            }
         }
 
         /// <summary>

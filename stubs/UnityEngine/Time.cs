@@ -22,7 +22,6 @@ namespace UnityEngine
         public static float unscaledTime => (float)s_unscaledTime;
         public static float unscaledDeltaTime => s_unscaledDeltaTime;
         public static float smoothDeltaTime => s_smoothDeltaTime;
-        public static float fixedTime => (float)s_fixedTime;
         public static double fixedTimeAsDouble => s_fixedTime;
         public static int frameCount { get; private set; }
         public static float maximumDeltaTime { get; set; } = 1f / 3f;

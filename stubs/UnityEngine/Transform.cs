@@ -18,8 +18,6 @@ namespace UnityEngine
         {
         }
 
-        public bool hasChanged { get; set; }
-
         // ---- hierarchy ----
 
         public Transform parent
@@ -87,7 +85,6 @@ namespace UnityEngine
                     _localScale = new Vector3(SafeDiv(worldScale.x, ps.x), SafeDiv(worldScale.y, ps.y), SafeDiv(worldScale.z, ps.z));
                 }
             }
-            hasChanged = true;
             bool nowActive = go.activeInHierarchy;
             if (notify && wasActive != nowActive) PlayerLoop.HierarchyActiveChanged(go, nowActive);
         }
@@ -144,7 +141,6 @@ namespace UnityEngine
             set
             {
                 _localPosition = value;
-                hasChanged = true;
             }
         }
 
@@ -154,7 +150,6 @@ namespace UnityEngine
             set
             {
                 _localRotation = Quaternion.Normalize(value);
-                hasChanged = true;
             }
         }
 
@@ -164,7 +159,6 @@ namespace UnityEngine
             set
             {
                 _localScale = value;
-                hasChanged = true;
             }
         }
 
@@ -235,8 +229,6 @@ namespace UnityEngine
             return _parent == null ? p : _parent.TransformPoint(p);
         }
 
-        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
-
         public Vector3 InverseTransformPoint(Vector3 position)
         {
             Vector3 p = _parent == null ? position : _parent.InverseTransformPoint(position);
@@ -244,15 +236,9 @@ namespace UnityEngine
             return new Vector3(SafeDiv(p.x, _localScale.x), SafeDiv(p.y, _localScale.y), SafeDiv(p.z, _localScale.z));
         }
 
-        public Vector3 InverseTransformPoint(float x, float y, float z) => InverseTransformPoint(new Vector3(x, y, z));
-
         public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
 
-        public Vector3 TransformDirection(float x, float y, float z) => TransformDirection(new Vector3(x, y, z));
-
         public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
-
-        public Vector3 InverseTransformDirection(float x, float y, float z) => InverseTransformDirection(new Vector3(x, y, z));
 
         public Vector3 TransformVector(Vector3 vector)
         {
@@ -260,16 +246,12 @@ namespace UnityEngine
             return _parent == null ? v : _parent.TransformVector(v);
         }
 
-        public Vector3 TransformVector(float x, float y, float z) => TransformVector(new Vector3(x, y, z));
-
         public Vector3 InverseTransformVector(Vector3 vector)
         {
             Vector3 v = _parent == null ? vector : _parent.InverseTransformVector(vector);
             v = Quaternion.Inverse(_localRotation) * v;
             return new Vector3(SafeDiv(v.x, _localScale.x), SafeDiv(v.y, _localScale.y), SafeDiv(v.z, _localScale.z));
         }
-
-        public Vector3 InverseTransformVector(float x, float y, float z) => InverseTransformVector(new Vector3(x, y, z));
 
         // ---- movement ----
 
@@ -281,28 +263,12 @@ namespace UnityEngine
             else position += TransformDirection(translation);
         }
 
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
-
-        public void Translate(float x, float y, float z, Space relativeTo) => Translate(new Vector3(x, y, z), relativeTo);
-
-        public void Translate(Vector3 translation, Transform relativeTo)
-        {
-            if (relativeTo != null) position += relativeTo.TransformDirection(translation);
-            else position += translation;
-        }
-
-        public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
-
         public void Rotate(Vector3 eulers, Space relativeTo)
         {
             Quaternion eulerRotation = Quaternion.Euler(eulers);
             if (relativeTo == Space.Self) localRotation = _localRotation * eulerRotation;
             else rotation = eulerRotation * rotation;
         }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-
-        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo) => Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
 
         public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
 

@@ -40,11 +40,6 @@ namespace UnityEngine
         public float sqrMagnitude => x * x + y * y + z * z;
         public Vector3 normalized => Normalize(this);
 
-        public void Normalize()
-        {
-            this = Normalize(this);
-        }
-
         public static Vector3 Normalize(Vector3 value)
         {
             float m = Magnitude(value);

@@ -13,7 +13,6 @@ namespace UnityEngine
     {
         internal readonly MonoBehaviour _owner;
         internal readonly IEnumerator _routine;
-        internal readonly string _methodName;
         internal readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
         internal bool _done;
         internal PlayerLoop.WaitKind _waitKind;
@@ -21,11 +20,10 @@ namespace UnityEngine
         internal int _waitFrame;
         internal object _waitFor;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             _owner = owner;
             _routine = routine;
-            _methodName = methodName;
             _stack.Push(routine);
         }
     }
@@ -87,29 +85,5 @@ namespace UnityEngine
         {
             _waitUntilTime = -1;
         }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly System.Func<bool> _predicate;
-
-        public WaitUntil(System.Func<bool> predicate)
-        {
-            _predicate = predicate;
-        }
-
-        public override bool keepWaiting => !_predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly System.Func<bool> _predicate;
-
-        public WaitWhile(System.Func<bool> predicate)
-        {
-            _predicate = predicate;
-        }
-
-        public override bool keepWaiting => _predicate();
     }
 }

@@ -12,11 +12,6 @@ namespace Unity.Mathematics
         {
             return Math.Max(a, Math.Min(b, x));
         }
-
-        public static int clamp(int x, int a, int b)
-        {
-            return Math.Max(a, Math.Min(b, x));
-        }
     }
 
     [Serializable]
@@ -55,8 +50,6 @@ namespace Unity.Mathematics
             UnityEngine.Quaternion q = UnityEngine.Quaternion.LookRotation(forward, up);
             return new quaternion(q.x, q.y, q.z, q.w);
         }
-
-        public static implicit operator quaternion(UnityEngine.Quaternion q) => new quaternion(q.x, q.y, q.z, q.w);
 
         public static implicit operator UnityEngine.Quaternion(quaternion q) => new UnityEngine.Quaternion(q.value.x, q.value.y, q.value.z, q.value.w);
     }

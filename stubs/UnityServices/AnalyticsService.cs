@@ -1,4 +1,5 @@
-// Stand-in for Unity.Services.Analytics (Unity Gaming Services): consents and events are recorded in memory, nothing is sent.
+// Stand-in for Unity.Services.Analytics (Unity Gaming Services): events are recorded in memory, nothing is sent; no consent
+// is required.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -7,9 +8,6 @@ namespace Unity.Services.Analytics
 {
     public class ConsentCheckException : Exception
     {
-        public ConsentCheckException(string message) : base(message)
-        {
-        }
     }
 
     public interface IAnalyticsService
@@ -38,34 +36,20 @@ namespace Unity.Services.Analytics
         public class RecordedEvent
         {
             public string Name;
-            public Dictionary<string, object> Parameters;
-            public bool Flushed;
         }
 
         private readonly List<RecordedEvent> _events = new List<RecordedEvent>();
-        private readonly Dictionary<string, bool> _consents = new Dictionary<string, bool>();
-
-        /// <summary>Consent identifiers that CheckForRequiredConsents reports (none by default; "pipl" for the opt-in flow).</summary>
-        public List<string> RequiredConsents { get; } = new List<string>();
 
         public IReadOnlyList<RecordedEvent> Events => _events;
-        public IReadOnlyDictionary<string, bool> Consents => _consents;
         public bool OptedOut { get; private set; }
-        public int FlushCount { get; private set; }
 
         public Task<List<string>> CheckForRequiredConsents()
         {
-            return Task.FromResult(new List<string>(RequiredConsents));
+            return Task.FromResult(new List<string>());
         }
 
         public void ProvideOptInConsent(string identifier, bool consent)
         {
-            if (string.IsNullOrEmpty(identifier))
-            {
-                throw new ConsentCheckException("No consent identifier was given.");
-            }
-
-            _consents[identifier] = consent;
         }
 
         public void OptOut()
@@ -81,20 +65,11 @@ namespace Unity.Services.Analytics
                 return;
             }
 
-            _events.Add(new RecordedEvent
-            {
-                Name = eventName,
-                Parameters = eventParams == null ? new Dictionary<string, object>() : new Dictionary<string, object>(eventParams)
-            });
+            _events.Add(new RecordedEvent { Name = eventName });
         }
 
         public void Flush()
         {
-            FlushCount++;
-            foreach (var recorded in _events)
-            {
-                recorded.Flushed = true;
-            }
         }
     }
 }

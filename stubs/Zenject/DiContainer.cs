@@ -23,10 +23,6 @@ namespace Zenject
         private bool _rootsResolved;
         private int _operationDepth;
 
-        public DiContainer() : this(null)
-        {
-        }
-
         public DiContainer(DiContainer parentContainer)
         {
             _parent = parentContainer;
@@ -62,11 +58,6 @@ namespace Zenject
             bus.DeclareSignal(typeof(TSignal));
         }
 
-        public bool HasBinding<TContract>()
-        {
-            return FindBinding(typeof(TContract), false) != null;
-        }
-
         internal void InstallSignalBus()
         {
             _signalBusInstalled = true;
@@ -89,7 +80,7 @@ namespace Zenject
 
         private ZenjectBinder AddBinding(List<Type> contracts, Type concreteType)
         {
-            ZenjectBinder binding = new ZenjectBinder(this, contracts, concreteType);
+            ZenjectBinder binding = new ZenjectBinder(this, concreteType);
             _bindings.Add(binding);
             foreach (Type contract in contracts)
             {
@@ -129,11 +120,6 @@ namespace Zenject
         public object Resolve(Type contractType)
         {
             return RunOperation(() => ResolveType(contractType, false, null));
-        }
-
-        public TContract TryResolve<TContract>() where TContract : class
-        {
-            return (TContract)RunOperation(() => ResolveType(typeof(TContract), true, null));
         }
 
         internal object ResolveType(Type type, bool optional, Type requester)
@@ -360,13 +346,6 @@ namespace Zenject
             InjectMembers(component);
             gameObject.SetActive(true);
             return component;
-        }
-
-        // ---- instantiating prefabs ----
-
-        public GameObject InstantiatePrefab(UnityEngine.Object prefab)
-        {
-            return InstantiatePrefab(prefab, null);
         }
 
         public GameObject InstantiatePrefab(UnityEngine.Object prefab, Transform parentTransform)

@@ -22,17 +22,12 @@ namespace Zenject
             {
                 throw new ZenjectException($"Signal '{signalType.Name}' is declared twice in the same container");
             }
-            _declarations.Add(signalType, new SignalDeclaration(signalType));
+            _declarations.Add(signalType, new SignalDeclaration());
         }
 
         public bool IsSignalDeclared(Type signalType)
         {
             return GetDeclaration(signalType) != null;
-        }
-
-        public void Fire(object signal)
-        {
-            FireInternal(signal.GetType(), signal, true);
         }
 
         public void Fire<TSignal>()
@@ -193,13 +188,7 @@ namespace Zenject
 
         private class SignalDeclaration
         {
-            private readonly Type _signalType;
             private readonly List<Subscription> _subscriptions = new List<Subscription>();
-
-            public SignalDeclaration(Type signalType)
-            {
-                _signalType = signalType;
-            }
 
             public void Add(Subscription subscription)
             {

@@ -26,14 +26,11 @@ namespace Zenject
         private bool _hasInstance;
         private bool _resolving;
 
-        internal ZenjectBinder(DiContainer container, List<Type> contracts, Type concreteType)
+        internal ZenjectBinder(DiContainer container, Type concreteType)
         {
             _container = container;
-            Contracts = contracts;
             _concreteType = concreteType;
         }
-
-        internal List<Type> Contracts { get; }
 
         internal bool IsNonLazy { get; private set; }
 

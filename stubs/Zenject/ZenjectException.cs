@@ -8,9 +8,5 @@ namespace Zenject
         public ZenjectException(string message) : base(message)
         {
         }
-
-        public ZenjectException(string message, Exception inner) : base(message, inner)
-        {
-        }
     }
 }

@@ -13,43 +13,12 @@ namespace UnityEngine.AI
     [System.Serializable]
     public sealed class NavMeshPath
     {
-        private Vector3[] _corners = new Vector3[0];
-
-        public NavMeshPath()
-        {
-        }
-
-        public Vector3[] corners => (Vector3[])_corners.Clone();
-
         public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
-
-        public void ClearCorners()
-        {
-            _corners = new Vector3[0];
-            status = NavMeshPathStatus.PathInvalid;
-        }
-
-        internal void SetStraight(Vector3 from, Vector3 to)
-        {
-            _corners = new[] { from, to };
-            status = NavMeshPathStatus.PathComplete;
-        }
-
-        internal NavMeshPath Copy()
-        {
-            var copy = new NavMeshPath { _corners = (Vector3[])_corners.Clone() };
-            copy.status = status;
-            return copy;
-        }
     }
 
     public struct NavMeshHit
     {
         public Vector3 position { get; set; }
-        public Vector3 normal { get; set; }
-        public float distance { get; set; }
-        public int mask { get; set; }
-        public bool hit { get; set; }
     }
 
     public struct NavMeshQueryFilter
@@ -67,7 +36,6 @@ namespace UnityEngine.AI
 
     public struct OffMeshLinkData
     {
-        public bool valid { get; set; }
         public bool activated { get; set; }
         public Vector3 startPos { get; set; }
         public Vector3 endPos { get; set; }
@@ -97,7 +65,7 @@ namespace UnityEngine.AI
         /// <summary>Every point is on the mesh: the hit is the source position itself.</summary>
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
-            hit = new NavMeshHit { position = sourcePosition, normal = Vector3.up, distance = 0f, mask = 1, hit = true };
+            hit = new NavMeshHit { position = sourcePosition };
             return true;
         }
 

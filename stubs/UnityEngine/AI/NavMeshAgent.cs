@@ -3,7 +3,6 @@ namespace UnityEngine.AI
 {
     public class NavMeshAgent : Behaviour
     {
-        private NavMeshPath _path = new NavMeshPath();
         private Vector3 _destination;
         private Vector3 _velocity;
         private Vector3 _nextPosition;
@@ -35,7 +34,6 @@ namespace UnityEngine.AI
         public int agentTypeID { get; set; }
         public float baseOffset { get; set; }
         public float radius { get; set; } = 0.5f;
-        public float height { get; set; } = 2f;
 
         public bool pathPending => false;
         public bool isOnNavMesh => enabled && gameObject.activeInHierarchy;
@@ -84,12 +82,6 @@ namespace UnityEngine.AI
 
         public float remainingDistance => _hasPath ? Vector3.Distance(Position, _destination) : 0f;
 
-        public NavMeshPath path
-        {
-            get => _path.Copy();
-            set => SetPath(value);
-        }
-
         private Vector3 Position
         {
             get
@@ -106,35 +98,19 @@ namespace UnityEngine.AI
         public bool SetDestination(Vector3 target)
         {
             _destination = target;
-            _path.SetStraight(Position, target);
             _hasPath = true;
             return true;
         }
 
         public bool CalculatePath(Vector3 targetPosition, NavMeshPath path)
         {
-            path.SetStraight(Position, targetPosition);
-            return true;
-        }
-
-        public bool SetPath(NavMeshPath path)
-        {
-            var corners = path?.corners;
-            if (corners == null || corners.Length == 0 || path.status == NavMeshPathStatus.PathInvalid)
-            {
-                ResetPath();
-                return false;
-            }
-            _destination = corners[corners.Length - 1];
-            _path.SetStraight(Position, _destination);
-            _hasPath = true;
+            path.status = NavMeshPathStatus.PathComplete;
             return true;
         }
 
         private void ResetPath()
         {
             _hasPath = false;
-            _path.ClearCorners();
             _velocity = Vector3.zero;
         }
 
@@ -146,8 +122,6 @@ namespace UnityEngine.AI
             transform.position = newPosition;
             return true;
         }
-
-        public void Move(Vector3 offset) => nextPosition = Position + offset;
 
         private void Update()
         {

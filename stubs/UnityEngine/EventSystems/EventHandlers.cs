@@ -1,47 +1,23 @@
-// Stand-in for the UnityEngine.EventSystems handler interfaces (Unity UI): the pointer, selection and submit callbacks.
+// Stand-in for the UnityEngine.EventSystems handler interfaces (Unity UI): the pointer callbacks.
 namespace UnityEngine.EventSystems
 {
-    public interface IEventSystemHandler
-    {
-    }
-
-    public interface IPointerEnterHandler : IEventSystemHandler
+    public interface IPointerEnterHandler
     {
         void OnPointerEnter(PointerEventData eventData);
     }
 
-    public interface IPointerExitHandler : IEventSystemHandler
+    public interface IPointerExitHandler
     {
         void OnPointerExit(PointerEventData eventData);
     }
 
-    public interface IPointerDownHandler : IEventSystemHandler
+    public interface IPointerDownHandler
     {
         void OnPointerDown(PointerEventData eventData);
     }
 
-    public interface IPointerUpHandler : IEventSystemHandler
-    {
-        void OnPointerUp(PointerEventData eventData);
-    }
-
-    public interface IPointerClickHandler : IEventSystemHandler
+    public interface IPointerClickHandler
     {
         void OnPointerClick(PointerEventData eventData);
-    }
-
-    public interface ISelectHandler : IEventSystemHandler
-    {
-        void OnSelect(BaseEventData eventData);
-    }
-
-    public interface IDeselectHandler : IEventSystemHandler
-    {
-        void OnDeselect(BaseEventData eventData);
-    }
-
-    public interface ISubmitHandler : IEventSystemHandler
-    {
-        void OnSubmit(BaseEventData eventData);
     }
 }

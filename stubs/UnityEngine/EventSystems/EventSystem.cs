@@ -8,7 +8,6 @@ namespace UnityEngine.EventSystems
         private static readonly List<EventSystem> _systems = new List<EventSystem>();
 
         private GameObject _currentSelected;
-        private bool _selectionGuard;
 
         /// <summary>
         /// The last enabled EventSystem, as in Unity; null when none is enabled.
@@ -32,69 +31,15 @@ namespace UnityEngine.EventSystems
             get { return _currentSelected; }
         }
 
-        public bool alreadySelecting
-        {
-            get { return _selectionGuard; }
-        }
-
         public void SetSelectedGameObject(GameObject selected)
         {
-            SetSelectedGameObject(selected, new BaseEventData(this));
-        }
-
-        /// <summary>
-        /// Deselects the old object and selects the new one, calling their IDeselectHandler and
-        /// ISelectHandler components.
-        /// </summary>
-        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
-        {
-            if (_selectionGuard)
-            {
-                Debug.LogError("Attempting to select " + selected + " while already selecting an object.");
-                return;
-            }
-
-            _selectionGuard = true;
-            try
-            {
-                if (selected == _currentSelected)
-                {
-                    return;
-                }
-
-                GameObject previous = _currentSelected;
-                if (previous != null)
-                {
-                    foreach (IDeselectHandler handler in previous.GetComponents<IDeselectHandler>())
-                    {
-                        handler.OnDeselect(pointer);
-                    }
-                }
-
-                _currentSelected = selected;
-                if (selected != null)
-                {
-                    foreach (ISelectHandler handler in selected.GetComponents<ISelectHandler>())
-                    {
-                        handler.OnSelect(pointer);
-                    }
-                }
-            }
-            finally
-            {
-                _selectionGuard = false;
-            }
+            _currentSelected = selected;
         }
 
         /// <summary>
         /// No UI graphic is hit-tested here, so the pointer is never over a UI object.
         /// </summary>
         public bool IsPointerOverGameObject()
-        {
-            return false;
-        }
-
-        public bool IsPointerOverGameObject(int pointerId)
         {
             return false;
         }

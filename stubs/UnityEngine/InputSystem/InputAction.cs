@@ -54,8 +54,6 @@ namespace UnityEngine.InputSystem
 
         public InputActionPhase phase => _enabled ? _phase : InputActionPhase.Disabled;
 
-        public bool triggered => WasPerformedThisFrame();
-
         public ReadOnlyArray<InputBinding> bindings => new ReadOnlyArray<InputBinding>(GetOrCreateMap().GetBindingsOf(this).ToArray());
 
         /// <summary>
@@ -144,16 +142,6 @@ namespace UnityEngine.InputSystem
             return null;
         }
 
-        public bool IsPressed()
-        {
-            return _enabled && _activeControl != null && Magnitude(_value) >= PressPoint(_activeControl);
-        }
-
-        public bool WasPerformedThisFrame()
-        {
-            return _enabled && _performFrame == InputSystem.stampFrame;
-        }
-
         public override string ToString()
         {
             var builder = new StringBuilder();
@@ -206,35 +194,6 @@ namespace UnityEngine.InputSystem
             return -1;
         }
 
-        public int GetBindingIndex(InputBinding bindingMask)
-        {
-            var actionBindings = GetOrCreateMap().GetBindingsOf(this);
-            for (var i = 0; i < actionBindings.Count; i++)
-            {
-                var binding = actionBindings[i];
-                if (!string.IsNullOrEmpty(bindingMask.groups) && !binding.IsInGroup(bindingMask.groups))
-                {
-                    continue;
-                }
-                if (!string.IsNullOrEmpty(bindingMask.path) && !string.Equals(binding.path, bindingMask.path, StringComparison.OrdinalIgnoreCase)
-                    && !string.Equals(binding.effectivePath, bindingMask.path, StringComparison.OrdinalIgnoreCase))
-                {
-                    continue;
-                }
-                if (!string.IsNullOrEmpty(bindingMask.name) && !string.Equals(binding.name, bindingMask.name, StringComparison.OrdinalIgnoreCase))
-                {
-                    continue;
-                }
-                return i;
-            }
-            return -1;
-        }
-
-        public int GetBindingIndex(string group = null, string path = null)
-        {
-            return GetBindingIndex(new InputBinding { groups = group, path = path });
-        }
-
         /// <summary>
         /// What the binding shows to a player: the bound control's name ("G", "Left Button"), or for
         /// a composite its parts ("W/A/S/D", "Ctrl+S").
@@ -283,30 +242,6 @@ namespace UnityEngine.InputSystem
             return InputControlPath.ToHumanReadableString(path, keepDevice ? InputControlPath.HumanReadableStringOptions.None : InputControlPath.HumanReadableStringOptions.OmitDevice);
         }
 
-        public string GetBindingDisplayString(InputBinding.DisplayStringOptions options = default, string group = null)
-        {
-            var actionBindings = GetOrCreateMap().GetBindingsOf(this);
-            var builder = new StringBuilder();
-            for (var i = 0; i < actionBindings.Count; i++)
-            {
-                if (actionBindings[i].isPartOfComposite || (group != null && !actionBindings[i].isComposite && !actionBindings[i].IsInGroup(group)))
-                {
-                    continue;
-                }
-                var text = GetBindingDisplayString(i, options);
-                if (string.IsNullOrEmpty(text))
-                {
-                    continue;
-                }
-                if (builder.Length > 0)
-                {
-                    builder.Append(" | ");
-                }
-                builder.Append(text);
-            }
-            return builder.ToString();
-        }
-
         /// <summary>
         /// Takes the override path (and interactions and processors) of the given binding; a binding
         /// without an override puts the original path back.
@@ -324,41 +259,6 @@ namespace UnityEngine.InputSystem
             var mapIndex = map.GetMapIndexOfBinding(this, bindingIndex);
             var binding = map.GetBinding(mapIndex);
             map.SetOverride(mapIndex, path, binding.overrideInteractions, binding.overrideProcessors);
-        }
-
-        /// <summary>
-        /// Overrides every binding of the action (or those in the group, or with the path).
-        /// </summary>
-        public void ApplyBindingOverride(string newPath, string group = null, string path = null)
-        {
-            var actionBindings = GetOrCreateMap().GetBindingsOf(this);
-            for (var i = 0; i < actionBindings.Count; i++)
-            {
-                var binding = actionBindings[i];
-                if (binding.isComposite)
-                {
-                    continue;
-                }
-                if (group != null && !binding.IsInGroup(group))
-                {
-                    continue;
-                }
-                if (path != null && !string.Equals(binding.path, path, StringComparison.OrdinalIgnoreCase))
-                {
-                    continue;
-                }
-                ApplyBindingOverride(i, newPath);
-            }
-        }
-
-        public void RemoveAllBindingOverrides()
-        {
-            var map = GetOrCreateMap();
-            var count = map.GetBindingsOf(this).Count;
-            for (var i = 0; i < count; i++)
-            {
-                map.SetOverride(map.GetMapIndexOfBinding(this, i), null, null, null);
-            }
         }
 
         #endregion
@@ -669,21 +569,6 @@ namespace UnityEngine.InputSystem
             return control is ButtonControl button ? button.pressPoint : ButtonControl.DefaultPressPoint;
         }
 
-        private static float Magnitude(object value)
-        {
-            switch (value)
-            {
-                case float number:
-                    return Mathf.Abs(number);
-                case Vector2 vector:
-                    return Mathf.Sqrt(vector.x * vector.x + vector.y * vector.y);
-                case null:
-                    return 0f;
-                default:
-                    return 1f;
-            }
-        }
-
         internal static TValue ConvertValue<TValue>(object value, InputAction action, InputControl control) where TValue : struct
         {
             if (value == null)
@@ -724,36 +609,6 @@ namespace UnityEngine.InputSystem
             }
 
             public InputAction action => _action;
-
-            public InputActionPhase phase => _phase;
-
-            public bool started => _phase == InputActionPhase.Started;
-
-            public bool performed => _phase == InputActionPhase.Performed;
-
-            public bool canceled => _phase == InputActionPhase.Canceled;
-
-            public InputControl control => _control;
-
-            public object interaction => null;
-
-            public double time => _time;
-
-            public double startTime => _startTime;
-
-            public double duration => _time - _startTime;
-
-            public Type valueType => _value?.GetType();
-
-            public TValue ReadValue<TValue>() where TValue : struct
-            {
-                return ConvertValue<TValue>(_value, _action, _control);
-            }
-
-            public object ReadValueAsObject()
-            {
-                return _value;
-            }
 
             public override string ToString()
             {

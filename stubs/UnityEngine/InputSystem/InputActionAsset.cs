@@ -31,31 +31,6 @@ namespace UnityEngine.InputSystem
         /// </summary>
         public InputBinding? bindingMask { get; set; }
 
-        public bool enabled
-        {
-            get
-            {
-                foreach (var map in _maps)
-                {
-                    if (map.enabled)
-                    {
-                        return true;
-                    }
-                }
-                return false;
-            }
-        }
-
-        public InputAction this[string actionNameOrId] => FindAction(actionNameOrId, true);
-
-        public void Enable()
-        {
-            foreach (var map in _maps.ToArray())
-            {
-                map.Enable();
-            }
-        }
-
         public void Disable()
         {
             foreach (var map in _maps.ToArray())
@@ -94,18 +69,6 @@ namespace UnityEngine.InputSystem
             return null;
         }
 
-        public InputActionMap FindActionMap(Guid id)
-        {
-            foreach (var map in _maps)
-            {
-                if (map.id == id)
-                {
-                    return map;
-                }
-            }
-            return null;
-        }
-
         /// <summary>
         /// "Map/Action" looks in one map; a plain name looks in every map, first match wins.
         /// </summary>
@@ -140,19 +103,6 @@ namespace UnityEngine.InputSystem
             return null;
         }
 
-        public InputAction FindAction(Guid guid)
-        {
-            foreach (var map in _maps)
-            {
-                var action = map.FindAction(guid);
-                if (action != null)
-                {
-                    return action;
-                }
-            }
-            return null;
-        }
-
         public InputControlScheme? FindControlScheme(string name)
         {
             foreach (var scheme in _controlSchemes)
@@ -163,18 +113,6 @@ namespace UnityEngine.InputSystem
                 }
             }
             return null;
-        }
-
-        public int FindControlSchemeIndex(string name)
-        {
-            for (var i = 0; i < _controlSchemes.Count; i++)
-            {
-                if (string.Equals(_controlSchemes[i].name, name, StringComparison.OrdinalIgnoreCase))
-                {
-                    return i;
-                }
-            }
-            return -1;
         }
 
         public IEnumerator<InputAction> GetEnumerator()
@@ -424,25 +362,6 @@ namespace UnityEngine.InputSystem
             }
             map._asset = this;
             _maps.Add(map);
-        }
-
-        internal void RemoveMapInternal(InputActionMap map)
-        {
-            if (_maps.Remove(map))
-            {
-                map.Disable();
-                map._asset = null;
-            }
-        }
-
-        internal void AddControlSchemeInternal(InputControlScheme scheme)
-        {
-            _controlSchemes.Add(scheme);
-        }
-
-        internal void ReplaceControlScheme(int index, InputControlScheme scheme)
-        {
-            _controlSchemes[index] = scheme;
         }
 
         private static InputActionMap ReadMap(JsonElement mapElement)

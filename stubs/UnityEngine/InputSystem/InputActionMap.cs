@@ -32,8 +32,6 @@ namespace UnityEngine.InputSystem
 
         public ReadOnlyArray<InputAction> actions => new ReadOnlyArray<InputAction>(_actions.ToArray());
 
-        public ReadOnlyArray<InputBinding> bindings => new ReadOnlyArray<InputBinding>(_bindings.ToArray());
-
         /// <summary>
         /// True while any action of the map is enabled.
         /// </summary>
@@ -55,8 +53,6 @@ namespace UnityEngine.InputSystem
         public InputBinding? bindingMask { get; set; }
 
         public ReadOnlyArray<InputDevice>? devices { get; set; }
-
-        public ReadOnlyArray<InputControlScheme> controlSchemes => _asset != null ? _asset.controlSchemes : new ReadOnlyArray<InputControlScheme>(new InputControlScheme[0]);
 
         /// <summary>
         /// Every started, performed and canceled callback of the map's actions.
@@ -117,23 +113,6 @@ namespace UnityEngine.InputSystem
             return null;
         }
 
-        public InputAction FindAction(Guid actionId)
-        {
-            foreach (var action in _actions)
-            {
-                if (action.id == actionId)
-                {
-                    return action;
-                }
-            }
-            return null;
-        }
-
-        public void ApplyBindingOverride(int bindingIndex, InputBinding bindingOverride)
-        {
-            SetOverride(bindingIndex, bindingOverride.overridePath, bindingOverride.overrideInteractions, bindingOverride.overrideProcessors);
-        }
-
         public void RemoveAllBindingOverrides()
         {
             for (var i = 0; i < _bindings.Count; i++)
@@ -143,25 +122,6 @@ namespace UnityEngine.InputSystem
                     SetOverride(i, null, null, null);
                 }
             }
-        }
-
-        public string SaveBindingOverridesAsJson()
-        {
-            return InputActionAsset.WriteOverrides(new[] { this });
-        }
-
-        public void LoadBindingOverridesFromJson(string json, bool removeExisting = true)
-        {
-            if (removeExisting)
-            {
-                RemoveAllBindingOverrides();
-            }
-            InputActionAsset.ReadOverrides(json, new[] { this });
-        }
-
-        public string ToJson()
-        {
-            return InputActionAsset.WriteMaps(new[] { this }, null, null);
         }
 
         public IEnumerator<InputAction> GetEnumerator()
@@ -253,20 +213,6 @@ namespace UnityEngine.InputSystem
             }
             _bindings.Insert(index, binding);
             return index;
-        }
-
-        internal void InsertBinding(int mapIndex, InputBinding binding)
-        {
-            if (binding.id == Guid.Empty)
-            {
-                binding.id = InputActionAsset.MakeId("binding", $"{name}/{binding.action}/{mapIndex}/{binding.path}/{binding.name}");
-            }
-            _bindings.Insert(Math.Min(mapIndex, _bindings.Count), binding);
-        }
-
-        internal void ModifyBinding(int mapIndex, Func<InputBinding, InputBinding> change)
-        {
-            _bindings[mapIndex] = change(_bindings[mapIndex]);
         }
 
         internal InputBinding GetBinding(int mapIndex)

@@ -45,8 +45,6 @@ namespace UnityEngine.InputSystem
 
             public ReadOnlyArray<InputControl> candidates => new ReadOnlyArray<InputControl>(_candidates.ToArray());
 
-            public ReadOnlyArray<float> scores => new ReadOnlyArray<float>(_scores.ToArray());
-
             /// <summary>
             /// The best candidate so far; the control the binding gets on completion.
             /// </summary>
@@ -76,30 +74,6 @@ namespace UnityEngine.InputSystem
                 return this;
             }
 
-            public RebindingOperation WithExpectedControlType(string layoutName)
-            {
-                expectedControlType = layoutName;
-                return this;
-            }
-
-            public RebindingOperation WithControlsExcluding(string path)
-            {
-                if (!string.IsNullOrEmpty(path))
-                {
-                    _excludedPaths.Add(path);
-                }
-                return this;
-            }
-
-            public RebindingOperation WithControlsHavingToMatchPath(string path)
-            {
-                if (!string.IsNullOrEmpty(path))
-                {
-                    _includedPaths.Add(path);
-                }
-                return this;
-            }
-
             /// <summary>
             /// The control that cancels the rebind, replacing the default Escape.
             /// </summary>
@@ -110,29 +84,6 @@ namespace UnityEngine.InputSystem
                 {
                     _cancelPaths.Add(binding);
                 }
-                return this;
-            }
-
-            public RebindingOperation WithCancelingThrough(InputControl control)
-            {
-                return WithCancelingThrough(control?.path);
-            }
-
-            public RebindingOperation WithTimeout(float timeInSeconds)
-            {
-                timeout = timeInSeconds;
-                return this;
-            }
-
-            public RebindingOperation WithBindingGroup(string group)
-            {
-                _bindingGroup = group;
-                return this;
-            }
-
-            public RebindingOperation WithoutGeneralizingPathOfSelectedControl()
-            {
-                _generalizePath = false;
                 return this;
             }
 
@@ -160,12 +111,6 @@ namespace UnityEngine.InputSystem
             public RebindingOperation OnPotentialMatch(Action<RebindingOperation> callback)
             {
                 _onPotentialMatch = callback;
-                return this;
-            }
-
-            public RebindingOperation OnApplyBinding(Action<RebindingOperation, string> callback)
-            {
-                _onApplyBinding = callback;
                 return this;
             }
 
@@ -275,31 +220,6 @@ namespace UnityEngine.InputSystem
                 {
                     _lastMatchTime = -1;
                 }
-            }
-
-            public RebindingOperation Reset()
-            {
-                Cancel();
-                InputSystem.UnregisterRebind(this);
-                _candidates.Clear();
-                _scores.Clear();
-                _excludedPaths.Clear();
-                _includedPaths.Clear();
-                _cancelPaths.Clear();
-                _onComplete = null;
-                _onCancel = null;
-                _onPotentialMatch = null;
-                _onApplyBinding = null;
-                _waitSecondsAfterMatch = 0f;
-                _lastMatchTime = -1;
-                selectedControl = null;
-                action = null;
-                bindingIndex = -1;
-                expectedControlType = null;
-                started = false;
-                completed = false;
-                canceled = false;
-                return this;
             }
 
             public void Dispose()

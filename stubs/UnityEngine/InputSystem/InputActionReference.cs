@@ -1,13 +1,9 @@
 // Stand-in for UnityEngine.InputSystem.InputActionReference (Unity Input System): an asset that points at one action of an action asset.
-using System;
-
 namespace UnityEngine.InputSystem
 {
     public class InputActionReference : ScriptableObject
     {
         private InputAction _action;
-
-        public InputActionAsset asset => _action?.actionMap?.asset;
 
         public InputAction action => _action;
 
@@ -20,26 +16,11 @@ namespace UnityEngine.InputSystem
             name = action == null ? string.Empty : (action.actionMap != null ? $"{action.actionMap.name}/{action.name}" : action.name);
         }
 
-        public void Set(InputActionAsset asset, string mapName, string actionName)
-        {
-            if (asset == null)
-            {
-                throw new ArgumentNullException(nameof(asset));
-            }
-            var map = asset.FindActionMap(mapName, true);
-            Set(map.FindAction(actionName, true));
-        }
-
         public static InputActionReference Create(InputAction action)
         {
             var reference = CreateInstance<InputActionReference>();
             reference.Set(action);
             return reference;
-        }
-
-        public InputAction ToInputAction()
-        {
-            return _action;
         }
 
         public static implicit operator InputAction(InputActionReference reference)

@@ -11,9 +11,7 @@ namespace UnityEngine.InputSystem
         [Flags]
         public enum DisplayStringOptions
         {
-            DontUseShortDisplayNames = 1 << 0,
             DontOmitDevice = 1 << 1,
-            DontIncludeInteractions = 1 << 2,
             IgnoreBindingOverrides = 1 << 3
         }
 
@@ -109,11 +107,6 @@ namespace UnityEngine.InputSystem
             return new InputBinding { groups = group };
         }
 
-        public static InputBinding MaskByGroups(params string[] groups)
-        {
-            return new InputBinding { groups = string.Join(Separator.ToString(), groups) };
-        }
-
         public bool Equals(InputBinding other)
         {
             return string.Equals(effectivePath, other.effectivePath, StringComparison.OrdinalIgnoreCase)
@@ -131,16 +124,6 @@ namespace UnityEngine.InputSystem
         public override int GetHashCode()
         {
             return (effectivePath ?? string.Empty).ToLowerInvariant().GetHashCode();
-        }
-
-        public static bool operator ==(InputBinding left, InputBinding right)
-        {
-            return left.Equals(right);
-        }
-
-        public static bool operator !=(InputBinding left, InputBinding right)
-        {
-            return !left.Equals(right);
         }
 
         public override string ToString()

@@ -8,8 +8,6 @@ namespace UnityEngine.InputSystem
 {
     public abstract class InputBindingComposite
     {
-        public abstract Type valueType { get; }
-
         /// <summary>
         /// Computes the composite's value from its parts (part name with the controls it resolves
         /// to). The control returned is the most actuated part control. False for an unknown

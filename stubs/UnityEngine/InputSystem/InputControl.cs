@@ -1,8 +1,6 @@
 // Stand-in for UnityEngine.InputSystem.InputControl (Unity Input System): a named control of a device that holds its current value.
 using System;
 using System.Collections.Generic;
-using System.Text;
-using UnityEngine.InputSystem.Utilities;
 
 namespace UnityEngine.InputSystem
 {
@@ -27,13 +25,9 @@ namespace UnityEngine.InputSystem
             protected set => _displayName = value;
         }
 
-        public string shortDisplayName => displayName;
-
         public InputDevice device { get; private set; }
 
         public InputControl parent { get; private set; }
-
-        public ReadOnlyArray<InputControl> children => new ReadOnlyArray<InputControl>(_children.ToArray());
 
         /// <summary>
         /// Position and delta style controls change all the time; rebinding ignores them.
@@ -55,32 +49,9 @@ namespace UnityEngine.InputSystem
             }
         }
 
-        public abstract Type valueType { get; }
-
         public abstract object ReadValueAsObject();
 
         public abstract float EvaluateMagnitude();
-
-        public float magnitude => EvaluateMagnitude();
-
-        public bool IsActuated(float threshold = 0f)
-        {
-            var value = EvaluateMagnitude();
-            return threshold <= 0f ? value > 0f : value >= threshold;
-        }
-
-        public InputControl this[string path]
-        {
-            get
-            {
-                var control = TryGetChildControl(path);
-                if (control == null)
-                {
-                    throw new KeyNotFoundException($"Cannot find control '{path}' as child of '{this}'");
-                }
-                return control;
-            }
-        }
 
         /// <summary>
         /// Finds a descendant by a relative path of control names ("scroll/y"), ignoring case.
@@ -173,8 +144,6 @@ namespace UnityEngine.InputSystem
             name = newName;
         }
 
-        internal abstract void ResetToDefault();
-
         /// <summary>
         /// Called by the input system after any change so that controls keeping per-frame state
         /// (buttons) can stamp the frame of a transition.
@@ -195,16 +164,7 @@ namespace UnityEngine.InputSystem
         {
         }
 
-        public override Type valueType => typeof(TValue);
-
-        public TValue value => ReadValue();
-
         public abstract TValue ReadValue();
-
-        public TValue ReadDefaultValue()
-        {
-            return default;
-        }
 
         public override object ReadValueAsObject()
         {
@@ -215,10 +175,5 @@ namespace UnityEngine.InputSystem
         /// Writes the value without notifying anyone; InputState.Change does the notifying.
         /// </summary>
         internal abstract void WriteValue(TValue newValue);
-
-        internal override void ResetToDefault()
-        {
-            WriteValue(default);
-        }
     }
 }

@@ -13,8 +13,7 @@ namespace UnityEngine.InputSystem
         public enum HumanReadableStringOptions
         {
             None = 0,
-            OmitDevice = 1 << 1,
-            UseShortNames = 1 << 2
+            OmitDevice = 1 << 1
         }
 
         private static readonly Dictionary<string, string> SpecialNames = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
@@ -74,12 +73,6 @@ namespace UnityEngine.InputSystem
                 builder.Append(" [").Append(device).Append(']');
             }
             return builder.ToString();
-        }
-
-        public static string ToHumanReadableString(string path, out string deviceLayoutName, out string controlPath, HumanReadableStringOptions options = HumanReadableStringOptions.None, InputControl control = null)
-        {
-            TryParse(path ?? string.Empty, out deviceLayoutName, out _, out controlPath);
-            return ToHumanReadableString(path, options, control);
         }
 
         /// <summary>

@@ -97,12 +97,6 @@ namespace UnityEngine.InputSystem
 
             public bool isOR { get; set; }
 
-            public bool isAND
-            {
-                get => !isOR;
-                set => isOR = !value;
-            }
-
             internal bool Matches(InputDevice device)
             {
                 return device != null && InputControlPath.TryParse(controlPath, out var layout, out var deviceName, out _)

@@ -1,19 +1,11 @@
 // Stand-in for UnityEngine.InputSystem.InputDevice (Unity Input System): a device, the root of its controls.
-using System;
 using System.Collections.Generic;
-using UnityEngine.InputSystem.Utilities;
 
 namespace UnityEngine.InputSystem
 {
     public class InputDevice : InputControl
     {
         private static int _nextDeviceId = 1;
-
-        public const int InvalidDeviceId = 0;
-
-        public InputDevice() : this("Device", "InputDevice")
-        {
-        }
 
         protected InputDevice(string name, string layout) : base(name, layout)
         {
@@ -28,17 +20,9 @@ namespace UnityEngine.InputSystem
         /// </summary>
         public bool added { get; internal set; }
 
-        public bool enabled => added;
-
         public double lastUpdateTime { get; internal set; }
 
         internal int lastUpdateFrame { get; set; } = int.MinValue;
-
-        public bool wasUpdatedThisFrame => lastUpdateFrame == InputSystem.currentFrame;
-
-        public ReadOnlyArray<InputControl> allControls => new ReadOnlyArray<InputControl>(new List<InputControl>(allDescendants).ToArray());
-
-        public override Type valueType => typeof(byte[]);
 
         public override object ReadValueAsObject()
         {
@@ -48,14 +32,6 @@ namespace UnityEngine.InputSystem
         public override float EvaluateMagnitude()
         {
             return -1f;
-        }
-
-        internal override void ResetToDefault()
-        {
-            foreach (var control in allDescendants)
-            {
-                control.ResetToDefault();
-            }
         }
 
         /// <summary>

@@ -30,8 +30,6 @@ namespace UnityEngine.InputSystem
             }
         }
 
-        public static string version => "1.7.0-standin";
-
         /// <summary>
         /// True once something (the player loop) runs Update each frame. From then on the test and
         /// start hooks of InputSystemDriver queue their input for the next update, as a real device
@@ -48,17 +46,6 @@ namespace UnityEngine.InputSystem
         internal static int stampFrame => PlayerLoop.InFrame ? Time.frameCount : Time.frameCount + 1;
 
         internal static double currentTime => Time.realtimeSinceStartup;
-
-        public static TDevice AddDevice<TDevice>(string name = null) where TDevice : InputDevice, new()
-        {
-            var device = new TDevice();
-            if (!string.IsNullOrEmpty(name))
-            {
-                device.Rename(name);
-            }
-            AddDevice(device);
-            return device;
-        }
 
         /// <summary>
         /// Creates a device from a layout name: Keyboard, Mouse, VirtualMouse (a Mouse named so),
@@ -136,20 +123,6 @@ namespace UnityEngine.InputSystem
                 }
             }
             return null;
-        }
-
-        public static TDevice GetDevice<TDevice>() where TDevice : InputDevice
-        {
-            EnsureInitialized();
-            TDevice result = null;
-            foreach (var device in _devices)
-            {
-                if (device is TDevice typed && (result == null || typed.lastUpdateTime >= result.lastUpdateTime))
-                {
-                    result = typed;
-                }
-            }
-            return result;
         }
 
         /// <summary>

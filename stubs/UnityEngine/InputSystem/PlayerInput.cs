@@ -30,8 +30,6 @@ namespace UnityEngine.InputSystem
         /// </summary>
         public event Action<PlayerInput> onControlsChanged;
 
-        public static ReadOnlyArray<PlayerInput> all => new ReadOnlyArray<PlayerInput>(_all.ToArray());
-
         public InputActionAsset actions
         {
             get => _actions;
@@ -138,11 +136,6 @@ namespace UnityEngine.InputSystem
         {
             _currentActionMap?.Disable();
             _inputActive = false;
-        }
-
-        public InputAction FindAction(string actionNameOrId, bool throwIfNotFound = false)
-        {
-            return _actions?.FindAction(actionNameOrId, throwIfNotFound);
         }
 
         /// <summary>

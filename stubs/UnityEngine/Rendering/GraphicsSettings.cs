@@ -6,12 +6,7 @@ namespace UnityEngine.Rendering
 {
     public enum GraphicsDeviceType
     {
-        Direct3D11 = 2,
-        Null = 4,
-        OpenGLCore = 17,
-        Direct3D12 = 18,
-        Metal = 16,
-        Vulkan = 21
+        Null = 4
     }
 
     public abstract class RenderPipelineAsset : ScriptableObject

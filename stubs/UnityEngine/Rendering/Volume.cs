@@ -148,8 +148,6 @@ namespace UnityEngine.Rendering
 
         internal override VolumeParameter Clone() => (VolumeParameter)MemberwiseClone();
 
-        public static implicit operator T(VolumeParameter<T> prop) => prop.m_Value;
-
         public override string ToString() => $"{value} ({overrideState})";
     }
 

@@ -29,8 +29,6 @@ namespace UnityEngine.SceneManagement
 
         public string name => Data?.Name;
 
-        public int buildIndex => Data?.BuildIndex ?? -1;
-
         public bool isLoaded => Data != null && Data.IsLoaded;
 
         public bool IsValid() => Data != null;
@@ -40,9 +38,6 @@ namespace UnityEngine.SceneManagement
             SceneData data = Data;
             return data == null ? new GameObject[0] : PlayerLoop.RootsOf(data).ToArray();
         }
-
-        public static bool operator ==(Scene lhs, Scene rhs) => lhs._handle == rhs._handle;
-        public static bool operator !=(Scene lhs, Scene rhs) => lhs._handle != rhs._handle;
 
         public bool Equals(Scene other) => _handle == other._handle;
         public override bool Equals(object other) => other is Scene s && Equals(s);

@@ -46,8 +46,6 @@ namespace UnityEngine.SceneManagement
 
         public static event UnityAction<Scene> sceneUnloaded;
 
-        internal static double LastLoadTime { get; private set; }
-
         /// <summary>The scene new GameObjects join: the one being built, else the active one.</summary>
         internal static SceneData SceneForNewObjects => s_loading ?? Active;
 
@@ -218,7 +216,6 @@ namespace UnityEngine.SceneManagement
                 }
             }
             scene.IsLoaded = true;
-            LastLoadTime = Time.timeAsDouble;
             try
             {
                 sceneLoaded?.Invoke(new Scene(scene.Handle), mode);

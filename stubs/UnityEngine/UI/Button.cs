@@ -1,11 +1,11 @@
-// Replacement for UnityEngine.UI.Button (Unity UI): a click or submit invokes onClick while the button is active and interactable.
+// Replacement for UnityEngine.UI.Button (Unity UI): a click invokes onClick while the button is active and interactable.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Button : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent
@@ -21,20 +21,6 @@ namespace UnityEngine.UI
         }
 
         public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData != null && eventData.button != PointerEventData.InputButton.Left)
-            {
-                return;
-            }
-            Press();
-        }
-
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
-            Press();
-        }
-
-        private void Press()
         {
             if (!IsActive() || !IsInteractable())
             {

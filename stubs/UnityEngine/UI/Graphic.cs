@@ -21,11 +21,6 @@ namespace UnityEngine.UI
                 return rect != null ? rect : GetComponent<RectTransform>();
             }
         }
-
-        public Canvas canvas
-        {
-            get { return GetComponentInParent<Canvas>(); }
-        }
     }
 
     public abstract class MaskableGraphic : Graphic

@@ -10,10 +10,7 @@ namespace UnityEngine.UI
         public enum Mode
         {
             None = 0,
-            Horizontal = 1,
-            Vertical = 2,
-            Automatic = 3,
-            Explicit = 4
+            Automatic = 3
         }
 
         [SerializeField] private Mode m_Mode;

@@ -65,7 +65,7 @@ namespace UnityEngine.UI
         public virtual void Select()
         {
             EventSystem eventSystem = EventSystem.current;
-            if (eventSystem == null || eventSystem.alreadySelecting)
+            if (eventSystem == null)
             {
                 return;
             }

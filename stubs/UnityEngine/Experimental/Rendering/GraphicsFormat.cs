@@ -3,7 +3,6 @@ namespace UnityEngine.Experimental.Rendering
 {
     public enum GraphicsFormat
     {
-        None = 0,
         R8_SRGB = 1,
         R8G8_SRGB = 2,
         R8G8B8_SRGB = 3,

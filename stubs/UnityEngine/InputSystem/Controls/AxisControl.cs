@@ -9,10 +9,6 @@ namespace UnityEngine.InputSystem.Controls
         private readonly Func<float> _read;
         private readonly Action<float> _write;
 
-        public AxisControl(string name) : this(name, "Axis")
-        {
-        }
-
         protected AxisControl(string name, string layout) : base(name, layout)
         {
         }

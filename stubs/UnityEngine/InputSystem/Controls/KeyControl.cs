@@ -6,10 +6,5 @@ namespace UnityEngine.InputSystem.Controls
         public KeyControl(string name) : base(name, "Key")
         {
         }
-
-        public KeyControl(string name, string displayName) : base(name, "Key")
-        {
-            this.displayName = displayName;
-        }
     }
 }

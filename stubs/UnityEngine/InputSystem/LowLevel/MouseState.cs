@@ -16,8 +16,6 @@ namespace UnityEngine.InputSystem.LowLevel
         public Vector2 delta;
         public Vector2 scroll;
         public ushort buttons;
-        public ushort displayIndex;
-        public ushort clickCount;
 
         /// <summary>
         /// Sets or clears one button bit in place and returns the changed state.

@@ -9,8 +9,6 @@ namespace UnityEngine.InputSystem.Users
     public enum InputUserPairingOptions
     {
         None = 0,
-        ForcePlatformUserAccountSelection = 1 << 0,
-        ForceNoPlatformUserAccountSelection = 1 << 1,
         UnpairCurrentDevicesFromUser = 1 << 3
     }
 
@@ -28,26 +26,9 @@ namespace UnityEngine.InputSystem.Users
 
         public bool valid => _data != null && _users.Contains(_data);
 
-        public uint id => _data?.Id ?? 0;
-
         public int index => _data != null ? _users.IndexOf(_data) : -1;
 
         public ReadOnlyArray<InputDevice> pairedDevices => new ReadOnlyArray<InputDevice>(_data != null ? _data.Devices.ToArray() : new InputDevice[0]);
-
-        public InputControlScheme? controlScheme => _data?.ControlScheme;
-
-        public static ReadOnlyArray<InputUser> all
-        {
-            get
-            {
-                var result = new InputUser[_users.Count];
-                for (var i = 0; i < result.Length; i++)
-                {
-                    result[i] = new InputUser(_users[i]);
-                }
-                return new ReadOnlyArray<InputUser>(result);
-            }
-        }
 
         /// <summary>
         /// Pairs the device with the user; an invalid (default) user means a new user.
@@ -85,32 +66,6 @@ namespace UnityEngine.InputSystem.Users
             var data = new UserData { Id = _nextId++ };
             _users.Add(data);
             return new InputUser(data);
-        }
-
-        public void UnpairDevice(InputDevice device)
-        {
-            if (_data != null && _data.Devices.Remove(device))
-            {
-                _data.Changed?.Invoke();
-            }
-        }
-
-        public void UnpairDevices()
-        {
-            if (_data != null && _data.Devices.Count > 0)
-            {
-                _data.Devices.Clear();
-                _data.Changed?.Invoke();
-            }
-        }
-
-        public void UnpairDevicesAndRemoveUser()
-        {
-            UnpairDevices();
-            if (_data != null)
-            {
-                _users.Remove(_data);
-            }
         }
 
         internal void SetControlScheme(InputControlScheme? scheme)
@@ -158,16 +113,6 @@ namespace UnityEngine.InputSystem.Users
         public override int GetHashCode()
         {
             return _data?.GetHashCode() ?? 0;
-        }
-
-        public static bool operator ==(InputUser left, InputUser right)
-        {
-            return left.Equals(right);
-        }
-
-        public static bool operator !=(InputUser left, InputUser right)
-        {
-            return !left.Equals(right);
         }
 
         public override string ToString()

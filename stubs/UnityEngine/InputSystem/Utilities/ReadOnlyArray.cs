@@ -18,13 +18,6 @@ namespace UnityEngine.InputSystem.Utilities
             _length = array?.Length ?? 0;
         }
 
-        public ReadOnlyArray(TValue[] array, int index, int length)
-        {
-            _array = array;
-            _startIndex = index;
-            _length = length;
-        }
-
         public int Count => _length;
 
         public TValue this[int index]
@@ -37,28 +30,6 @@ namespace UnityEngine.InputSystem.Utilities
                 }
                 return _array[_startIndex + index];
             }
-        }
-
-        public TValue[] ToArray()
-        {
-            var result = new TValue[_length];
-            if (_length > 0)
-            {
-                Array.Copy(_array, _startIndex, result, 0, _length);
-            }
-            return result;
-        }
-
-        public int IndexOf(Predicate<TValue> predicate)
-        {
-            for (var i = 0; i < _length; i++)
-            {
-                if (predicate(_array[_startIndex + i]))
-                {
-                    return i;
-                }
-            }
-            return -1;
         }
 
         public Enumerator GetEnumerator()
@@ -74,11 +45,6 @@ namespace UnityEngine.InputSystem.Utilities
         IEnumerator IEnumerable.GetEnumerator()
         {
             return GetEnumerator();
-        }
-
-        public static implicit operator ReadOnlyArray<TValue>(TValue[] array)
-        {
-            return new ReadOnlyArray<TValue>(array);
         }
 
         public struct Enumerator : IEnumerator<TValue>

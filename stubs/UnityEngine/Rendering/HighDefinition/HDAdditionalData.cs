@@ -5,10 +5,7 @@ namespace UnityEngine.Rendering.HighDefinition
     {
         public enum AntialiasingMode
         {
-            None = 0,
-            FastApproximateAntialiasing = 1,
-            TemporalAntialiasing = 2,
-            SubpixelMorphologicalAntiAliasing = 3
+            None = 0
         }
 
         public AntialiasingMode antialiasing = AntialiasingMode.None;

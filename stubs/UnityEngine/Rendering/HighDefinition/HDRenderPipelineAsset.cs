@@ -3,23 +3,17 @@ namespace UnityEngine.Rendering.HighDefinition
 {
     public enum ScalableSettingSchemaId
     {
-        With3Levels = 0,
         With4Levels = 1
     }
 
     public class IntScalableSetting
     {
-        private readonly int[] _values;
-
         public IntScalableSetting(int[] values, ScalableSettingSchemaId schemaId)
         {
-            _values = values == null ? new int[0] : (int[])values.Clone();
             this.schemaId = schemaId;
         }
 
         public ScalableSettingSchemaId schemaId { get; }
-
-        public int this[int index] => _values[index];
     }
 
     public struct HDShadowInitParameters

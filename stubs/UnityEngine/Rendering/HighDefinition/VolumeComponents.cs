@@ -4,7 +4,6 @@ namespace UnityEngine.Rendering.HighDefinition
     public enum DepthOfFieldMode
     {
         Off = 0,
-        UsePhysicalCamera = 1,
         Manual = 2
     }
 
