@@ -79,7 +79,6 @@ namespace UnityEngine
             public Dictionary<int, AnimatorControllerParameter> Parameters = new Dictionary<int, AnimatorControllerParameter>();
             public List<AnimatorControllerParameter> ParameterOrder = new List<AnimatorControllerParameter>();
             public Dictionary<int, float> Floats = new Dictionary<int, float>();
-            public Dictionary<int, int> Ints = new Dictionary<int, int>();
             public Dictionary<int, bool> Bools = new Dictionary<int, bool>();
             public List<string> LayerNames = new List<string> { "Base Layer" };
             public List<float> LayerWeights = new List<float> { 1f };
@@ -98,7 +97,6 @@ namespace UnityEngine
                     copy.Parameters[q.nameHash] = q;
                 }
                 copy.Floats = new Dictionary<int, float>(Floats);
-                copy.Ints = new Dictionary<int, int>(Ints);
                 copy.Bools = new Dictionary<int, bool>(Bools);
                 copy.LayerNames = new List<string>(LayerNames);
                 copy.LayerWeights = new List<float>(LayerWeights);
@@ -129,7 +127,6 @@ namespace UnityEngine
         private Dictionary<int, AnimatorControllerParameter> _parameters => S.Parameters;
         private List<AnimatorControllerParameter> _parameterOrder => S.ParameterOrder;
         private Dictionary<int, float> _floats => S.Floats;
-        private Dictionary<int, int> _ints => S.Ints;
         private Dictionary<int, bool> _bools => S.Bools;
         private List<string> _layerNames => S.LayerNames;
         private List<float> _layerWeights => S.LayerWeights;
@@ -214,7 +211,7 @@ namespace UnityEngine
         public float GetFloat(int id) => _floats.TryGetValue(id, out var v) ? v : 0f;
 
         public void SetInteger(string name, int value) => SetInteger(Declare(name, AnimatorControllerParameterType.Int).nameHash, value);
-        public void SetInteger(int id, int value) { EnsureDeclared(id, AnimatorControllerParameterType.Int); _ints[id] = value; }
+        public void SetInteger(int id, int value) => EnsureDeclared(id, AnimatorControllerParameterType.Int);
 
         public void SetBool(string name, bool value) => SetBool(Declare(name, AnimatorControllerParameterType.Bool).nameHash, value);
         public void SetBool(int id, bool value) { EnsureDeclared(id, AnimatorControllerParameterType.Bool); _bools[id] = value; }

@@ -120,15 +120,6 @@ namespace UnityEngine
                 (byte)(a.a + (b.a - a.a) * t));
         }
 
-        public static implicit operator Color32(Color c)
-        {
-            return new Color32(
-                (byte)Math.Round(Mathf.Clamp01(c.r) * 255f),
-                (byte)Math.Round(Mathf.Clamp01(c.g) * 255f),
-                (byte)Math.Round(Mathf.Clamp01(c.b) * 255f),
-                (byte)Math.Round(Mathf.Clamp01(c.a) * 255f));
-        }
-
         public bool Equals(Color32 other) => r == other.r && g == other.g && b == other.b && a == other.a;
         public override bool Equals(object other) => other is Color32 c && Equals(c);
         public override int GetHashCode() => r | (g << 8) | (b << 16) | (a << 24);

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.ComputeShader and ComputeBuffer (Unity engine): a shader keeps the values bound to it and dispatches nothing; a buffer keeps the bytes it is given.
+// Stand-in for UnityEngine.ComputeShader and ComputeBuffer (Unity engine): a shader takes the values bound to it and dispatches nothing; a buffer keeps the bytes it is given.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -13,10 +13,6 @@ namespace UnityEngine
     public class ComputeShader : Object
     {
         private readonly List<string> _kernels = new List<string>();
-        private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
-
-        /// <summary>How many times Dispatch was called, for checks.</summary>
-        public int dispatchCount { get; private set; }
 
         /// <summary>Kernel index by name; kernels are numbered in the order they are first asked for.</summary>
         public int FindKernel(string name)
@@ -30,13 +26,29 @@ namespace UnityEngine
             return index;
         }
 
-        public void SetInt(string name, int val) => _values[name] = val;
-        public void SetFloat(string name, float val) => _values[name] = val;
-        public void SetVector(string name, Vector4 val) => _values[name] = val;
-        public void SetTexture(int kernelIndex, string name, Texture texture) => _values[kernelIndex + ":" + name] = texture;
-        public void SetBuffer(int kernelIndex, string name, ComputeBuffer buffer) => _values[kernelIndex + ":" + name] = buffer;
+        public void SetInt(string name, int val)
+        {
+        }
 
-        public void Dispatch(int kernelIndex, int threadGroupsX, int threadGroupsY, int threadGroupsZ) => dispatchCount++;
+        public void SetFloat(string name, float val)
+        {
+        }
+
+        public void SetVector(string name, Vector4 val)
+        {
+        }
+
+        public void SetTexture(int kernelIndex, string name, Texture texture)
+        {
+        }
+
+        public void SetBuffer(int kernelIndex, string name, ComputeBuffer buffer)
+        {
+        }
+
+        public void Dispatch(int kernelIndex, int threadGroupsX, int threadGroupsY, int threadGroupsZ)
+        {
+        }
     }
 
     public class ComputeBuffer : IDisposable

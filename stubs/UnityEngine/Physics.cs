@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine.Physics (Unity engine): there is no physics world, so every query finds no hits.
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
     public enum QueryTriggerInteraction
@@ -38,8 +36,6 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = -5;
         public const int AllLayers = -1;
 
-        private static readonly HashSet<(Collider, Collider)> s_ignored = new HashSet<(Collider, Collider)>();
-
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
             hitInfo = default;
@@ -76,17 +72,6 @@ namespace UnityEngine
 
         public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true)
         {
-            if (ignore)
-            {
-                s_ignored.Add((collider1, collider2));
-                s_ignored.Add((collider2, collider1));
-            }
-            else
-            {
-                s_ignored.Remove((collider1, collider2));
-                s_ignored.Remove((collider2, collider1));
-            }
         }
-
     }
 }

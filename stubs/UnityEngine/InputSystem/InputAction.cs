@@ -16,21 +16,13 @@ namespace UnityEngine.InputSystem
         private bool _enabled;
         private object _value;
         private InputControl _activeControl;
-        private int _performFrame = int.MinValue;
-        private double _startTime;
 
-        public InputAction(string name = null, InputActionType type = default, string binding = null, string interactions = null, string processors = null, string expectedControlType = null)
+        internal InputAction(string name, InputActionType type, string expectedControlType)
         {
             this.name = name;
             this.type = type;
-            this.interactions = interactions;
-            this.processors = processors;
             this.expectedControlType = expectedControlType;
             id = InputActionAsset.MakeId("action", name);
-            if (binding != null)
-            {
-                this.AddBinding(binding);
-            }
         }
 
         public string name { get; internal set; }
@@ -41,20 +33,13 @@ namespace UnityEngine.InputSystem
 
         public string expectedControlType { get; set; }
 
-        public string interactions { get; internal set; }
-
-        public string processors { get; internal set; }
-
-        /// <summary>
-        /// The map the action belongs to; null for an action that stands alone.
-        /// </summary>
-        public InputActionMap actionMap => _map != null && !_map.isHidden ? _map : null;
+        public InputActionMap actionMap => _map;
 
         public bool enabled => _enabled;
 
         public InputActionPhase phase => _enabled ? _phase : InputActionPhase.Disabled;
 
-        public ReadOnlyArray<InputBinding> bindings => new ReadOnlyArray<InputBinding>(GetOrCreateMap().GetBindingsOf(this).ToArray());
+        public ReadOnlyArray<InputBinding> bindings => new ReadOnlyArray<InputBinding>(_map.GetBindingsOf(this).ToArray());
 
         /// <summary>
         /// The controls the action's bindings resolve to on the devices in scope, in binding order.
@@ -135,7 +120,7 @@ namespace UnityEngine.InputSystem
             {
                 return null;
             }
-            if (type == InputActionType.PassThrough || _phase == InputActionPhase.Started || _phase == InputActionPhase.Performed)
+            if (_phase == InputActionPhase.Started || _phase == InputActionPhase.Performed)
             {
                 return _value;
             }
@@ -150,7 +135,7 @@ namespace UnityEngine.InputSystem
                 builder.Append(actionMap.name).Append('/');
             }
             builder.Append(name);
-            var actionBindings = GetOrCreateMap().GetBindingsOf(this);
+            var actionBindings = _map.GetBindingsOf(this);
             if (actionBindings.Count > 0)
             {
                 builder.Append('[');
@@ -178,8 +163,8 @@ namespace UnityEngine.InputSystem
             {
                 throw new ArgumentNullException(nameof(control));
             }
-            var actionBindings = GetOrCreateMap().GetBindingsOf(this);
-            var devices = GetOrCreateMap().devicesInScope;
+            var actionBindings = _map.GetBindingsOf(this);
+            var devices = _map.devicesInScope;
             for (var i = 0; i < actionBindings.Count; i++)
             {
                 if (actionBindings[i].isComposite)
@@ -198,9 +183,9 @@ namespace UnityEngine.InputSystem
         /// What the binding shows to a player: the bound control's name ("G", "Left Button"), or for
         /// a composite its parts ("W/A/S/D", "Ctrl+S").
         /// </summary>
-        public string GetBindingDisplayString(int bindingIndex, InputBinding.DisplayStringOptions options = default)
+        public string GetBindingDisplayString(int bindingIndex)
         {
-            var actionBindings = GetOrCreateMap().GetBindingsOf(this);
+            var actionBindings = _map.GetBindingsOf(this);
             if (bindingIndex < 0 || bindingIndex >= actionBindings.Count)
             {
                 throw new ArgumentOutOfRangeException(nameof(bindingIndex), $"Binding index {bindingIndex} is out of range on action '{this}' with {actionBindings.Count} bindings");
@@ -208,77 +193,51 @@ namespace UnityEngine.InputSystem
             var binding = actionBindings[bindingIndex];
             if (!binding.isComposite)
             {
-                return GetDisplayStringOfPath(PathForDisplay(binding, options), options);
+                return GetDisplayStringOfPath(binding.effectivePath);
             }
 
             var parts = new List<KeyValuePair<string, string>>();
             for (var i = bindingIndex + 1; i < actionBindings.Count && actionBindings[i].isPartOfComposite; i++)
             {
-                parts.Add(new KeyValuePair<string, string>(actionBindings[i].name, GetDisplayStringOfPath(PathForDisplay(actionBindings[i], options), options)));
+                parts.Add(new KeyValuePair<string, string>(actionBindings[i].name, GetDisplayStringOfPath(actionBindings[i].effectivePath)));
             }
-            return InputBindingComposite.FormatDisplayString(binding.compositeType, parts);
+            return InputBindingComposite.FormatDisplayString(parts);
         }
 
-        private static string PathForDisplay(InputBinding binding, InputBinding.DisplayStringOptions options)
-        {
-            return (options & InputBinding.DisplayStringOptions.IgnoreBindingOverrides) != 0 ? binding.path : binding.effectivePath;
-        }
-
-        private string GetDisplayStringOfPath(string path, InputBinding.DisplayStringOptions options)
+        private string GetDisplayStringOfPath(string path)
         {
             if (string.IsNullOrEmpty(path))
             {
                 return string.Empty;
             }
-            var keepDevice = (options & InputBinding.DisplayStringOptions.DontOmitDevice) != 0;
-            if (!keepDevice)
+            var found = InputControlPath.FindControls(path, _map.devicesInScope);
+            if (found.Count > 0)
             {
-                var found = InputControlPath.FindControls(path, GetOrCreateMap().devicesInScope);
-                if (found.Count > 0)
-                {
-                    return found[0].displayName;
-                }
+                return found[0].displayName;
             }
-            return InputControlPath.ToHumanReadableString(path, keepDevice ? InputControlPath.HumanReadableStringOptions.None : InputControlPath.HumanReadableStringOptions.OmitDevice);
+            return InputControlPath.ToHumanReadableString(path, InputControlPath.HumanReadableStringOptions.OmitDevice);
         }
 
         /// <summary>
-        /// Takes the override path (and interactions and processors) of the given binding; a binding
-        /// without an override puts the original path back.
+        /// Takes the override path of the given binding; a binding without an override puts the
+        /// original path back.
         /// </summary>
         public void ApplyBindingOverride(int bindingIndex, InputBinding bindingOverride)
         {
-            var map = GetOrCreateMap();
-            var mapIndex = map.GetMapIndexOfBinding(this, bindingIndex);
-            map.SetOverride(mapIndex, bindingOverride.overridePath, bindingOverride.overrideInteractions, bindingOverride.overrideProcessors);
+            ApplyBindingOverride(bindingIndex, bindingOverride.overridePath);
         }
 
         public void ApplyBindingOverride(int bindingIndex, string path)
         {
-            var map = GetOrCreateMap();
-            var mapIndex = map.GetMapIndexOfBinding(this, bindingIndex);
-            var binding = map.GetBinding(mapIndex);
-            map.SetOverride(mapIndex, path, binding.overrideInteractions, binding.overrideProcessors);
+            _map.SetOverride(_map.GetMapIndexOfBinding(this, bindingIndex), path);
         }
 
         #endregion
 
         #region Evaluation
 
-        internal InputActionMap GetOrCreateMap()
-        {
-            if (_map == null)
-            {
-                _map = new InputActionMap(name) { isHidden = true };
-                _map.AttachAction(this);
-            }
-            return _map;
-        }
-
         internal struct ResolvedBinding
         {
-            public int BindingIndex;
-            public InputBinding Binding;
             public List<InputControl> Controls;
             public List<KeyValuePair<string, List<InputControl>>> Parts;
         }
@@ -289,7 +248,7 @@ namespace UnityEngine.InputSystem
         /// </summary>
         internal List<ResolvedBinding> ResolveBindings()
         {
-            var map = GetOrCreateMap();
+            var map = _map;
             var actionBindings = map.GetBindingsOf(this);
             var devices = map.devicesInScope;
             var mask = map.effectiveBindingGroup;
@@ -318,7 +277,7 @@ namespace UnityEngine.InputSystem
                     }
                     if (parts.Count > 0)
                     {
-                        result.Add(new ResolvedBinding { BindingIndex = i, Binding = binding, Controls = controlsOfParts, Parts = parts });
+                        result.Add(new ResolvedBinding { Controls = controlsOfParts, Parts = parts });
                     }
                     continue;
                 }
@@ -326,12 +285,7 @@ namespace UnityEngine.InputSystem
                 {
                     continue;
                 }
-                result.Add(new ResolvedBinding
-                {
-                    BindingIndex = i,
-                    Binding = binding,
-                    Controls = InputControlPath.FindControls(binding.effectivePath, devices)
-                });
+                result.Add(new ResolvedBinding { Controls = InputControlPath.FindControls(binding.effectivePath, devices) });
             }
             return result;
         }
@@ -359,8 +313,7 @@ namespace UnityEngine.InputSystem
         /// <summary>
         /// Reads the bound controls, picks the most actuated one and moves the phase: a Button goes
         /// Started and Performed when pressed and Canceled on release; a Value goes Started and
-        /// Performed when actuated, Performed on each change, Canceled back at rest; a PassThrough
-        /// is Performed on every change.
+        /// Performed when actuated, Performed on each change, Canceled back at rest.
         /// </summary>
         internal void Evaluate()
         {
@@ -381,10 +334,7 @@ namespace UnityEngine.InputSystem
                 InputControl entryControl;
                 if (entry.Parts != null)
                 {
-                    if (!InputBindingComposite.Evaluate(entry.Binding.effectivePath, entry.Parts, out entryValue, out entryMagnitude, out entryControl))
-                    {
-                        continue;
-                    }
+                    InputBindingComposite.Evaluate(entry.Parts, out entryValue, out entryMagnitude, out entryControl);
                 }
                 else
                 {
@@ -421,17 +371,13 @@ namespace UnityEngine.InputSystem
                 magnitude = 0f;
             }
 
-            switch (type)
+            if (type == InputActionType.Button)
             {
-                case InputActionType.Button:
-                    EvaluateButton(magnitude, value, control);
-                    break;
-                case InputActionType.Value:
-                    EvaluateValue(magnitude, value, control);
-                    break;
-                default:
-                    EvaluatePassThrough(magnitude, value, control, haveAny);
-                    break;
+                EvaluateButton(magnitude, value, control);
+            }
+            else
+            {
+                EvaluateValue(magnitude, value, control);
             }
         }
 
@@ -461,7 +407,6 @@ namespace UnityEngine.InputSystem
         {
             _value = value;
             _activeControl = control;
-            _startTime = InputSystem.currentTime;
             Fire(InputActionPhase.Started, InputActionPhase.Started);
             if (_enabled && _phase == InputActionPhase.Started)
             {
@@ -493,21 +438,6 @@ namespace UnityEngine.InputSystem
             }
         }
 
-        private void EvaluatePassThrough(float magnitude, object value, InputControl control, bool haveAny)
-        {
-            if (!haveAny)
-            {
-                return;
-            }
-            if (Equals(value, _value) && control == _activeControl && _phase == InputActionPhase.Performed)
-            {
-                return;
-            }
-            _value = value;
-            _activeControl = control;
-            Fire(InputActionPhase.Performed, InputActionPhase.Performed);
-        }
-
         /// <summary>
         /// Sets the phase for the duration of the callbacks, calls started/performed/canceled and
         /// the map's actionTriggered (which PlayerInput listens to), then leaves the phase at
@@ -516,12 +446,8 @@ namespace UnityEngine.InputSystem
         private void Fire(InputActionPhase callbackPhase, InputActionPhase phaseAfter)
         {
             _phase = callbackPhase;
-            if (callbackPhase == InputActionPhase.Performed)
-            {
-                _performFrame = InputSystem.stampFrame;
-            }
 
-            var context = new CallbackContext(this, callbackPhase, _value, _activeControl, InputSystem.currentTime, _startTime);
+            var context = new CallbackContext(this);
             Action<CallbackContext> handlers;
             switch (callbackPhase)
             {
@@ -591,29 +517,12 @@ namespace UnityEngine.InputSystem
 
         public struct CallbackContext
         {
-            private readonly InputAction _action;
-            private readonly InputActionPhase _phase;
-            private readonly object _value;
-            private readonly InputControl _control;
-            private readonly double _time;
-            private readonly double _startTime;
-
-            internal CallbackContext(InputAction action, InputActionPhase phase, object value, InputControl control, double time, double startTime)
+            internal CallbackContext(InputAction action)
             {
-                _action = action;
-                _phase = phase;
-                _value = value;
-                _control = control;
-                _time = time;
-                _startTime = startTime;
+                this.action = action;
             }
 
-            public InputAction action => _action;
-
-            public override string ToString()
-            {
-                return $"{{ action={_action} phase={_phase} time={_time} control={_control} value={_value} }}";
-            }
+            public InputAction action { get; }
         }
     }
 }

@@ -31,40 +31,22 @@ namespace UnityEngine.InputSystem
         /// </summary>
         public InputBinding? bindingMask { get; set; }
 
-        public void Disable()
+        public InputActionMap FindActionMap(string mapName, bool throwIfNotFound = false)
         {
-            foreach (var map in _maps.ToArray())
+            if (mapName == null)
             {
-                map.Disable();
-            }
-        }
-
-        public InputActionMap FindActionMap(string nameOrId, bool throwIfNotFound = false)
-        {
-            if (nameOrId == null)
-            {
-                throw new ArgumentNullException(nameof(nameOrId));
+                throw new ArgumentNullException(nameof(mapName));
             }
             foreach (var map in _maps)
             {
-                if (string.Equals(map.name, nameOrId, StringComparison.OrdinalIgnoreCase))
+                if (string.Equals(map.name, mapName, StringComparison.OrdinalIgnoreCase))
                 {
                     return map;
                 }
             }
-            if (Guid.TryParse(nameOrId.Trim('{', '}'), out var wanted))
-            {
-                foreach (var map in _maps)
-                {
-                    if (map.id == wanted)
-                    {
-                        return map;
-                    }
-                }
-            }
             if (throwIfNotFound)
             {
-                throw new ArgumentException($"Cannot find action map '{nameOrId}' in '{this}'", nameof(nameOrId));
+                throw new ArgumentException($"Cannot find action map '{mapName}' in '{this}'", nameof(mapName));
             }
             return null;
         }
@@ -72,17 +54,17 @@ namespace UnityEngine.InputSystem
         /// <summary>
         /// "Map/Action" looks in one map; a plain name looks in every map, first match wins.
         /// </summary>
-        public InputAction FindAction(string actionNameOrId, bool throwIfNotFound = false)
+        public InputAction FindAction(string actionName, bool throwIfNotFound = false)
         {
-            if (actionNameOrId == null)
+            if (actionName == null)
             {
-                throw new ArgumentNullException(nameof(actionNameOrId));
+                throw new ArgumentNullException(nameof(actionName));
             }
-            var slash = actionNameOrId.IndexOf('/');
+            var slash = actionName.IndexOf('/');
             if (slash > 0)
             {
-                var map = FindActionMap(actionNameOrId.Substring(0, slash));
-                var action = map?.FindAction(actionNameOrId.Substring(slash + 1));
+                var map = FindActionMap(actionName.Substring(0, slash));
+                var action = map?.FindAction(actionName.Substring(slash + 1));
                 if (action != null)
                 {
                     return action;
@@ -90,7 +72,7 @@ namespace UnityEngine.InputSystem
             }
             foreach (var map in _maps)
             {
-                var action = map.FindAction(actionNameOrId);
+                var action = map.FindAction(actionName);
                 if (action != null)
                 {
                     return action;
@@ -98,7 +80,7 @@ namespace UnityEngine.InputSystem
             }
             if (throwIfNotFound)
             {
-                throw new ArgumentException($"No action '{actionNameOrId}' in '{this}'", nameof(actionNameOrId));
+                throw new ArgumentException($"No action '{actionName}' in '{this}'", nameof(actionName));
             }
             return null;
         }
@@ -147,8 +129,8 @@ namespace UnityEngine.InputSystem
         }
 
         /// <summary>
-        /// {"bindings":[{"action":"Map/Action","id":"...","path":"&lt;Keyboard&gt;/k","interactions":"","processors":""}]}
-        /// with one entry per overridden binding.
+        /// {"bindings":[{"action":"Map/Action","id":"...","path":"&lt;Keyboard&gt;/k"}]} with one entry
+        /// per overridden binding.
         /// </summary>
         public string SaveBindingOverridesAsJson()
         {
@@ -156,8 +138,8 @@ namespace UnityEngine.InputSystem
         }
 
         /// <summary>
-        /// Applies the overrides of a SaveBindingOverridesAsJson string, matching bindings by id
-        /// (else by action and original path). Throws on text that is not such JSON.
+        /// Applies the overrides of a SaveBindingOverridesAsJson string, matching bindings by id.
+        /// Throws on text that is not such JSON.
         /// </summary>
         public void LoadBindingOverridesFromJson(string json, bool removeExisting = true)
         {
@@ -181,7 +163,7 @@ namespace UnityEngine.InputSystem
                         for (var i = 0; i < map.bindingCount; i++)
                         {
                             var binding = map.GetBinding(i);
-                            if (!binding.hasOverrides)
+                            if (binding.overridePath == null)
                             {
                                 continue;
                             }
@@ -189,12 +171,7 @@ namespace UnityEngine.InputSystem
                             writer.WriteStartObject();
                             writer.WriteString("action", action != null ? $"{map.name}/{action.name}" : binding.action ?? string.Empty);
                             writer.WriteString("id", binding.id.ToString());
-                            if (binding.overridePath != null)
-                            {
-                                writer.WriteString("path", binding.overridePath);
-                            }
-                            writer.WriteString("interactions", binding.overrideInteractions ?? string.Empty);
-                            writer.WriteString("processors", binding.overrideProcessors ?? string.Empty);
+                            writer.WriteString("path", binding.overridePath);
                             writer.WriteEndObject();
                         }
                     }
@@ -220,53 +197,21 @@ namespace UnityEngine.InputSystem
                 foreach (var entry in entries.EnumerateArray())
                 {
                     var id = ReadString(entry, "id");
-                    var actionPath = ReadString(entry, "action");
-                    var path = entry.TryGetProperty("path", out var pathElement) && pathElement.ValueKind == JsonValueKind.String ? pathElement.GetString() : null;
-                    var interactions = NullIfEmpty(ReadString(entry, "interactions"));
-                    var processors = NullIfEmpty(ReadString(entry, "processors"));
-
+                    if (id == null || !Guid.TryParse(id.Trim('{', '}'), out var bindingId))
+                    {
+                        continue;
+                    }
                     foreach (var map in maps)
                     {
-                        var index = -1;
-                        if (id != null && Guid.TryParse(id.Trim('{', '}'), out var bindingId))
-                        {
-                            index = map.FindBindingIndexById(bindingId);
-                        }
-                        if (index < 0 && actionPath != null)
-                        {
-                            index = FindByAction(map, actionPath, ReadString(entry, "originalPath"));
-                        }
+                        var index = map.FindBindingIndexById(bindingId);
                         if (index >= 0)
                         {
-                            map.SetOverride(index, path, interactions, processors);
+                            map.SetOverride(index, ReadString(entry, "path"));
                             break;
                         }
                     }
                 }
             }
-        }
-
-        private static int FindByAction(InputActionMap map, string actionPath, string originalPath)
-        {
-            var slash = actionPath.IndexOf('/');
-            if (slash > 0 && !string.Equals(actionPath.Substring(0, slash), map.name, StringComparison.OrdinalIgnoreCase))
-            {
-                return -1;
-            }
-            var action = map.FindAction(slash > 0 ? actionPath.Substring(slash + 1) : actionPath);
-            if (action == null || originalPath == null)
-            {
-                return -1;
-            }
-            for (var i = 0; i < map.bindingCount; i++)
-            {
-                var binding = map.GetBinding(i);
-                if (map.BindsTo(binding, action) && string.Equals(binding.path, originalPath, StringComparison.OrdinalIgnoreCase))
-                {
-                    return i;
-                }
-            }
-            return -1;
         }
 
         #endregion
@@ -282,42 +227,28 @@ namespace UnityEngine.InputSystem
             return WriteMaps(_maps, name, _controlSchemes);
         }
 
-        /// <summary>
-        /// Replaces the asset's maps and control schemes with those of the JSON.
-        /// </summary>
-        public void LoadFromJson(string json)
+        public static InputActionAsset FromJson(string json)
         {
             if (json == null)
             {
                 throw new ArgumentNullException(nameof(json));
             }
-            Disable();
-            foreach (var map in _maps)
-            {
-                map._asset = null;
-            }
-            _maps.Clear();
-            _controlSchemes.Clear();
-
+            var asset = CreateInstance<InputActionAsset>();
             using (var document = JsonDocument.Parse(json, new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip }))
             {
                 var root = document.RootElement;
                 var assetName = ReadString(root, "name");
                 if (!string.IsNullOrEmpty(assetName))
                 {
-                    name = assetName;
+                    asset.name = assetName;
                 }
 
                 if (root.TryGetProperty("maps", out var maps) && maps.ValueKind == JsonValueKind.Array)
                 {
                     foreach (var mapElement in maps.EnumerateArray())
                     {
-                        AddMapInternal(ReadMap(mapElement));
+                        asset._maps.Add(asset.ReadMap(mapElement));
                     }
-                }
-                else if (root.TryGetProperty("actions", out _))
-                {
-                    AddMapInternal(ReadMap(root));
                 }
 
                 if (root.TryGetProperty("controlSchemes", out var schemes) && schemes.ValueKind == JsonValueKind.Array)
@@ -332,46 +263,24 @@ namespace UnityEngine.InputSystem
                                 requirements.Add(new InputControlScheme.DeviceRequirement
                                 {
                                     controlPath = ReadString(deviceElement, "devicePath"),
-                                    isOptional = ReadBool(deviceElement, "isOptional"),
-                                    isOR = ReadBool(deviceElement, "isOR")
+                                    isOptional = ReadBool(deviceElement, "isOptional")
                                 });
                             }
                         }
-                        _controlSchemes.Add(new InputControlScheme(ReadString(schemeElement, "name"), requirements, ReadString(schemeElement, "bindingGroup")));
+                        asset._controlSchemes.Add(new InputControlScheme(ReadString(schemeElement, "name"), requirements, ReadString(schemeElement, "bindingGroup")));
                     }
                 }
             }
-        }
-
-        public static InputActionAsset FromJson(string json)
-        {
-            var asset = CreateInstance<InputActionAsset>();
-            asset.LoadFromJson(json);
             return asset;
         }
 
-        internal void AddMapInternal(InputActionMap map)
+        /// <summary>
+        /// A map of the asset's JSON; the asset gives no ids, so maps, actions and bindings get
+        /// stable ones made from their names.
+        /// </summary>
+        private InputActionMap ReadMap(JsonElement mapElement)
         {
-            if (map._asset != null && map._asset != this)
-            {
-                throw new InvalidOperationException($"Map '{map.name}' already belongs to asset '{map._asset}'");
-            }
-            if (FindActionMap(map.name ?? string.Empty) != null && map.asset != this)
-            {
-                throw new InvalidOperationException($"An action map called '{map.name}' already exists in '{this}'");
-            }
-            map._asset = this;
-            _maps.Add(map);
-        }
-
-        private static InputActionMap ReadMap(JsonElement mapElement)
-        {
-            var map = new InputActionMap(ReadString(mapElement, "name"));
-            var mapId = ReadString(mapElement, "id");
-            if (mapId != null && Guid.TryParse(mapId.Trim('{', '}'), out var parsedMapId))
-            {
-                map.id = parsedMapId;
-            }
+            var map = new InputActionMap(ReadString(mapElement, "name")) { _asset = this };
 
             if (mapElement.TryGetProperty("actions", out var actions) && actions.ValueKind == JsonValueKind.Array)
             {
@@ -380,26 +289,9 @@ namespace UnityEngine.InputSystem
                     var action = new InputAction(
                         ReadString(actionElement, "name"),
                         ParseType(ReadString(actionElement, "type")),
-                        null,
-                        NullIfEmpty(ReadString(actionElement, "interactions")),
-                        NullIfEmpty(ReadString(actionElement, "processors")),
-                        NullIfEmpty(ReadString(actionElement, "expectedControlType") ?? ReadString(actionElement, "expectedControlLayout")));
-                    var actionId = ReadString(actionElement, "id");
-                    action.id = actionId != null && Guid.TryParse(actionId.Trim('{', '}'), out var parsedActionId)
-                        ? parsedActionId
-                        : MakeId("action", $"{map.name}/{action.name}");
+                        NullIfEmpty(ReadString(actionElement, "expectedControlType")));
+                    action.id = MakeId("action", $"{map.name}/{action.name}");
                     map.AttachAction(action);
-
-                    // The old format keeps an action's bindings inside the action.
-                    if (actionElement.TryGetProperty("bindings", out var ownBindings) && ownBindings.ValueKind == JsonValueKind.Array)
-                    {
-                        foreach (var bindingElement in ownBindings.EnumerateArray())
-                        {
-                            var binding = ReadBinding(bindingElement);
-                            binding.action = action.name;
-                            map.AddBindingInternal(binding);
-                        }
-                    }
                 }
             }
 
@@ -415,23 +307,15 @@ namespace UnityEngine.InputSystem
 
         private static InputBinding ReadBinding(JsonElement element)
         {
-            var binding = new InputBinding
+            return new InputBinding
             {
                 name = NullIfEmpty(ReadString(element, "name")),
                 path = ReadString(element, "path") ?? string.Empty,
-                interactions = NullIfEmpty(ReadString(element, "interactions")),
-                processors = NullIfEmpty(ReadString(element, "processors")),
                 groups = NullIfEmpty(ReadString(element, "groups")),
                 action = NullIfEmpty(ReadString(element, "action")),
                 isComposite = ReadBool(element, "isComposite"),
                 isPartOfComposite = ReadBool(element, "isPartOfComposite")
             };
-            var id = ReadString(element, "id");
-            if (id != null && Guid.TryParse(id.Trim('{', '}'), out var parsed))
-            {
-                binding.id = parsed;
-            }
-            return binding;
         }
 
         internal static string WriteMaps(IEnumerable<InputActionMap> maps, string assetName, IEnumerable<InputControlScheme> schemes)
@@ -459,8 +343,6 @@ namespace UnityEngine.InputSystem
                             writer.WriteString("type", action.type.ToString());
                             writer.WriteString("id", action.id.ToString());
                             writer.WriteString("expectedControlType", action.expectedControlType ?? string.Empty);
-                            writer.WriteString("processors", action.processors ?? string.Empty);
-                            writer.WriteString("interactions", action.interactions ?? string.Empty);
                             writer.WriteBoolean("initialStateCheck", action.type != InputActionType.Button);
                             writer.WriteEndObject();
                         }
@@ -473,8 +355,6 @@ namespace UnityEngine.InputSystem
                             writer.WriteString("name", binding.name ?? string.Empty);
                             writer.WriteString("id", binding.id.ToString());
                             writer.WriteString("path", binding.path ?? string.Empty);
-                            writer.WriteString("interactions", binding.interactions ?? string.Empty);
-                            writer.WriteString("processors", binding.processors ?? string.Empty);
                             writer.WriteString("groups", binding.groups ?? string.Empty);
                             writer.WriteString("action", binding.action ?? string.Empty);
                             writer.WriteBoolean("isComposite", binding.isComposite);
@@ -499,7 +379,6 @@ namespace UnityEngine.InputSystem
                                 writer.WriteStartObject();
                                 writer.WriteString("devicePath", requirement.controlPath ?? string.Empty);
                                 writer.WriteBoolean("isOptional", requirement.isOptional);
-                                writer.WriteBoolean("isOR", requirement.isOR);
                                 writer.WriteEndObject();
                             }
                             writer.WriteEndArray();

@@ -21,14 +21,7 @@ namespace UnityEngine.InputSystem
 
         public string name { get; internal set; }
 
-        public Guid id { get; internal set; }
-
-        public InputActionAsset asset => _asset;
-
-        /// <summary>
-        /// The hidden map that holds an action created on its own.
-        /// </summary>
-        internal bool isHidden { get; set; }
+        public Guid id { get; }
 
         public ReadOnlyArray<InputAction> actions => new ReadOnlyArray<InputAction>(_actions.ToArray());
 
@@ -49,10 +42,6 @@ namespace UnityEngine.InputSystem
                 return false;
             }
         }
-
-        public InputBinding? bindingMask { get; set; }
-
-        public ReadOnlyArray<InputDevice>? devices { get; set; }
 
         /// <summary>
         /// Every started, performed and canceled callback of the map's actions.
@@ -81,34 +70,24 @@ namespace UnityEngine.InputSystem
         }
 
         /// <summary>
-        /// Finds an action by name (ignoring case) or by id in braces or plain.
+        /// Finds an action by name, ignoring case.
         /// </summary>
-        public InputAction FindAction(string actionNameOrId, bool throwIfNotFound = false)
+        public InputAction FindAction(string actionName, bool throwIfNotFound = false)
         {
-            if (actionNameOrId == null)
+            if (actionName == null)
             {
-                throw new ArgumentNullException(nameof(actionNameOrId));
+                throw new ArgumentNullException(nameof(actionName));
             }
             foreach (var action in _actions)
             {
-                if (string.Equals(action.name, actionNameOrId, StringComparison.OrdinalIgnoreCase))
+                if (string.Equals(action.name, actionName, StringComparison.OrdinalIgnoreCase))
                 {
                     return action;
                 }
             }
-            if (Guid.TryParse(actionNameOrId.Trim('{', '}'), out var wanted))
-            {
-                foreach (var action in _actions)
-                {
-                    if (action.id == wanted)
-                    {
-                        return action;
-                    }
-                }
-            }
             if (throwIfNotFound)
             {
-                throw new ArgumentException($"No action '{actionNameOrId}' in map '{name}'", nameof(actionNameOrId));
+                throw new ArgumentException($"No action '{actionName}' in map '{name}'", nameof(actionName));
             }
             return null;
         }
@@ -117,9 +96,9 @@ namespace UnityEngine.InputSystem
         {
             for (var i = 0; i < _bindings.Count; i++)
             {
-                if (_bindings[i].hasOverrides)
+                if (_bindings[i].overridePath != null)
                 {
-                    SetOverride(i, null, null, null);
+                    SetOverride(i, null);
                 }
             }
         }
@@ -139,39 +118,11 @@ namespace UnityEngine.InputSystem
             return _asset != null ? $"{_asset.name}:{name}" : name;
         }
 
-        #region Internals used by actions, the asset and the setup extensions
+        #region Internals used by actions and the asset
 
-        internal IEnumerable<InputDevice> devicesInScope
-        {
-            get
-            {
-                if (devices.HasValue)
-                {
-                    return devices.Value;
-                }
-                if (_asset != null && _asset.devices.HasValue)
-                {
-                    return _asset.devices.Value;
-                }
-                return InputSystem.devices;
-            }
-        }
+        internal IEnumerable<InputDevice> devicesInScope => _asset.devices.HasValue ? _asset.devices.Value : InputSystem.devices;
 
-        internal string effectiveBindingGroup
-        {
-            get
-            {
-                if (bindingMask.HasValue)
-                {
-                    return bindingMask.Value.groups;
-                }
-                if (_asset != null && _asset.bindingMask.HasValue)
-                {
-                    return _asset.bindingMask.Value.groups;
-                }
-                return null;
-            }
-        }
+        internal string effectiveBindingGroup => _asset.bindingMask.HasValue ? _asset.bindingMask.Value.groups : null;
 
         internal int bindingCount => _bindings.Count;
 
@@ -192,29 +143,6 @@ namespace UnityEngine.InputSystem
             _bindings.Add(binding);
         }
 
-        /// <summary>
-        /// Adds after the last binding of the action (and its composite parts), so an action's
-        /// bindings stay together.
-        /// </summary>
-        internal int AddBindingOfAction(InputAction action, InputBinding binding)
-        {
-            var index = _bindings.Count;
-            for (var i = _bindings.Count - 1; i >= 0; i--)
-            {
-                if (BindsTo(_bindings[i], action))
-                {
-                    index = i + 1;
-                    break;
-                }
-            }
-            if (binding.id == Guid.Empty)
-            {
-                binding.id = InputActionAsset.MakeId("binding", $"{name}/{action.name}/{index}/{binding.path}/{binding.name}");
-            }
-            _bindings.Insert(index, binding);
-            return index;
-        }
-
         internal InputBinding GetBinding(int mapIndex)
         {
             return _bindings[mapIndex];
@@ -232,22 +160,12 @@ namespace UnityEngine.InputSystem
             return -1;
         }
 
+        /// <summary>
+        /// The asset names a binding's action by its name.
+        /// </summary>
         internal bool BindsTo(InputBinding binding, InputAction action)
         {
-            var target = binding.action;
-            if (string.IsNullOrEmpty(target))
-            {
-                return isHidden;
-            }
-            if (string.Equals(target, action.name, StringComparison.OrdinalIgnoreCase))
-            {
-                return true;
-            }
-            if (string.Equals(target, $"{name}/{action.name}", StringComparison.OrdinalIgnoreCase))
-            {
-                return true;
-            }
-            return Guid.TryParse(target.Trim('{', '}'), out var targetId) && targetId == action.id;
+            return string.Equals(binding.action, action.name, StringComparison.OrdinalIgnoreCase);
         }
 
         internal InputAction ActionOf(InputBinding binding)
@@ -293,12 +211,10 @@ namespace UnityEngine.InputSystem
             throw new ArgumentOutOfRangeException(nameof(actionBindingIndex), $"Binding index {actionBindingIndex} is out of range on action '{action}' with {count} bindings");
         }
 
-        internal void SetOverride(int mapIndex, string path, string interactions, string processors)
+        internal void SetOverride(int mapIndex, string path)
         {
             var binding = _bindings[mapIndex];
             binding.overridePath = path;
-            binding.overrideInteractions = interactions;
-            binding.overrideProcessors = processors;
             _bindings[mapIndex] = binding;
             ActionOf(binding)?.Evaluate();
         }

@@ -13,7 +13,6 @@ namespace UnityEngine.InputSystem
     public enum InputActionType
     {
         Value,
-        Button,
-        PassThrough
+        Button
     }
 }

@@ -27,17 +27,12 @@ namespace UnityEngine.InputSystem
         {
             private readonly List<InputControl> _candidates = new List<InputControl>();
             private readonly List<float> _scores = new List<float>();
-            private readonly List<string> _excludedPaths = new List<string>();
-            private readonly List<string> _includedPaths = new List<string>();
             private readonly List<string> _cancelPaths = new List<string>();
             private Action<RebindingOperation> _onComplete;
             private Action<RebindingOperation> _onCancel;
             private Action<RebindingOperation> _onPotentialMatch;
-            private Action<RebindingOperation, string> _onApplyBinding;
             private float _waitSecondsAfterMatch;
             private double _lastMatchTime = -1;
-            private bool _generalizePath = true;
-            private string _bindingGroup;
 
             public InputAction action { get; private set; }
 
@@ -50,17 +45,11 @@ namespace UnityEngine.InputSystem
             /// </summary>
             public InputControl selectedControl { get; private set; }
 
-            public string expectedControlType { get; private set; }
-
             public bool started { get; private set; }
 
             public bool completed { get; private set; }
 
             public bool canceled { get; private set; }
-
-            public double startTime { get; private set; }
-
-            public float timeout { get; private set; }
 
             public RebindingOperation WithAction(InputAction action)
             {
@@ -131,7 +120,6 @@ namespace UnityEngine.InputSystem
                 canceled = false;
                 started = true;
                 _lastMatchTime = -1;
-                startTime = Now;
                 InputSystem.RegisterRebind(this);
                 return this;
             }
@@ -167,15 +155,7 @@ namespace UnityEngine.InputSystem
                     return;
                 }
 
-                var path = _generalizePath ? GeneralizedPath(selectedControl) : selectedControl.path;
-                if (_onApplyBinding != null)
-                {
-                    _onApplyBinding(this, path);
-                }
-                else
-                {
-                    action.ApplyBindingOverride(TargetBindingIndex(), path);
-                }
+                action.ApplyBindingOverride(TargetBindingIndex(), GeneralizedPath(selectedControl));
 
                 completed = true;
                 InputSystem.UnregisterRebind(this);
@@ -281,22 +261,9 @@ namespace UnityEngine.InputSystem
                 {
                     return;
                 }
-                var now = Now;
-                if (_lastMatchTime >= 0 && _candidates.Count > 0 && now >= _lastMatchTime + _waitSecondsAfterMatch)
+                if (_lastMatchTime >= 0 && _candidates.Count > 0 && Now >= _lastMatchTime + _waitSecondsAfterMatch)
                 {
                     Complete();
-                    return;
-                }
-                if (timeout > 0f && now - startTime >= timeout)
-                {
-                    if (_candidates.Count > 0)
-                    {
-                        Complete();
-                    }
-                    else
-                    {
-                        Cancel();
-                    }
                 }
             }
 
@@ -308,25 +275,6 @@ namespace UnityEngine.InputSystem
                 {
                     return false;
                 }
-                foreach (var excluded in _excludedPaths)
-                {
-                    if (InputControlPath.Matches(excluded, control))
-                    {
-                        return false;
-                    }
-                }
-                if (_includedPaths.Count > 0)
-                {
-                    var included = false;
-                    foreach (var path in _includedPaths)
-                    {
-                        included |= InputControlPath.Matches(path, control);
-                    }
-                    if (!included)
-                    {
-                        return false;
-                    }
-                }
                 var expected = ExpectedLayout();
                 return string.IsNullOrEmpty(expected) || control.IsLayout(expected);
             }
@@ -337,10 +285,6 @@ namespace UnityEngine.InputSystem
             /// </summary>
             private string ExpectedLayout()
             {
-                if (!string.IsNullOrEmpty(expectedControlType))
-                {
-                    return expectedControlType;
-                }
                 var index = TargetBindingIndex();
                 var actionBindings = action.bindings;
                 if (index >= 0 && index < actionBindings.Count && actionBindings[index].isPartOfComposite)
@@ -363,7 +307,7 @@ namespace UnityEngine.InputSystem
                 var actionBindings = action.bindings;
                 for (var i = 0; i < actionBindings.Count; i++)
                 {
-                    if (!actionBindings[i].isComposite && (string.IsNullOrEmpty(_bindingGroup) || actionBindings[i].IsInGroup(_bindingGroup)))
+                    if (!actionBindings[i].isComposite)
                     {
                         return i;
                     }
@@ -390,9 +334,6 @@ namespace UnityEngine.InputSystem
                         break;
                     case Mouse _:
                         layout = "Mouse";
-                        break;
-                    case Gamepad _:
-                        layout = "Gamepad";
                         break;
                     default:
                         layout = device.layout;

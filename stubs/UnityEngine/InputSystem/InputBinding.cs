@@ -8,38 +8,11 @@ namespace UnityEngine.InputSystem
     {
         public const char Separator = ';';
 
-        [Flags]
-        public enum DisplayStringOptions
-        {
-            DontOmitDevice = 1 << 1,
-            IgnoreBindingOverrides = 1 << 3
-        }
-
-        public InputBinding(string path, string action = null, string groups = null, string processors = null, string interactions = null, string name = null)
-        {
-            this.path = path;
-            this.action = action;
-            this.groups = groups;
-            this.processors = processors;
-            this.interactions = interactions;
-            this.name = name;
-            id = Guid.Empty;
-            isComposite = false;
-            isPartOfComposite = false;
-            overridePath = null;
-            overrideInteractions = null;
-            overrideProcessors = null;
-        }
-
         public string name { get; set; }
 
         public Guid id { get; set; }
 
         public string path { get; set; }
-
-        public string interactions { get; set; }
-
-        public string processors { get; set; }
 
         /// <summary>
         /// Control scheme groups, separated by ';' (e.g. "Keyboard&amp;Mouse;Gamepad").
@@ -57,30 +30,7 @@ namespace UnityEngine.InputSystem
 
         public string overridePath { get; set; }
 
-        public string overrideInteractions { get; set; }
-
-        public string overrideProcessors { get; set; }
-
         public string effectivePath => overridePath ?? path;
-
-        public string effectiveInteractions => overrideInteractions ?? interactions;
-
-        public string effectiveProcessors => overrideProcessors ?? processors;
-
-        public bool hasOverrides => overridePath != null || overrideInteractions != null || overrideProcessors != null;
-
-        /// <summary>
-        /// For a composite, the part of the path before any parameters ("2DVector(mode=2)" gives "2DVector").
-        /// </summary>
-        internal string compositeType
-        {
-            get
-            {
-                var value = effectivePath ?? string.Empty;
-                var paren = value.IndexOf('(');
-                return paren >= 0 ? value.Substring(0, paren) : value;
-            }
-        }
 
         internal bool IsInGroup(string group)
         {
@@ -110,8 +60,6 @@ namespace UnityEngine.InputSystem
         public bool Equals(InputBinding other)
         {
             return string.Equals(effectivePath, other.effectivePath, StringComparison.OrdinalIgnoreCase)
-                && string.Equals(effectiveInteractions, other.effectiveInteractions, StringComparison.OrdinalIgnoreCase)
-                && string.Equals(effectiveProcessors, other.effectiveProcessors, StringComparison.OrdinalIgnoreCase)
                 && string.Equals(groups, other.groups, StringComparison.OrdinalIgnoreCase)
                 && string.Equals(action, other.action, StringComparison.OrdinalIgnoreCase);
         }

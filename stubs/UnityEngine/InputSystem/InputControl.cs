@@ -7,7 +7,6 @@ namespace UnityEngine.InputSystem
     public abstract class InputControl
     {
         private readonly List<InputControl> _children = new List<InputControl>();
-        private string _displayName;
 
         protected InputControl(string name, string layout)
         {
@@ -19,11 +18,7 @@ namespace UnityEngine.InputSystem
 
         public string layout { get; private set; }
 
-        public string displayName
-        {
-            get => _displayName ?? InputControlPath.MakeDisplayName(name);
-            protected set => _displayName = value;
-        }
+        public string displayName => InputControlPath.MakeDisplayName(name);
 
         public InputDevice device { get; private set; }
 

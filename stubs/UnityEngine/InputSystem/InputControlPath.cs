@@ -12,7 +12,6 @@ namespace UnityEngine.InputSystem
         [Flags]
         public enum HumanReadableStringOptions
         {
-            None = 0,
             OmitDevice = 1 << 1
         }
 
@@ -35,16 +34,16 @@ namespace UnityEngine.InputSystem
         };
 
         /// <summary>
-        /// "&lt;Keyboard&gt;/leftShift" gives "Left Shift [Keyboard]", or "Left Shift" with
-        /// OmitDevice. A string that is not a path comes back as it is.
+        /// "&lt;Keyboard&gt;/leftShift" gives "Left Shift": every caller omits the device
+        /// (OmitDevice). A string that is not a path comes back as it is.
         /// </summary>
-        public static string ToHumanReadableString(string path, HumanReadableStringOptions options = HumanReadableStringOptions.None, InputControl control = null)
+        public static string ToHumanReadableString(string path, HumanReadableStringOptions options)
         {
             if (string.IsNullOrEmpty(path))
             {
                 return string.Empty;
             }
-            if (!TryParse(path, out var deviceLayout, out var deviceName, out var controlPath))
+            if (!TryParse(path, out _, out var controlPath))
             {
                 return path;
             }
@@ -63,30 +62,20 @@ namespace UnityEngine.InputSystem
                 builder.Append(MakeDisplayName(part));
             }
 
-            var device = deviceLayout ?? deviceName;
-            if ((options & HumanReadableStringOptions.OmitDevice) == 0 && !string.IsNullOrEmpty(device) && device != "*")
-            {
-                if (builder.Length == 0)
-                {
-                    return device;
-                }
-                builder.Append(" [").Append(device).Append(']');
-            }
             return builder.ToString();
         }
 
         /// <summary>
-        /// Whether the path names this control: "&lt;Keyboard&gt;/space" by device layout, or
-        /// "/Keyboard/space" by device name; "*" matches any device.
+        /// Whether the path ("&lt;Keyboard&gt;/space") names this control.
         /// </summary>
         public static bool Matches(string path, InputControl control)
         {
-            if (control == null || !TryParse(path, out var deviceLayout, out var deviceName, out var controlPath))
+            if (control == null || !TryParse(path, out var deviceLayout, out var controlPath))
             {
                 return false;
             }
             var device = control.device;
-            if (device == null || !DeviceMatches(device, deviceLayout, deviceName))
+            if (device == null || !device.IsLayout(deviceLayout))
             {
                 return false;
             }
@@ -100,13 +89,13 @@ namespace UnityEngine.InputSystem
         internal static List<InputControl> FindControls(string path, IEnumerable<InputDevice> devices)
         {
             var result = new List<InputControl>();
-            if (!TryParse(path, out var deviceLayout, out var deviceName, out var controlPath))
+            if (!TryParse(path, out var deviceLayout, out var controlPath))
             {
                 return result;
             }
             foreach (var device in devices)
             {
-                if (!DeviceMatches(device, deviceLayout, deviceName))
+                if (!device.IsLayout(deviceLayout))
                 {
                     continue;
                 }
@@ -119,57 +108,21 @@ namespace UnityEngine.InputSystem
             return result;
         }
 
-        internal static bool DeviceMatches(InputDevice device, string deviceLayout, string deviceName)
-        {
-            if (deviceLayout != null)
-            {
-                return deviceLayout == "*" || device.IsLayout(deviceLayout);
-            }
-            return deviceName == "*" || string.Equals(device.name, deviceName, StringComparison.OrdinalIgnoreCase);
-        }
-
         /// <summary>
-        /// Splits "&lt;Layout&gt;/a/b" or "/DeviceName/a/b" or "*/a/b". Usages ("{Submit}") and
-        /// other forms are not paths here.
+        /// Splits "&lt;Layout&gt;/a/b", the form the asset, the game and the tests write. Other
+        /// forms are not paths here.
         /// </summary>
-        internal static bool TryParse(string path, out string deviceLayout, out string deviceName, out string controlPath)
+        internal static bool TryParse(string path, out string deviceLayout, out string controlPath)
         {
             deviceLayout = null;
-            deviceName = null;
             controlPath = null;
-            if (string.IsNullOrEmpty(path))
+            var close = string.IsNullOrEmpty(path) || path[0] != '<' ? -1 : path.IndexOf('>');
+            if (close < 0)
             {
                 return false;
             }
-
-            string rest;
-            if (path[0] == '<')
-            {
-                var close = path.IndexOf('>');
-                if (close < 0)
-                {
-                    return false;
-                }
-                deviceLayout = path.Substring(1, close - 1);
-                rest = path.Substring(close + 1);
-            }
-            else if (path[0] == '/' || path[0] == '*')
-            {
-                var trimmed = path[0] == '/' ? path.Substring(1) : path;
-                var slash = trimmed.IndexOf(Separator);
-                deviceName = slash < 0 ? trimmed : trimmed.Substring(0, slash);
-                rest = slash < 0 ? string.Empty : trimmed.Substring(slash);
-                if (deviceName.Length == 0)
-                {
-                    return false;
-                }
-            }
-            else
-            {
-                return false;
-            }
-
-            controlPath = rest.TrimStart(Separator);
+            deviceLayout = path.Substring(1, close - 1);
+            controlPath = path.Substring(close + 1).TrimStart(Separator);
             return true;
         }
 

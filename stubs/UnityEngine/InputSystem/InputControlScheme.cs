@@ -51,7 +51,7 @@ namespace UnityEngine.InputSystem
                 }
                 if (match == null)
                 {
-                    foreach (var current in new InputDevice[] { Keyboard.current, Mouse.current, Gamepad.current })
+                    foreach (var current in new InputDevice[] { Keyboard.current, Mouse.current })
                     {
                         if (current != null && current.added && requirement.Matches(current) && !picked.Contains(current))
                         {
@@ -95,12 +95,9 @@ namespace UnityEngine.InputSystem
 
             public bool isOptional { get; set; }
 
-            public bool isOR { get; set; }
-
             internal bool Matches(InputDevice device)
             {
-                return device != null && InputControlPath.TryParse(controlPath, out var layout, out var deviceName, out _)
-                    && InputControlPath.DeviceMatches(device, layout, deviceName);
+                return device != null && InputControlPath.TryParse(controlPath, out var layout, out _) && device.IsLayout(layout);
             }
 
             public override string ToString()

@@ -1,28 +1,17 @@
 // Stand-in for UnityEngine.InputSystem.InputDevice (Unity Input System): a device, the root of its controls.
-using System.Collections.Generic;
-
 namespace UnityEngine.InputSystem
 {
     public class InputDevice : InputControl
     {
-        private static int _nextDeviceId = 1;
-
         protected InputDevice(string name, string layout) : base(name, layout)
         {
             SetDevice(this);
-            deviceId = _nextDeviceId++;
         }
-
-        public int deviceId { get; private set; }
 
         /// <summary>
         /// Whether the device is in InputSystem.devices.
         /// </summary>
         public bool added { get; internal set; }
-
-        public double lastUpdateTime { get; internal set; }
-
-        internal int lastUpdateFrame { get; set; } = int.MinValue;
 
         public override object ReadValueAsObject()
         {
@@ -46,14 +35,6 @@ namespace UnityEngine.InputSystem
         /// </summary>
         internal virtual void OnRemoved()
         {
-        }
-
-        internal override IEnumerable<string> layouts
-        {
-            get
-            {
-                yield return layout;
-            }
         }
     }
 }

@@ -45,42 +45,17 @@ namespace UnityEngine.InputSystem
         /// </summary>
         internal static int stampFrame => PlayerLoop.InFrame ? Time.frameCount : Time.frameCount + 1;
 
-        internal static double currentTime => Time.realtimeSinceStartup;
-
         /// <summary>
-        /// Creates a device from a layout name: Keyboard, Mouse, VirtualMouse (a Mouse named so),
-        /// Gamepad. Other layouts are unknown here.
+        /// Creates a device from a layout name: VirtualMouse (a Mouse named so), the one layout the
+        /// game adds by name. Other layouts are unknown here.
         /// </summary>
-        public static InputDevice AddDevice(string layout, string name = null, string variants = null)
+        public static InputDevice AddDevice(string layout)
         {
-            if (string.IsNullOrEmpty(layout))
+            if (!string.Equals(layout, "VirtualMouse", StringComparison.OrdinalIgnoreCase))
             {
-                throw new ArgumentNullException(nameof(layout));
+                throw new ArgumentException($"Cannot find layout '{layout}'", nameof(layout));
             }
-            InputDevice device;
-            switch (layout.ToLowerInvariant())
-            {
-                case "keyboard":
-                    device = new Keyboard();
-                    break;
-                case "mouse":
-                    device = new Mouse();
-                    break;
-                case "virtualmouse":
-                    device = new Mouse("VirtualMouse", "VirtualMouse");
-                    break;
-                case "gamepad":
-                case "xinputcontroller":
-                case "dualshockgamepad":
-                    device = new Gamepad();
-                    break;
-                default:
-                    throw new ArgumentException($"Cannot find layout '{layout}'", nameof(layout));
-            }
-            if (!string.IsNullOrEmpty(name))
-            {
-                device.Rename(name);
-            }
+            InputDevice device = new Mouse("VirtualMouse", "VirtualMouse");
             AddDevice(device);
             return device;
         }
@@ -283,8 +258,6 @@ namespace UnityEngine.InputSystem
             var frame = stampFrame;
             if (device != null)
             {
-                device.lastUpdateFrame = frame;
-                device.lastUpdateTime = currentTime;
                 foreach (var item in device.allDescendants)
                 {
                     item.AfterStateChange(frame);

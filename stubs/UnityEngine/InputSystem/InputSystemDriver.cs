@@ -5,10 +5,10 @@ namespace UnityEngine.InputSystem
 {
     /// <summary>
     /// Input from outside the game. Control paths are Unity's ("&lt;Keyboard&gt;/g",
-    /// "&lt;Mouse&gt;/leftButton", "&lt;Gamepad&gt;/buttonSouth"); a bare name ("g", "escape")
-    /// means a keyboard key. Input goes through the devices like a real event: buttons get their
-    /// wasPressedThisFrame frame, actions bound to the control fire, PlayerInput switches control
-    /// scheme and a running interactive rebind takes the control. Once the player loop runs
+    /// "&lt;Mouse&gt;/leftButton"); a bare name ("g", "escape") means a keyboard key. Input goes
+    /// through the devices like a real event: buttons get their wasPressedThisFrame frame, actions
+    /// bound to the control fire, PlayerInput switches control scheme and a running interactive
+    /// rebind takes the control. Once the player loop runs
     /// InputSystem.Update each frame, input is queued and arrives at the start of the next frame;
     /// before that it is applied immediately.
     /// </summary>
@@ -51,7 +51,7 @@ namespace UnityEngine.InputSystem
             {
                 throw new ArgumentNullException(nameof(controlPath));
             }
-            var path = controlPath[0] == '<' || controlPath[0] == '/' || controlPath[0] == '*' ? controlPath : "<Keyboard>/" + controlPath;
+            var path = controlPath[0] == '<' ? controlPath : "<Keyboard>/" + controlPath;
             var found = InputControlPath.FindControls(path, InputSystem.devices);
             if (found.Count == 0)
             {

@@ -21,9 +21,6 @@ namespace UnityEngine.InputSystem
             leftButton = AddChild(new ButtonControl("leftButton"));
             rightButton = AddChild(new ButtonControl("rightButton"));
             middleButton = AddChild(new ButtonControl("middleButton"));
-            forwardButton = AddChild(new ButtonControl("forwardButton"));
-            backButton = AddChild(new ButtonControl("backButton"));
-            press = AddChild(new ButtonControl("press", "Button", () => leftButton.ReadValue(), value => leftButton.WriteValue(value)));
         }
 
         private static Mouse _current;
@@ -50,12 +47,6 @@ namespace UnityEngine.InputSystem
 
         public ButtonControl middleButton { get; private set; }
 
-        public ButtonControl forwardButton { get; private set; }
-
-        public ButtonControl backButton { get; private set; }
-
-        public ButtonControl press { get; private set; }
-
         /// <summary>
         /// Moves the pointer; with no system cursor here it sets the position control.
         /// </summary>
@@ -75,8 +66,6 @@ namespace UnityEngine.InputSystem
             state.WithButton(MouseButton.Left, leftButton.isPressed);
             state.WithButton(MouseButton.Right, rightButton.isPressed);
             state.WithButton(MouseButton.Middle, middleButton.isPressed);
-            state.WithButton(MouseButton.Forward, forwardButton.isPressed);
-            state.WithButton(MouseButton.Back, backButton.isPressed);
         }
 
         internal void WriteState(MouseState state)
@@ -87,8 +76,6 @@ namespace UnityEngine.InputSystem
             leftButton.WriteValue(state.IsPressed(MouseButton.Left) ? 1f : 0f);
             rightButton.WriteValue(state.IsPressed(MouseButton.Right) ? 1f : 0f);
             middleButton.WriteValue(state.IsPressed(MouseButton.Middle) ? 1f : 0f);
-            forwardButton.WriteValue(state.IsPressed(MouseButton.Forward) ? 1f : 0f);
-            backButton.WriteValue(state.IsPressed(MouseButton.Back) ? 1f : 0f);
         }
 
         public override void MakeCurrent()
@@ -113,7 +100,6 @@ namespace UnityEngine.InputSystem
                 {
                     yield return "Mouse";
                 }
-                yield return "Pointer";
             }
         }
     }

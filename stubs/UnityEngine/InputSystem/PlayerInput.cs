@@ -86,44 +86,35 @@ namespace UnityEngine.InputSystem
         }
 
         /// <summary>
-        /// Setting it disables the old map and, while input is active, enables the new one.
+        /// Disables the old map and, while input is active, enables the new one.
         /// </summary>
-        public InputActionMap currentActionMap
-        {
-            get => _currentActionMap;
-            set
-            {
-                if (_currentActionMap == value)
-                {
-                    if (_inputActive && value != null && !value.enabled)
-                    {
-                        value.Enable();
-                    }
-                    return;
-                }
-                _currentActionMap?.Disable();
-                _currentActionMap = value;
-                if (_inputActive)
-                {
-                    _currentActionMap?.Enable();
-                }
-            }
-        }
-
-        public void SwitchCurrentActionMap(string mapNameOrId)
+        public void SwitchCurrentActionMap(string mapName)
         {
             if (_actions == null)
             {
-                Debug.LogError($"Cannot switch to actions '{mapNameOrId}'; input is not enabled or has no actions");
+                Debug.LogError($"Cannot switch to actions '{mapName}'; input is not enabled or has no actions");
                 return;
             }
-            var map = _actions.FindActionMap(mapNameOrId);
+            var map = _actions.FindActionMap(mapName);
             if (map == null)
             {
-                Debug.LogError($"Cannot find action map '{mapNameOrId}' in actions '{_actions}'");
+                Debug.LogError($"Cannot find action map '{mapName}' in actions '{_actions}'");
                 return;
             }
-            currentActionMap = map;
+            if (_currentActionMap == map)
+            {
+                if (_inputActive && !map.enabled)
+                {
+                    map.Enable();
+                }
+                return;
+            }
+            _currentActionMap?.Disable();
+            _currentActionMap = map;
+            if (_inputActive)
+            {
+                map.Enable();
+            }
         }
 
         private void ActivateInput()
@@ -254,7 +245,6 @@ namespace UnityEngine.InputSystem
         private void SwitchScheme(InputControlScheme scheme, List<InputDevice> pairedDevices, bool notify)
         {
             _user.SetDevicesSilently(pairedDevices);
-            _user.SetControlScheme(scheme);
             currentControlScheme = scheme.name;
             if (_actions != null)
             {

@@ -44,7 +44,6 @@ namespace UnityEngine.InputSystem.Controls
                 {
                     yield return "Button";
                 }
-                yield return "Axis";
             }
         }
 

@@ -5,9 +5,7 @@ namespace UnityEngine.InputSystem.LowLevel
     {
         Left,
         Right,
-        Middle,
-        Forward,
-        Back
+        Middle
     }
 
     public struct MouseState

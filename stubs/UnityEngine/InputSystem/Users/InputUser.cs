@@ -15,7 +15,6 @@ namespace UnityEngine.InputSystem.Users
     public struct InputUser : IEquatable<InputUser>
     {
         private static readonly List<UserData> _users = new List<UserData>();
-        private static uint _nextId = 1;
 
         private readonly UserData _data;
 
@@ -63,17 +62,9 @@ namespace UnityEngine.InputSystem.Users
 
         public static InputUser CreateUserWithoutPairedDevices()
         {
-            var data = new UserData { Id = _nextId++ };
+            var data = new UserData();
             _users.Add(data);
             return new InputUser(data);
-        }
-
-        internal void SetControlScheme(InputControlScheme? scheme)
-        {
-            if (_data != null)
-            {
-                _data.ControlScheme = scheme;
-            }
         }
 
         /// <summary>
@@ -122,9 +113,7 @@ namespace UnityEngine.InputSystem.Users
 
         private sealed class UserData
         {
-            public uint Id;
             public readonly List<InputDevice> Devices = new List<InputDevice>();
-            public InputControlScheme? ControlScheme;
             public Action Changed;
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.InputSystem.Utilities.ReadOnlyArray<T> (Unity Input System): a read-only view of an array slice.
+// Stand-in for UnityEngine.InputSystem.Utilities.ReadOnlyArray<T> (Unity Input System): a read-only view of an array.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,13 +8,11 @@ namespace UnityEngine.InputSystem.Utilities
     public struct ReadOnlyArray<TValue> : IReadOnlyList<TValue>
     {
         private readonly TValue[] _array;
-        private readonly int _startIndex;
         private readonly int _length;
 
         public ReadOnlyArray(TValue[] array)
         {
             _array = array;
-            _startIndex = 0;
             _length = array?.Length ?? 0;
         }
 
@@ -28,13 +26,13 @@ namespace UnityEngine.InputSystem.Utilities
                 {
                     throw new ArgumentOutOfRangeException(nameof(index), $"Index {index} is out of range of a ReadOnlyArray of {_length} elements");
                 }
-                return _array[_startIndex + index];
+                return _array[index];
             }
         }
 
         public Enumerator GetEnumerator()
         {
-            return new Enumerator(_array, _startIndex, _length);
+            return new Enumerator(_array, _length);
         }
 
         IEnumerator<TValue> IEnumerable<TValue>.GetEnumerator()
@@ -50,16 +48,14 @@ namespace UnityEngine.InputSystem.Utilities
         public struct Enumerator : IEnumerator<TValue>
         {
             private readonly TValue[] _array;
-            private readonly int _start;
             private readonly int _end;
             private int _index;
 
-            internal Enumerator(TValue[] array, int start, int length)
+            internal Enumerator(TValue[] array, int length)
             {
                 _array = array;
-                _start = start;
-                _end = start + length;
-                _index = start - 1;
+                _end = length;
+                _index = -1;
             }
 
             public bool MoveNext()
@@ -73,7 +69,7 @@ namespace UnityEngine.InputSystem.Utilities
 
             public void Reset()
             {
-                _index = _start - 1;
+                _index = -1;
             }
 
             public TValue Current => _array[_index];
