@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.Animator (Unity engine): keeps parameters, layer weights and the last played state (a cross-fade
-// is a transition that lasts its time); animates nothing.
+// Stand-in for UnityEngine.Animator (Unity engine): keeps its float, bool and trigger parameters (integer ones are only
+// declared: nothing reads them), layer weights and the last played state (a cross-fade is a transition that lasts its
+// time); animates nothing.
 using System;
 using System.Collections.Generic;
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AI.NavMesh and its query types (Unity engine): there is no baked mesh, so every point is on it and every path is a straight line.
+// Stand-in for UnityEngine.AI.NavMesh and its query types (Unity engine): there is no baked mesh, so every point is on it and every path is found.
 using System.Collections.Generic;
 
 namespace UnityEngine.AI
