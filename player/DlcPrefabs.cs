@@ -185,6 +185,8 @@ namespace Player
             }
             Prefabs.SetField(ui, "_statusList", statuses);
             Prefabs.SetField(saddle, "_saddleUI", ui);
+            // What Saddle.Use does with a focused horse: the saddle put on it.
+            saddle.Interactions.Add(new Interaction("", InteractableTypes.Animal, InteractionTypes.UseHeld));
             Placeholders.FillHierarchy(root);
             return saddle;
         }
@@ -200,6 +202,8 @@ namespace Player
             Prefabs.SetField(reins, "_cloth", reins.gameObject.AddComponent<Cloth>());
             reins.gameObject.SetActive(false);
             Prefabs.SetField(bridle, "_halterToSpawn", Resources.Load<GameObject>("Prefabs/Halter").GetComponent<Halter>());
+            // What BaseBridle.Use does with a focused horse: the harness put on it.
+            bridle.Interactions.Add(new Interaction("", InteractableTypes.Animal, InteractionTypes.UseHeld));
             Placeholders.FillHierarchy(root);
             return bridle;
         }

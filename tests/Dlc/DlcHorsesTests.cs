@@ -65,12 +65,13 @@ public class DlcHorsesTests
     {
         using TestGame game = TestGame.New(AnimalType.Cat, closePopups: true, owned: DLCName.Horses);
         List<CreateNotificationEvent> prompts = game.Record<CreateNotificationEvent>();
-        AnimalInfo horse = game.Spawn(AnimalType.Horse, "Storm", DlcPrefabs.HorseYardZone + new Vector3(1f, 0f, 1f));
+        AnimalInfo horse = game.Spawn(AnimalType.Horse, "Storm", new Vector3(30f, 0f, 30f));
         SignalBus signals = Boot.Resolve<SignalBus>();
 
         signals.Fire(new ToggleBlockSaveGameEvent { Lock = true, Reason = BlockSavingReason.HoldingAnimal });
         game.Mount(horse);
-        TestGame.RunSeconds(2.5f);
+        horse.transform.position = DlcPrefabs.HorseYardZone + new Vector3(1f, 0f, 1f);
+        Boot.RunFrames(10);
         Assert.Single(prompts);
         TestGame.Answer(true);
         Boot.RunFrames(30);

@@ -8,16 +8,23 @@ using Xunit;
 internal static class DlcWorld
 {
     /// <summary>
-    /// The player saddles a horse and gets on: the riding harness and the saddle put on it, then the saddle's second
-    /// use (the horse takes the saddle as its action, whose Mount fires HorseMountedEvent).
+    /// The player saddles a horse and gets on: the riding harness, then the saddle, taken up and clicked onto it; then
+    /// the saddle on its back clicked (the horse takes the saddle as its action, whose Mount fires HorseMountedEvent)
+    /// and the rider is in the saddle (its UI shows).
     /// </summary>
     public static Saddle Mount(this TestGame game, AnimalInfo horse)
     {
-        game.Place<BridleSaddle>(ItemID.Other_RidingHarness, horse.transform.position).ForcePutOnHorse(horse);
-        Saddle saddle = game.Place<Saddle>(ItemID.Accessories_Saddle, horse.transform.position);
-        saddle.ForcePutOnHorse(horse);
-        horse.AnimalAI.AddAction(saddle);
-        Boot.RunFrames(5);
+        AnimalInteraction target = horse.GetComponent<AnimalInteraction>();
+        BridleSaddle harness = game.Place<BridleSaddle>(ItemID.Other_RidingHarness, horse.transform.position + Vector3.right);
+        CareWorld.Take(harness);
+        CareWorld.Click(target);
+        Assert.True(TestGame.RunSecondsUntil(() => horse.AnimalEquipment.HasEquipmentPart(InteractableTypes.HorseBridle), 5f));
+        Saddle saddle = game.Place<Saddle>(ItemID.Accessories_Saddle, horse.transform.position + Vector3.right);
+        CareWorld.Take(saddle);
+        CareWorld.Click(target);
+        Assert.True(TestGame.RunSecondsUntil(() => saddle.Animal != null, 5f));
+        CareWorld.Click(saddle);
+        Assert.True(TestGame.RunSecondsUntil(() => horse.AnimalAI.CurrentAction is Saddle && saddle.GetComponentInChildren<SaddleUI>(true).gameObject.activeSelf, 5f));
         return saddle;
     }
 
