@@ -1,12 +1,14 @@
 using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace Player
 {
     /// <summary>
     /// The computer's screen (ComputerManager's _screen) and what it opens: a desktop with an icon for each app (the
-    /// e-mails, the office's summary, the ranking, the shop, the build mode), each app a window (AppWindow) hidden
+    /// e-mails, the office's summary, the ranking, the shop, the take-in screen, the adoption app, the build mode), each
+    /// app a window (AppWindow) hidden
     /// until its icon shows it and taken away by its Hide clip or its close button, a home button that hides them all,
     /// the screen saver, and the canvas clicked to log out. The inbox's own buttons (its tabs, mark read, mark all
     /// read, answer, delete) and the office's pay button are wired to their handlers.
@@ -31,11 +33,14 @@ namespace Player
 
             GameObject desktop = Prefabs.Child<Transform>(screen.gameObject, "Desktop").gameObject;
             GameObject shopApp = ComputerShop.Add(root, screen.gameObject);
-            AppWindow[] apps = { App(emailsApp), App(office.gameObject), App(ranking.gameObject), App(shopApp) };
+            AppWindow[] apps = { App(emailsApp), App(office.gameObject), App(ranking.gameObject), App(shopApp),
+                root.transform.Find("Take In Screen").GetComponent<AppWindow>(), root.transform.Find("Adoption").GetComponent<AppWindow>() };
             Prefabs.Button(desktop, "Emails Icon", apps[0].Show, inbox.EnterEmails);
             Prefabs.Button(desktop, "Office Icon", apps[1].Show, computer.RefreshShelterCleanliness);
             Prefabs.Button(desktop, "Leaderboard Icon", apps[2].Show);
             Prefabs.Button(desktop, "Shop Icon", apps[3].Show, root.GetComponent<ComputerShopList>().GeneratePanelOnOpened);
+            Prefabs.Button(desktop, "Take In Icon", apps[4].Show, computer.EnterTakePetsToTakeScreen);
+            Prefabs.Button(desktop, "Adoption Icon", apps[5].Show);
             Prefabs.Button(desktop, "Build Mode Icon", computer.EnterBuildMode);
             ComputerHideAllApps home = Prefabs.Child<ComputerHideAllApps>(desktop, "Home");
             Prefabs.SetField(home, "_apps", apps);
@@ -44,13 +49,16 @@ namespace Player
             ScreenSaver(screen.gameObject, computer);
         }
 
-        /// <summary>An app's window: hidden at start; its animator's Hide clip ends with DoneHide; a close button hides it.</summary>
-        public static AppWindow App(GameObject window)
+        /// <summary>
+        /// An app's window: hidden at start; its animator's Hide clip ends with DoneHide; a close button hides it (or
+        /// calls the close given, which does).
+        /// </summary>
+        public static AppWindow App(GameObject window, UnityAction close = null)
         {
             AppWindow app = window.AddComponent<AppWindow>();
             Prefabs.SetField(app, "_animator", window.AddComponent<Animator>());
             window.AddComponent<AnimatorClips>().Add("Hide", (0.3f, nameof(AppWindow.DoneHide)));
-            Prefabs.Button(window, "Close Button", app.Hide);
+            Prefabs.Button(window, "Close Button", close ?? app.Hide);
             window.SetActive(false);
             return app;
         }

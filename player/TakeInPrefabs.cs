@@ -14,14 +14,18 @@ namespace Player
     public static class TakeInPrefabs
     {
         /// <summary>
-        /// The take-in screen of the computer: the take-in button (ComputerManager.Adopt), the naming panel (hidden; its
-        /// name field, Apply and Cancel, its Hide clip), and on the offer panel prefab the extend button.
+        /// The take-in screen of the computer (an app window, hidden until the desktop's icon shows it): the offers' list
+        /// and the take-in button (ComputerManager.Adopt); the naming panel (hidden; its name field, Apply and Cancel, its
+        /// Hide clip), and on the offer panel prefab the extend button.
         /// </summary>
         public static void TakeInScreen(ComputerManager computer)
         {
             GameObject root = computer.gameObject;
-            Button takeIn = Prefabs.Button(root, "Take In Button", computer.Adopt);
+            GameObject screen = Prefabs.Child<Transform>(root, "Take In Screen").gameObject;
+            Prefabs.SetField(root.GetComponent<ComputerAnimalListToAdopt>(), "_panelParent", Prefabs.Child<Transform>(screen, "Offers"));
+            Button takeIn = Prefabs.Button(screen, "Take In Button", computer.Adopt);
             Prefabs.SetField(computer, "_takeInButton", takeIn);
+            ComputerApps.App(screen);
 
             SetPetNamePanel naming = Prefabs.Child<SetPetNamePanel>(root, "Set Pet Name Panel");
             Prefabs.SetField(naming, "_enterNameNotificationInputField", Prefabs.Child<TMP_InputField>(naming.gameObject, "Name Field"));

@@ -1,17 +1,20 @@
 using System.Collections.Generic;
+using System.Linq;
 using Game.Databases.Upgrades;
 using Player;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Zenject;
 
 public class AnimalsAdoptionTests
 {
     /// <summary>
-    /// A calm cat matched on the computer to a cat lover who wishes for a calm cat. The match button shows only for a
-    /// human who wants its kind; while the cat is below general status level 4 the match is refused with the computer's
-    /// error; at the top status, confirmed in the dialog, the cat is linked to the human, who is sent for. About 3 s
-    /// later the adopter's vehicle comes, about 5 s later it arrives and the gate opens. The player carries the cat to
+    /// A calm cat matched on the computer's adoption app to a cat lover who wishes for a calm cat: the player picks the
+    /// human's and the cat's entries and clicks the match button. The match button shows only for a human who wants its
+    /// kind; while the cat is below general status level 4 the match is refused with the computer's error; at the top
+    /// status, confirmed in the dialog, the cat is linked to the human, who is sent for. About 3 s later the adopter's
+    /// vehicle comes, about 5 s later it arrives and the gate opens. The player leaves the computer, carries the cat to
     /// the vehicle and clicks its carrier; the cat goes in (the gate held open meanwhile), the door closes and the
     /// summary pauses the game: the shelter is paid 130 reputation (100, 5 for the wish met, 25 for the status) and the
     /// thank-you funds (the grant bounds times that bonus). Closed (the first press skips to the end), the vehicle
@@ -27,9 +30,10 @@ public class AnimalsAdoptionTests
         tom.Parameters.AddPerk(calm);
         tom.Parameters.DesiredConditions.Clear();
         tom.Parameters.NotDesiredConditions.Clear();
-        Human catLover = new Human { Key = "cat lover", AnimalType = AnimalType.Cat, PositivePerks = { calm } };
+        Human dogLover = Adopter("dog lover", AnimalType.Dog);
+        Human catLover = Adopter("cat lover", AnimalType.Cat, calm);
         AdoptionMatchSystem match = TestGame.Find<AdoptionMatchSystem>();
-        GameObject button = ((UnityEngine.UI.Button)Prefabs.GetField(match, "_matchButton")).gameObject;
+        GameObject button = OfficeWorld.Button("Match Button").gameObject;
         GameObject notMatchable = (GameObject)Prefabs.GetField(match, "_notMatchablefeedback");
         List<SendComputerMessageEvent> messages = game.Record<SendComputerMessageEvent>(match.GetComponentInParent<GameObjectContext>().Container);
         List<CreateNotificationEvent> asks = game.Record<CreateNotificationEvent>();
@@ -44,23 +48,27 @@ public class AnimalsAdoptionTests
         List<AnimalInVehicleEvent> inVehicle = game.Record<AnimalInVehicleEvent>();
         List<ChangeReputationEvent> reputation = game.Record<ChangeReputationEvent>();
 
-        match.SetHuman(new Human { Key = "dog lover", AnimalType = AnimalType.Dog });
-        match.SetAnimal(tom);
-        Assert.True(!button.activeSelf && notMatchable.activeSelf);
         tom.InternalState.SetState(Constants.StatusLevel3, AnimalNeedType.GeneralStatus);
         TestGame.RunSeconds(16f);
-        CallAdopter(match, catLover, tom);
+        OpenAdoption();
+        Pick(dogLover);
+        Pick(tom);
+        Assert.True(!button.activeSelf && notMatchable.activeSelf);
+        Pick(catLover);
+        Assert.True(button.activeSelf);
+        OfficeWorld.Click("Match Button");
         Assert.Empty(asks);
         Assert.True(Assert.Single(messages).ItsError);
 
         tom.InternalState.SetState(Constants.StatusLevel5, AnimalNeedType.GeneralStatus);
         TestGame.RunSeconds(16f);
-        CallAdopter(match, catLover, tom);
+        OfficeWorld.Click("Match Button");
         Assert.Single(asks);
         TestGame.Answer(true);
         Assert.Same(tom, catLover.Animal);
         Assert.Equal(catLover.Key, tom.MatchedToHumanKey);
         Assert.Contains(sentFor, e => e.Human == catLover);
+        OfficeWorld.Click("Exit On Click Canvas");
 
         Assert.False(TestGame.RunSecondsUntil(() => Object.FindObjectOfType<Vehicle>() != null, 2.5f));
         Assert.True(TestGame.RunSecondsUntil(() => Object.FindObjectOfType<Vehicle>() != null, 1f));
@@ -114,8 +122,13 @@ public class AnimalsAdoptionTests
         List<BlockCloseGateEvent> blocks = game.Record<BlockCloseGateEvent>();
         List<AnimalInVehicleEvent> inVehicle = game.Record<AnimalInVehicleEvent>();
         List<AdoptionSummaryEvent> summaries = game.Record<AdoptionSummaryEvent>();
-        CallAdopter(TestGame.Find<AdoptionMatchSystem>(), new Human { Key = "cat lover", AnimalType = AnimalType.Cat }, tom);
+        Human catLover = Adopter("cat lover", AnimalType.Cat);
+        OpenAdoption();
+        Pick(catLover);
+        Pick(tom);
+        OfficeWorld.Click("Match Button");
         TestGame.Answer(true);
+        OfficeWorld.Click("Exit On Click Canvas");
         Assert.True(TestGame.RunSecondsUntil(() => actions.Exists(a => a.Action == PlayerAction.VehicleArrive), 10f));
         TestGame.RunSeconds(2.5f);
         Vehicle vehicle = Object.FindObjectOfType<Vehicle>();
@@ -149,9 +162,9 @@ public class AnimalsAdoptionTests
     }
 
     /// <summary>
-    /// The player adopts one animal of the shelter (what the computer's adopt button calls: the start does not wire it):
-    /// its needs then decline at the adopted-animal rate (0.7 of the others'); a second adoption is refused until the
-    /// first is revoked.
+    /// The player adopts one animal of the shelter as their own pet, with the adopt button of its details in the adoption
+    /// app (then hidden, and the give-back button shown): its needs then decline at the adopted-animal rate (0.7 of the
+    /// others'); a second adoption is refused with a notice until the first is given back.
     /// </summary>
     [Fact]
     public void AnimalsPlayerAdoptsOneAnimalWhoseNeedsDeclineSlower()
@@ -160,10 +173,19 @@ public class AnimalsAdoptionTests
         AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", needs: 90f);
         AnimalInfo kit = game.Spawn(AnimalType.Cat, "Kit", needs: 90f);
         PlayerAdoptionsManager adoptions = Boot.Resolve<PlayerAdoptionsManager>();
+        List<CreateNotificationEvent> notices = game.Record<CreateNotificationEvent>();
+        Button adopt = OfficeWorld.Button("Adopt By Player Button"), giveBack = OfficeWorld.Button("Unadopt By Player Button");
 
-        adoptions.AdoptAnimal(tom);
-        adoptions.AdoptAnimal(kit);
+        OpenAdoption();
+        Pick(tom);
+        Assert.True(adopt.gameObject.activeInHierarchy);
+        OfficeWorld.Click("Adopt By Player Button");
         Assert.True(adoptions.IsAnimalPlayerAdopted(tom));
+        Assert.True(giveBack.gameObject.activeInHierarchy && !adopt.gameObject.activeInHierarchy);
+        Pick(kit);
+        OfficeWorld.Click("Adopt By Player Button");
+        Assert.Equal(TestGame.TranslationKey<string>("PlayerCannotAdoptAnotherAnimal"), Assert.Single(notices).NotificationKey);
+        TestGame.Answer(true);
         Assert.False(adoptions.IsAnimalPlayerAdopted(kit));
         Assert.False(kit.PlayerOwnAdoptionInfo.IsAdopted);
 
@@ -173,23 +195,41 @@ public class AnimalsAdoptionTests
         Assert.True(kitDrop > 5f);
         Assert.InRange(tomDrop / kitDrop, 0.68f, 0.72f);
 
-        adoptions.UnadoptAnimal(tom);
-        adoptions.AdoptAnimal(kit);
+        Pick(tom);
+        OfficeWorld.Click("Unadopt By Player Button");
+        Pick(kit);
+        OfficeWorld.Click("Adopt By Player Button");
         Assert.False(tom.PlayerOwnAdoptionInfo.IsAdopted);
         Assert.True(adoptions.IsAnimalPlayerAdopted(kit));
         game.AssertNoExceptions();
     }
 
-    /// <summary>
-    /// The player picks the human and the animal in the computer's adoption lists (their entries are not wired by the
-    /// start: what their clicks call) and clicks the match button.
-    /// </summary>
-    private static void CallAdopter(AdoptionMatchSystem match, Human human, AnimalInfo animal)
+    /// <summary>A human who wants an animal of the kind (with the perks wished for), waiting in the shelter's list as an ad's answer does.</summary>
+    private static Human Adopter(string key, AnimalType type, params AnimalPerk[] wishes)
     {
-        match.SetHuman(human);
-        match.SetAnimal(animal);
-        ((UnityEngine.UI.Button)Prefabs.GetField(match, "_matchButton")).onClick.Invoke();
-        Boot.RunFrames(1);
+        Human human = new Human { Key = key, AnimalType = type, LifeTimer = 600f };
+        human.PositivePerks.AddRange(wishes);
+        Boot.Resolve<HumansDatabase>().Humans.Add(human);
+        return human;
+    }
+
+    /// <summary>The player sits at the computer and clicks its adoption icon.</summary>
+    private static void OpenAdoption()
+    {
+        OfficeWorld.LogIn();
+        OfficeWorld.Click("Adoption Icon");
+    }
+
+    /// <summary>The player clicks the human's entry in the adoption app: their details open and they are picked for a match.</summary>
+    private static void Pick(Human human) => Click(Object.FindObjectsOfType<HumanPanel>().Single(p => p.Human == human));
+
+    /// <summary>The player clicks the animal's entry in the adoption app: its details open and it is picked for a match.</summary>
+    private static void Pick(AnimalInfo animal) => Click(Object.FindObjectsOfType<OwnedAnimalComputerPanel>().Single(p => p.AdoptedAnimal.AnimalInfo == animal));
+
+    private static void Click(Component entry)
+    {
+        entry.GetComponent<Button>().onClick.Invoke();
+        Boot.RunFrames(2);
     }
 
     /// <summary>Tom, a cat at the top general status, which its status needs some seconds to show.</summary>

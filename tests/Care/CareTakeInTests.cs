@@ -10,12 +10,12 @@ using Xunit;
 public class CareTakeInTests
 {
     /// <summary>
-    /// Take-in on the computer: the player selects a cat's offer, clicks the take-in button, names it in the naming
-    /// panel and applies; then a second cat. A third offer's time is extended for its cost (confirmed in the dialog);
-    /// with too little money left the extension is refused with the can't-afford dialog. The van brings the cats one
-    /// after the other: each carrier stays locked until the van has come in, then lifted out of it the cat, named and
-    /// with the needs it came with, is put into a free cat cage, and only then is the next one let out; the van then
-    /// leaves. With two of the four cages taken the third cat still finds room.
+    /// Take-in on the computer: the player opens the take-in screen from its desktop icon, selects a cat's offer, clicks
+    /// the take-in button, names it in the naming panel and applies; then a second cat. A third offer's time is extended
+    /// for its cost (confirmed in the dialog); with too little money left the extension is refused with the can't-afford
+    /// dialog. The van brings the cats one after the other: each carrier stays locked until the van has come in, then
+    /// lifted out of it the cat, named and with the needs it came with, is put into a free cat cage, and only then is the
+    /// next one let out; the van then leaves. With two of the four cages taken the third cat still finds room.
     /// </summary>
     [Fact]
     public void CareTwoCatsTakenInFromTheComputerGoIntoCages()
@@ -27,8 +27,7 @@ public class CareTakeInTests
         List<CreateNotificationEvent> dialogs = game.Record<CreateNotificationEvent>();
         List<PassActionEvent> actions = game.Record<PassActionEvent>();
         AnimalToTakeInfo[] offered = { CareWorld.OfferHealthy(game, AnimalType.Cat), CareWorld.OfferHealthy(game, AnimalType.Cat), CareWorld.OfferHealthy(game, AnimalType.Cat) };
-        ComputerManager computer = OfficeWorld.LogIn();
-        TestGame.RunSeconds(1f);
+        ComputerManager computer = CareWorld.OpenTakeIn();
         AnimalComputerPanel third = Object.FindObjectsOfType<AnimalComputerPanel>().Single(p => p.ToAdoptAnimal == offered[2]);
         Assert.True(third.AbleToTakeAPet);
         CareWorld.TakeIn(computer, offered[0], "Mittens");
@@ -75,8 +74,7 @@ public class CareTakeInTests
         Assert.Equal(2, actions.Count(a => a.Action == PlayerAction.AnimalReleased));
         Assert.True(TestGame.RunSecondsUntil(() => !van.DuringTakeIn, 30f));
 
-        OfficeWorld.LogIn();
-        TestGame.RunSeconds(1f);
+        CareWorld.OpenTakeIn(computer);
         CareWorld.TakeIn(computer, offered[2]);
         Assert.True(computer.GetComponentInChildren<SetPetNamePanel>(true).gameObject.activeSelf);
         game.AssertNoExceptions();

@@ -28,7 +28,20 @@ internal static class CareWorld
     }
 
     /// <summary>
-    /// At the computer the player sits at: the offer's entry clicked (its toggle), then the take-in button; given a
+    /// The player sits at the computer (the main shelter's unless another is given) and clicks its take-in icon, closing
+    /// the help popup that brings; the offers are listed a moment later.
+    /// </summary>
+    public static ComputerManager OpenTakeIn(ComputerManager computer = null)
+    {
+        computer = OfficeWorld.LogIn(computer);
+        OfficeWorld.Click("Take In Icon", computer);
+        TestGame.DismissPopups();
+        TestGame.RunSeconds(1f);
+        return computer;
+    }
+
+    /// <summary>
+    /// On the take-in screen (OpenTakeIn): the offer's entry clicked (its toggle), then the take-in button; given a
     /// name, it is typed into the naming panel that opens and applied.
     /// </summary>
     public static void TakeIn(ComputerManager computer, AnimalToTakeInfo offer, string name = null)

@@ -10,8 +10,8 @@ public class ShelterHorsesTests
 {
     /// <summary>
     /// Horses taken in at the horse shelter (the Horses add-on owned): through the gate, at the horse shelter's computer
-    /// the player selects a horse offer, clicks the take-in button and names the horse in the naming panel, then a
-    /// second one. The horse van brings them one after the other (the cats' and dogs' van takes none): opened, its
+    /// the player opens the take-in screen from its desktop icon, selects a horse offer, clicks the take-in button and
+    /// names the horse in the naming panel, then a second one. The horse van brings them one after the other (the cats' and dogs' van takes none): opened, its
     /// carrier walks each horse down the ramp in a halter and hands the player its lead, and the horse joins the
     /// shelter's animals; led into a box of the stable and let off its lead there, it is in that box. A third horse finds no free box: its offer shows so (the no-cages
     /// icon) and cannot be picked, so the take-in button takes nothing in. The hungry horse eats the hay the console
@@ -32,8 +32,7 @@ public class ShelterHorsesTests
         ShelterWorld.ToHorseShelter();
         ComputerManager computer = ShelterWorld.HorseComputer();
         SetPetNamePanel naming = computer.GetComponentInChildren<SetPetNamePanel>(true);
-        OfficeWorld.LogIn(computer);
-        TestGame.RunSeconds(1f);
+        CareWorld.OpenTakeIn(computer);
         CareWorld.TakeIn(computer, offered[0], "Storm");
         CareWorld.TakeIn(computer, offered[1], "Blaze");
         Assert.Empty(catsAndDogs.AnimalsToTakeIn);
@@ -62,8 +61,7 @@ public class ShelterHorsesTests
 
         Assert.Null(Object.FindObjectOfType<CatDogCarrier>());
 
-        OfficeWorld.LogIn(computer);
-        TestGame.RunSeconds(1f);
+        CareWorld.OpenTakeIn(computer);
         AnimalComputerPanel third = computer.GetComponentsInChildren<AnimalComputerPanel>().Single(p => p.ToAdoptAnimal == offered[2]);
         Assert.True(((GameObject)Prefabs.GetField(third, "_noCagesIcon")).activeSelf);
         CareWorld.TakeIn(computer, offered[2]);
