@@ -195,13 +195,23 @@ namespace Player
             return rubbish;
         }
 
-        /// <summary>What makes a thing the shelter's dirt (DirtManager counts it): thrown out into a bin, of its kind.</summary>
+        /// <summary>
+        /// What makes a thing the shelter's dirt (DirtManager counts it): thrown out into a bin, of its kind; lying in a
+        /// cage it dirties the cage (CageDirtying), poop as an excrement.
+        /// </summary>
         private static void Dirt(GameObject root, DirtType type, bool toBin)
         {
             AbleToThrowOut dirt = root.AddComponent<AbleToThrowOut>();
             Prefabs.SetField(dirt, "<DirtType>k__BackingField", type);
             Prefabs.SetField(dirt, "_isRubbish", true);
             Prefabs.SetField(dirt, "_toBin", toBin);
+            CageDirt(root, type == DirtType.Poop);
+        }
+
+        /// <summary>What dirties the cage a thing lies in (its location checker finds the cage), an excrement or not.</summary>
+        public static void CageDirt(GameObject root, bool excrement)
+        {
+            Prefabs.SetField(root.AddComponent<CageDirtying>(), "<IsAnExcrement>k__BackingField", excrement);
         }
 
         /// <summary>

@@ -202,7 +202,8 @@ namespace Player
 
         /// <summary>
         /// A heap of horse poop (AnimalSetting's, plainly instantiated by a pooping horse, so its context injects it): its
-        /// main heap, outlined, and where a bag takes it from; the shovel takes it up, not the hands.
+        /// main heap, outlined, and where a bag takes it from; the shovel takes it up, not the hands. An excrement, as
+        /// the horse litter asks of a box (CageDirtying).
         /// </summary>
         public static HorsePoop Poop()
         {
@@ -213,6 +214,7 @@ namespace Player
             main.AddComponent<OutlineObject>();
             Prefabs.SetField(poop, "_mainPoopObject", main);
             Prefabs.SetField(poop, "<TakingPoopBagPos>k__BackingField", Prefabs.Child<Transform>(poop.gameObject, "Taking Poop Bag Position"));
+            CareItemPrefabs.CageDirt(poop.gameObject, true);
             Placeholders.FillHierarchy(poop.gameObject);
             return poop;
         }
