@@ -82,6 +82,12 @@ public class HelpSavesTests
         using TestGame game = ShelterWorld.NewGame();
         FundsManager funds = Boot.Resolve<FundsManager>();
         Assert.True(OfficeWorld.RunGameTimeUntil(() => funds.Remittance > 0));
+        // The idle player is away from the keyboard, which holds back a grant that falls due: the player moves, so one
+        // due comes in now rather than just after the load.
+        InputSystemDriver.Press("<Keyboard>/w");
+        Boot.RunFrames(3);
+        InputSystemDriver.Release("<Keyboard>/w");
+        Boot.RunFrames(1);
         int fundsSaved = funds.AvailableFunds, owed = funds.Remittance;
         Boot.Console("send_email");
         int emails = Boot.Resolve<EmailsDatabase>().GetEmailsList().Count;
