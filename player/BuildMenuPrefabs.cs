@@ -14,8 +14,9 @@ namespace Player
     {
         /// <summary>
         /// The main category (shown when the Buildings button sets that build mode state) and its two categories, the
-        /// buildings (the cage enclosures and the stable furnished, with their shells as the unfurnished choice; the runs)
-        /// and the furniture and modules the data lists.
+        /// buildings (the cage enclosures, the washing and healing buildings, the kittens' and puppies' buildings and the
+        /// stable furnished, with their shells as the unfurnished choice; the runs) and the furniture and modules the data
+        /// lists.
         /// </summary>
         public static void Categories(BuildModeCategoryManager menu, RectTransform panel)
         {
@@ -33,12 +34,14 @@ namespace Player
                 Prefabs.SetField(category, "_button", button);
             }
             foreach (ItemID id in new[] { ItemID.Building_CatCagesLevel1, ItemID.Building_DogCagesLevel1, ItemID.Building_CatRunLevel1, ItemID.Building_DogRunLevel1,
-                ItemID.Building_Stablelvl1 })
+                ItemID.Building_Stablelvl1, ItemID.Building_WashingLevel1, ItemID.Building_HealingLevel1, ItemID.Building_KittensBuildinglvl1,
+                ItemID.Building_PuppyBuildinglvl1 })
             {
                 BuyButton(buildings, Prefabs.Building(id, null, true), Resources.Load<GameObject>("Prefabs/" + id).GetComponent<Placeable>());
             }
             foreach (ItemID id in new[] { ItemID.Furniture_CatCageLevel1, ItemID.Furniture_DogCageLevel1, ItemID.Other_DroneLandingPad,
-                ItemID.Furniture_FeedTrough, ItemID.Furniture_WateringTrough, ItemID.Furniture_HorseBoxlvl1 })
+                ItemID.Furniture_FeedTrough, ItemID.Furniture_WateringTrough, ItemID.Furniture_HorseBoxlvl1, ItemID.Furniture_WashingPadlingPool, ItemID.Sink,
+                ItemID.Medical_SurgeryTable, ItemID.Furniture_PhotoStation, ItemID.Furniture_KittenPlaypenlvl1, ItemID.Furniture_PuppyPlaypenlvl1 })
             {
                 Placeable item = Resources.Load<GameObject>("Prefabs/" + id).GetComponent<Placeable>();
                 BuyButton(furniture, item, item);
@@ -64,13 +67,14 @@ namespace Player
             return category;
         }
 
-        /// <summary>A buy button: its Button (OnClick: Buy) and the canvas group that enables it.</summary>
+        /// <summary>A buy button: its Button (OnClick: Buy), the canvas group that enables it and its own add-on marks.</summary>
         public static BuildModeBuyButton BuyButton(CategoryObject category, Placeable item, Placeable notFurnished)
         {
             BuildModeBuyButton button = Prefabs.Child<BuildModeBuyButton>(category.Content.gameObject, "Buy " + item.name);
             Prefabs.SetField(button, "_itemToBuy", item);
             Prefabs.SetField(button, "_itemToBuyNotFurnished", notFurnished);
             Prefabs.SetField(button, "_group", button.gameObject.AddComponent<CanvasGroup>());
+            Prefabs.SetField(button, "_showDLCObjects", Prefabs.Child<ShowDLCObjects>(button.gameObject, "DLC"));
             button.gameObject.AddComponent<Button>().onClick.AddListener(button.Buy);
             return button;
         }

@@ -6,9 +6,9 @@ namespace Player
 {
     /// <summary>
     /// What the kittens and puppies add-on's items are (ItemsFiles' "Prefabs/&lt;id&gt;"), composed as Prefabs does:
-    /// the kitten and the puppy cage (a kitten put in through its KittenCageInteractable, a sliding door), the puppy
-    /// washing shelf (an animal kept on it by its action) and the cleaning tissue. The kittens' and puppies' buildings
-    /// are not here: their furniture goes in any building.
+    /// the kittens' and the puppies' building with their playpens (the cages the shelter counts for them), the kitten
+    /// and the puppy cage (a kitten put in through its KittenCageInteractable, a sliding door), the puppy washing shelf
+    /// (an animal kept on it by its action) and the cleaning tissue; those three go in any building.
     /// </summary>
     public static class KittenPuppyPrefabs
     {
@@ -18,6 +18,50 @@ namespace Player
             Resources.RegisterPrefab("Prefabs/" + ItemID.Furniture_PuppyCage, () => Cage(ItemID.Furniture_PuppyCage).gameObject);
             Resources.RegisterPrefab("Prefabs/" + ItemID.Furniture_ShelfPuppyWashing, () => WashingShelf().gameObject);
             Resources.RegisterPrefab("Prefabs/" + ItemID.Higiene_CleaningTissue, () => Tissue().gameObject);
+            foreach (ItemID id in new[] { ItemID.Building_KittensBuildinglvl1, ItemID.Building_PuppyBuildinglvl1 })
+            {
+                Resources.RegisterPrefab("Prefabs/" + id, () => Prefabs.Building(id).gameObject);
+            }
+            foreach (ItemID id in new[] { ItemID.Furniture_KittenPlaypenlvl1, ItemID.Furniture_PuppyPlaypenlvl1 })
+            {
+                Resources.RegisterPrefab("Prefabs/" + id, () => Playpen(id).gameObject);
+            }
+        }
+
+        /// <summary>
+        /// What makes a building the kittens' or the puppies' building: the add-on's, a kitty or puppy building location;
+        /// a furnished one bought in build mode stands with its playpens (a saved one is rebuilt as the shell).
+        /// </summary>
+        public static void Building(Building building, bool furnished)
+        {
+            bool kittens = building.Info.ID == ItemID.Building_KittensBuildinglvl1;
+            Prefabs.SetField(building.Info, "<DLC>k__BackingField", DLCName.KittensAndPuppies);
+            Location location = building.Locations[0];
+            location.ThisLocation = kittens ? LocationType.KittyBuilding : LocationType.PuppyBuilding;
+            for (int i = 0; furnished && i < Prefabs.EnclosureCages; i++)
+            {
+                CageFurniture pen = Playpen(kittens ? ItemID.Furniture_KittenPlaypenlvl1 : ItemID.Furniture_PuppyPlaypenlvl1, location.ItemsParent);
+                pen.transform.localPosition = new Vector3(-4.5f + 3f * i, 0f, 2f);
+            }
+        }
+
+        /// <summary>
+        /// A playpen, the add-on's cage that the shelter counts for kittens or puppies (KittensCage, the kitten cage's, is
+        /// counted for none): a cage as the cat's and the dog's (Prefabs.Cage), of the KittenCage or PuppyCage function, a
+        /// KittyCage or PuppyCage location, set in its building. A prefab, or a live part of the building given as parent.
+        /// </summary>
+        public static CageFurniture Playpen(ItemID id, Transform parent = null)
+        {
+            bool kitten = id == ItemID.Furniture_KittenPlaypenlvl1;
+            ModuleFunctionType function = kitten ? ModuleFunctionType.KittenCage : ModuleFunctionType.PuppyCage;
+            CageFurniture pen = Prefabs.Cage(id, parent);
+            Prefabs.SetField(pen.Info, "_function", function);
+            Prefabs.SetField(pen.Info, "<DLC>k__BackingField", DLCName.KittensAndPuppies);
+            Prefabs.SetField(pen, "_compatibleBuildings", new[] { kitten ? ItemID.Building_KittensBuildinglvl1 : ItemID.Building_PuppyBuildinglvl1 });
+            Cage cage = (Cage)Prefabs.GetField(pen, "_cage");
+            Prefabs.SetField(cage, "<FunctionType>k__BackingField", function);
+            cage.GetComponent<Location>().ThisLocation = kitten ? LocationType.KittyCage : LocationType.PuppyCage;
+            return pen;
         }
 
         /// <summary>

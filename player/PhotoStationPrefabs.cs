@@ -42,13 +42,13 @@ namespace Player
         }
 
         /// <summary>
-        /// The photo station (a furniture): clicked it opens its setup panels; an animal put on it poses at its point and
-        /// is dressed by its AnimalDecoration from the decorations the database holds for its kind.
+        /// The photo station (a furniture set in any building): clicked it opens its setup panels; an animal put on it
+        /// poses at its point and is dressed by its AnimalDecoration from the decorations the database holds for its kind.
         /// </summary>
         public static PhotoStation PhotoStation()
         {
             GameObject root = Prefabs.Furniture<Furniture>(ItemID.Furniture_PhotoStation, ModuleFunctionType.PhotoTable, DLCName.Basic,
-                new Vector3(1.5f, 1f, 1f)).gameObject;
+                new Vector3(1.5f, 1f, 1f), ItemID.ANY).gameObject;
             PhotoStation station = root.AddComponent<PhotoStation>();
             station.InteractableType = InteractableTypes.PhotoTable;
             station.Pickable = false;

@@ -47,8 +47,9 @@ namespace Player
 
         /// <summary>
         /// The horse shelter's own parts, shown only with the add-on (ShowDLCObjects): the stable it starts with
-        /// (OnStartGame's horse building, with its boxes) and its computer, a second one of the shelter's: sitting at it
-        /// the player is in the horse shelter, so its take-in lists the horses and its build mode builds there.
+        /// (OnStartGame's horse building, with its boxes) and its computer, a second one of the shelter's (its photos app
+        /// too, printing on the shelter's printer): sitting at it the player is in the horse shelter, so its take-in lists
+        /// the horses and its build mode builds there.
         /// </summary>
         public static void HorseShelter(Scenes.SceneKit scene)
         {
@@ -61,6 +62,7 @@ namespace Player
             SceneManagers.ComputerNotifications(computer.gameObject);
             ComputerScreens.Add(computer.gameObject);
             ComputerApps.Add(computer);
+            PhotoPrefabs.PhotoScreens(computer.GetComponentInChildren<ComputerPhotosList>(true), Object.FindObjectOfType<Printer>());
             ExpandPrefabs.Tickets(computer.GetComponent<ComputerShopList>());
             Prefabs.SetField(shown, "_dlcObjects", new[] { HorsesOnly(stable.gameObject), HorsesOnly(computer.gameObject) });
         }

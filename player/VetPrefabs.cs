@@ -36,6 +36,28 @@ namespace Player
             Register(ItemID.Medical_Tweezer, Tweezers);
             Register(ItemID.Medical_Razor, Razor);
             Register(ItemID.Medical_SurgeryTable, SurgeryTable);
+            Register(ItemID.Building_WashingLevel1, () => Prefabs.Building(ItemID.Building_WashingLevel1).gameObject);
+            Register(ItemID.Building_HealingLevel1, () => Prefabs.Building(ItemID.Building_HealingLevel1).gameObject);
+        }
+
+        /// <summary>
+        /// What makes a building the washing or the healing building: its type and its location (the washing building,
+        /// the surgery); a furnished one bought in build mode stands with its furniture (the paddling pool and the sink;
+        /// the surgery table), while a saved one is rebuilt as the shell, as the enclosures are.
+        /// </summary>
+        public static void Building(Building building, bool furnished)
+        {
+            bool washing = building.Info.ID == ItemID.Building_WashingLevel1;
+            Prefabs.SetField(building, "_buildingType", washing ? BuildingType.Washing : BuildingType.Vet);
+            Location location = building.Locations[0];
+            location.ThisLocation = washing ? LocationType.WashingBuilding : LocationType.Surgery;
+            GameObject[] furniture = !furnished ? new GameObject[0]
+                : washing ? new[] { WashAndAdoptPrefabs.WashingPool().gameObject, Sink() } : new[] { SurgeryTable() };
+            for (int i = 0; i < furniture.Length; i++)
+            {
+                furniture[i].transform.SetParent(location.ItemsParent, false);
+                furniture[i].transform.localPosition = new Vector3(-2f + 4f * i, 0f, 2f);
+            }
         }
 
         private static void Register(ItemID id, System.Func<GameObject> prefab)

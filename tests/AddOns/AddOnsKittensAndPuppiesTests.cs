@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Game.Databases.Upgrades;
 using Player;
 using UnityEngine;
@@ -6,10 +7,14 @@ using Xunit;
 
 public class AddOnsKittensAndPuppiesTests
 {
-    private static readonly ItemID[] Furniture = { ItemID.Furniture_KittenCage, ItemID.Furniture_PuppyCage, ItemID.Furniture_ShelfPuppyWashing };
+    private static readonly ItemID[] Furniture =
+    {
+        ItemID.Furniture_KittenCage, ItemID.Furniture_PuppyCage, ItemID.Furniture_ShelfPuppyWashing, ItemID.Building_KittensBuildinglvl1,
+        ItemID.Building_PuppyBuildinglvl1, ItemID.Furniture_KittenPlaypenlvl1, ItemID.Furniture_PuppyPlaypenlvl1
+    };
 
     /// <summary>
-    /// Without the kittens and puppies add-on the build menu offers none of its furniture; with it, all. A kitten is
+    /// Without the kittens and puppies add-on the build menu offers none of its buildings and furniture; with it, all. A kitten is
     /// put in its cage (whose door opens on a click and shuts once the player has gone); a puppy at hygiene 40 put on
     /// the washing shelf stays there and is cleaned with the tissue above 95 (the player is credited with it). The
     /// tissue refuses a cat.
@@ -17,8 +22,8 @@ public class AddOnsKittensAndPuppiesTests
     [Fact]
     public void AddOnsKittenCagedAndPuppyCleanedOnTheShelf()
     {
-        Assert.Equal(new[] { false, false, false }, AddOnsWorld.BuyEntriesShown(Furniture));
-        Assert.Equal(new[] { true, true, true }, AddOnsWorld.BuyEntriesShown(Furniture, DLCName.KittensAndPuppies));
+        Assert.Equal(new bool[7], AddOnsWorld.BuyEntriesShown(Furniture));
+        Assert.Equal(Enumerable.Repeat(true, 7), AddOnsWorld.BuyEntriesShown(Furniture, DLCName.KittensAndPuppies));
 
         using TestGame game = ShelterWorld.NewGame(owned: DLCName.KittensAndPuppies);
         PlayerHandle player = Boot.Resolve<PlayerHandle>();
@@ -64,4 +69,55 @@ public class AddOnsKittensAndPuppiesTests
         Assert.InRange(tom.InternalState.Hygiene, 35f, 40f);
         game.AssertNoExceptions();
     }
+
+    /// <summary>
+    /// Job: kittens and puppies housed from a new game (the add-on owned). A kitten's and a puppy's offers can't be
+    /// taken in while the shelter has no cage for them; once the kittens' and the puppies' buildings are bought in build
+    /// mode, with their playpens, both are taken in from the computer, and each, lifted out of its carrier, is put into
+    /// a playpen of its building and is that playpen's.
+    /// </summary>
+    [Fact]
+    public void AddOnsKittenAndPuppyHousedInThePlaypensOfTheirBoughtBuildings()
+    {
+        using TestGame game = ShelterWorld.NewGame(owned: DLCName.KittensAndPuppies);
+        PlayerHandle player = Boot.Resolve<PlayerHandle>();
+        AnimalToTakeInfo[] offers = { CareWorld.OfferHealthy(game, AnimalType.Kitten), CareWorld.OfferHealthy(game, AnimalType.Puppy) };
+        ComputerManager computer = CareWorld.OpenTakeIn();
+        Assert.All(offers, offer => Assert.False(Entry(computer, offer).AbleToTakeAPet));
+        computer.LogOut();
+        Boot.RunFrames(2);
+
+        Building kittens = CareWorld.Buy<Building>(ItemID.Building_KittensBuildinglvl1);
+        Building puppies = CareWorld.Buy<Building>(ItemID.Building_PuppyBuildinglvl1);
+        CareWorld.OpenTakeIn(computer);
+        Assert.All(offers, offer => Assert.True(Entry(computer, offer).AbleToTakeAPet));
+        CareWorld.TakeIn(computer, offers[0], "Mia");
+        CareWorld.TakeIn(computer, offers[1], "Bo");
+        computer.LogOut();
+        Boot.RunFrames(2);
+
+        CatDogCarrier carrier = null;
+        Assert.True(TestGame.RunSecondsUntil(() => (carrier = Object.FindObjectOfType<CatDogCarrier>()) != null, 10f));
+        carrier.Use();
+        TestGame.RunSeconds(1f);
+        foreach (Building building in new[] { kittens, puppies })
+        {
+            CatDogCarrier previous = carrier;
+            Assert.True(TestGame.RunSecondsUntil(() => (carrier = Object.FindObjectOfType<CatDogCarrier>()) != null
+                && (building == kittens || carrier != previous) && !(bool)Prefabs.GetField(carrier, "_locked"), 90f));
+            carrier.Use();
+            TestGame.RunSeconds(3f);
+            AnimalInfo animal = ((AnimalInteraction)player.HeldInteractable()).AnimalInfo;
+            Assert.Equal(building == kittens ? AnimalType.Kitten : AnimalType.Puppy, animal.Type);
+            Cage pen = building.GetComponentInChildren<Cage>();
+            CareWorld.PutInto(animal.Interaction, pen);
+            Assert.Null(player.HeldInteractable());
+            Assert.Equal(new[] { animal }, pen.AssignedAnimals);
+        }
+        Assert.Equal(new[] { "Mia", "Bo" }, Boot.Resolve<MyAnimalsDataBase>().GetAnimals().Select(a => a.AnimalInfo.Name));
+        game.AssertNoExceptions();
+    }
+
+    private static AnimalComputerPanel Entry(ComputerManager computer, AnimalToTakeInfo offer) =>
+        computer.GetComponentsInChildren<AnimalComputerPanel>().Single(p => p.ToAdoptAnimal == offer);
 }

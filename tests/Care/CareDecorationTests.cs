@@ -7,7 +7,7 @@ using Xunit;
 public class CareDecorationTests
 {
     /// <summary>
-    /// A dog clicked onto the photo station poses there; the station clicked opens its setup panels, whose head
+    /// A dog clicked onto the photo station (bought in build mode, set in a healing building) poses there; the station clicked opens its setup panels, whose head
     /// panel's next button puts the hat on the dog. Taken off the station the dog loses the hat; put back, it wears
     /// it again, as the station saved it on the dog. Another dog is not put on the taken station.
     /// </summary>
@@ -18,7 +18,7 @@ public class CareDecorationTests
         AnimalInfo rex = game.Spawn(AnimalType.Dog, "Rex", new Vector3(0f, 0f, 2f), needs: 90f);
         AnimalInfo max = game.Spawn(AnimalType.Dog, "Max", new Vector3(-2f, 0f, 2f), needs: 90f);
         PlayerHandle player = Boot.Resolve<PlayerHandle>();
-        PhotoStation station = game.Place<PhotoStation>(ItemID.Furniture_PhotoStation, new Vector3(2f, 0f, 2f));
+        PhotoStation station = CareWorld.Buy<PhotoStation>(ItemID.Furniture_PhotoStation, CareWorld.Buy<Building>(ItemID.Building_HealingLevel1));
 
         PutOn(station, rex);
         Assert.Same(rex.Interaction, station.CurrAnimal);

@@ -8,7 +8,7 @@ using Xunit;
 public class CareHealingTests
 {
     /// <summary>
-    /// A cat with a tick is put on the surgery table. Pills given to it (the wrong medicine for a tick) cost it 5
+    /// A cat with a tick is put on the surgery table (of a healing building bought in build mode). Pills given to it (the wrong medicine for a tick) cost it 5
     /// health and cure nothing. With the tweezers aimed at the tick and the mouse dragged, the tick comes out: the cat
     /// is cured, and its health comes back.
     /// </summary>
@@ -19,7 +19,7 @@ public class CareHealingTests
         AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", new Vector3(0f, 0f, 2f), needs: 90f, tick: true);
         List<PassActionEvent> actions = game.Record<PassActionEvent>();
         PlayerHandle player = Boot.Resolve<PlayerHandle>();
-        SurgeryTable table = game.Place<Furniture>(ItemID.Medical_SurgeryTable, new Vector3(2f, 0f, 2f)).GetComponentInChildren<SurgeryTable>();
+        SurgeryTable table = CareWorld.Buy<SurgeryTable>(ItemID.Building_HealingLevel1);
 
         CareWorld.Take(tom.Interaction);
         CareWorld.ClickSecondary(table);
@@ -69,7 +69,7 @@ public class CareHealingTests
         using TestGame game = ShelterWorld.NewGame();
         AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", new Vector3(0f, 0f, 2f), needs: 90f, wounded: true, tick: true);
         PlayerHandle player = Boot.Resolve<PlayerHandle>();
-        SurgeryTable table = game.Place<Furniture>(ItemID.Medical_SurgeryTable, new Vector3(2f, 0f, 2f)).GetComponentInChildren<SurgeryTable>();
+        SurgeryTable table = CareWorld.Buy<SurgeryTable>(ItemID.Building_HealingLevel1);
         CareWorld.Take(tom.Interaction);
         CareWorld.ClickSecondary(table);
         TestGame.RunSeconds(2f);

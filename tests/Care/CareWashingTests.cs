@@ -7,7 +7,7 @@ using Xunit;
 public class CareWashingTests
 {
     /// <summary>
-    /// A dirty dog (hygiene 60) carried to the paddling pool and dropped onto it goes in, Dirty. The shampoo poured
+    /// A dirty dog (hygiene 60) carried to the paddling pool (of a washing building bought in build mode) and dropped onto it goes in, Dirty. The shampoo poured
     /// over it lathers it; the sponge scrubs the dirt off (Soaped), the pool's garden hose rinses it (WashedOff) and the
     /// dryer dries it: it ends Clean at hygiene 100. Another dog dropped onto the taken pool stays in the player's hands.
     /// </summary>
@@ -19,8 +19,8 @@ public class CareWashingTests
         AnimalInfo max = game.Spawn(AnimalType.Dog, "Max", new Vector3(-2f, 0f, 0f), needs: 40f);
         List<PassActionEvent> actions = game.Record<PassActionEvent>();
         PlayerHandle player = Boot.Resolve<PlayerHandle>();
-        WashingPlace place = game.Place<Furniture>(ItemID.Furniture_WashingPadlingPool, new Vector3(3f, 0f, 3f)).GetComponentInChildren<WashingPlace>();
-        player.transform.position = new Vector3(3f, 0f, 1.5f);
+        WashingPlace place = CareWorld.Buy<WashingPlace>(ItemID.Building_WashingLevel1);
+        player.transform.position = place.transform.position + new Vector3(0f, 0f, -1.5f);
 
         CareWorld.Take(rex.Interaction);
         CareWorld.ClickSecondary(place);
@@ -54,7 +54,7 @@ public class CareWashingTests
         using TestGame game = ShelterWorld.NewGame();
         AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", needs: 40f);
         PlayerHandle player = Boot.Resolve<PlayerHandle>();
-        WashingPlace place = game.Place<Furniture>(ItemID.Furniture_WashingPadlingPool, new Vector3(3f, 0f, 3f)).GetComponentInChildren<WashingPlace>();
+        WashingPlace place = CareWorld.Buy<WashingPlace>(ItemID.Building_WashingLevel1);
 
         CareWorld.Take(tom.Interaction);
         CareWorld.ClickSecondary(place);

@@ -60,6 +60,30 @@ internal static class CareWorld
         }
     }
 
+    /// <summary>
+    /// The player buys a piece at the main shelter's computer in build mode and places it where the pointer is, a piece
+    /// of furniture in the building given (dragged over its body, what physics would report); then leaves build mode
+    /// and the computer. Returns the piece's T.
+    /// </summary>
+    public static T Buy<T>(ItemID item, Building into = null) where T : Component
+    {
+        ShelterWorld.AimMainCameraDown();
+        ComputerManager computer = ShelterWorld.EnterBuildMode();
+        ShelterWorld.Click(ShelterWorld.OpenBuyEntry(item));
+        Placeable piece = Object.FindObjectsOfType<Placeable>().Single(p => p.IsBeingDragged);
+        if (into != null)
+        {
+            piece.ProcessCollisions(into.GetComponent<BoxCollider>(), true);
+        }
+        ShelterWorld.LeftClick();
+        Assert.False(piece.IsBeingDragged);
+        ShelterWorld.Click(ShelterWorld.Part<UnityEngine.UI.Button>(TestGame.Find<BuildModeCategoryManager>(), "Panel/Back Button"));
+        ShelterWorld.LeaveBuildMode();
+        computer.LogOut();
+        Boot.RunFrames(2);
+        return piece.GetComponentInChildren<T>();
+    }
+
     /// <summary>The cages of a kind (the starting enclosure's), in their order.</summary>
     public static Cage[] Cages(ModuleFunctionType kind) =>
         Object.FindObjectsOfType<Cage>().Where(c => c.FunctionType == kind).ToArray();

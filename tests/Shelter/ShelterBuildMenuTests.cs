@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using Player;
+using Game.Databases.Upgrades;
 using UnityEngine;
+using UnityEngine.InputSystem;
 using UnityEngine.UI;
 using Xunit;
 
@@ -94,5 +96,94 @@ public class ShelterBuildMenuTests
         Assert.False(buildMode.BuildModeEnabled);
         Assert.False(main.gameObject.activeInHierarchy);
         game.AssertNoExceptions();
+    }
+
+    /// <summary>
+    /// Job: furniture set down in a bought building, and the landing pad. An unfurnished dog enclosure is bought; a cat
+    /// cage dragged over it (what physics would report of the building's body) is refused, the click leaving it on the
+    /// pointer, and the right button takes it back; a dog cage dragged over it is set down in it. The drone landing pad
+    /// is set down outside, for its price, and is one of the shelter's modules.
+    /// </summary>
+    [Fact]
+    public void ShelterBuildModeCageSetDownInABoughtEnclosureAndTheLandingPadOutside()
+    {
+        using TestGame game = ShelterWorld.NewGame(AnimalType.Dog);
+        ShelterDatabase shelter = Boot.Resolve<ShelterDatabase>();
+        FundsManager funds = Boot.Resolve<FundsManager>();
+        ShelterWorld.AimMainCameraDown();
+        ShelterWorld.EnterBuildMode();
+        ShelterWorld.Click(ShelterWorld.Part<Toggle>(TestGame.Find<ToggleBuildModeStateButtons>(), "Unfurnished Toggle"));
+        ShelterWorld.Click(ShelterWorld.OpenBuyEntry(ItemID.Building_DogCagesLevel1));
+        ShelterWorld.LeftClick();
+        Building enclosure = shelter.Modules.OfType<Building>().Last();
+
+        Furniture cat = Drag(ItemID.Furniture_CatCageLevel1, enclosure);
+        ShelterWorld.LeftClick();
+        Assert.True(cat.IsBeingDragged);
+        InputSystemDriver.Tap(CareWorld.Secondary);
+        Boot.RunFrames(2);
+        Assert.True(cat == null);
+        Furniture dog = Drag(ItemID.Furniture_DogCageLevel1, enclosure);
+        ShelterWorld.LeftClick();
+        Assert.False(dog.IsBeingDragged);
+        Assert.Same(enclosure, dog.BuildingWeAreIn);
+        Assert.True(dog.transform.IsChildOf(enclosure.transform));
+
+        int before = funds.AvailableFunds;
+        Furniture pad = Drag(ItemID.Other_DroneLandingPad, null);
+        ShelterWorld.LeftClick();
+        Assert.False(pad.IsBeingDragged);
+        Assert.Contains(pad, shelter.Modules);
+        Assert.Equal(before - 300, funds.AvailableFunds);
+        game.AssertNoExceptions();
+    }
+
+    /// <summary>
+    /// Jobs: the washing and the healing building. Bought furnished, the washing building stands with its paddling pool
+    /// and its sink (the shelter then has a washing module), the healing building with its surgery table (the shelter
+    /// then has a surgery). The pool, the sink, the surgery table and the photo station are each bought as furniture
+    /// and set down in one of them. With too little money the washing building's entry is refused. Nothing is logged
+    /// as an error (but the compute shaders' check, which the stand-in fails).
+    /// </summary>
+    [Fact]
+    public void ShelterBuildModeWashingAndHealingBuildingsWithTheirFurniture()
+    {
+        using TestGame game = ShelterWorld.NewGame(AnimalType.Dog);
+        ShelterDatabase shelter = Boot.Resolve<ShelterDatabase>();
+        Building washing = CareWorld.Buy<Building>(ItemID.Building_WashingLevel1);
+        Assert.NotNull(washing.GetComponentInChildren<WashingPlace>());
+        Assert.NotNull(washing.GetComponentInChildren<Sink>());
+        Assert.True(shelter.WashingModuleAvailable);
+        Building healing = CareWorld.Buy<Building>(ItemID.Building_HealingLevel1);
+        Assert.NotNull(healing.GetComponentInChildren<SurgeryTable>());
+        Assert.True(shelter.SurgeryAvailable);
+
+        foreach ((ItemID id, Building into) in new[]
+        {
+            (ItemID.Furniture_WashingPadlingPool, washing), (ItemID.Sink, washing), (ItemID.Medical_SurgeryTable, healing), (ItemID.Furniture_PhotoStation, healing)
+        })
+        {
+            Assert.Same(into, CareWorld.Buy<Furniture>(id, into).BuildingWeAreIn);
+        }
+
+        Boot.Resolve<FundsManager>().Buy(Boot.Resolve<FundsManager>().AvailableFunds - 50);
+        ShelterWorld.EnterBuildMode();
+        ShelterWorld.Click(ShelterWorld.OpenBuyEntry(ItemID.Building_WashingLevel1));
+        Assert.False(Boot.Resolve<BuildMode>().IsDragging);
+        game.AssertNoExceptions();
+        Assert.DoesNotContain(game.Errors, e => !e.Contains("ShaderWorks assinged as not working"));
+    }
+
+    /// <summary>Back to the build menu's categories, the piece's entry clicked: it is dragged, over the building given (what physics would report).</summary>
+    private static Furniture Drag(ItemID item, Building over)
+    {
+        ShelterWorld.Click(ShelterWorld.Part<Button>(TestGame.Find<BuildModeCategoryManager>(), "Panel/Back Button"));
+        ShelterWorld.Click(ShelterWorld.OpenBuyEntry(item));
+        Furniture piece = Object.FindObjectsOfType<Furniture>().Single(f => f.IsBeingDragged);
+        if (over != null)
+        {
+            piece.ProcessCollisions(over.GetComponent<BoxCollider>(), true);
+        }
+        return piece;
     }
 }
