@@ -63,6 +63,7 @@ public class ShelterExpandTests
         Assert.Equal(3, area.ExpandedParcellsByPlayerAmount());
         Assert.Equal(0, area.TotalTickets());
         game.AssertNoExceptions();
+        Assert.DoesNotContain(game.Errors, e => !e.Contains("ShaderWorks assinged as not working"));
     }
 
     /// <summary>A plot of the area that may be bought (next to an owned one), the westmost.</summary>

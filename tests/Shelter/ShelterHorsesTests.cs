@@ -11,7 +11,7 @@ public class ShelterHorsesTests
     /// <summary>
     /// Horses taken in at the horse shelter (the Horses add-on owned): through the gate, at the horse shelter's computer
     /// the player opens the take-in screen from its desktop icon, selects a horse offer, clicks the take-in button and
-    /// names the horse in the naming panel, then a second one. The horse van brings them one after the other (the cats' and dogs' van takes none): opened, its
+    /// names the horse in the naming panel, then a second one; its desktop's Photos icon opens its gallery. The horse van brings them one after the other (the cats' and dogs' van takes none): opened, its
     /// carrier walks each horse down the ramp in a halter and hands the player its lead, and the horse joins the
     /// shelter's animals; led into a box of the stable and let off its lead there, it is in that box. A third horse finds no free box: its offer shows so (the no-cages
     /// icon) and cannot be picked, so the take-in button takes nothing in. The hungry horse eats the hay the console
@@ -36,6 +36,8 @@ public class ShelterHorsesTests
         CareWorld.TakeIn(computer, offered[0], "Storm");
         CareWorld.TakeIn(computer, offered[1], "Blaze");
         Assert.Empty(catsAndDogs.AnimalsToTakeIn);
+        OfficeWorld.Click("Photos Icon", computer);
+        Assert.True(computer.GetComponentInChildren<ComputerPhotosList>(true).gameObject.activeInHierarchy);
         InputSystemDriver.Tap("<Keyboard>/escape");
         TestGame.RunSeconds(0.5f);
 
