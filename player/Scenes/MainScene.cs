@@ -74,6 +74,7 @@ namespace Player.Scenes
                 typeof(HelperBonusesManager), typeof(PlayerAdoptionsManager), typeof(AnalyticsManager), typeof(AdoptionManager),
                 typeof(MissionCanvas), typeof(GameplaySettingController));
             GameUI.Build(scene);
+            EquipmentHud.Compose();
             Prefabs.BuildMenu(scene);
             SceneManagers.Gameplay(scene);
 

@@ -72,19 +72,27 @@ internal static class OfficeWorld
     }
 
     /// <summary>
-    /// Buys one of an "Other" item at the computer as its buttons do (the shop's icon, its Other tab, the item's entry,
-    /// the product screen's buy, the cart's order and place order), leaves the computer and waits for the courier's
-    /// drone to drop the package.
+    /// Buys "Other" items at the computer as its buttons do (the shop's icon; for each item its Other tab, the item's
+    /// entry, the product screen's plus for each more of it, buy and back to the shop; the cart's order and place
+    /// order), leaves the computer and waits for the courier's drone to drop the package.
     /// </summary>
-    public static Package Buy(TestGame game, ItemID id)
+    public static Package Buy(TestGame game, params ItemID[] ids)
     {
         List<PassActionEvent> actions = game.Record<PassActionEvent>();
         LogIn();
         Click("Shop Icon");
-        Click("Other Tab");
-        Boot.RunFrames(1);
-        UnityEngine.Object.FindObjectsOfType<ComputerItemPanel>().Single(p => p.Id == id).Button.onClick.Invoke();
-        Click("Buy Button");
+        foreach (IGrouping<ItemID, ItemID> item in ids.GroupBy(id => id))
+        {
+            Click("Other Tab");
+            Boot.RunFrames(1);
+            UnityEngine.Object.FindObjectsOfType<ComputerItemPanel>().Single(p => p.Id == item.Key).Button.onClick.Invoke();
+            for (int i = 1; i < item.Count(); i++)
+            {
+                Click("Plus Button");
+            }
+            Click("Buy Button");
+            Click("Back To Shop Button");
+        }
         Click("Cart Button");
         Click("Order Button");
         Click("Place Order Button");
