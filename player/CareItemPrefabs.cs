@@ -150,12 +150,14 @@ namespace Player
             return bag;
         }
 
-        /// <summary>The full trash bag a bin leaves (plainly instantiated, so its context injects it), thrown out into a trash container.</summary>
+        /// <summary>The full trash bag a bin leaves (plainly instantiated, so its context injects it), thrown out into a trash container only.</summary>
         public static TrashBag TrashBag()
         {
             TrashBag bag = CarePrefabs.Item<TrashBag>(ItemID.Other_TrashBag, ItemType.Other, InteractableTypes.Default);
             bag.gameObject.AddComponent<GameObjectContext>();
-            Prefabs.SetField(bag.gameObject.AddComponent<AbleToThrowOut>(), "_toContainer", true);
+            AbleToThrowOut throwOut = bag.gameObject.AddComponent<AbleToThrowOut>();
+            Prefabs.SetField(throwOut, "_toContainer", true);
+            Prefabs.SetField(throwOut, "_toBin", false);
             Placeholders.FillHierarchy(bag.gameObject);
             return bag;
         }

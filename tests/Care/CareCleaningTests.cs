@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Game.Databases.Upgrades;
 using Player;
@@ -62,6 +63,40 @@ public class CareCleaningTests
         CareWorld.Click(box);
         Assert.True(TestGame.RunSecondsUntil(() => box.IsClean() && player.HeldInteractable() == second, 10f));
         Assert.False(second.IsFull());
+        game.AssertNoExceptions();
+    }
+
+    /// <summary>
+    /// The job: the bin leaves a full trash bag after ten throw-ins, which goes only into the shelter's trash container:
+    /// aimed at the bin, the bag shows the warning to use the container and a click leaves it in hand; aimed at the
+    /// container, a click throws it out.
+    /// </summary>
+    [Fact]
+    public void CareTheBinsFullBagGoesIntoTheTrashContainer()
+    {
+        using TestGame game = ShelterWorld.NewGame();
+        PlayerHandle player = Boot.Resolve<PlayerHandle>();
+        Bin bin = Object.FindObjectsOfType<Bin>().Single(b => b.InteractableType == InteractableTypes.Bin);
+        Bin container = Object.FindObjectsOfType<Bin>().Single(b => b.InteractableType == InteractableTypes.TrashContainer);
+        for (int i = 0; i < 10; i++)
+        {
+            CareWorld.Take(game.Place<Interactable>(ItemID.SmallTrash, player.transform.position + Vector3.right));
+            CareWorld.Click(bin);
+            TestGame.RunSeconds(1f);
+        }
+        TrashBag bag = Assert.Single(Object.FindObjectsOfType<TrashBag>());
+
+        CareWorld.Take(bag);
+        List<SetTooltipEvent> tooltips = game.Record<SetTooltipEvent>();
+        CareWorld.Click(bin);
+        TestGame.RunSeconds(1f);
+        Assert.Contains(tooltips, t => t.Text == TestGame.TranslationKey<string>("UseContainer"));
+        Assert.Equal(bag, player.HeldInteractable());
+        CareWorld.Click(container);
+        TestGame.RunSeconds(1f);
+        Assert.True(bag == null);
+        Assert.Null(player.HeldInteractable());
+        Assert.Empty(Object.FindObjectsOfType<TrashBag>());
         game.AssertNoExceptions();
     }
 
