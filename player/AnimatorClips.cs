@@ -11,7 +11,8 @@ namespace Player
     /// goes into it, or a bool parameter takes the value a transition into it waits for, or for the default state's
     /// clip each time the animator is enabled), it plays the clip's animation events in time (at the animator's speed
     /// while it is enabled, so a clip that an event pauses with speed 0 waits), sending each to the GameObject by name,
-    /// with its string if it has one, as Unity does.
+    /// with its string if it has one, as Unity does. A trigger's or a bool's clip may go into its state through the
+    /// controller's transition.
     /// </summary>
     public sealed class AnimatorClips : MonoBehaviour
     {
@@ -64,6 +65,15 @@ namespace Player
                 clip.Arguments.Add(argument);
             }
             _clips.Add(clip);
+            return this;
+        }
+
+        /// <summary>A clip started by the trigger, whose transition goes into the state in the seconds given.</summary>
+        public AnimatorClips AddInto(string trigger, string state, float transition)
+        {
+            Add(trigger);
+            _clips[_clips.Count - 1].Into = state;
+            _clips[_clips.Count - 1].Transition = transition;
             return this;
         }
 
@@ -130,10 +140,6 @@ namespace Player
                 }
                 else if (!string.IsNullOrEmpty(clip.Bool) && changed.Contains(clip.Bool) && _animator.GetBool(clip.Bool) == clip.Value)
                 {
-                    if (!string.IsNullOrEmpty(clip.Into))
-                    {
-                        _animator.CrossFadeInFixedTime(clip.Into, clip.Transition, 0);
-                    }
                     StartCoroutine(Play(clip));
                 }
                 else if (!string.IsNullOrEmpty(clip.State) && clip.State != _playedState && entered.IsName(clip.State))
@@ -146,6 +152,10 @@ namespace Player
 
         private IEnumerator Play(Clip clip)
         {
+            if (!string.IsNullOrEmpty(clip.Into))
+            {
+                _animator.CrossFadeInFixedTime(clip.Into, clip.Transition, 0);
+            }
             float time = 0f;
             for (int i = 0; i < clip.Events.Count; i++)
             {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 namespace Player
 {
@@ -7,7 +8,7 @@ namespace Player
     /// The HUD's equipment (Equipment): its hotbar's ten scrollable slots in the bar's content, and its backpack's slots
     /// in the HUD's more-info panel (hidden until the player opens it), with the buttons that panel holds for the
     /// warehouse (WarehouseManager): open it there, put the whole backpack into it (shown while it is open), put the whole
-    /// warehouse into the backpack, close it.
+    /// warehouse into the backpack, close it. Each slot, the warehouse's too, is clicked and dragged through its EventTrigger.
     /// </summary>
     public static class EquipmentHud
     {
@@ -23,12 +24,16 @@ namespace Player
             Prefabs.SetField(equipment, "_content", content);
             GameObject moreInfo = Prefabs.Hidden(hud.gameObject, "More Info Panel");
             Prefabs.SetField(hud, "_moreInfoPanel", moreInfo);
+            // The HUD's animator goes into "More Info Hidden" on its Hide trigger; the HUD then hides the panel.
+            Prefabs.UnscaledAnimator(hud, "_mainAnimator");
+            hud.gameObject.AddComponent<AnimatorClips>().AddInto("Hide", "More Info Hidden", 0.3f);
 
             List<EQSlot> slots = (List<EQSlot>)Prefabs.GetField(equipment, "_slots");
             Transform bar = Slots(content, "Scrollable Slots", EQSlotType.Scrollable, (int)Prefabs.GetField(equipment, "_scrollableSlots"), slots);
             Transform backpack = Slots(moreInfo, "Backpack Slots", EQSlotType.Backpack, BackpackSlots, slots);
             Prefabs.SetField(equipment, "_scrollableSlotsContainer", bar);
             Prefabs.SetField(equipment, "_backpackSlotsContainer", backpack);
+            Prefabs.SetField(warehouse, "_eqPanelPrefab", Triggers(Prefabs.New<EQSlot>("EQ Slot")));
 
             GameObject putAll = Prefabs.Button(moreInfo, "Put All Into Warehouse Button", equipment.MoveBackpackEQToWarehouse).gameObject;
             putAll.SetActive(false);
@@ -44,11 +49,24 @@ namespace Player
             Transform container = Prefabs.Child<Transform>(parent, name);
             for (int i = 0; i < count; i++)
             {
-                EQSlot slot = Prefabs.Child<EQSlot>(container.gameObject, "Slot " + (i + 1));
+                EQSlot slot = Triggers(Prefabs.Child<EQSlot>(container.gameObject, "Slot " + (i + 1)));
                 Prefabs.SetField(slot, "<SlotType>k__BackingField", type);
                 slots.Add(slot);
             }
             return container;
+        }
+
+        /// <summary>
+        /// The slot's EventTrigger, whose entries call its Click, StartDrag and EndDrag (its pointer's enter and exit reach
+        /// the slot itself).
+        /// </summary>
+        private static EQSlot Triggers(EQSlot slot)
+        {
+            EventTrigger trigger = slot.gameObject.AddComponent<EventTrigger>();
+            PersistentListener.Add(trigger, EventTriggerType.PointerClick, slot, nameof(EQSlot.Click));
+            PersistentListener.Add(trigger, EventTriggerType.BeginDrag, slot, nameof(EQSlot.StartDrag));
+            PersistentListener.Add(trigger, EventTriggerType.EndDrag, slot, nameof(EQSlot.EndDrag));
+            return slot;
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Linq;
 using Game.Databases.Upgrades;
 using Player;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
 using UnityEngine.UI;
 using Xunit;
@@ -89,6 +90,62 @@ public class OfficeEquipmentTests
         InputSystemDriver.Tap("<Keyboard>/2");
         Boot.RunFrames(2);
         Assert.Equal(bag, hand.HeldInteractable());
+        game.AssertNoExceptions();
+    }
+
+    /// <summary>Drags the slot's item onto another slot (none: released over no slot), as the pointer does.</summary>
+    private static void Drag(EQSlot from, EQSlot to)
+    {
+        from.OnPointerEnter(null);
+        from.GetComponent<EventTrigger>().OnBeginDrag(null);
+        from.OnPointerExit(null);
+        to?.OnPointerEnter(null);
+        from.GetComponent<EventTrigger>().OnEndDrag(null);
+        Boot.RunFrames(2);
+    }
+
+    /// <summary>
+    /// The job: in the HUD's more-info view (H) the player drags what it carries one item at a time from the hotbar into
+    /// the backpack (an item released over no slot stays where it was, the item in hand too), from there into the open
+    /// warehouse and back into the hotbar, clicks a hotbar slot to take its item in hand and closes the view with H.
+    /// </summary>
+    [Fact]
+    public void OfficeTheEquipmentsItemsAreDraggedBetweenItsSlots()
+    {
+        using TestGame game = ShelterWorld.NewGame();
+        PlayerHandle hand = Boot.Resolve<PlayerHandle>();
+        HUDController hud = TestGame.Find<HUDController>();
+        GritBag grit = game.Place<GritBag>(ItemID.Other_GritBag, hand.transform.position + Vector3.right);
+        PoopBag bag = game.Place<PoopBag>(ItemID.Other_PoopBag, hand.transform.position + Vector3.left);
+        CareWorld.Take(grit);
+        InputSystemDriver.Tap("<Keyboard>/2");
+        Boot.RunFrames(2);
+        CareWorld.Take(bag);
+        List<EQSlot> bar = Slots(EQSlotType.Scrollable), backpack = Slots(EQSlotType.Backpack);
+
+        InputSystemDriver.Tap("<Keyboard>/h");
+        Boot.RunFrames(2);
+        Drag(bar[0], null);
+        Assert.Equal(bag, hand.HeldInteractable());
+        Drag(bar[0], backpack[0]);
+        Drag(bar[1], backpack[1]);
+        Assert.Null(hand.HeldInteractable());
+        OfficeWorld.Click("Open Warehouse Button", hud);
+        List<EQSlot> warehouse = Slots(EQSlotType.Warehouse);
+        Drag(backpack[0], warehouse[0]);
+        Drag(backpack[1], warehouse[1]);
+        Assert.Equal(new Interactable[] { grit, bag }, backpack.Concat(warehouse).SelectMany(s => s.Interactables));
+        Drag(warehouse[0], bar[0]);
+        Drag(warehouse[1], bar[1]);
+        Assert.Equal(bag, hand.HeldInteractable());
+        bar[0].GetComponent<EventTrigger>().OnPointerClick(null);
+        Boot.RunFrames(2);
+        Assert.Equal(grit, hand.HeldInteractable());
+
+        InputSystemDriver.Tap("<Keyboard>/h");
+        TestGame.RunSeconds(1f);
+        Assert.False(((GameObject)Prefabs.GetField(hud, "_moreInfoPanel")).activeSelf);
+        Assert.Equal(new Interactable[] { grit, bag }, bar.SelectMany(s => s.Interactables));
         game.AssertNoExceptions();
     }
 }

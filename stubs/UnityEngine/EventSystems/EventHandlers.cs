@@ -1,4 +1,4 @@
-// Stand-in for the UnityEngine.EventSystems handler interfaces (Unity UI): the pointer callbacks.
+// Stand-in for the UnityEngine.EventSystems handler interfaces (Unity UI): the pointer and drag callbacks.
 namespace UnityEngine.EventSystems
 {
     public interface IPointerEnterHandler
@@ -19,5 +19,15 @@ namespace UnityEngine.EventSystems
     public interface IPointerClickHandler
     {
         void OnPointerClick(PointerEventData eventData);
+    }
+
+    public interface IBeginDragHandler
+    {
+        void OnBeginDrag(PointerEventData eventData);
+    }
+
+    public interface IEndDragHandler
+    {
+        void OnEndDrag(PointerEventData eventData);
     }
 }
