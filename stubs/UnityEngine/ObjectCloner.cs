@@ -194,6 +194,8 @@ namespace UnityEngine
             if (typeof(Object).IsAssignableFrom(type)) return true;
             if (type.IsArray) return type.GetArrayRank() == 1 && IsSerializableType(type.GetElementType());
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializableType(type.GetGenericArguments()[0]);
+            // Unity serializes no other generic collection of the base library (a Queue, a Dictionary): a clone keeps its own.
+            if (type.IsGenericType && type.Assembly == typeof(object).Assembly) return false;
             if (type.IsAbstract || type.IsInterface || type.IsGenericTypeDefinition) return false;
             return type.IsSerializable || type.Assembly == s_stubAssembly;
         }

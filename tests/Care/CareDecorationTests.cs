@@ -7,14 +7,15 @@ using Xunit;
 public class CareDecorationTests
 {
     /// <summary>
-    /// A dog clicked onto the photo station poses there; the station clicked opens its setup panels, whose head
-    /// panel's next button puts the hat on the dog. Taken off the station the dog loses the hat; put back, it wears
+    /// Among four dogs, one clicked onto the photo station poses there; the station clicked opens its setup panels, whose
+    /// head panel's next button puts the hat on that dog (and on no other). Taken off the station the dog loses the hat; put back, it wears
     /// it again, as the station saved it on the dog. Another dog is not put on the taken station.
     /// </summary>
     [Fact]
     public void CareDogDecoratedOnThePhotoStationKeepsItsHat()
     {
         using TestGame game = ShelterWorld.NewGame(AnimalType.Dog);
+        AnimalInfo[] others = { game.Spawn(AnimalType.Dog, "Bella", new Vector3(-4f, 0f, 2f), needs: 90f), game.Spawn(AnimalType.Dog, "Luna", new Vector3(-6f, 0f, 2f), needs: 90f) };
         AnimalInfo rex = game.Spawn(AnimalType.Dog, "Rex", new Vector3(0f, 0f, 2f), needs: 90f);
         AnimalInfo max = game.Spawn(AnimalType.Dog, "Max", new Vector3(-2f, 0f, 2f), needs: 90f);
         PlayerHandle player = Boot.Resolve<PlayerHandle>();
@@ -28,6 +29,7 @@ public class CareDecorationTests
         next.onClick.Invoke();
         Boot.RunFrames(2);
         Assert.NotNull(Hat(rex));
+        Assert.All(new[] { max, others[0], others[1] }, dog => Assert.Null(Hat(dog)));
         station.transform.Find("Photo UI/Canvas/Panel/Exit/Exit Button").GetComponent<Button>().onClick.Invoke();
         Boot.RunFrames(2);
 
