@@ -304,7 +304,8 @@ namespace Player
         }
 
         /// <summary>
-        /// An animal's own actions that use these things (on children, as its AI looks them up): pooping (where no
+        /// An animal's own actions that use these things (on children, as its AI looks them up), and its being patted
+        /// (PattingAnimal, on the root in its context: the pet passed, its fun and trust while patted): pooping (where no
         /// litter box is, and a litter box's own action where one is; a cat's clip of it), begging the player who holds
         /// a snack, when idle a cat or kitten playing with a spring toy and a dog or puppy chewing a toy; and the clips of
         /// its controller they wait for: lying down on a pillow (or in a hut) and getting up, a cat's jump onto its hut's
@@ -313,6 +314,7 @@ namespace Player
         public static void AnimalActions(GameObject animal, AnimalType type)
         {
             AnimalAI ai = animal.GetComponent<AnimalAI>();
+            animal.AddComponent<PattingAnimal>();
             Prefabs.SetField(ai, "_poopActionObj", Prefabs.Child<DoingPoop>(animal, "Poop Action").gameObject);
             Prefabs.SetField(ai, "_interactWithPlayerHavingSnackObj", Prefabs.Child<AskForSnackAction>(animal, "Ask For Snack Action").gameObject);
             Transform idle = Prefabs.Child<Transform>(animal, "Idle Actions");

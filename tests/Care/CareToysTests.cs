@@ -13,7 +13,7 @@ public class CareToysTests
     /// dog run, chew a bone each, their fun rising. Lulu lies down on a pillow and Misty goes into a hut; no longer
     /// bored, each gets up and leaves once its time is over. Rex is called with the ball, which is thrown: he fetches
     /// it back to the player. Tom, taken to the cat run, is called with the laser and its beam shone: he chases the dot,
-    /// his fun rising.
+    /// his fun rising, and after five seconds of it the player has played with a cat using the laser.
     /// </summary>
     [Fact]
     public void CareToysAndFurnitureAmuseTwoCatsAndTwoDogs()
@@ -89,11 +89,43 @@ public class CareToysTests
         CareWorld.LookAway();
         float before = tom.InternalState.Fun;
         InputSystemDriver.Press(CareWorld.Interact);
-        TestGame.RunSeconds(5f);
+        Assert.True(TestGame.RunSecondsUntil(() => actions.Exists(a => a.Action == PlayerAction.PlayedWithCatUsingLaser), 8f));
         InputSystemDriver.Release(CareWorld.Interact);
         Boot.RunFrames(2);
         Assert.True(tom.InternalState.Fun > before + 5f);
         Assert.Same(laser, tom.AnimalAI.CurrentAction);
+        game.AssertNoExceptions();
+    }
+
+    /// <summary>
+    /// Patting: the player, empty-handed, holds the button on Tom, then on Kit, in their cages: each enjoys it (the pet
+    /// is passed, its fun rises) and, let go, is free again, so once bored it plays with the spring mouse set down by it.
+    /// </summary>
+    [Fact]
+    public void CarePattedCatsGoBackToTheirToys()
+    {
+        using TestGame game = ShelterWorld.NewGame();
+        Boot.Console("difficulty NeedChange 0.1");
+        List<PassActionEvent> actions = game.Record<PassActionEvent>();
+        List<AnimalPetEvent> pets = game.Record<AnimalPetEvent>();
+        PlayerHandle player = Boot.Resolve<PlayerHandle>();
+        Cage[] cages = CareWorld.Cages(ModuleFunctionType.CatCage);
+        AnimalInfo[] cats = { Bored(game, AnimalType.Cat, "Tom", cages[0]), Bored(game, AnimalType.Cat, "Kit", cages[1]) };
+        for (int i = 0; i < cats.Length; i++)
+        {
+            float fun = cats[i].InternalState.Fun;
+            // The player steps up to the cat (patting ends as they walk off, over 3 m).
+            player.transform.position = cats[i].transform.position + Vector3.back;
+            Assert.True(CareWorld.Hold(cats[i].Interaction, () => pets.Count == i + 1, 5f));
+            Assert.Same(cats[i], pets[i].Animal);
+            Assert.Equal(i + 1, actions.FindAll(a => a.Action == PlayerAction.PetAnimal).Count);
+            Assert.True(cats[i].InternalState.Fun > fun + 10f);
+            Assert.Null(cats[i].AnimalAI.CurrentAction);
+
+            cats[i].InternalState.SetState(30f, AnimalNeedType.Fun);
+            CatSpringToy mouse = SetDown<CatSpringToy>(game, ItemID.Toys_Cat_SpringMouse, cages[i]);
+            Assert.True(TestGame.RunSecondsUntil(() => cats[i].AnimalAI.CurrentAction == (IUsableByAnimal)mouse, 15f));
+        }
         game.AssertNoExceptions();
     }
 
