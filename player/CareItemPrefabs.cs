@@ -26,6 +26,7 @@ namespace Player
         {
             Resources.RegisterPrefab("Prefabs/" + ItemID.Accessories_Auto_FoodDispenser, () => FoodDispenser().gameObject);
             Resources.RegisterPrefab("Prefabs/" + ItemID.Accessories_Auto_WaterDispenser, () => WaterDispenser().gameObject);
+            Resources.RegisterPrefab("Prefabs/" + ItemID.Accessories_WaterBottle, () => WaterBottle().gameObject);
             foreach (ItemID id in new[] { ItemID.Food_Cookie, ItemID.Food_Bone })
             {
                 Resources.RegisterPrefab("Prefabs/" + id, () => Snack(id).gameObject);
@@ -64,6 +65,25 @@ namespace Player
             AutomaticWaterDispenser dispenser = CarePrefabs.WaterBowl<AutomaticWaterDispenser>(ItemID.Accessories_Auto_WaterDispenser);
             Prefabs.SetField(dispenser, "_tankCapacity", DispenserTank);
             return dispenser;
+        }
+
+        /// <summary>
+        /// The water bottle (full as bought): used on a water bowl it is aimed at, it pours into it while the interaction
+        /// is held (its clip tips it, then pauses while it pours); used on a sink, it is put there to be filled again.
+        /// </summary>
+        public static WaterBottle WaterBottle()
+        {
+            WaterBottle bottle = CarePrefabs.Item<WaterBottle>(ItemID.Accessories_WaterBottle, ItemType.Accessorie, InteractableTypes.Default);
+            bottle.Interactions.Add(new Interaction("", InteractableTypes.WaterBowl, InteractionTypes.UseHeld));
+            bottle.Interactions.Add(new Interaction("", InteractableTypes.Sink, InteractionTypes.UseHeld));
+            Animator animator = bottle.gameObject.AddComponent<Animator>();
+            animator.enabled = false;
+            bottle.gameObject.AddComponent<AnimatorClips>()
+                .Add(null, (0.3f, nameof(global::WaterBottle.OnStartAnimation)), (0.6f, nameof(global::WaterBottle.OnEndAnimation)));
+            Prefabs.SetField(bottle, "_animator", animator);
+            Prefabs.SetField(bottle, "_waterParticle", Prefabs.Child<ParticleSystem>(bottle.gameObject, "Water Particle"));
+            Placeholders.FillHierarchy(bottle.gameObject);
+            return bottle;
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Game.Databases.Upgrades;
 using Player;
 using UnityEngine;
@@ -10,8 +11,8 @@ public class CareFeedingTests
     /// Feeding with the automatic dispensers and snacks, each item placed as the game spawns one. A pack of cat
     /// food aimed at the water dispenser pours nothing; aimed at the food dispenser it pours into the tank while the
     /// interaction is held, and the tank refills the dispenser's bowl. Two hungry, thirsty cats eat from the food
-    /// dispenser and drink from the water dispenser (full as bought). A cookie and a bone given from the hand, each
-    /// aimed at a cat, feed 20 points.
+    /// dispenser and drink from the water dispenser (full as bought). Carried into their cages, each is given a snack
+    /// (a cookie, a bone) from the hand, aimed at it, which feeds it 20 points.
     /// </summary>
     [Fact]
     public void CareDispensersFeedTwoCatsAndSnacksAreGivenFromTheHand()
@@ -56,8 +57,11 @@ public class CareFeedingTests
         }, 90f));
         Assert.InRange(400 - (int)Prefabs.GetField(water, "_water"), 90, 110);
 
-        foreach ((ItemID id, AnimalInfo cat) in new[] { (ItemID.Food_Cookie, tom), (ItemID.Food_Bone, kit) })
+        Cage[] cages = CareWorld.Cages(ModuleFunctionType.CatCage);
+        foreach ((ItemID id, AnimalInfo cat, Cage cage) in new[] { (ItemID.Food_Cookie, tom, cages[0]), (ItemID.Food_Bone, kit, cages[1]) })
         {
+            CareWorld.Take(cat.Interaction);
+            CareWorld.PutInto(cat.Interaction, cage);
             cat.InternalState.SetState(50f, AnimalNeedType.Hunger);
             SnackInfo snack = game.Place<SnackInfo>(id, player.transform.position + Vector3.right);
             CareWorld.Take(snack);
@@ -66,6 +70,54 @@ public class CareFeedingTests
             Assert.InRange(cat.InternalState.Hunger, 69f, 70f);
         }
         Assert.Equal(2, actions.FindAll(a => a.Action == PlayerAction.SnackGiven).Count);
+        game.AssertNoExceptions();
+    }
+
+    /// <summary>
+    /// The water bottle, bought at the computer's shop and taken out of its package: held on the full water bowl it
+    /// pours nothing (the bowl is filled). Two thirsty cats drink from the bowl; the bottle held on it pours until it is
+    /// full again. Put into the sink, the bottle is filled up.
+    /// </summary>
+    [Fact]
+    public void CareWaterBottleRefillsTheBowlTwoCatsDrankFrom()
+    {
+        using TestGame game = ShelterWorld.NewGame();
+        Boot.Console("difficulty NeedChange 0.1");
+        PlayerHandle player = Boot.Resolve<PlayerHandle>();
+        Package package = OfficeWorld.Buy(game, ItemID.Accessories_WaterBottle);
+        package.Use();
+        TestGame.RunSeconds(1f);
+        TestGame.Find<InteractWithPackageUI>().GetComponentsInChildren<ComputerItemPanel>().Single(p => p.Id == ItemID.Accessories_WaterBottle).Button.onClick.Invoke();
+        TestGame.RunSeconds(1f);
+        WaterBottle bottle = Assert.IsType<WaterBottle>(player.HeldInteractable());
+        WaterBowl bowl = game.Place<WaterBowl>(ItemID.Accessories_WaterBowl, player.transform.position + new Vector3(0f, 0f, 2f));
+        CareWorld.Hold(bowl, () => false, 2f);
+        Assert.Equal((400, 1600), (bowl.GetAmount(), bottle.WaterAmount));
+        CareWorld.Drop();
+
+        AnimalInfo[] cats = { game.Spawn(AnimalType.Cat, "Tom", bowl.transform.position + new Vector3(-1f, 0f, 1f), needs: 90f),
+            game.Spawn(AnimalType.Cat, "Kit", bowl.transform.position + new Vector3(1f, 0f, 1f), needs: 90f) };
+        foreach (AnimalInfo cat in cats)
+        {
+            cat.InternalState.SetState(50f, AnimalNeedType.Thirst);
+        }
+        HashSet<AnimalInfo> watered = new HashSet<AnimalInfo>();
+        Assert.True(TestGame.RunSecondsUntil(() =>
+        {
+            watered.UnionWith(cats.Where(c => c.InternalState.Thirst > 98f));
+            return watered.Count == 2 && bowl.GetAnimal() == null;
+        }, 90f));
+        int drunk = 400 - bowl.GetAmount();
+        Assert.InRange(drunk, 90, 110);
+
+        CareWorld.Take(bottle);
+        Assert.True(CareWorld.Hold(bowl, () => bowl.GetAmount() == 400, 30f));
+        Assert.Equal(1600 - drunk, bottle.WaterAmount);
+        // Once the bottle is back from its pour (its clip ends), it is put into the sink.
+        TestGame.RunSeconds(1f);
+        CareWorld.Click(game.Place<Furniture>(ItemID.Sink, player.transform.position + new Vector3(2f, 0f, 0f)).GetComponentInChildren<Sink>());
+        Assert.True(TestGame.RunSecondsUntil(() => bottle.WaterAmount == 1600, 10f));
+        Assert.Null(player.HeldInteractable());
         game.AssertNoExceptions();
     }
 
