@@ -57,6 +57,36 @@ public class CareHealingTests
     }
 
     /// <summary>
+    /// Among four dogs, Rex (with a tick) is put on the surgery table: pills given to him leave the player's hands and
+    /// are eaten, the wrong medicine for a tick, which costs him 5 health and cures nothing.
+    /// </summary>
+    [Fact]
+    public void CareWrongPillsEatenByADogOnTheSurgeryTable()
+    {
+        using TestGame game = ShelterWorld.NewGame(AnimalType.Dog);
+        game.Spawn(AnimalType.Dog, "Bella", new Vector3(-4f, 0f, 2f), needs: 90f);
+        game.Spawn(AnimalType.Dog, "Luna", new Vector3(-6f, 0f, 2f), needs: 90f);
+        AnimalInfo rex = game.Spawn(AnimalType.Dog, "Rex", new Vector3(0f, 0f, 2f), needs: 90f, tick: true);
+        game.Spawn(AnimalType.Dog, "Max", new Vector3(-2f, 0f, 2f), needs: 90f);
+        PlayerHandle player = Boot.Resolve<PlayerHandle>();
+        SurgeryTable table = game.Place<Furniture>(ItemID.Medical_SurgeryTable, new Vector3(2f, 0f, 2f)).GetComponentInChildren<SurgeryTable>();
+        CareWorld.Take(rex.Interaction);
+        CareWorld.ClickSecondary(table);
+        TestGame.RunSeconds(2f);
+        Assert.Same(rex.Interaction, table.CurrAnimal);
+
+        float health = rex.InternalState.Health;
+        MedicineInfo pills = game.Place<MedicineInfo>(ItemID.Medical_Pills, player.transform.position + Vector3.right);
+        CareWorld.Take(pills);
+        CareWorld.Click(rex.Interaction);
+        Assert.True(TestGame.RunSecondsUntil(() => player.HeldInteractable() == null && !pills.gameObject.activeSelf, 10f));
+        TestGame.RunSeconds(6f);
+        Assert.True(rex.DiseasesController.IsSick());
+        Assert.InRange(rex.InternalState.Health, health - 5f - 4f, health - 5f);
+        game.AssertNoExceptions();
+    }
+
+    /// <summary>
     /// A cat with a wound and a tick, on the surgery table. A plaster held on the wound can't be used while the fur
     /// around it is unshaved: it stays in the player's hands. The razor's shave and the plaster's sticking follow the
     /// physics ray on the skin, which finds nothing here: the test does what their ends do (the wound cut out; the
