@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Game.Databases.Upgrades;
 using Player;
 using UnityEngine;
+using UnityEngine.InputSystem;
 using Xunit;
 
 public class CareWashingTests
@@ -45,14 +46,17 @@ public class CareWashingTests
     }
 
     /// <summary>
-    /// Cats are not washed: a cat dropped onto the free pool stays in the player's hands. The brush is for them; it is
-    /// taken and held on the cat (usable mode) and put away again.
+    /// Cats are not washed: a cat dropped onto the free pool stays in the player's hands. The brush is for them: held on
+    /// Tom, then on Kit (usable mode), and moved to and fro with the mouse, it brushes each, its hygiene rising 10 a
+    /// second; let go, it is put away. Held on a cat already clean (above 90) it brushes nothing.
     /// </summary>
     [Fact]
-    public void CareCatIsNotPutInThePoolButBrushed()
+    public void CareCatsAreNotPutInThePoolButBrushed()
     {
         using TestGame game = ShelterWorld.NewGame();
+        Boot.Console("difficulty NeedChange 0.1");
         AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", needs: 40f);
+        AnimalInfo kit = game.Spawn(AnimalType.Cat, "Kit", new Vector3(-2f, 0f, 0f), needs: 60f);
         PlayerHandle player = Boot.Resolve<PlayerHandle>();
         WashingPlace place = game.Place<Furniture>(ItemID.Furniture_WashingPadlingPool, new Vector3(3f, 0f, 3f)).GetComponentInChildren<WashingPlace>();
 
@@ -65,10 +69,38 @@ public class CareWashingTests
 
         BrushingTool brush = game.Place<BrushingTool>(ItemID.Higiene_Brush, player.transform.position + Vector3.right);
         CareWorld.Take(brush);
-        Assert.True(CareWorld.Hold(tom.Interaction, () => player.UsableMode, 2f));
-        Assert.False(player.UsableMode);
-        Assert.Same(brush, player.HeldInteractable());
+        foreach (AnimalInfo cat in new[] { tom, kit })
+        {
+            float hygiene = cat.InternalState.Hygiene;
+            Brush(cat);
+            Assert.InRange(cat.InternalState.Hygiene, hygiene + 15f, hygiene + 21f);
+            Assert.False(player.UsableMode);
+            Assert.Same(brush, player.HeldInteractable());
+        }
+        kit.InternalState.SetState(95f, AnimalNeedType.Hygiene);
+        Brush(kit);
+        Assert.InRange(kit.InternalState.Hygiene, 94f, 95f);
         game.AssertNoExceptions();
+    }
+
+    /// <summary>
+    /// The player steps up to the cat (a tool's usable mode ends as they walk off, over 3 m), holds the button on it with
+    /// the brush and strokes it for two seconds, the mouse moving 30 points to one side and back each third of a second.
+    /// </summary>
+    private static void Brush(AnimalInfo cat)
+    {
+        PlayerHandle player = Boot.Resolve<PlayerHandle>();
+        player.transform.position = cat.transform.position + Vector3.back;
+        CareWorld.Aim(cat.Interaction);
+        InputSystemDriver.Press(CareWorld.Interact);
+        Assert.True(Boot.RunUntil(() => player.UsableMode, 60));
+        for (int i = 0; i < 120; i++)
+        {
+            InputSystemDriver.Move("<Mouse>/delta", new Vector2(i % 20 < 10 ? 30f : -30f, 0f));
+            Boot.RunFrames(1);
+        }
+        InputSystemDriver.Release(CareWorld.Interact);
+        Boot.RunFrames(3);
     }
 
     /// <summary>Buys (places) the tool beside the player and uses it on the animal.</summary>
