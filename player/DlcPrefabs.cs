@@ -165,6 +165,8 @@ namespace Player
             Prefabs.SetField(saddle, "_raysPerSide", 3);
             Prefabs.SetField(saddle, "_downModifier", 1.5f);
             Prefabs.SetField(saddle, "_maxSlopeAngle", 40f);
+            // The ridden horse's fun rises by 2 a second, as a salt cube's licking gives it (SaltBlock's _funModifier).
+            Prefabs.SetField(saddle, "_funModifier", 2f);
             Prefabs.SetField(saddle, "_accelerationModifierBounds", Vector2.one);
             Prefabs.SetField(saddle, "_speedModifierBounds", Vector2.one);
             Prefabs.SetField(saddle, "_bobbingAnimationCurve", AnimationCurve.Linear(0f, 1f, 1f, 1f));

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Game.Databases.Upgrades;
 using Player;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -9,20 +10,23 @@ using Zenject;
 public class DlcHorsesTests
 {
     /// <summary>
-    /// The horse yard trip: riding the saddled horse (the saddle's Mount) into the shelter's horse-yard zone asks
-    /// (once) to move; the OK saves and loads the horse map, where HorseSpawner puts that horse at its spawn point
-    /// saddled and mounted; riding into the map's back-home zone asks to go back, and the OK brings the horse home with
-    /// what changed while riding, where it stood before.
+    /// The horse yard trip: the saddled horse enjoys being ridden (its fun rises), at home and on the map. Riding it (the
+    /// saddle's Mount) into the shelter's horse-yard zone asks (once) to move; the OK saves and loads the horse map, where
+    /// HorseSpawner puts that horse at its spawn point saddled and mounted; riding into the map's back-home zone asks to
+    /// go back, and the OK brings the horse home with the fun it had from the ride, where it stood before.
     /// </summary>
     [Fact]
     public void DlcHorseRideTakesTheMountedHorseToTheMapAndBack()
     {
         using TestGame game = ShelterWorld.NewGame(owned: DLCName.Horses);
+        Boot.Console("difficulty NeedChange 0.1");
         List<CreateNotificationEvent> prompts = game.Record<CreateNotificationEvent>();
         AnimalInfo horse = game.Spawn(AnimalType.Horse, "Storm", new Vector3(30f, 0f, 30f));
         string key = horse.Key;
         game.Mount(horse);
+        horse.InternalState.SetState(30f, AnimalNeedType.Fun);
         TestGame.RunSeconds(3f);
+        Assert.InRange(horse.InternalState.Fun, 34f, 36f);
         Vector3 leftFrom = DlcWorld.LeaveThroughZone(horse, DlcPrefabs.HorseYardZone, prompts, "Move to horse yard", "Free Run Horse Map");
 
         AnimalInfo ridden = Assert.Single(Object.FindObjectsOfType<AnimalInfo>());
@@ -35,23 +39,51 @@ public class DlcHorsesTests
         Assert.IsType<Saddle>(ridden.AnimalAI.CurrentAction);
 
         prompts = game.Record<CreateNotificationEvent>();
+        float fun = ridden.InternalState.Fun;
         TestGame.RunSeconds(3f);
         Assert.Empty(prompts);
+        Assert.InRange(ridden.InternalState.Fun, fun + 4f, fun + 6f);
         ridden.transform.position = new Vector3(0f, 0f, -60f);
         Boot.RunFrames(5);
         CreateNotificationEvent ask = Assert.Single(prompts);
         Assert.EndsWith("Move back from horse yard", ask.NotificationKey);
-        // What changed while riding must reach the shelter.
-        ridden.InternalState.SetState(95f, AnimalNeedType.Fun);
+        fun = ridden.InternalState.Fun;
         TestGame.Answer(true);
 
         Assert.True(Boot.WaitForScene("Main"));
         AnimalInfo home = Assert.Single(Object.FindObjectsOfType<AnimalInfo>());
         Assert.Equal(key, home.Key);
-        Assert.Equal(95f, home.InternalState.Fun, 0.5f);
+        Assert.Equal(fun, home.InternalState.Fun, 0.5f);
         Assert.True(Vector3.Distance(leftFrom, home.transform.position) < 0.01f, $"{home.transform.position} is not {leftFrom}");
         Assert.Null(riding._mountedAnimal);
         Assert.Empty(game.Exceptions);
+    }
+
+    /// <summary>
+    /// Salt for bored horses at the horse shelter: a salt cube the player holds is not licked; set down, the two horses
+    /// lick it in turn, each one's fun rising 2 a second while it licks.
+    /// </summary>
+    [Fact]
+    public void DlcBoredHorsesLickTheSaltCubeSetDown()
+    {
+        using TestGame game = ShelterWorld.NewGame(owned: DLCName.Horses);
+        Boot.Console("difficulty NeedChange 0.1");
+        ShelterWorld.ToHorseShelter();
+        Vector3 here = Boot.Resolve<PlayerInfo>().transform.position;
+        AnimalInfo[] horses = { game.Spawn(AnimalType.Horse, "Storm", here + new Vector3(3f, 0f, 3f), needs: 90f),
+            game.Spawn(AnimalType.Horse, "Blaze", here + new Vector3(-3f, 0f, 3f), needs: 90f) };
+        SaltBlock salt = game.Place<SaltBlock>(ItemID.Other_SaltCube, here + Vector3.right);
+        CareWorld.Take(salt);
+        foreach (AnimalInfo horse in horses)
+        {
+            horse.InternalState.SetState(30f, AnimalNeedType.Fun);
+        }
+        TestGame.RunSeconds(5f);
+        Assert.DoesNotContain(horses, h => h.AnimalAI.CurrentAction == (IUsableByAnimal)salt);
+
+        CareWorld.Drop();
+        Assert.True(TestGame.RunSecondsUntil(() => horses.All(h => h.InternalState.Fun > 40f), 60f));
+        game.AssertNoExceptions();
     }
 
     /// <summary>
