@@ -11,7 +11,8 @@ namespace Player
     /// goes into it, or a bool parameter takes the value a transition into it waits for, or for the default state's
     /// clip each time the animator is enabled), it plays the clip's animation events in time (at the animator's speed
     /// while it is enabled, so a clip that an event pauses with speed 0 waits), sending each to the GameObject by name,
-    /// with its string if it has one, as Unity does.
+    /// with its string if it has one, as Unity does; a clip that keys a content object's active state shows or hides it
+    /// as it starts.
     /// </summary>
     public sealed class AnimatorClips : MonoBehaviour
     {
@@ -27,6 +28,8 @@ namespace Player
             public List<float> Times = new List<float>();
             public List<string> Events = new List<string>();
             public List<string> Arguments = new List<string>();
+            public GameObject Content;
+            public bool Active;
         }
 
         [SerializeField] private List<Clip> _clips = new List<Clip>();
@@ -72,6 +75,15 @@ namespace Player
         {
             Add(null, events);
             _clips[_clips.Count - 1].State = state;
+            return this;
+        }
+
+        /// <summary>A clip started by the trigger that shows or hides a content object as it starts (as a clip keys its active state), then plays its events.</summary>
+        public AnimatorClips AddActive(string trigger, GameObject content, bool active, params (float time, string method)[] events)
+        {
+            Add(trigger, events);
+            _clips[_clips.Count - 1].Content = content;
+            _clips[_clips.Count - 1].Active = active;
             return this;
         }
 
@@ -146,6 +158,10 @@ namespace Player
 
         private IEnumerator Play(Clip clip)
         {
+            if (clip.Content != null)
+            {
+                clip.Content.SetActive(clip.Active);
+            }
             float time = 0f;
             for (int i = 0; i < clip.Events.Count; i++)
             {

@@ -2,6 +2,8 @@ using System;
 using Player.Scenes;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;
 using Zenject;
 using Object = UnityEngine.Object;
@@ -55,33 +57,26 @@ namespace Player
             return Object.FindObjectOfType<MainMenuUI>();
         }
 
-        /// <summary>Starts a new game with a cat or a dog from the main menu, as its buttons do, and waits for the Main scene.</summary>
+        /// <summary>Starts a new game with a cat or a dog by the main menu's New Game button for it, and waits for the Main scene.</summary>
         public static bool NewGame(AnimalType animal)
         {
             MainMenuUI menu = Object.FindObjectOfType<MainMenuUI>() ?? LoadMainMenu();
-            if (animal == AnimalType.Dog)
-            {
-                menu.StartDemoWithDog();
-            }
-            else
-            {
-                menu.StartDemoWithCat();
-            }
+            Click(menu.transform.Find(animal == AnimalType.Dog ? "New Game Dog Button" : "New Game Cat Button"));
             return WaitForScene("Main");
         }
 
-        /// <summary>Loads a save by its name through the menu's load panel (its file entry, then its Load button).</summary>
+        /// <summary>Loads a save by its name as the player does: the menu's Load Game button opens the load panel, then its file entry and its Load button.</summary>
         public static bool LoadGame(string save)
         {
             MainMenuUI menu = Object.FindObjectOfType<MainMenuUI>() ?? LoadMainMenu();
-            SaveLoadGamePanel panel = Object.FindObjectOfType<SaveLoadGamePanel>(true);
+            Click(menu.transform.Find("Load Game Button"));
+            RunFrames(1);
+            SaveLoadGamePanel panel = Object.FindObjectOfType<SaveLoadGamePanel>();
             if (panel == null)
             {
                 Debug.LogError("No load panel in the main menu");
                 return false;
             }
-            panel.gameObject.SetActive(true);
-            RunFrames(1);
             if (!MainMenuScene.SelectSave(panel, save))
             {
                 Debug.LogError($"No save named '{save}'");
@@ -116,8 +111,66 @@ namespace Player
             return WaitForScene(scene.GetSceneName());
         }
 
-        /// <summary>Saves the game under a file name, as the pause menu's save panel does.</summary>
-        public static SaveData Save(string fileName) => Resolve<SaveLoadGameManager>().SaveGame(fileName);
+        /// <summary>
+        /// Saves the game under a file name as the player does: Escape opens the pause menu, Save As its save panel, the
+        /// name is typed and Save clicked (a dialog it opens, to overwrite a file of that name or for a missing name, is
+        /// answered OK), then Resume. The buttons are clicked as the pointer clicks them, so a locked Save As only tells
+        /// why saving is locked. Returns what was saved, or null where nothing was.
+        /// </summary>
+        public static SaveData Save(string fileName)
+        {
+            SaveLoadGameManager saves = Resolve<SaveLoadGameManager>();
+            SaveData before = saves.SaveData;
+            InputSystemDriver.Tap("<Keyboard>/escape");
+            RunFrames(2);
+            PauseMenu pause = Object.FindObjectOfType<PauseMenu>();
+            Transform saveAs = pause != null ? pause.transform.Find("Buttons/Save As Button") : null;
+            if (saveAs == null || !saveAs.gameObject.activeInHierarchy)
+            {
+                Debug.LogError("The pause menu did not open");
+                return null;
+            }
+            PointerClick(saveAs);
+            RunFrames(1);
+            GameObject panel = pause.transform.Find("Save Game Panel").gameObject;
+            if (panel.activeSelf)
+            {
+                panel.transform.Find("File Name").GetComponent<TMP_InputField>().text = fileName;
+                PointerClick(panel.transform.Find("Save Button"));
+                RunFrames(1);
+                Notification dialog = Object.FindObjectOfType<Notification>();
+                if (dialog != null)
+                {
+                    PointerClick(((GameObject)Prefabs.GetField(dialog, "_positiveButton")).transform);
+                    RunFrames(1);
+                }
+                if (panel.activeSelf)
+                {
+                    InputSystemDriver.Tap("<Keyboard>/escape");
+                }
+                RunUntil(() => !panel.activeSelf, StepFrameLimit);
+            }
+            else
+            {
+                Debug.LogError("Saving is locked: the pause menu's Save As button is locked");
+            }
+            PointerClick(pause.transform.Find("Buttons/Resume Button"));
+            RunUntil(() => !Resolve<GameTimeController>().PausedByThis(pause), StepFrameLimit);
+            return saves.SaveData != before ? saves.SaveData : null;
+        }
+
+        /// <summary>Clicks the Button (onClick, as the tests click).</summary>
+        private static void Click(Transform button) => button.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+
+        /// <summary>A pointer click on a control, given to each of its click handlers as Unity's event system does (a locked Button ignores it).</summary>
+        private static void PointerClick(Transform control)
+        {
+            PointerEventData data = new PointerEventData(EventSystem.current);
+            foreach (IPointerClickHandler handler in control.GetComponents<IPointerClickHandler>())
+            {
+                handler.OnPointerClick(data);
+            }
+        }
 
         /// <summary>Runs frames until the named scene is active and its context initialized.</summary>
         public static bool WaitForScene(string scene)

@@ -7,13 +7,14 @@ using UnityEngine.UI;
 namespace Player
 {
     /// <summary>
-    /// The main menu's panels: the shelter-name field, the first-launch notices (the warning and the analytics
-    /// acceptance, each closed by its Hide clip), the add-on store buttons, the Exit button, and the language
-    /// buttons with a label from the translation sheet the CSV LanguageManager reads.
+    /// The main menu's panels: the menu's buttons (a new game with a cat or a dog, the settings, Exit, and the links),
+    /// the shelter-name field, the first-launch notices (the warning and the analytics acceptance, each closed by its
+    /// Hide clip), the add-on store buttons, and the language buttons with a label from the translation sheet the CSV
+    /// LanguageManager reads.
     /// </summary>
     public static class MenuPanels
     {
-        public static void Compose(Scenes.SceneKit scene, MainMenuUI menu)
+        public static void Compose(Scenes.SceneKit scene, MainMenuUI menu, Settings settings)
         {
             ShelterName(scene);
             Warning(scene);
@@ -21,7 +22,18 @@ namespace Player
             GameObject stores = new GameObject("DLC Stores");
             Store(stores, DLCName.KittensAndPuppies, menu.PuppiesAndKittensDLC);
             Store(stores, DLCName.Horses, menu.HorsesDLC);
+            Prefabs.Button(menu.gameObject, "New Game Cat Button", menu.StartDemoWithCat);
+            Prefabs.Button(menu.gameObject, "New Game Dog Button", menu.StartDemoWithDog);
+            Prefabs.Button(menu.gameObject, "Settings Button", settings.Open);
             Prefabs.Button(menu.gameObject, "Exit Button", menu.Exit);
+            GameObject links = Prefabs.Child<Transform>(menu.gameObject, "Links").gameObject;
+            Prefabs.Button(links, "Whishlist Button", menu.Whishlist);
+            Prefabs.Button(links, "Survey Button", menu.Survey);
+            Prefabs.Button(links, "Discord Button", menu.Discord);
+            Prefabs.Button(links, "Steam Button", menu.Steam);
+            Prefabs.Button(links, "Twitter Button", menu.Twitter);
+            Prefabs.Button(links, "Facebook Button", menu.Facebook);
+            Prefabs.Button(links, "Mail Button", menu.Mail);
             Languages();
         }
 

@@ -9,7 +9,7 @@ namespace Player
     ///   --new-game cat|dog   start a new game from the main menu with that animal
     ///   --load NAME          load the save NAME from the main menu's load panel
     ///   --frames N           frames to run once there (default 60)
-    ///   --save NAME          then save the game under NAME (as the pause menu does)
+    ///   --save NAME          then save the game under NAME through the pause menu, as the player does
     ///   --goto horse|park    then ride the mounted horse to the horse map, or walk a dog on a leash to the park
     ///   --quiet              keep the game's log off the console (the developer console still answers)
     /// Then each line of standard input is typed into the game's developer console (in the Main scene) and what the
@@ -79,10 +79,10 @@ namespace Player
                 return 1;
             }
             Boot.RunFrames(frames);
-            if (save != null)
+            if (save != null && Boot.Save(save) == null)
             {
-                Boot.Save(save);
-                Boot.RunFrames(1);
+                System.Console.Error.WriteLine($"The game was not saved as '{save}'");
+                return 1;
             }
             if (goTo != null && !Boot.GoTo(goTo == "horse" ? SceneName.HorseRiding : goTo == "park" ? SceneName.Park : SceneName.Main))
             {

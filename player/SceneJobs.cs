@@ -75,7 +75,7 @@ namespace Player
         {
             Settings settings = Object.FindObjectOfType<Settings>();
             PlayerInput input = Object.FindObjectOfType<PlayerInput>();
-            KeybindingsSystem keys = Prefabs.Child<KeybindingsSystem>(settings.gameObject, "Keybindings");
+            KeybindingsSystem keys = Prefabs.Child<KeybindingsSystem>((GameObject)Prefabs.GetField(settings, "_content"), "Keybindings");
             foreach (string action in new[] { "Player/Interact", "Player/Interact Secondary", "Player/Run", "Player/Crouch" })
             {
                 InputAction found = input.actions.FindAction(action, false);

@@ -140,16 +140,19 @@ namespace Player
         }
 
         /// <summary>
-        /// The pause menu: Exit opens it ("Pause"), its Resume clip unpauses at its end (the animation runs on unscaled
-        /// time, as the game is paused); its buttons (resume, save to the loaded file, save as, help, exit), the
-        /// save panel (a SaveLoadGamePanel for saving: file name field, Save and Delete buttons) and the help window.
+        /// The pause menu: Exit opens it ("Pause", whose clip shows its buttons), its Resume clip hides them and unpauses
+        /// at its end (the animation runs on unscaled time, as the game is paused); its buttons (resume, save to the
+        /// loaded file, save as, settings, help, exit; a click on a save button tells why saving is locked), the save
+        /// panel (a SaveLoadGamePanel for saving: file name field, Save and Delete buttons) and the help window.
         /// </summary>
         public static PauseMenu PauseMenu(Scenes.SceneKit scene)
         {
             PauseMenu pause = scene.Add<PauseMenu>("Pause Menu");
             GameObject root = pause.gameObject;
             Prefabs.UnscaledAnimator(pause);
-            root.AddComponent<AnimatorClips>().Add("Resume", (0.5f, nameof(global::PauseMenu.UnpauseGame)));
+            GameObject buttons = Prefabs.Hidden(root, "Buttons");
+            root.AddComponent<AnimatorClips>().AddActive("Pause", buttons, true)
+                .AddActive("Resume", buttons, false, (0.5f, nameof(global::PauseMenu.UnpauseGame)));
             Prefabs.SetField(pause, "_locParamManager", root.AddComponent<LocalizationParamsManager>());
 
             SaveLoadGamePanel save = SavePanel(root);
@@ -162,10 +165,10 @@ namespace Player
             Prefabs.SetField(help, "_rootPauseObj", root.transform);
             HelpPopups.HelpWindowButtons(help);
 
-            GameObject buttons = Prefabs.Child<Transform>(root, "Buttons").gameObject;
             Prefabs.Button(buttons, "Resume Button", pause.Resume);
             Button saveToFile = Prefabs.Button(buttons, "Save To File Button", pause.SaveToLastLoadedFile);
             Button saveAs = Prefabs.Button(buttons, "Save As Button", () => save.gameObject.SetActive(true));
+            Prefabs.Button(buttons, "Settings Button", Object.FindObjectOfType<Settings>().Open);
             Prefabs.Button(buttons, "Help Button", () => help.gameObject.SetActive(true));
             Prefabs.Button(buttons, "Exit To Menu Button", pause.ExitToMainMenu);
             Prefabs.Button(buttons, "Exit Game Button", pause.ExitGame);
@@ -173,6 +176,8 @@ namespace Player
             Prefabs.SetField(locker, "_buttonSaveAs", LockedButton(saveAs));
             Prefabs.SetField(locker, "_buttonSaveToFile", LockedButton(saveToFile));
             Prefabs.SetField(locker, "_pauseMenu", pause);
+            ClickTrigger.Add(saveAs, locker.NotificationWhyBlocked);
+            ClickTrigger.Add(saveToFile, locker.NotificationWhyBlocked);
             return pause;
         }
 

@@ -27,7 +27,7 @@ namespace Player
 
         public static void Compose(Settings settings)
         {
-            GameObject root = settings.gameObject;
+            GameObject root = (GameObject)Prefabs.GetField(settings, "_content");
             foreach ((string field, float min, float max) in Sliders)
             {
                 Slider slider = Prefabs.Child<Slider>(root, field.TrimStart('_'));

@@ -25,8 +25,7 @@ namespace Player.Scenes
 
             MainMenuUI menu = scene.Add<MainMenuUI>("Main Menu UI");
             Prefabs.SetField(menu, "_mainSceneName", SceneName.Main);
-            Prefabs.Settings(scene);
-            MenuPanels.Compose(scene, menu);
+            MenuPanels.Compose(scene, menu, Prefabs.Settings(scene));
             SceneManagers.Menu(scene);
 
             MainMenuMusicController music = scene.Add<MainMenuMusicController>("Music");
@@ -35,7 +34,9 @@ namespace Player.Scenes
 
             SaveLoadGamePanel load = scene.Add<SaveLoadGamePanel>("Load Game Panel");
             load.gameObject.SetActive(false);
-            load.gameObject.AddComponent<Animator>();
+            Prefabs.UnscaledAnimator(load, null);
+            load.gameObject.AddComponent<AnimatorClips>().Add("Hide", (0.3f, nameof(SaveLoadGamePanel.Close)));
+            Prefabs.Button(menu.gameObject, "Load Game Button", () => load.gameObject.SetActive(true));
             Prefabs.SetField(load, "_loadPanel", true);
             Prefabs.SetField(load, "_filePanelPrefab", Prefabs.SaveFilePanel());
             Prefabs.SetField(load, "_filesParent", Prefabs.Child<ToggleGroup>(load.gameObject, "Files"));

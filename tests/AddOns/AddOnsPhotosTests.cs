@@ -88,7 +88,9 @@ public class AddOnsPhotosTests
         Photo frame = AddOnsWorld.Unpack<Photo>(game, player, ItemID.PictureFrame2);
         Assert.Equal(tomPhoto.Key, frame.GetPhotoKey());
 
-        // Saved with the game and loaded back: the photos, the printed ones and the frame with their pictures.
+        // Saved with the game (once the frame taken out is in the player's hands: saving is locked until then) and
+        // loaded back: the photos, the printed ones and the frame with their pictures.
+        Assert.True(TestGame.RunSecondsUntil(() => !player.PickingItemUp, 10f));
         Assert.NotNull(Boot.Save("album"));
         // The photos' files are written in the background.
         Assert.True(TestGame.RunUntilWritten(new[] { tomPhoto, rexPhoto, copy }.Select(p => Path.Combine(game.DataPath, "album", p.Key)).ToArray()));

@@ -12,7 +12,7 @@ public class AnimalsSaveLoadTests
     [Fact]
     public void AnimalsSavedGameBringsBackTheAnimalWithItsState()
     {
-        using TestGame game = TestGame.New(closePopups: true);
+        using TestGame game = ShelterWorld.NewGame();
         AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", needs: 90f);
         AnimalInternalState state = tom.InternalState;
         state.SetState(33f, AnimalNeedType.Hunger);

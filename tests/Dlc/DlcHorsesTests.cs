@@ -63,13 +63,13 @@ public class DlcHorsesTests
     [Fact]
     public void DlcHorseRideStaysHomeWhileSavingIsLockedOrTheHorseIsDismounted()
     {
-        using TestGame game = TestGame.New(AnimalType.Cat, closePopups: true, owned: DLCName.Horses);
+        using TestGame game = ShelterWorld.NewGame(owned: DLCName.Horses);
         List<CreateNotificationEvent> prompts = game.Record<CreateNotificationEvent>();
         AnimalInfo horse = game.Spawn(AnimalType.Horse, "Storm", new Vector3(30f, 0f, 30f));
         SignalBus signals = Boot.Resolve<SignalBus>();
 
-        signals.Fire(new ToggleBlockSaveGameEvent { Lock = true, Reason = BlockSavingReason.HoldingAnimal });
         game.Mount(horse);
+        signals.Fire(new ToggleBlockSaveGameEvent { Lock = true, Reason = BlockSavingReason.HoldingAnimal });
         horse.transform.position = DlcPrefabs.HorseYardZone + new Vector3(1f, 0f, 1f);
         Boot.RunFrames(10);
         Assert.Single(prompts);
@@ -78,6 +78,7 @@ public class DlcHorsesTests
         Assert.Equal(2, prompts.Count);
         Assert.EndsWith("Can't save the game before exiting your shelter", prompts[1].NotificationKey);
         Assert.True(prompts[1].PositiveAnswerOnly);
+        TestGame.Answer(true);
         Assert.Equal("Main", SceneManager.GetActiveScene().name);
         signals.Fire(new ToggleBlockSaveGameEvent { Lock = false, Reason = BlockSavingReason.HoldingAnimal });
 

@@ -17,7 +17,7 @@ public class FlowMissionTests
         SignalBus bus = Boot.Resolve<SignalBus>();
         TestGame.DismissPopups();
 
-        MissionSave save = Boot.Save("m1").MissionSave;
+        MissionSave save = Progress();
         Assert.Equal(nameof(MissionType.CatMission), save.MissionType);
         Assert.Equal(0, save.MissionIndex);
         Assert.Equal(0, save.TaskIndex);
@@ -26,17 +26,20 @@ public class FlowMissionTests
         bus.Fire(new PassActionEvent { Action = PlayerAction.StartedNewGame });
         bus.Fire(new PassActionEvent { Action = PlayerAction.EnterPetsToTakeIn });
         Boot.RunFrames(3);
-        save = Boot.Save("m2").MissionSave;
+        save = Progress();
         Assert.Equal(1, save.TaskIndex);
         Assert.Equal(new[] { 0 }, save.DoneTasksIndex);
 
         Assert.Contains("> skip_mission", Boot.Console("skip_mission"));
-        Assert.Equal(0, Boot.Save("m3").MissionSave.MissionIndex);
+        Assert.Equal(0, Progress().MissionIndex);
         TestGame.DismissPopups();
         Boot.RunFrames(200);
-        save = Boot.Save("m4").MissionSave;
+        save = Progress();
         Assert.Equal(nameof(MissionType.CatMission), save.MissionType);
         Assert.Equal(1, save.MissionIndex);
         Assert.Empty(game.Exceptions);
     }
+
+    /// <summary>What a save would record of the missions (the tutorial locks saving itself), gathered as the game gathers a save.</summary>
+    private static MissionSave Progress() => Boot.Resolve<SaveLoadGameManager>().GetSpecialSaveData().MissionSave;
 }

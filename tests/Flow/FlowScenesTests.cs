@@ -68,7 +68,7 @@ public class FlowScenesTests
     public void FlowHorseAddOnGateDecidesHorseSavesAndWhatTheMenuLoads()
     {
         string dataPath;
-        using (TestGame game = TestGame.New())
+        using (TestGame game = ShelterWorld.NewGame())
         {
             dataPath = game.DataPath;
             DLCManager dlcs = Boot.Resolve<DLCManager>();
@@ -78,7 +78,7 @@ public class FlowScenesTests
             Assert.Equal(new[] { (int)DLCName.Basic }, plain.Dlc);
         }
 
-        using (TestGame game = TestGame.New(AnimalType.Cat, dataPath, owned: DLCName.Horses))
+        using (TestGame game = ShelterWorld.NewGame(AnimalType.Cat, dataPath, DLCName.Horses))
         {
             Assert.True(Boot.Resolve<DLCManager>().IsDLCAvailable(DLCName.Horses));
             SaveData withHorses = Boot.Save("horses");
@@ -88,9 +88,9 @@ public class FlowScenesTests
 
         using (TestGame game = TestGame.Menu(dataPath))
         {
-            SaveLoadGamePanel panel = TestGame.Find<SaveLoadGamePanel>();
-            panel.gameObject.SetActive(true);
+            MenuWorld.Click("Main Menu UI/Load Game Button");
             Boot.RunFrames(1);
+            SaveLoadGamePanel panel = TestGame.Find<SaveLoadGamePanel>();
             SaveFilePanel[] files = panel.GetComponentsInChildren<SaveFilePanel>();
             Assert.True(files.Single(f => f.SaveFileName == "horses").NotCompatible);
             Assert.False(files.Single(f => f.SaveFileName == "plain").NotCompatible);

@@ -4,7 +4,7 @@ using Xunit;
 
 public class HelpAchievementsTests
 {
-    private const string Window = "Settings/Gameplay Customization/";
+    private const string Window = "Settings/Content/Gameplay Customization/";
 
     /// <summary>
     /// Job: the achievement and stat lists of the Steam installer asset. A new game moves the games-started stat and
@@ -18,6 +18,7 @@ public class HelpAchievementsTests
         using TestGame game = TestGame.Menu();
         SteamCommunicator steam = Boot.Resolve<SteamCommunicator>();
         steam.ResetAllStats();
+        MenuWorld.OpenSettings();
         MenuWorld.Click(Window + "Easy Button");
         MenuWorld.Click(Window + "Save Button");
         Assert.True(Boot.NewGame(AnimalType.Cat));
@@ -28,6 +29,7 @@ public class HelpAchievementsTests
 
         SceneManager.LoadScene("Main Menu");
         Boot.RunFrames(3);
+        MenuWorld.OpenSettings();
         MenuWorld.Click(Window + "Default Button");
         MenuWorld.Click(Window + "Save Button");
         Assert.True(Boot.NewGame(AnimalType.Dog));

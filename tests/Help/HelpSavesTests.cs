@@ -54,9 +54,9 @@ public class HelpSavesTests
 
         SceneManager.LoadScene("Main Menu");
         Boot.RunFrames(3);
-        SaveLoadGamePanel load = TestGame.Find<SaveLoadGamePanel>();
-        load.gameObject.SetActive(true);
+        MenuWorld.Click("Main Menu UI/Load Game Button");
         Boot.RunFrames(1);
+        SaveLoadGamePanel load = TestGame.Find<SaveLoadGamePanel>();
         Assert.Equal(new[] { "first", "second" }, load.GetComponentsInChildren<SaveFilePanel>().Select(p => p.SaveFileName).OrderBy(n => n));
         Assert.Contains(game.Errors, e => e.StartsWith("Couldn't load save file broken.smile"));
         Button delete = load.transform.Find("Delete Button").GetComponent<Button>();
@@ -144,8 +144,10 @@ public class HelpSavesTests
         using TestGame game = ShelterWorld.NewGame();
         string autoSave = Path.Combine(game.DataPath, "Saves", "Auto_save.smile");
         AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", new Vector3(0f, 0f, 2f), needs: 90f);
-        MenuWorld.Get<TMP_Dropdown>("Settings/autoSave").value = 1;
-        MenuWorld.Click("Settings/Apply Button");
+        MenuWorld.OpenSettings();
+        MenuWorld.Get<TMP_Dropdown>("Settings/Content/autoSave").value = 1;
+        MenuWorld.Click("Settings/Content/Apply Button");
+        MenuWorld.CloseSettings();
         CareWorld.Take(tom.Interaction);
 
         float frameDelta = PlayerLoop.FrameDelta;

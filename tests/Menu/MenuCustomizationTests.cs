@@ -5,7 +5,7 @@ using Xunit;
 
 public class MenuCustomizationTests
 {
-    private const string Window = "Settings/Gameplay Customization/";
+    private const string Window = "Settings/Content/Gameplay Customization/";
 
     /// <summary>
     /// Job: the gameplay customisation window before a new game. Easy and Hard put their presets on the sliders (Easy
@@ -20,6 +20,7 @@ public class MenuCustomizationTests
         using (TestGame game = TestGame.Menu())
         {
             dataPath = game.DataPath;
+            MenuWorld.OpenSettings();
             Slider price = MenuWorld.Get<Slider>(Window + "price");
             GameObject noAchievements = (GameObject)Prefabs.GetField(TestGame.Find<GameplayCustomizationWindow>(), "_achievementIcon");
             Assert.Equal(10f, price.value);
@@ -34,14 +35,17 @@ public class MenuCustomizationTests
             Assert.Equal(20f, MenuWorld.Get<Slider>(Window + "needChange").value);
             Assert.False(noAchievements.activeSelf);
             ShelterWorld.Click(MenuWorld.Get<Toggle>(Window + "infiniteMoney"));
+            ShelterWorld.Click(MenuWorld.Get<Toggle>(Window + "showMissions"));
             MenuWorld.Click(Window + "Save Button");
             Assert.Equal(1.5f, Boot.Resolve<GameDifficulty>().PriceMultiplier);
 
             Assert.True(Boot.NewGame(AnimalType.Cat));
             TestGame.DismissPopups();
+            MenuWorld.OpenSettings();
             Assert.Equal(15f, MenuWorld.Get<Slider>(Window + "price").value);
             Toggle infiniteMoney = MenuWorld.Get<Toggle>(Window + "infiniteMoney");
             Assert.True(infiniteMoney.isOn && !infiniteMoney.interactable);
+            MenuWorld.CloseSettings();
             Assert.Equal(9999999, Boot.Resolve<FundsManager>().AvailableFunds);
             Assert.NotNull(Boot.Save("hard"));
             game.AssertNoExceptions();

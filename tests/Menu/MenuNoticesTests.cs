@@ -2,6 +2,7 @@ using System.Linq;
 using Player;
 using Unity.Services.Analytics;
 using UnityEngine;
+using UnityEngine.InputSystem;
 using UnityEngine.UI;
 using Xunit;
 
@@ -56,6 +57,8 @@ public class MenuNoticesTests
 
             Assert.True(Boot.NewGame(AnimalType.Cat));
             TestGame.DismissPopups();
+            InputSystemDriver.Tap("<Keyboard>/escape");
+            Boot.RunFrames(2);
             MenuWorld.Click("Pause Menu/Buttons/Exit Game Button");
             TestGame.Answer(true);
             Assert.True(Boot.HasQuit);
@@ -68,10 +71,11 @@ public class MenuNoticesTests
         using (TestGame game = TestGame.Menu(dataPath))
         {
             Assert.False(TestGame.Find<AnalyticsAcceptancePanel>().gameObject.activeSelf);
-            Button optOut = MenuWorld.Get<Button>("Settings/Analytics Opt Out/Opt Out Button");
+            MenuWorld.OpenSettings();
+            Button optOut = MenuWorld.Get<Button>("Settings/Content/Analytics Opt Out/Opt Out Button");
             Assert.True(optOut.interactable);
             optOut.onClick.Invoke();
-            MenuWorld.Click("Settings/Analytics Opt Out/Are You Sure Panel/Yes Button");
+            MenuWorld.Click("Settings/Content/Analytics Opt Out/Are You Sure Panel/Yes Button");
             Assert.False(optOut.interactable);
             Assert.True(Service.OptedOut);
             game.AssertNoExceptions();
@@ -79,7 +83,8 @@ public class MenuNoticesTests
 
         using (TestGame game = TestGame.Menu(dataPath))
         {
-            Assert.False(MenuWorld.Get<Button>("Settings/Analytics Opt Out/Opt Out Button").interactable);
+            MenuWorld.OpenSettings();
+            Assert.False(MenuWorld.Get<Button>("Settings/Content/Analytics Opt Out/Opt Out Button").interactable);
             game.AssertNoExceptions();
         }
     }

@@ -23,11 +23,12 @@ public class MenuSettingsTests
         using (TestGame game = TestGame.Menu())
         {
             dataPath = game.DataPath;
+            MenuWorld.OpenSettings();
             Settings panel = TestGame.Find<Settings>();
             Control<Toggle>(panel, "_invertMouseCursorVertically").isOn = true;
             Control<Toggle>(panel, "_invertMouseCursorHorizontally").isOn = true;
-            MenuWorld.Get<Slider>("Settings/fieldOfView").value = 90f;
-            MenuWorld.Get<Slider>("Settings/centerCursorSize").value = 2.5f;
+            MenuWorld.Get<Slider>("Settings/Content/fieldOfView").value = 90f;
+            MenuWorld.Get<Slider>("Settings/Content/centerCursorSize").value = 2.5f;
             Control<Toggle>(panel, "_shadowsOn").isOn = false;
             Assert.Equal("Custom", Control<TMP_Dropdown>(panel, "_graphicsDropdown").options.Last().text);
 
@@ -46,7 +47,7 @@ public class MenuSettingsTests
             Assert.Equal("E", interact.Text.text);
             Control<TMP_Dropdown>(panel, "_language").value = LocalizationManager.GetAllLanguages().IndexOf("Polish");
 
-            MenuWorld.Click("Settings/Apply Button");
+            MenuWorld.Click("Settings/Content/Apply Button");
             Assert.Equal("Polish", LocalizationManager.CurrentLanguage);
             game.AssertNoExceptions();
         }
@@ -60,7 +61,8 @@ public class MenuSettingsTests
             Assert.Equal(2.5f, setting.GameCursorSize);
             Assert.False(setting.ShadowsOn);
             Settings panel = TestGame.Find<Settings>();
-            Assert.Equal(90f, MenuWorld.Get<Slider>("Settings/fieldOfView").value);
+            MenuWorld.OpenSettings();
+            Assert.Equal(90f, MenuWorld.Get<Slider>("Settings/Content/fieldOfView").value);
             Assert.True(Control<Toggle>(panel, "_invertMouseCursorHorizontally").isOn);
             Assert.False(Control<Toggle>(panel, "_shadowsOn").isOn);
             Assert.Equal("<Keyboard>/e", Boot.Resolve<InputController>().PlayerInput.actions.FindAction("Player/Interact").bindings[0].effectivePath);

@@ -26,6 +26,8 @@ public class MenuShelterNameTests
             Assert.Equal(defaultName, field.text);
             field.text = "Paws Place";
 
+            // A free game (no tutorial, which locks saving), as TestGame.New starts one.
+            Boot.Resolve<GameplaySettings>().ShowIntroductionMissions = false;
             Assert.True(Boot.NewGame(AnimalType.Dog));
             TestGame.DismissPopups();
             Assert.Equal("Paws Place", TestGame.Find<ShelterNameController>().AnimalShelterName);

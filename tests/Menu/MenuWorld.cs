@@ -14,4 +14,28 @@ internal static class MenuWorld
 
     /// <summary>Clicks the shown Button at that path.</summary>
     public static void Click(string path) => Get<Button>(path).onClick.Invoke();
+
+    /// <summary>Opens the settings panel by its button (the main menu's, or in a game the pause menu's, which Escape opens); then a frame.</summary>
+    public static void OpenSettings()
+    {
+        if (Object.FindObjectOfType<PauseMenu>() != null)
+        {
+            UnityEngine.InputSystem.InputSystemDriver.Tap("<Keyboard>/escape");
+            Player.Boot.RunFrames(2);
+        }
+        Click(Object.FindObjectOfType<PauseMenu>() != null ? "Pause Menu/Buttons/Settings Button" : "Main Menu UI/Settings Button");
+        Player.Boot.RunFrames(1);
+    }
+
+    /// <summary>Closes the settings panel by its Cancel (its Hide clip closes it) and, in a game, resumes it.</summary>
+    public static void CloseSettings()
+    {
+        Click("Settings/Content/Cancel Button");
+        Player.Boot.RunFrames(30);
+        if (Object.FindObjectOfType<PauseMenu>() != null)
+        {
+            Click("Pause Menu/Buttons/Resume Button");
+            Player.Boot.RunFrames(40);
+        }
+    }
 }
