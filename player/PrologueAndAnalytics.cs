@@ -1,15 +1,17 @@
+using System;
 using System.Collections.Generic;
 using Game.Databases.Upgrades;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 namespace Player
 {
     /// <summary>
     /// What the shelter (Main) holds for the edition and the session: the analytics listeners (each sends its events
     /// to the AnalyticsManager; the session totals when the game ends), the Prologue (it turns itself off outside the
-    /// prologue edition) and the thank-you popup, hidden until shown.
+    /// prologue edition) and the thank-you popup, the popup system's final popup, shown when the prologue ends.
     /// </summary>
     public static class PrologueAndAnalytics
     {
@@ -34,8 +36,9 @@ namespace Player
         }
 
         /// <summary>
-        /// The thank-you popup (inactive; shown, it pauses the game): what it shows when playing as a dog or a cat, its
-        /// play-again and menu buttons, the loading screen with its bar and text.
+        /// The thank-you popup (shown, it pauses the game): what it shows when playing as a dog or a cat, its play-again
+        /// and menu buttons, the loading screen with its bar and text. It is the popup system's last popup, a final one
+        /// (the exit key does not close it), queued by the prologue's end (PlayerAction.PrologueFinished).
         /// </summary>
         private static ThankYouPopup ThankYouPopup(Scenes.SceneKit scene)
         {
@@ -52,6 +55,22 @@ namespace Player
             Prefabs.SetField(popup, "_loadingText", Prefabs.Child<TextMeshProUGUI>(loading, "Loading Text"));
             loading.SetActive(false);
             root.SetActive(false);
+
+            PopupSystem popups = Object.FindObjectOfType<PopupSystem>();
+            Array shown = (Array)Prefabs.GetField(popups, "_popups");
+            Type popupType = shown.GetType().GetElementType();
+            Array all = Array.CreateInstance(popupType, shown.Length + 1);
+            shown.CopyTo(all, 0);
+            object final = Activator.CreateInstance(popupType, true);
+            Prefabs.SetField(final, "Panel", root);
+            object trigger = Activator.CreateInstance(typeof(PopupSystem).GetNestedType("Trigger", System.Reflection.BindingFlags.NonPublic), true);
+            Prefabs.SetField(trigger, "Action", PlayerAction.PrologueFinished);
+            Array triggers = Array.CreateInstance(trigger.GetType(), 1);
+            triggers.SetValue(trigger, 0);
+            Prefabs.SetField(final, "Triggers", triggers);
+            Prefabs.SetField(final, "IsFinal", true);
+            all.SetValue(final, shown.Length);
+            Prefabs.SetField(popups, "_popups", all);
             return popup;
         }
     }
