@@ -112,15 +112,17 @@ namespace Player
         }
 
         /// <summary>
-        /// Saves the game under a file name as the player does: Escape opens the pause menu, Save As its save panel, the
-        /// name is typed and Save clicked (a dialog it opens, to overwrite a file of that name or for a missing name, is
-        /// answered OK), then Resume. The buttons are clicked as the pointer clicks them, so a locked Save As only tells
-        /// why saving is locked. Returns what was saved, or null where nothing was.
+        /// Saves the game under a file name as the player does: the help popups showing are closed (the game does not
+        /// pause under one), Escape opens the pause menu, Save As its save panel, the name is typed and Save clicked (a
+        /// dialog it opens, to overwrite a file of that name or for a missing name, is answered OK), then Resume. The
+        /// buttons are clicked as the pointer clicks them, so a locked Save As only tells why saving is locked. Returns
+        /// what was saved, or null where nothing was.
         /// </summary>
         public static SaveData Save(string fileName)
         {
             SaveLoadGameManager saves = Resolve<SaveLoadGameManager>();
             SaveData before = saves.SaveData;
+            ClosePopups();
             InputSystemDriver.Tap("<Keyboard>/escape");
             RunFrames(2);
             PauseMenu pause = Object.FindObjectOfType<PauseMenu>();
@@ -152,11 +154,31 @@ namespace Player
             }
             else
             {
-                Debug.LogError("Saving is locked: the pause menu's Save As button is locked");
+                Debug.LogError($"Saving is locked ({Resolve<GameplaySettings>().BlockedSave.GetReason()}): the pause menu's Save As button is locked");
             }
             PointerClick(pause.transform.Find("Buttons/Resume Button"));
             RunUntil(() => !Resolve<GameTimeController>().PausedByThis(pause), StepFrameLimit);
             return saves.SaveData != before ? saves.SaveData : null;
+        }
+
+        /// <summary>Closes the help popups showing, one after the other, by a click on their Close (a final one stays open).</summary>
+        private static void ClosePopups()
+        {
+            PopupSystem popups = Object.FindObjectOfType<PopupSystem>();
+            while (popups != null && (bool)Prefabs.GetField(popups, "_showing"))
+            {
+                PopupCloser close = popups.GetComponentInChildren<PopupCloser>();
+                if (close == null)
+                {
+                    return;
+                }
+                PointerClick(close.transform);
+                if (!RunUntil(() => !(bool)Prefabs.GetField(popups, "_showing"), StepFrameLimit))
+                {
+                    return;
+                }
+                RunFrames(2);
+            }
         }
 
         /// <summary>Clicks the Button (onClick, as the tests click).</summary>

@@ -6,7 +6,7 @@ namespace Player
     /// <summary>
     /// dotnet run --project player [-- options]   (starts at the intro, which moves on to the main menu; a new game runs
     /// the tutorial missions, Exit opens the pause menu)
-    ///   --new-game cat|dog   start a new game from the main menu with that animal
+    ///   --new-game cat|dog   start a new game by the main menu's New Game button for that animal
     ///   --load NAME          load the save NAME from the main menu's load panel
     ///   --frames N           frames to run once there (default 60)
     ///   --save NAME          then save the game under NAME through the pause menu, as the player does

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Game.Databases.Upgrades;
@@ -69,6 +70,45 @@ public class HelpSavesTests
         TestGame.Answer(false);
         Assert.True(File.Exists(Path.Combine(saves, "second.smile")));
         Assert.Equal(new[] { "second" }, load.GetComponentsInChildren<SaveFilePanel>().Select(p => p.SaveFileName));
+        game.AssertNoExceptions();
+    }
+
+    /// <summary>
+    /// Job: the pause menu's saving lock. In the dog tutorial, which locks saving, a save is refused: the pause menu's
+    /// Save As is locked and tells why. Past the tutorial (skipped from the console) the player puts Rex on the leash it
+    /// holds and saves. Loaded back, the leash comes up into the player's hands with Rex on it, and Save As is locked
+    /// until it is there; then the game saves again and the leash walks Rex to the park.
+    /// </summary>
+    [Fact]
+    public void HelpSaveButtonsFollowTheSavingLockAndALeashLoadedInHand()
+    {
+        using TestGame game = TestGame.New(AnimalType.Dog, closePopups: true);
+        List<SendNotificationEvent> notices = game.Record<SendNotificationEvent>();
+        Assert.Null(Boot.Save("tutorial"));
+        Assert.Contains(notices, n => n.NotificationInfo.TranslationKey.EndsWith("Blocksave " + BlockSavingReason.Tutorial));
+        Assert.False(File.Exists(Path.Combine(game.DataPath, "Saves", "tutorial.smile")));
+
+        Boot.Console("skip_mission");
+        TestGame.DismissPopups();
+        AnimalInfo rex = game.Spawn(AnimalType.Dog, "Rex", new Vector3(20f, 0f, 20f));
+        PlayerHandle player = Boot.Resolve<PlayerHandle>();
+        player.transform.position = rex.transform.position + new Vector3(1.5f, 0f, 0f);
+        CareWorld.Take(game.Place<Leash>(ItemID.Accesories_Leash, player.transform.position + Vector3.right));
+        CareWorld.Click(rex.Interaction);
+        Assert.True(TestGame.RunSecondsUntil(() => !player.PickingItemUp, 10f));
+        Assert.NotNull(Boot.Save("leash"));
+
+        TestGame.ReloadFromMenu("leash");
+        player = Boot.Resolve<PlayerHandle>();
+        Assert.Equal(rex.Key, Assert.IsType<Leash>(player.HeldInteractable()).GetAnimal().Key);
+        InputSystemDriver.Tap("<Keyboard>/escape");
+        Boot.RunFrames(2);
+        Assert.False(MenuWorld.Get<Button>("Pause Menu/Buttons/Save As Button").interactable);
+        MenuWorld.Click("Pause Menu/Buttons/Resume Button");
+        Boot.RunFrames(40);
+        Assert.True(TestGame.RunSecondsUntil(() => !player.PickingItemUp, 10f));
+        Assert.NotNull(Boot.Save("walk"));
+        Assert.True(Boot.GoTo(SceneName.Park));
         game.AssertNoExceptions();
     }
 

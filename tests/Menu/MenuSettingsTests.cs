@@ -11,10 +11,11 @@ using Xunit;
 public class MenuSettingsTests
 {
     /// <summary>
-    /// Job: the settings panel. The invert toggles, the field of view, the cursor size, shadows turned off (the graphics
-    /// dropdown shows Custom) and the language (I2's current one) are applied and come back at the next start; so does
-    /// Interact rebound to a free key, while a key already taken by another action is refused with a notice and the
-    /// binding kept. The menu's own language buttons set the CSV LanguageManager's language, whose UIText follows.
+    /// Job: the settings panel, opened by the menu's Settings and closed by its Cancel. The invert toggles, the field of
+    /// view, the cursor size, shadows turned off (the graphics dropdown shows Custom) and the language (I2's current one)
+    /// are applied and come back at the next start; so does Interact rebound to a free key, while a key already taken by
+    /// another action is refused with a notice and the binding kept. The menu's own language buttons set the CSV
+    /// LanguageManager's language, whose UIText follows.
     /// </summary>
     [Fact]
     public void MenuSettingsAppliedComeBackAndATakenKeyIsRefused()
@@ -49,6 +50,8 @@ public class MenuSettingsTests
 
             MenuWorld.Click("Settings/Content/Apply Button");
             Assert.Equal("Polish", LocalizationManager.CurrentLanguage);
+            MenuWorld.CloseSettings();
+            Assert.Null(GameObject.Find("Settings/Content"));
             game.AssertNoExceptions();
         }
 
