@@ -34,7 +34,7 @@ namespace Player.Scenes
 
             SaveLoadGamePanel load = scene.Add<SaveLoadGamePanel>("Load Game Panel");
             load.gameObject.SetActive(false);
-            Prefabs.UnscaledAnimator(load, null);
+            load.gameObject.AddComponent<Animator>();
             load.gameObject.AddComponent<AnimatorClips>().Add("Hide", (0.3f, nameof(SaveLoadGamePanel.Close)));
             Prefabs.Button(menu.gameObject, "Load Game Button", () => load.gameObject.SetActive(true));
             Prefabs.SetField(load, "_loadPanel", true);
