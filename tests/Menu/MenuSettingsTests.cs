@@ -11,10 +11,11 @@ using Xunit;
 public class MenuSettingsTests
 {
     /// <summary>
-    /// Job: the settings panel. The invert toggles, the field of view, the cursor size, shadows turned off (the graphics
-    /// dropdown shows Custom) and the language (I2's current one) are applied and come back at the next start; so does
-    /// Interact rebound to a free key, while a key already taken by another action is refused with a notice and the
-    /// binding kept. The menu's own language buttons set the CSV LanguageManager's language, whose UIText follows.
+    /// Job: the settings panel, opened by the menu's Settings and closed by its Cancel. The invert toggles, the field of
+    /// view, the cursor size, shadows turned off (the graphics dropdown shows Custom) and the language (I2's current one)
+    /// are applied and come back at the next start; so does Interact rebound to a free key, while a key already taken by
+    /// another action is refused with a notice and the binding kept. The menu's own language buttons set the CSV
+    /// LanguageManager's language, whose UIText follows.
     /// </summary>
     [Fact]
     public void MenuSettingsAppliedComeBackAndATakenKeyIsRefused()
@@ -23,11 +24,12 @@ public class MenuSettingsTests
         using (TestGame game = TestGame.Menu())
         {
             dataPath = game.DataPath;
+            MenuWorld.OpenSettings();
             Settings panel = TestGame.Find<Settings>();
             Control<Toggle>(panel, "_invertMouseCursorVertically").isOn = true;
             Control<Toggle>(panel, "_invertMouseCursorHorizontally").isOn = true;
-            MenuWorld.Get<Slider>("Settings/fieldOfView").value = 90f;
-            MenuWorld.Get<Slider>("Settings/centerCursorSize").value = 2.5f;
+            MenuWorld.Get<Slider>("Settings/Content/fieldOfView").value = 90f;
+            MenuWorld.Get<Slider>("Settings/Content/centerCursorSize").value = 2.5f;
             Control<Toggle>(panel, "_shadowsOn").isOn = false;
             Assert.Equal("Custom", Control<TMP_Dropdown>(panel, "_graphicsDropdown").options.Last().text);
 
@@ -46,8 +48,10 @@ public class MenuSettingsTests
             Assert.Equal("E", interact.Text.text);
             Control<TMP_Dropdown>(panel, "_language").value = LocalizationManager.GetAllLanguages().IndexOf("Polish");
 
-            MenuWorld.Click("Settings/Apply Button");
+            MenuWorld.Click("Settings/Content/Apply Button");
             Assert.Equal("Polish", LocalizationManager.CurrentLanguage);
+            MenuWorld.CloseSettings();
+            Assert.Null(GameObject.Find("Settings/Content"));
             game.AssertNoExceptions();
         }
 
@@ -60,7 +64,8 @@ public class MenuSettingsTests
             Assert.Equal(2.5f, setting.GameCursorSize);
             Assert.False(setting.ShadowsOn);
             Settings panel = TestGame.Find<Settings>();
-            Assert.Equal(90f, MenuWorld.Get<Slider>("Settings/fieldOfView").value);
+            MenuWorld.OpenSettings();
+            Assert.Equal(90f, MenuWorld.Get<Slider>("Settings/Content/fieldOfView").value);
             Assert.True(Control<Toggle>(panel, "_invertMouseCursorHorizontally").isOn);
             Assert.False(Control<Toggle>(panel, "_shadowsOn").isOn);
             Assert.Equal("<Keyboard>/e", Boot.Resolve<InputController>().PlayerInput.actions.FindAction("Player/Interact").bindings[0].effectivePath);
