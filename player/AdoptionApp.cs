@@ -10,7 +10,7 @@ namespace Player
     /// (an entry each, clicked for the human's details, with a remove button), the human's details (a window of its own:
     /// remove, visitation, close), the match system with its match button, the shelter's animals (an entry each, clicked
     /// for the animal's details, with the button that cancels its ad) and the animal's details (hidden until then) with
-    /// the buttons that adopt it as the player's own pet or give it back.
+    /// the buttons that put up its ad (AdScreen), cancel it, adopt it as the player's own pet or give it back.
     /// </summary>
     public static class AdoptionApp
     {
@@ -40,6 +40,24 @@ namespace Player
             Prefabs.SetField(adopted, "_animalsWindows", ComputerApps.App(app));
         }
 
+        /// <summary>
+        /// The ad screen (on the computer, where it hears which animal is to be advertised): its window, hidden until an
+        /// animal's ad button opens it, with the ad's photo, the button that opens the gallery (given) to choose one and
+        /// the post button; posted, the adoption app shows again.
+        /// </summary>
+        public static void AdScreen(GameObject computer, AppWindow gallery)
+        {
+            ComputerOfferForAdoptionScreen screen = computer.GetComponentInChildren<ComputerOfferForAdoptionScreen>(true);
+            GameObject window = Prefabs.Child<Transform>(screen.gameObject, "Ad Window").gameObject;
+            Prefabs.SetField(screen, "_image", Prefabs.Child<Image>(window, "Photo"));
+            Button choose = Prefabs.Button(window, "Choose Photo Button", screen.UploadImage);
+            Prefabs.SetField(screen, "_uploadPhotoButtonText", Prefabs.Child<TextMeshProUGUI>(choose.gameObject, "Label"));
+            Prefabs.SetField(screen, "_postButton", Prefabs.Button(window, "Post Ad Button", screen.PutUpAnAd));
+            Prefabs.SetField(screen, "_offerForAddoption", ComputerApps.App(window));
+            Prefabs.SetField(screen, "_gallery", gallery);
+            Prefabs.SetField(screen, "_adoptedListScreen", computer.transform.Find("Adoption").GetComponent<AppWindow>());
+        }
+
         /// <summary>A human's details: a window of their own whose close button closes them; remove and visitation.</summary>
         private static void HumanInfo(GameObject app)
         {
@@ -52,13 +70,18 @@ namespace Player
         }
 
         /// <summary>
-        /// An animal's details (hidden until its entry is clicked): its status card, the adopt-by-player button (among
+        /// An animal's details (hidden until its entry is clicked): its status card, the buttons that put up its ad (the
+        /// list's put-to-adopt button, which a lock makes not interactable) and cancel it, the adopt-by-player button (among
         /// what the player's own pet does not show) and the give-back button (shown only for it).
         /// </summary>
         private static ComputerAnimalMoreInfo AnimalInfo(GameObject list)
         {
             ComputerAnimalMoreInfo info = Prefabs.Child<ComputerAnimalMoreInfo>(list, "More Info");
             Prefabs.SetField(info, "_animalStatuses", Prefabs.StatusCard(info.gameObject));
+            Button ad = Prefabs.Button(info.gameObject, "Put Up Ad Button", info.CreateAd);
+            Prefabs.SetField(info, "_adButton", ad.gameObject);
+            Prefabs.SetField(list.GetComponent<ComputerAdoptedAnimalsList>(), "_putToAdoptButton", ad);
+            Prefabs.SetField(info, "_cancelAdButton", Prefabs.Button(info.gameObject, "Cancel Ad Button", info.CancelAd).gameObject);
             GameObject notAdopted = Prefabs.Child<Transform>(info.gameObject, "Not Adopted").gameObject;
             Prefabs.SetField(info, "_adoptByPlayerButton", Prefabs.Button(notAdopted, "Adopt By Player Button", info.AdoptByPlayer).gameObject);
             GameObject unadopt = Prefabs.Button(info.gameObject, "Unadopt By Player Button", info.UnadoptByPlayer).gameObject;

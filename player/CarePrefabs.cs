@@ -19,47 +19,63 @@ namespace Player
         {
             Resources.RegisterPrefab("Prefabs/" + ItemID.Accessories_FoodBowl, () => FoodBowl().gameObject);
             Resources.RegisterPrefab("Prefabs/" + ItemID.Accessories_WaterBowl, () => WaterBowl().gameObject);
+            Resources.RegisterPrefab("Prefabs/" + ItemID.Accessories_WaterBottle, () => WaterBottle().gameObject);
             Resources.RegisterPrefab("Prefabs/" + ItemID.Food_Cat_Food_lvl1, () => FoodPack(ItemID.Food_Cat_Food_lvl1, FoodType.CatFoodLvl1).gameObject);
             Resources.RegisterPrefab("Prefabs/" + ItemID.Food_Dog_Food_lvl1, () => FoodPack(ItemID.Food_Dog_Food_lvl1, FoodType.DogFoodLvl1).gameObject);
             Resources.RegisterPrefab("Prefabs/" + ItemID.Medical_StuckPlaster, () => Prefabs.Item(ItemID.Medical_StuckPlaster, ItemType.Medical).gameObject);
         }
 
         /// <summary>A care item's root (Prefabs.Item): its ItemInfo, a body to pick up, a sound, the T on it.</summary>
-        public static T Item<T>(ItemID id, ItemType type, InteractableTypes interactable) where T : Interactable
-            => Prefabs.Item<T>(id, type, interactable, new Vector3(0.4f, 0.15f, 0.4f), sound: true, checker: false);
+        public static T Item<T>(ItemID id, ItemType type, InteractableTypes interactable, Transform parent = null) where T : Interactable
+            => Prefabs.Item<T>(id, type, interactable, new Vector3(0.4f, 0.15f, 0.4f), sound: true, checker: false, parent: parent);
 
         /// <summary>
         /// The food bowl: bought empty (a bowl holds one food type, and a pack pours only into an empty bowl or one of
         /// its own food); its food mesh grows as it fills.
         /// </summary>
-        public static FoodBowl FoodBowl() => FoodBowl<FoodBowl>(ItemID.Accessories_FoodBowl);
+        public static FoodBowl FoodBowl(Transform parent = null) => FoodBowl<FoodBowl>(ItemID.Accessories_FoodBowl, parent);
 
-        /// <summary>A food bowl of a kind (the plain bowl, the automatic dispenser's), composed as the plain one.</summary>
-        public static T FoodBowl<T>(ItemID id) where T : FoodBowl
+        /// <summary>A food bowl of a kind (the plain bowl, the automatic dispenser's), composed as the plain one (a prefab, or a part of parent).</summary>
+        public static T FoodBowl<T>(ItemID id, Transform parent = null) where T : FoodBowl
         {
-            T bowl = Item<T>(id, ItemType.Accessorie, InteractableTypes.FoodBowl);
+            T bowl = Item<T>(id, ItemType.Accessorie, InteractableTypes.FoodBowl, parent);
             Prefabs.SetField(bowl, "_foodAmount", 0);
             Prefabs.SetField(bowl, "_foodObj", Prefabs.Child<Transform>(bowl.gameObject, "Food"));
             Prefabs.SetField(bowl, "_eatingParticle", Prefabs.Child<ParticleSystem>(bowl.gameObject, "Eating Particle"));
             Prefabs.SetField(bowl, "_dropPos", Prefabs.Child<Transform>(bowl.gameObject, "Drop Position").gameObject);
             bowl.gameObject.AddComponent<Animator>();
-            Placeholders.FillHierarchy(bowl.gameObject);
+            if (parent == null)
+            {
+                Placeholders.FillHierarchy(bowl.gameObject);
+            }
             return bowl;
         }
 
         /// <summary>The water bowl (full as bought, the code's default); its water mesh sinks as it empties.</summary>
-        public static WaterBowl WaterBowl() => WaterBowl<WaterBowl>(ItemID.Accessories_WaterBowl);
+        public static WaterBowl WaterBowl(Transform parent = null) => WaterBowl<WaterBowl>(ItemID.Accessories_WaterBowl, parent);
 
-        /// <summary>A water bowl of a kind (the plain bowl, the automatic dispenser's), composed as the plain one.</summary>
-        public static T WaterBowl<T>(ItemID id) where T : WaterBowl
+        /// <summary>A water bowl of a kind (the plain bowl, the automatic dispenser's), composed as the plain one (a prefab, or a part of parent).</summary>
+        public static T WaterBowl<T>(ItemID id, Transform parent = null) where T : WaterBowl
         {
-            T bowl = Item<T>(id, ItemType.Accessorie, InteractableTypes.WaterBowl);
+            T bowl = Item<T>(id, ItemType.Accessorie, InteractableTypes.WaterBowl, parent);
             Prefabs.SetField(bowl, "_waterObj", Prefabs.Child<Transform>(bowl.gameObject, "Water"));
             Prefabs.SetField(bowl, "_eatingParticle", Prefabs.Child<ParticleSystem>(bowl.gameObject, "Drinking Particle"));
             Prefabs.SetField(bowl, "_dropPos", Prefabs.Child<Transform>(bowl.gameObject, "Drop Position").gameObject);
             bowl.gameObject.AddComponent<Animator>();
-            Placeholders.FillHierarchy(bowl.gameObject);
+            if (parent == null)
+            {
+                Placeholders.FillHierarchy(bowl.gameObject);
+            }
             return bowl;
+        }
+
+        /// <summary>The water bottle the shop sells (the tutorials' first purchase with the food), used on a water bowl.</summary>
+        public static WaterBottle WaterBottle()
+        {
+            WaterBottle bottle = Item<WaterBottle>(ItemID.Accessories_WaterBottle, ItemType.Accessorie, InteractableTypes.Default);
+            bottle.Interactions.Add(new Interaction("", InteractableTypes.WaterBowl, InteractionTypes.UseHeld));
+            Placeholders.FillHierarchy(bottle.gameObject);
+            return bottle;
         }
 
         /// <summary>

@@ -183,10 +183,14 @@ namespace Player
             return scanner;
         }
 
-        /// <summary>What the shelter holds for photos: the printer beside the computer and the computer's photo screens.</summary>
+        /// <summary>
+        /// What the shelter holds for photos: the printer and the scanner beside the computer (the tutorials' printed photo
+        /// is scanned to show on the computer, with the shop locked) and the computer's photo screens.
+        /// </summary>
         public static void Shelter(Scenes.SceneKit scene)
         {
             Printer printer = Printer(scene);
+            Object.Instantiate(Resources.Load<GameObject>("Prefabs/" + ItemID.Other_Scanner), new Vector3(2.1f, 0.8f, 0f), Quaternion.identity);
             ComputerPhotosList photos = Object.FindObjectOfType<ComputerPhotosList>(true);
             if (photos != null)
             {
@@ -225,6 +229,7 @@ namespace Player
             Prefabs.Button(desktop, "Photos Icon", gallery.Show);
             ComputerHideAllApps home = desktop.GetComponentInChildren<ComputerHideAllApps>(true);
             Prefabs.SetField(home, "_apps", new List<AppWindow>((AppWindow[])Prefabs.GetField(home, "_apps")) { gallery }.ToArray());
+            AdoptionApp.AdScreen(computer, gallery);
             Prefabs.Button(photos.gameObject, "Photos Delete Mode Button", photos.SwitchDeleteMode);
             Button cancel = Prefabs.Button(photos.gameObject, "Photos Cancel Button", photos.CancelSend);
             cancel.gameObject.SetActive(false);

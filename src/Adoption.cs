@@ -710,7 +710,7 @@ public class Adoption : MonoBehaviour
         _vehicle.Animal.transform.parent = _vehicle.Vehicle.gameObject.transform;
 
         _signalBus.Fire(new BlockCloseGateEvent() { Blocked = false});
-        PlayerAction myPlayerAction = _vehicle.Animal.Type == AnimalType.Dog ? PlayerAction.PutDogInTheCar : PlayerAction.PutCatInTheCar;
+        PlayerAction myPlayerAction = _vehicle.Animal.Type == AnimalType.Dog ? PlayerAction.PutAnimalInTheCarDog : PlayerAction.PutAnimalInTheCarCat;
 
         _signalBus.Fire(new PassActionEvent() { Action = PlayerAction.PutAnimalInTheCar });
         _signalBus.Fire(new PassActionEvent() { Action = myPlayerAction });

@@ -25,7 +25,7 @@ public class BallToy : Interactable, IUsableByAnimal, ISaveLoad
     [SerializeField] private float _encourageDistance = 25f;
     [SerializeField] private bool _selfEncouraging = false;
 
-    private List<LocationType> _validLocations = new List<LocationType> { LocationType.DogRun, LocationType.PuppyRun };
+    private List<LocationType> _validLocations = new List<LocationType> { LocationType.DogRun, LocationType.PuppyRun, LocationType.DogCage };
     public bool UnableToUse { get; set; } = false;
     public AnimalAI Animal { get; set; }
     public bool NotInterruptible { get; set; } = false;

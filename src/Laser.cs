@@ -35,7 +35,7 @@ public class Laser : Interactable, IUsableByAnimal
 
     private float _maxLength = 20f;
 
-    private List<LocationType> _validLocations = new List<LocationType> { LocationType.CatRun, LocationType.KittyRun };
+    private List<LocationType> _validLocations = new List<LocationType> { LocationType.CatRun, LocationType.KittyRun, LocationType.CatCage };
 
     private Vector3 _directionToAnimal;
     private Vector3 _forceMovePoint;

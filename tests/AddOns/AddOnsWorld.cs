@@ -40,7 +40,7 @@ internal static class AddOnsWorld
 
     /// <summary>
     /// The player, holding the camera, raises it to the eye (a click), aims it at the animal (the camera's rays would
-    /// find it: physics finds nothing here) and takes the photo (another click); its clip then makes the photo.
+    /// find it each frame: physics finds nothing here) and takes the photo (another click); its clip then makes the photo.
     /// </summary>
     public static void Shoot(CameraInfo camera, AnimalInfo animal)
     {
@@ -49,9 +49,22 @@ internal static class AddOnsWorld
             camera.Use();
             Boot.RunFrames(2);
         }
-        Prefabs.SetField(camera, "_visibleAnimalInfo", animal);
+        Rays rays = camera.gameObject.AddComponent<Rays>();
+        rays.Camera = camera;
+        rays.Animal = animal;
+        Boot.RunFrames(1);
         camera.Use();
         TestGame.RunSeconds(1f);
+        Object.Destroy(rays);
+    }
+
+    /// <summary>What the camera's rays hit while it is aimed: the animal, after the camera's own look each frame.</summary>
+    private sealed class Rays : MonoBehaviour
+    {
+        public CameraInfo Camera;
+        public AnimalInfo Animal;
+
+        private void Update() => Prefabs.SetField(Camera, "_visibleAnimalInfo", Animal);
     }
 
     /// <summary>The user's home (whose pictures folder an exported photo goes to) is a test's folder while this lives.</summary>

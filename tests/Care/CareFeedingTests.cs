@@ -18,6 +18,7 @@ public class CareFeedingTests
     {
         using TestGame game = ShelterWorld.NewGame();
         Boot.Console("difficulty NeedChange 0.1");
+        CareWorld.BowlsInCages();
         PlayerHandle player = Boot.Resolve<PlayerHandle>();
         List<PassActionEvent> actions = game.Record<PassActionEvent>();
         AutomaticFoodDispenser food = game.Place<AutomaticFoodDispenser>(ItemID.Accessories_Auto_FoodDispenser, new Vector3(-1f, 0f, 2f));

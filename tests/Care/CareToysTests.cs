@@ -98,9 +98,9 @@ public class CareToysTests
     }
 
     /// <summary>
-    /// Toys are played with where the animals are: a spring mouse left outside Tom's cage is out of his reach; a dog
-    /// indoors (in a dog enclosure) clicked with the ball doesn't come, and the laser clicked on a cat in its cage tells
-    /// the player it must be in the cat run. Nobody plays.
+    /// Toys are played with where the animals are: a spring mouse left outside the cat enclosure Tom is in is out of his
+    /// reach; a dog out of its cage in a dog enclosure clicked with the ball doesn't come, and the laser clicked on the
+    /// cat out of its cage tells the player it must be in the cat run. Nobody plays.
     /// </summary>
     [Fact]
     public void CareToysAreOutOfReachOutsideTheirPlaces()
@@ -108,7 +108,7 @@ public class CareToysTests
         using TestGame game = ShelterWorld.NewGame();
         Boot.Console("difficulty NeedChange 0.1");
         List<SendNotificationEvent> notes = game.Record<SendNotificationEvent>();
-        AnimalInfo tom = Bored(game, AnimalType.Cat, "Tom", CareWorld.Cages(ModuleFunctionType.CatCage)[0]);
+        AnimalInfo tom = Bored(game, AnimalType.Cat, "Tom", CareWorld.Cages(ModuleFunctionType.CatCage)[0].GetComponentInParent<Building>());
         AnimalInfo rex = Bored(game, AnimalType.Dog, "Rex", game.Place<Building>(ItemID.Building_DogCagesLevel1, new Vector3(0f, 0f, -15f)));
         game.Place<CatSpringToy>(ItemID.Toys_Cat_SpringMouse, tom.transform.position + Vector3.back);
         TestGame.RunSeconds(10f);

@@ -64,6 +64,18 @@ internal static class CareWorld
     public static Cage[] Cages(ModuleFunctionType kind) =>
         Object.FindObjectsOfType<Cage>().Where(c => c.FunctionType == kind).ToArray();
 
+    /// <summary>What physics reports from the start: the bowls each cage of the starting enclosure holds stand in its place.</summary>
+    public static void BowlsInCages()
+    {
+        foreach (Cage cage in Object.FindObjectsOfType<Cage>())
+        {
+            foreach (Interactable bowl in cage.GetComponentsInChildren<FoodBowl>().Concat<Interactable>(cage.GetComponentsInChildren<WaterBowl>()))
+            {
+                bowl.GetItemInfo().LocationChecker.SendMessage("OnTriggerEnter", cage.GetComponent<Collider>());
+            }
+        }
+    }
+
     /// <summary>What PlayerFocus does when its ray enters the target: it is focused, and the held item shows what it can do with it.</summary>
     public static void Aim(Interactable target)
     {

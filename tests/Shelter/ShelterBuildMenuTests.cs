@@ -10,7 +10,7 @@ public class ShelterBuildMenuTests
     /// <summary>
     /// Build mode from the computer: the menu's Buildings button shows its categories; the Buildings category button
     /// shows that category's buy buttons (and the back button); a furnished cat enclosure is bought and placed for its
-    /// price with its cages, and moved for nothing. With too little money for a furnished dog enclosure its button is
+    /// price with its cages and their bowls, and moved for nothing. With too little money for a furnished dog enclosure its button is
     /// refused, so the player turns the unfurnished toggle on, which makes the dog enclosure a cheaper shell to buy. The
     /// demolish toggle then sells the shell back for 80 %; the back button returns to the categories; Escape leaves.
     /// </summary>
@@ -46,7 +46,7 @@ public class ShelterBuildMenuTests
         ShelterWorld.Click(ShelterWorld.Part<Button>(buildings, "Content/Buy Building_CatCagesLevel1"));
         ShelterWorld.LeftClick();
         Building cats = shelter.Modules.OfType<Building>().Last();
-        Assert.Equal(before - 500, funds.AvailableFunds);
+        Assert.Equal(before - 660, funds.AvailableFunds);
         Assert.Equal(Prefabs.EnclosureCages, cats.GetComponentsInChildren<CageFurniture>().Length);
 
         // Picked up again (the hover highlight stands in for the physics pick) and set down: a move costs nothing.
@@ -55,7 +55,7 @@ public class ShelterBuildMenuTests
         Assert.True(cats.IsBeingDragged);
         ShelterWorld.LeftClick();
         Assert.False(cats.IsBeingDragged);
-        Assert.Equal(before - 500, funds.AvailableFunds);
+        Assert.Equal(before - 660, funds.AvailableFunds);
 
         // Too little for a furnished dog enclosure: its button is refused and shows why.
         funds.Buy(funds.AvailableFunds - 300);
