@@ -7,7 +7,8 @@ namespace Player
 {
     /// <summary>
     /// The computer's screen (ComputerManager's _screen) and what it opens: a desktop with an icon for each app (the
-    /// e-mails, the office's summary, the ranking, the shop, the take-in screen, the adoption app, the build mode), each
+    /// e-mails, the office's summary, the ranking, the shop, the take-in screen, the adoption app, the done actions, the
+    /// build mode), each
     /// app a window (AppWindow) hidden
     /// until its icon shows it and taken away by its Hide clip or its close button, a home button that hides them all,
     /// the screen saver, and the canvas clicked to log out. The inbox's own buttons (its tabs, mark read, mark all
@@ -34,13 +35,15 @@ namespace Player
             GameObject desktop = Prefabs.Child<Transform>(screen.gameObject, "Desktop").gameObject;
             GameObject shopApp = ComputerShop.Add(root, screen.gameObject);
             AppWindow[] apps = { App(emailsApp), App(office.gameObject), App(ranking.gameObject), App(shopApp),
-                root.transform.Find("Take In Screen").GetComponent<AppWindow>(), root.transform.Find("Adoption").GetComponent<AppWindow>() };
+                root.transform.Find("Take In Screen").GetComponent<AppWindow>(), root.transform.Find("Adoption").GetComponent<AppWindow>(),
+                App(root.GetComponentInChildren<ComputerDoneActionsScreen>(true).gameObject) };
             Prefabs.Button(desktop, "Emails Icon", apps[0].Show, inbox.EnterEmails);
             Prefabs.Button(desktop, "Office Icon", apps[1].Show, computer.RefreshShelterCleanliness);
             Prefabs.Button(desktop, "Leaderboard Icon", apps[2].Show);
             Prefabs.Button(desktop, "Shop Icon", apps[3].Show, root.GetComponent<ComputerShopList>().GeneratePanelOnOpened);
             Prefabs.Button(desktop, "Take In Icon", apps[4].Show, computer.EnterTakePetsToTakeScreen);
             Prefabs.Button(desktop, "Adoption Icon", apps[5].Show);
+            Prefabs.Button(desktop, "Done Actions Icon", apps[6].Show);
             Prefabs.Button(desktop, "Build Mode Icon", computer.EnterBuildMode);
             ComputerHideAllApps home = Prefabs.Child<ComputerHideAllApps>(desktop, "Home");
             Prefabs.SetField(home, "_apps", apps);

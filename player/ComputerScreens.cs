@@ -6,7 +6,8 @@ namespace Player
 {
     /// <summary>
     /// The computer's screens that run jobs from its buttons and the signals they subscribe to: the shelter's name
-    /// (shown, and changed through its panel), the computer's error and info messages. Children of the computer, so
+    /// (shown, and changed through its panel), the computer's error and info messages, the list of the player's done
+    /// actions (its text). Children of the computer, so
     /// its context injects them; what is art gets placeholders.
     /// </summary>
     public static class ComputerScreens
@@ -16,7 +17,8 @@ namespace Player
             ChangeShelterName(computer);
             ErrorMessage(computer);
             ShelterInfo(computer);
-            Prefabs.Child<ComputerDoneActionsScreen>(computer, "Done Actions Screen");
+            ComputerDoneActionsScreen doneActions = Prefabs.Child<ComputerDoneActionsScreen>(computer, "Done Actions Screen");
+            Prefabs.SetField(doneActions, "_text", Prefabs.Child<Text>(doneActions.gameObject, "Text"));
             PhotosList(computer);
             Prefabs.Child<ComputerOfferForAdoptionScreen>(computer, "Offer For Adoption Screen");
             HelpPopups.Encyclopedia(computer);

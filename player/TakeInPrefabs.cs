@@ -15,14 +15,14 @@ namespace Player
     {
         /// <summary>
         /// The take-in screen of the computer (an app window, hidden until the desktop's icon shows it): the offers' list
-        /// and the take-in button (ComputerManager.Adopt); the naming panel (hidden; its name field, Apply and Cancel, its
+        /// (a toggle group: one offer chosen at a time) and the take-in button (ComputerManager.Adopt); the naming panel (hidden; its name field, Apply and Cancel, its
         /// Hide clip), and on the offer panel prefab the extend button.
         /// </summary>
         public static void TakeInScreen(ComputerManager computer)
         {
             GameObject root = computer.gameObject;
             GameObject screen = Prefabs.Child<Transform>(root, "Take In Screen").gameObject;
-            Prefabs.SetField(root.GetComponent<ComputerAnimalListToAdopt>(), "_panelParent", Prefabs.Child<Transform>(screen, "Offers"));
+            Prefabs.SetField(root.GetComponent<ComputerAnimalListToAdopt>(), "_panelParent", Prefabs.Child<ToggleGroup>(screen, "Offers").transform);
             Button takeIn = Prefabs.Button(screen, "Take In Button", computer.Adopt);
             Prefabs.SetField(computer, "_takeInButton", takeIn);
             ComputerApps.App(screen);

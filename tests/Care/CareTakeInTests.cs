@@ -113,5 +113,29 @@ public class CareTakeInTests
         game.AssertNoExceptions();
     }
 
+    /// <summary>
+    /// Job: two take-ins in a row, one click on an offer each. After the first, Take In with no offer chosen does nothing
+    /// (no naming panel); a new offer that comes in takes the first one's entry in the list, and one click on it and
+    /// Take In take it in.
+    /// </summary>
+    [Fact]
+    public void CareSecondTakeInTakesTheOfferClickedOnce()
+    {
+        using TestGame game = ShelterWorld.NewGame();
+        List<PassActionEvent> actions = game.Record<PassActionEvent>();
+        AnimalToTakeInfo first = CareWorld.OfferHealthy(game, AnimalType.Cat);
+        ComputerManager computer = CareWorld.OpenTakeIn();
+        CareWorld.TakeIn(computer, first, "Mittens");
+        SetPetNamePanel naming = computer.GetComponentInChildren<SetPetNamePanel>(true);
+        OfficeWorld.Click("Take In Button", computer);
+        Assert.False(naming.gameObject.activeSelf);
+
+        AnimalToTakeInfo second = CareWorld.OfferHealthy(game, AnimalType.Cat);
+        TestGame.RunSeconds(1f);
+        CareWorld.TakeIn(computer, second, "Tiger");
+        Assert.Equal(2, actions.Count(a => a.Action == PlayerAction.TakeAnAnimal));
+        game.AssertNoExceptions();
+    }
+
     private static Button ExtendButton(AnimalComputerPanel offer) => offer.transform.Find("Extend Button").GetComponent<Button>();
 }

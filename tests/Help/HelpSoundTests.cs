@@ -1,42 +1,57 @@
 using System.Linq;
+using Game.Databases.Upgrades;
 using Player;
 using UnityEngine;
+using UnityEngine.InputSystem;
 using UnityEngine.UI;
 using Xunit;
 
 public class HelpSoundTests
 {
     /// <summary>
-    /// Job: sound indicators and music. With sound indicators turned on in the settings, a cat purring as it is
-    /// patted and a dog barking (its mouth-sound clip, which its AI starts now and then) each get an indicator on the
-    /// UI canvas, with the marker and the animal's icon, gone when its life span ends. The music plays its blank
-    /// track to the end and starts it again.
+    /// Job: sound indicators and music. The player turns sound indicators on in the settings while the game is paused
+    /// and resumes it. A cat in its cage purring as it is patted and a hungry dog barking as it begs for the cookie the player holds
+    /// each get an indicator on the UI canvas, with the marker and the animal's icon, placed on the screen; given the
+    /// cookie, the dog is quiet, and each indicator is gone when its life span ends. The music plays its blank track to the end and starts it again.
     /// </summary>
     [Fact]
     public void HelpAnimalSoundsShowIndicatorsAndTheMusicPlaysOn()
     {
         using TestGame game = TestGame.New(AnimalType.Cat, closePopups: true);
-        Settings settings = TestGame.Find<Settings>();
-        ((Toggle)Prefabs.GetField(settings, "_soundIndicators")).isOn = true;
-        settings.ApplyChanges();
+        InputSystemDriver.Tap("<Keyboard>/escape");
+        Boot.RunFrames(2);
+        ShelterWorld.Click((Toggle)Prefabs.GetField(TestGame.Find<Settings>(), "_soundIndicators"));
+        MenuWorld.Click("Settings/Apply Button");
+        MenuWorld.Click("Pause Menu/Buttons/Resume Button");
+        TestGame.RunSeconds(1f);
         SoundIndicatorsController indicators = TestGame.Find<SoundIndicatorsController>();
+        Rect screen = indicators.GetComponentInParent<Canvas>().GetComponent<RectTransform>().rect;
+        PlayerHandle player = Boot.Resolve<PlayerHandle>();
         AnimalInfo cat = game.Spawn(AnimalType.Cat, "Tom", new Vector3(-1f, 0f, 4f));
         AnimalInfo dog = game.Spawn(AnimalType.Dog, "Rex", new Vector3(1f, 0f, 4f));
 
-        cat.Interaction.Use();
-        dog.GetComponent<AnimalAnimationController>().MouthSound();
-        TestGame.RunSeconds(1f);
-        SoundIndicator[] shown = indicators.GetComponentsInChildren<SoundIndicator>();
-        Assert.Equal(new[] { "Sound indicator for Cat(Clone)", "Sound indicator for Dog(Clone)" }, shown.Select(i => i.name).OrderBy(n => n));
-        foreach (SoundIndicator indicator in shown)
+        CareWorld.Take(cat.Interaction);
+        CareWorld.PutInto(cat.Interaction, CareWorld.Cages(ModuleFunctionType.CatCage)[0]);
+        CareWorld.Hold(cat.Interaction, () => false, 1f);
+        CareWorld.Take(game.Place<SnackInfo>(ItemID.Food_Cookie, player.transform.position + Vector3.right));
+        foreach (AnimalInfo animal in new[] { cat, dog })
         {
+            SoundIndicator indicator = null;
+            Assert.True(TestGame.RunSecondsUntil(() => (indicator = indicators.GetComponentsInChildren<SoundIndicator>()
+                .FirstOrDefault(i => i.name == "Sound indicator for " + animal.name)) != null, 15f));
+            Boot.RunFrames(2);
             Assert.True(indicator.transform.Find("Images").gameObject.activeSelf);
             Assert.NotNull(indicator.transform.Find("Images/Icon").GetComponent<Image>().sprite);
+            Vector3 at = indicator.GetComponent<RectTransform>().position;
+            Assert.True(at != Vector3.zero && at.x >= 0f && at.x <= screen.width && at.y >= 0f && at.y <= screen.height, "at " + at);
         }
-        Assert.True(TestGame.RunSecondsUntil(() => indicators.GetComponentsInChildren<SoundIndicator>().Length == 0, 10f));
+        // Given the cookie, the dog begs no more.
+        CareWorld.Click(dog.Interaction);
+        Assert.True(TestGame.RunSecondsUntil(() => indicators.GetComponentsInChildren<SoundIndicator>().Length == 0, 15f));
 
         AudioSource music = TestGame.Find<MusicPlayer>().transform.Find("Music").GetComponent<AudioSource>();
         Assert.True(music.isPlaying);
+        Assert.True(TestGame.RunSecondsUntil(() => music.time < 1f, music.clip.length));
         float played = music.time;
         TestGame.RunSeconds(music.clip.length - played - 0.2f);
         Assert.True(music.time > played);

@@ -65,6 +65,27 @@ public class OfficeComputerTests
     }
 
     /// <summary>
+    /// Job: the done-actions app, hidden until its desktop icon shows it, lists each action the player has done with its
+    /// count, and counts on while it shows: entering the computer once, then again.
+    /// </summary>
+    [Fact]
+    public void OfficeTheDoneActionsAppListsThePlayersActions()
+    {
+        using TestGame game = ShelterWorld.NewGame();
+        UnityEngine.UI.Text list = TestGame.Find<ComputerDoneActionsScreen>().GetComponentInChildren<UnityEngine.UI.Text>(true);
+        Assert.False(Shown("Done Actions Screen"));
+        OfficeWorld.LogIn();
+        OfficeWorld.Click("Done Actions Icon");
+        Assert.True(Shown("Done Actions Screen"));
+        Assert.Contains("EnterComputer:        1\n", list.text);
+        InputSystemDriver.Tap("<Keyboard>/escape");
+        TestGame.RunSeconds(0.5f);
+        OfficeWorld.LogIn();
+        Assert.Contains("EnterComputer:        2\n", list.text);
+        game.AssertNoExceptions();
+    }
+
+    /// <summary>
     /// The job: the inbox's own buttons. A bill's e-mail, opened from the list, has an answer: paying it pays the bill.
     /// Opening another e-mail (a grant's: nothing to answer) marks the one left as read; mark as read closes it, and an
     /// answer with no e-mail open does nothing. The read tab lists the read ones; an e-mail opened there is deleted.

@@ -1,8 +1,10 @@
-// Stand-in for UnityEngine.UI.Graphic and MaskableGraphic (Unity UI): keeps the colour, draws nothing.
+// Stand-in for UnityEngine.UI.Graphic and MaskableGraphic (Unity UI): keeps the colour, draws nothing; a UI graphic
+// has a RectTransform, as in Unity.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
+    [RequireComponent(typeof(RectTransform))]
     public abstract class Graphic : UIBehaviour
     {
         [SerializeField] private Color m_Color = Color.white;
