@@ -168,6 +168,7 @@ public class BaseCarrier : Interactable
         _animalInfo.Initialize(animalType, _thisAnimal.Name, _thisAnimal.ID);
         _animalInfo.InternalState.SetState(_thisAnimal.Health, AnimalNeedType.Health);
         _animalInfo.InternalState.SetState(_thisAnimal.Hunger, AnimalNeedType.Hunger);
+        _animalInfo.InternalState.SetState(_thisAnimal.Thirst, AnimalNeedType.Thirst);
         _animalInfo.InternalState.SetState(_thisAnimal.Cleanliness, AnimalNeedType.Hygiene);
         _animalInfo.InternalState.SetState(_thisAnimal.Fun, AnimalNeedType.Fun);
         _animalInfo.InternalState.SetState(_thisAnimal.Bladder, AnimalNeedType.Bladder);

@@ -66,6 +66,7 @@ public class CareTakeInTests
             AnimalInfo cat = animals.GetAnimals()[i].AnimalInfo;
             Assert.Same(cat.Interaction, player.HeldInteractable());
             Assert.InRange(cat.InternalState.Hunger, offered[i].Hunger - 5f, offered[i].Hunger);
+            Assert.InRange(cat.InternalState.Thirst, offered[i].Thirst - 5f, offered[i].Thirst);
             CareWorld.PutInto(cat.Interaction, cages[i]);
             Assert.Null(player.HeldInteractable());
             Assert.Equal(new[] { cat }, cages[i].AssignedAnimals);
