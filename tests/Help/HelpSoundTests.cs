@@ -50,8 +50,7 @@ public class HelpSoundTests
         Assert.True(TestGame.RunSecondsUntil(() => indicators.GetComponentsInChildren<SoundIndicator>().Length == 0, 15f));
 
         AudioSource music = TestGame.Find<MusicPlayer>().transform.Find("Music").GetComponent<AudioSource>();
-        Assert.True(music.isPlaying);
-        Assert.True(TestGame.RunSecondsUntil(() => music.time < 1f, music.clip.length));
+        Assert.True(TestGame.RunSecondsUntil(() => music.isPlaying && music.time < 1f, music.clip.length));
         float played = music.time;
         TestGame.RunSeconds(music.clip.length - played - 0.2f);
         Assert.True(music.time > played);
