@@ -66,6 +66,7 @@ public class CareTakeInTests
             AnimalInfo cat = animals.GetAnimals()[i].AnimalInfo;
             Assert.Same(cat.Interaction, player.HeldInteractable());
             Assert.InRange(cat.InternalState.Hunger, offered[i].Hunger - 5f, offered[i].Hunger);
+            Assert.InRange(cat.InternalState.Thirst, offered[i].Thirst - 5f, offered[i].Thirst);
             CareWorld.PutInto(cat.Interaction, cages[i]);
             Assert.Null(player.HeldInteractable());
             Assert.Equal(new[] { cat }, cages[i].AssignedAnimals);
@@ -110,6 +111,30 @@ public class CareTakeInTests
         Assert.Null(player.HeldInteractable());
         Assert.Equal(new[] { tom }, cages[0].AssignedAnimals);
         Assert.Equal(new[] { kit }, cages[1].AssignedAnimals);
+        game.AssertNoExceptions();
+    }
+
+    /// <summary>
+    /// Job: two take-ins in a row, one click on an offer each. After the first, Take In with no offer chosen does nothing
+    /// (no naming panel); a new offer that comes in takes the first one's entry in the list, and one click on it and
+    /// Take In take it in.
+    /// </summary>
+    [Fact]
+    public void CareSecondTakeInTakesTheOfferClickedOnce()
+    {
+        using TestGame game = ShelterWorld.NewGame();
+        List<PassActionEvent> actions = game.Record<PassActionEvent>();
+        AnimalToTakeInfo first = CareWorld.OfferHealthy(game, AnimalType.Cat);
+        ComputerManager computer = CareWorld.OpenTakeIn();
+        CareWorld.TakeIn(computer, first, "Mittens");
+        SetPetNamePanel naming = computer.GetComponentInChildren<SetPetNamePanel>(true);
+        OfficeWorld.Click("Take In Button", computer);
+        Assert.False(naming.gameObject.activeSelf);
+
+        AnimalToTakeInfo second = CareWorld.OfferHealthy(game, AnimalType.Cat);
+        TestGame.RunSeconds(1f);
+        CareWorld.TakeIn(computer, second, "Tiger");
+        Assert.Equal(2, actions.Count(a => a.Action == PlayerAction.TakeAnAnimal));
         game.AssertNoExceptions();
     }
 
