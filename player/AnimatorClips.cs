@@ -142,6 +142,11 @@ namespace Player
             }
             // The state being entered: a transition's, else the current one.
             AnimatorStateInfo entered = _animator.IsInTransition(0) ? _animator.GetNextAnimatorStateInfo(0) : _animator.GetCurrentAnimatorStateInfo(0);
+            // A state's clip plays again once the state is entered again (a cat meows each time).
+            if (_playedState != null && !entered.IsName(_playedState))
+            {
+                _playedState = null;
+            }
             foreach (Clip clip in _clips)
             {
                 if (!string.IsNullOrEmpty(clip.Trigger) && _animator.GetBool(clip.Trigger))

@@ -329,16 +329,19 @@ namespace Player
         /// An animal's own actions that use these things (on children, as its AI looks them up), and its being patted
         /// (PattingAnimal, on the root in its context: the pet passed, its fun and trust while patted): pooping (where no
         /// litter box is, and a litter box's own action where one is; a cat's clip of it), begging the player who holds
-        /// a snack, when idle a cat or kitten playing with a spring toy and a dog or puppy chewing a toy; and the clips of
-        /// its controller they wait for: lying down on a pillow (or in a hut) and getting up, a cat's jump onto its hut's
-        /// roof and down, chewing a toy (whose start and end clips tell the behaviour they are over).
+        /// a snack (a horse its own way), when idle a cat or kitten playing with a spring toy and a dog or puppy chewing a
+        /// toy (AnimalIdleActions composes the rest); and the clips of its controller they wait for: lying down on a pillow
+        /// (or in a hut) and getting up, a cat's jump onto its hut's roof and down, chewing a toy (whose start and end clips
+        /// tell the behaviour they are over).
         /// </summary>
         public static void AnimalActions(GameObject animal, AnimalType type)
         {
             AnimalAI ai = animal.GetComponent<AnimalAI>();
             animal.AddComponent<PattingAnimal>();
             Prefabs.SetField(ai, "_poopActionObj", Prefabs.Child<DoingPoop>(animal, "Poop Action").gameObject);
-            Prefabs.SetField(ai, "_interactWithPlayerHavingSnackObj", Prefabs.Child<AskForSnackAction>(animal, "Ask For Snack Action").gameObject);
+            GameObject snack = new GameObject("Ask For Snack Action", type == AnimalType.Horse ? typeof(HorseAskForSnackAction) : typeof(AskForSnackAction));
+            snack.transform.SetParent(animal.transform, false);
+            Prefabs.SetField(ai, "_interactWithPlayerHavingSnackObj", snack);
             Transform idle = Prefabs.Child<Transform>(animal, "Idle Actions");
             Prefabs.SetField(ai, "_idleScriptsParent", idle);
             // Its controller starts in its default state, Moving (where the code sends it back).
@@ -367,6 +370,7 @@ namespace Player
                 // Its use of a litter box ends as the clip does.
                 ends.Add("UseLitterBox", 2f);
             }
+            AnimalIdleActions.Compose(animal, type, idle, ends);
         }
     }
 }

@@ -64,6 +64,7 @@ namespace Player
                 Prefabs.Child<PeeOnObject>(actions.gameObject, "Pee On Object");
                 Prefabs.Child<SniffObject>(actions.gameObject, "Sniff Object");
                 Prefabs.Child<BarkAtTheTree>(actions.gameObject, "Bark At The Tree");
+                Prefabs.Child<SitDownOnLeashTired>(actions.gameObject, "Sit Down On Leash Tired");
                 Prefabs.SetField(root.GetComponent<DogAI>(), "_parkActionsParent", actions);
                 root.AddComponent<AnimatorStateEnds>()
                     .Add("Pee left leg", 2f).Add("Pee right leg", 2f).Add("Sniff", 2f).Add("Bark at a tree", 2f);

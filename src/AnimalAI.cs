@@ -715,7 +715,8 @@ public class AnimalAI : MonoBehaviour
 
     public List<IUsableByAnimal> GetActions()
     {
-        return _actions.ToList<IUsableByAnimal>();
+        // Its callers take the first as the action being done (a pair's partner, a toy's or fight's busy check).
+        return IsCurrentActionNull() ? _actions.ToList<IUsableByAnimal>() : _actions.Prepend(_currentAction).ToList();
     }
 
     public virtual bool GetBestAction(out IUsableByAnimal result, params ItemID[] items)

@@ -81,8 +81,7 @@ public class DogInteractWithCat : MonoBehaviour, IUsableByAnimal {
     void UpdatePotentialCats(AnimalAI animalAi) {
         _potentialChasedCats.Clear();
         foreach (var adoptedAnimalInfo in _animalDatabase.GetAnimals()) {
-            // The filter here keeps only AnimalType.Dog entries.
-            if (adoptedAnimalInfo.AnimalInfo.Type == AnimalType.Dog) {
+            if (adoptedAnimalInfo.AnimalInfo.Type == AnimalType.Cat) {
                 if (adoptedAnimalInfo.AnimalInfo.LocationChecker.ObjectOfLocation == animalAi.AnimalInfo.LocationChecker.ObjectOfLocation) {
                     _potentialChasedCats.Add(adoptedAnimalInfo.AnimalInfo);
                 }

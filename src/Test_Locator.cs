@@ -628,9 +628,9 @@ public class HorseEatGrass : MonoBehaviour, IUsableByAnimal
   public bool BreakAction(AnimalBehaviourController animalBehaviour, AnimalAI animalAi)
   {
     animalBehaviour.StopEatingDrinking();
+    (animalBehaviour.Animation as HorseAnimationController)?.SetEatingGrass(false);
     this.LookAtTarget = LookingAtTarget.Randomly;
-    // Returning false keeps the eating action from ending at once on a break request.
-    return false;
+    return true;
   }
 
   public void FinishWithAction()

@@ -243,6 +243,17 @@ internal sealed class TestGame : IDisposable
         return animal;
     }
 
+    /// <summary>
+    /// Stands in for chance in the animal's AI: of its idle actions it draws only those of the types given (none when
+    /// none is given), and when it must relieve itself the draw between pooping and peeing comes out pooping.
+    /// </summary>
+    public static AnimalInfo Draws(AnimalInfo animal, params Type[] idle)
+    {
+        ((List<IUsableByAnimal>)Prefabs.GetField(animal.AnimalAI, "_idleScripts")).RemoveAll(action => Array.IndexOf(idle, action.GetType()) < 0);
+        Prefabs.SetField(animal.AnimalAI, "_peeAction", Prefabs.GetField(animal.AnimalAI, "_poopAction"));
+        return animal;
+    }
+
     /// <summary>An item as the game spawns one: its ItemsFiles prefab instantiated by the scene's container at a place; then a frame runs.</summary>
     public T Place<T>(ItemID id, Vector3 position) where T : Component
     {

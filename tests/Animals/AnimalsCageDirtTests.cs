@@ -16,7 +16,7 @@ public class AnimalsCageDirtTests
     {
         using TestGame game = ShelterWorld.NewGame();
         Cage[] cages = CareWorld.Cages(ModuleFunctionType.CatCage);
-        AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", new Vector3(0f, 0f, 3f), needs: 90f);
+        AnimalInfo tom = TestGame.Draws(game.Spawn(AnimalType.Cat, "Tom", new Vector3(0f, 0f, 3f), needs: 90f));
         CareWorld.Take(tom.Interaction);
         CareWorld.PutInto(tom.Interaction, cages[0]);
         tom.InternalState.SetState(5f, AnimalNeedType.Bladder);

@@ -20,8 +20,8 @@ public class CareCleaningTests
         Boot.Console("difficulty NeedChange 0.1");
         PlayerHandle player = Boot.Resolve<PlayerHandle>();
         DirtManager dirt = Object.FindObjectOfType<DirtManager>();
-        AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", new Vector3(-2f, 0f, 4f), needs: 90f);
-        AnimalInfo kit = game.Spawn(AnimalType.Cat, "Kit", new Vector3(2f, 0f, 4f), needs: 90f);
+        AnimalInfo tom = TestGame.Draws(game.Spawn(AnimalType.Cat, "Tom", new Vector3(-2f, 0f, 4f), needs: 90f));
+        AnimalInfo kit = TestGame.Draws(game.Spawn(AnimalType.Cat, "Kit", new Vector3(2f, 0f, 4f), needs: 90f));
         tom.InternalState.SetState(5f, AnimalNeedType.Bladder);
         kit.InternalState.SetState(5f, AnimalNeedType.Bladder);
         Assert.True(TestGame.RunSecondsUntil(() => Object.FindObjectsOfType<Poop>().Length == 2, 90f));

@@ -159,10 +159,38 @@ public class CareToysTests
         game.AssertNoExceptions();
     }
 
-    /// <summary>An animal spawned by its place (a cage, a run), carried into it and bored (fun 30).</summary>
-    private static AnimalInfo Bored(TestGame game, AnimalType type, string name, Component place)
+    /// <summary>
+    /// Two dogs that trust the player play together in the dog run, left alone: Rex, bored, runs about with Max after
+    /// him (Max's part of the play, which Rex hands on), then the two face each other and play the paired animation;
+    /// Rex's fun rises.
+    /// </summary>
+    [Fact]
+    public void CareTrustingDogsPlayTogether()
     {
-        AnimalInfo animal = game.Spawn(type, name, place.transform.position + Vector3.back, needs: 90f);
+        using TestGame game = ShelterWorld.NewGame();
+        Boot.Console("difficulty NeedChange 0.1");
+        Building run = game.Place<Building>(ItemID.Building_DogRunLevel1, CareWorld.Cages(ModuleFunctionType.CatCage)[0].transform.position + new Vector3(0f, 0f, -6f));
+        AnimalInfo rex = Bored(game, AnimalType.Dog, "Rex", run, typeof(PlayWithOtherDogAction)), max = Bored(game, AnimalType.Dog, "Max", run);
+        foreach (AnimalInfo dog in new[] { rex, max })
+        {
+            dog.InternalState.SetState(Constants.StatusLevel3, AnimalNeedType.GeneralStatus);
+        }
+        float fun = rex.InternalState.Fun;
+        bool Playing(AnimalInfo dog) => dog.AnimalBehaviourController.Animation.IsInState("PlayWithDog");
+        Assert.True(TestGame.RunSecondsUntil(() => rex.AnimalAI.CurrentAction is PlayWithOtherDogAction && max.AnimalAI.CurrentAction is DogPlayingWithMeAction
+            && Playing(rex) && Playing(max), 60f));
+        Assert.True(TestGame.RunSecondsUntil(() => rex.InternalState.Fun > fun + 1f, 10f));
+        game.AssertNoExceptions();
+    }
+
+    /// <summary>
+    /// An animal spawned by its place (a cage, a run), carried into it and bored (fun 30); of its idle actions it draws
+    /// only those given, by default the toys' (a stand-in for chance).
+    /// </summary>
+    private static AnimalInfo Bored(TestGame game, AnimalType type, string name, Component place, params System.Type[] idle)
+    {
+        idle = idle.Length > 0 ? idle : new[] { typeof(PlayWithSpringToy), typeof(PlayWithToy) };
+        AnimalInfo animal = TestGame.Draws(game.Spawn(type, name, place.transform.position + Vector3.back, needs: 90f), idle);
         CareWorld.Take(animal.Interaction);
         CareWorld.PutInto(animal.Interaction, place);
         animal.InternalState.SetState(30f, AnimalNeedType.Fun);

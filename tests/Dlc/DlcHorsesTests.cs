@@ -70,8 +70,8 @@ public class DlcHorsesTests
         Boot.Console("difficulty NeedChange 0.1");
         ShelterWorld.ToHorseShelter();
         Vector3 here = Boot.Resolve<PlayerInfo>().transform.position;
-        AnimalInfo[] horses = { game.Spawn(AnimalType.Horse, "Storm", here + new Vector3(3f, 0f, 3f), needs: 90f),
-            game.Spawn(AnimalType.Horse, "Blaze", here + new Vector3(-3f, 0f, 3f), needs: 90f) };
+        AnimalInfo[] horses = { TestGame.Draws(game.Spawn(AnimalType.Horse, "Storm", here + new Vector3(3f, 0f, 3f), needs: 90f)),
+            TestGame.Draws(game.Spawn(AnimalType.Horse, "Blaze", here + new Vector3(-3f, 0f, 3f), needs: 90f)) };
         SaltBlock salt = game.Place<SaltBlock>(ItemID.Other_SaltCube, here + Vector3.right);
         CareWorld.Take(salt);
         foreach (AnimalInfo horse in horses)

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Game.Databases.Upgrades;
 using Player;
@@ -25,8 +26,8 @@ public class HelpSoundTests
         SoundIndicatorsController indicators = TestGame.Find<SoundIndicatorsController>();
         Rect screen = indicators.GetComponentInParent<Canvas>().GetComponent<RectTransform>().rect;
         PlayerHandle player = Boot.Resolve<PlayerHandle>();
-        AnimalInfo cat = game.Spawn(AnimalType.Cat, "Tom", new Vector3(-1f, 0f, 4f));
-        AnimalInfo dog = game.Spawn(AnimalType.Dog, "Rex", new Vector3(1f, 0f, 4f));
+        AnimalInfo cat = TestGame.Draws(game.Spawn(AnimalType.Cat, "Tom", new Vector3(-1f, 0f, 4f)));
+        AnimalInfo dog = TestGame.Draws(game.Spawn(AnimalType.Dog, "Rex", new Vector3(1f, 0f, 4f)));
 
         CareWorld.Take(cat.Interaction);
         CareWorld.PutInto(cat.Interaction, CareWorld.Cages(ModuleFunctionType.CatCage)[0]);
@@ -55,6 +56,44 @@ public class HelpSoundTests
         TestGame.RunSeconds(0.5f);
         Assert.True(music.isPlaying);
         Assert.InRange(music.time, 0f, 0.5f);
+        game.AssertNoExceptions();
+    }
+
+    /// <summary>
+    /// Job: idle animals' sounds. A cat in its cage and a dog in the dog run, left alone by the player, walk about
+    /// (their idle walk: to a point, a sit, another point) and make their mouth sounds by themselves, each of which asks
+    /// for its sound indicator.
+    /// </summary>
+    [Fact]
+    public void HelpIdleCatAndDogWalkAboutAndMakeTheirMouthSounds()
+    {
+        using TestGame game = ShelterWorld.NewGame();
+        Cage cage = CareWorld.Cages(ModuleFunctionType.CatCage)[0];
+        Building run = game.Place<Building>(ItemID.Building_DogRunLevel1, cage.transform.position + new Vector3(0f, 0f, -6f));
+        List<(AnimalInfo animal, Vector3 from)> idle = new List<(AnimalInfo, Vector3)>();
+        List<Transform> mouthSounds = new List<Transform>();
+        foreach ((AnimalType type, Component place) in new (AnimalType, Component)[] { (AnimalType.Cat, cage), (AnimalType.Dog, run) })
+        {
+            // Of its idle actions it draws the walk (a stand-in for chance).
+            AnimalInfo animal = TestGame.Draws(game.Spawn(type, type.ToString(), place.transform.position + Vector3.back, needs: 90f), typeof(AnimalWalkRandomly));
+            CareWorld.Take(animal.Interaction);
+            CareWorld.PutInto(animal.Interaction, place);
+            AnimalSound sound = animal.GetComponent<AnimalSound>();
+            game.Signals.Subscribe<ShowSoundIndicatorEvent>(shown =>
+            {
+                if (shown.Transform == animal.transform && Equals(Prefabs.GetField(sound, "_currentSoundID"), Prefabs.GetField(sound, "_mouthSound")))
+                {
+                    mouthSounds.Add(shown.Transform);
+                }
+            });
+            idle.Add((animal, animal.transform.position));
+        }
+        HashSet<AnimalInfo> walked = new HashSet<AnimalInfo>();
+        Assert.True(TestGame.RunSecondsUntil(() =>
+        {
+            walked.UnionWith(idle.Where(i => Vector3.Distance(i.from, i.animal.transform.position) > 0.1f).Select(i => i.animal));
+            return walked.Count == idle.Count && idle.All(i => mouthSounds.Contains(i.animal.transform));
+        }, 90f));
         game.AssertNoExceptions();
     }
 }

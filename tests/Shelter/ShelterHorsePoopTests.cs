@@ -15,7 +15,7 @@ public class ShelterHorsePoopTests
         using TestGame game = ShelterWorld.NewGame(owned: DLCName.Horses);
         ShelterWorld.ToHorseShelter();
         Vector3 here = Boot.Resolve<PlayerInfo>().transform.position;
-        AnimalInfo horse = game.Spawn(AnimalType.Horse, "Storm", here + new Vector3(3f, 0f, 3f), needs: 90f);
+        AnimalInfo horse = TestGame.Draws(game.Spawn(AnimalType.Horse, "Storm", here + new Vector3(3f, 0f, 3f), needs: 90f));
         horse.InternalState.SetState(5f, AnimalNeedType.Bladder);
         HorsePoop poop = null;
         // Until the horse has let its last piece fall on the heap.

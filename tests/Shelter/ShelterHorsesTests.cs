@@ -50,7 +50,7 @@ public class ShelterHorsesTests
                 && !(bool)Prefabs.GetField(carrier, "_locked"), 90f));
             carrier.Use();
             Assert.True(TestGame.RunSecondsUntil(() => actions.Count(a => a.Action == PlayerAction.AnimalReleased) == horses.Count + 1, 10f));
-            AnimalInfo horse = animals.GetAnimals().Last().AnimalInfo;
+            AnimalInfo horse = TestGame.Draws(animals.GetAnimals().Last().AnimalInfo);
             Assert.Equal((name, AnimalType.Horse), (horse.Name, horse.Type));
             Assert.IsType<BridleHalter>(horse.AnimalEquipment.GetInteractableOfType(InteractableTypes.HorseBridle));
             ShelterWorld.LeadInto(horse, boxes[horses.Count]);
