@@ -41,6 +41,8 @@ public class DlcParkTests
         Leash leash = Assert.Single(Object.FindObjectsOfType<Leash>());
         Assert.Same(parkDog.AnimalAI, leash.Animal);
 
+        // Of its park actions it draws the three waited for (a stand-in for chance: not its tired sit).
+        ((List<IUsableByAnimal>)Prefabs.GetField(parkDog.AnimalAI, "_parkActions")).RemoveAll(action => action is SitDownOnLeashTired);
         parkDog.InternalState.SetState(20f, AnimalNeedType.Bladder);
         HashSet<Type> done = new HashSet<Type>();
         float fullest = 0f;
