@@ -57,17 +57,36 @@ namespace Player
             for (int i = 0; i < ActionPopups.Length; i++)
             {
                 (EncyclopediaArticleType article, PlayerAction[] actions) = ActionPopups[i];
-                Array triggers = Array.CreateInstance(triggerType, actions.Length);
-                for (int t = 0; t < actions.Length; t++)
-                {
-                    object trigger = Activator.CreateInstance(triggerType, true);
-                    Prefabs.SetField(trigger, "Action", actions[t]);
-                    triggers.SetValue(trigger, t);
-                }
                 DLCName dlc = Array.Find(Articles, a => a.Article == article).Dlc;
-                entries.SetValue(Popup(popupType, Panel(popups, article.ToString()), triggers, article, dlc), 2 + i);
+                entries.SetValue(Popup(popupType, Panel(popups, article.ToString()), Triggers(triggerType, actions), article, dlc), 2 + i);
             }
             Prefabs.SetField(popups, "_popups", entries);
+        }
+
+        /// <summary>A final popup (the exit key does not close it, and it never counts as waiting) added last, queued by the action.</summary>
+        public static void Final(PopupSystem popups, GameObject panel, PlayerAction action)
+        {
+            Array entries = (Array)Prefabs.GetField(popups, "_popups");
+            Type popupType = entries.GetType().GetElementType();
+            Array all = Array.CreateInstance(popupType, entries.Length + 1);
+            entries.CopyTo(all, 0);
+            object popup = Popup(popupType, panel, Triggers(typeof(PopupSystem).GetNestedType("Trigger", System.Reflection.BindingFlags.NonPublic), action),
+                EncyclopediaArticleType.None, DLCName.Basic);
+            Prefabs.SetField(popup, "IsFinal", true);
+            all.SetValue(popup, entries.Length);
+            Prefabs.SetField(popups, "_popups", all);
+        }
+
+        private static Array Triggers(Type triggerType, params PlayerAction[] actions)
+        {
+            Array triggers = Array.CreateInstance(triggerType, actions.Length);
+            for (int t = 0; t < actions.Length; t++)
+            {
+                object trigger = Activator.CreateInstance(triggerType, true);
+                Prefabs.SetField(trigger, "Action", actions[t]);
+                triggers.SetValue(trigger, t);
+            }
+            return triggers;
         }
 
         private static object Popup(Type popupType, GameObject panel, Array triggers, EncyclopediaArticleType article, DLCName dlc)

@@ -1,10 +1,8 @@
-using System;
 using System.Collections.Generic;
 using Game.Databases.Upgrades;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Object = UnityEngine.Object;
 
 namespace Player
 {
@@ -56,21 +54,7 @@ namespace Player
             loading.SetActive(false);
             root.SetActive(false);
 
-            PopupSystem popups = Object.FindObjectOfType<PopupSystem>();
-            Array shown = (Array)Prefabs.GetField(popups, "_popups");
-            Type popupType = shown.GetType().GetElementType();
-            Array all = Array.CreateInstance(popupType, shown.Length + 1);
-            shown.CopyTo(all, 0);
-            object final = Activator.CreateInstance(popupType, true);
-            Prefabs.SetField(final, "Panel", root);
-            object trigger = Activator.CreateInstance(typeof(PopupSystem).GetNestedType("Trigger", System.Reflection.BindingFlags.NonPublic), true);
-            Prefabs.SetField(trigger, "Action", PlayerAction.PrologueFinished);
-            Array triggers = Array.CreateInstance(trigger.GetType(), 1);
-            triggers.SetValue(trigger, 0);
-            Prefabs.SetField(final, "Triggers", triggers);
-            Prefabs.SetField(final, "IsFinal", true);
-            all.SetValue(final, shown.Length);
-            Prefabs.SetField(popups, "_popups", all);
+            HelpPopups.Final(Object.FindObjectOfType<PopupSystem>(), root, PlayerAction.PrologueFinished);
             return popup;
         }
     }

@@ -55,13 +55,7 @@ public class OfficeEquipmentTests
         PlayerHandle hand = Boot.Resolve<PlayerHandle>();
         HUDController hud = TestGame.Find<HUDController>();
         WarehouseManager warehouse = TestGame.Find<WarehouseManager>();
-        GritBag grit = game.Place<GritBag>(ItemID.Other_GritBag, hand.transform.position + Vector3.right);
-        PoopBag bag = game.Place<PoopBag>(ItemID.Other_PoopBag, hand.transform.position + Vector3.left);
-        CareWorld.Take(grit);
-        InputSystemDriver.Tap("<Keyboard>/2");
-        Boot.RunFrames(2);
-        Assert.Null(hand.HeldInteractable());
-        CareWorld.Take(bag);
+        (GritBag grit, PoopBag bag) = TakeTwo(game);
         GameObject putAll = OfficeWorld.Button("Put All Into Warehouse Button", hud).gameObject;
 
         InputSystemDriver.Tap("<Keyboard>/h");
@@ -115,12 +109,7 @@ public class OfficeEquipmentTests
         using TestGame game = ShelterWorld.NewGame();
         PlayerHandle hand = Boot.Resolve<PlayerHandle>();
         HUDController hud = TestGame.Find<HUDController>();
-        GritBag grit = game.Place<GritBag>(ItemID.Other_GritBag, hand.transform.position + Vector3.right);
-        PoopBag bag = game.Place<PoopBag>(ItemID.Other_PoopBag, hand.transform.position + Vector3.left);
-        CareWorld.Take(grit);
-        InputSystemDriver.Tap("<Keyboard>/2");
-        Boot.RunFrames(2);
-        CareWorld.Take(bag);
+        (GritBag grit, PoopBag bag) = TakeTwo(game);
         List<EQSlot> bar = Slots(EQSlotType.Scrollable), backpack = Slots(EQSlotType.Backpack);
 
         InputSystemDriver.Tap("<Keyboard>/h");
@@ -147,5 +136,19 @@ public class OfficeEquipmentTests
         Assert.False(((GameObject)Prefabs.GetField(hud, "_moreInfoPanel")).activeSelf);
         Assert.Equal(new Interactable[] { grit, bag }, bar.SelectMany(s => s.Interactables));
         game.AssertNoExceptions();
+    }
+
+    /// <summary>The grit bag taken into the hotbar's first slot, then (key 2, the hand emptied) the poop bag into its second, in hand.</summary>
+    private static (GritBag, PoopBag) TakeTwo(TestGame game)
+    {
+        PlayerHandle hand = Boot.Resolve<PlayerHandle>();
+        GritBag grit = game.Place<GritBag>(ItemID.Other_GritBag, hand.transform.position + Vector3.right);
+        PoopBag bag = game.Place<PoopBag>(ItemID.Other_PoopBag, hand.transform.position + Vector3.left);
+        CareWorld.Take(grit);
+        InputSystemDriver.Tap("<Keyboard>/2");
+        Boot.RunFrames(2);
+        Assert.Null(hand.HeldInteractable());
+        CareWorld.Take(bag);
+        return (grit, bag);
     }
 }
