@@ -290,6 +290,7 @@ namespace Player
         public static CatSpringToy SpringToy()
         {
             CatSpringToy toy = Placed<CatSpringToy>(ItemID.Toys_Cat_SpringMouse, ItemType.Toy);
+            toy.Clickable = true;
             Transform spring = Prefabs.Child<Transform>(toy.gameObject, "Spring");
             Prefabs.SetField(toy, "_spring", spring);
             Prefabs.SetField(toy, "_toy", Prefabs.Child<Transform>(spring.gameObject, "Mouse"));

@@ -164,6 +164,8 @@ namespace Player
         public static WateringTrough WateringTrough()
         {
             WateringTrough trough = Trough<WateringTrough, WateringTroughSlot>(ItemID.Furniture_WateringTrough, InteractableTypes.Default, out List<WateringTroughSlot> slots);
+            trough.Pickable = false;
+            trough.Clickable = true;
             Prefabs.SetField(trough, "_wateringTroughSlots", slots);
             Prefabs.SetField(trough, "_tapObjectTransform", Prefabs.Child<Transform>(trough.gameObject, "Tap"));
             Prefabs.SetField(trough, "_waterParticle", Prefabs.Child<ParticleSystem>(trough.gameObject, "Water Particle"));

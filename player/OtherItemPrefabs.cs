@@ -73,6 +73,7 @@ namespace Player
             root.GetComponent<Rigidbody>().isKinematic = true;
             container.ThrowPoint = Prefabs.Child<Transform>(root, "Throw Point");
             container.ThrowPoint.localPosition = new Vector3(0f, 1.5f, 0f);
+            container.Pickable = false;
             ItemInfo info = root.GetComponent<ItemInfo>();
             info.CanBeSaved = false;
             Prefabs.SetField(info, "dontDestroyOnGameLoaded", true);

@@ -23,7 +23,9 @@ namespace Player
             Clouds(scene);
             scene.Add(typeof(ShadowManager), typeof(SceneLoader));
             InteriorDisablers();
-            scene.Add<MonitorWall>("Monitor Wall");
+            MonitorWall monitor = scene.Add<MonitorWall>("Monitor Wall");
+            monitor.Pickable = false;
+            monitor.Clickable = true;
         }
 
         /// <summary>

@@ -34,7 +34,7 @@ public class AddOnsKittensAndPuppiesTests
 
         CageFurniture cage = game.Place<CageFurniture>(ItemID.Furniture_KittenCage, new Vector3(2f, 0f, 2f));
         KittensDoor door = cage.GetComponentInChildren<KittensDoor>();
-        door.Use();
+        CareWorld.Click(door);
         TestGame.RunSeconds(1.5f);
         Assert.Equal(0.45f, door.transform.localPosition.y, 0.01f);
         CareWorld.Take(mia.Interaction);
@@ -98,14 +98,14 @@ public class AddOnsKittensAndPuppiesTests
 
         CatDogCarrier carrier = null;
         Assert.True(TestGame.RunSecondsUntil(() => (carrier = Object.FindObjectOfType<CatDogCarrier>()) != null, 10f));
-        carrier.Use();
+        CareWorld.Click(carrier);
         TestGame.RunSeconds(1f);
         foreach (Building building in new[] { kittens, puppies })
         {
             CatDogCarrier previous = carrier;
             Assert.True(TestGame.RunSecondsUntil(() => (carrier = Object.FindObjectOfType<CatDogCarrier>()) != null
                 && (building == kittens || carrier != previous) && !(bool)Prefabs.GetField(carrier, "_locked"), 90f));
-            carrier.Use();
+            CareWorld.Click(carrier);
             TestGame.RunSeconds(3f);
             AnimalInfo animal = ((AnimalInteraction)player.HeldInteractable()).AnimalInfo;
             Assert.Equal(building == kittens ? AnimalType.Kitten : AnimalType.Puppy, animal.Type);

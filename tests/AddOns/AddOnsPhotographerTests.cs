@@ -77,7 +77,7 @@ public class AddOnsPhotographerTests
         // Used from the tripod (a click on it; the help popups that came up closed): a click takes a photo, a right
         // click leaves it.
         TestGame.DismissPopups();
-        camera.Use();
+        CareWorld.Click(camera);
         TestGame.RunSeconds(0.5f);
         Assert.True(((GameObject)Prefabs.GetField(camera, "_moreSettingController")).activeSelf);
         InputSystemDriver.Tap("<Mouse>/leftButton");
@@ -90,13 +90,13 @@ public class AddOnsPhotographerTests
         Assert.Equal(ActionMap.Player, Boot.Resolve<InputData>().ActionMap);
 
         // The monitor's and the softbox's panels (a click on them) and the photo table's buttons.
-        monitor.Use();
+        CareWorld.Click(monitor);
         Assert.Equal(ActionMap.UI, Boot.Resolve<InputData>().ActionMap);
         OfficeWorld.Click("Close Button", monitor);
         Assert.Equal(ActionMap.Player, Boot.Resolve<InputData>().ActionMap);
         CareWorld.Drop();
         Softbox softbox = Object.FindObjectOfType<Softbox>();
-        softbox.Use();
+        CareWorld.Click(softbox);
         OfficeWorld.Click("Red Button", softbox);
         OfficeWorld.Click("Light Button", softbox);
         Light light = softbox.GetComponentInChildren<Light>(true);

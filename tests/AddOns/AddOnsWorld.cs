@@ -46,14 +46,14 @@ internal static class AddOnsWorld
     {
         if (!camera._closeToEyes)
         {
-            camera.Use();
+            UnityEngine.InputSystem.InputSystemDriver.Tap(CareWorld.Interact);
             Boot.RunFrames(2);
         }
         Rays rays = camera.gameObject.AddComponent<Rays>();
         rays.Camera = camera;
         rays.Animal = animal;
         Boot.RunFrames(1);
-        camera.Use();
+        UnityEngine.InputSystem.InputSystemDriver.Tap(CareWorld.Interact);
         TestGame.RunSeconds(1f);
         Object.Destroy(rays);
     }
@@ -105,7 +105,7 @@ internal static class AddOnsWorld
         Assert.True(Boot.RunUntil(() => Object.FindObjectsOfType<Package>().Any(p => !p.Sending), Boot.StepFrameLimit));
         Package package = Object.FindObjectsOfType<Package>().Single(p => !p.Sending);
         player.transform.position = package.transform.position + new Vector3(1f, 0f, 0f);
-        package.Use();
+        CareWorld.Click(package);
         TestGame.RunSeconds(1f);
         ComputerItemPanel entry = Object.FindObjectsOfType<ComputerItemPanel>().Single(p => p.Id == item);
         entry.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();

@@ -20,13 +20,13 @@ public class BuildDoorTests
         int closed = 0;
         doors.BuildingClosed += () => closed++;
 
-        door.Use();
+        CareWorld.Click(door);
         Assert.True(doors.AnyDoorOpened);
         Assert.False(dogs.Locations[0].DoorBuildingManager.AnyDoorOpened);
         TestGame.RunSeconds(1f);
         Assert.Equal(90f, Quaternion.Angle(Quaternion.identity, door.transform.localRotation), 1);
 
-        door.Use();
+        CareWorld.Click(door);
         Assert.False(doors.AnyDoorOpened);
         Assert.Equal(1, closed);
         TestGame.RunSeconds(1f);

@@ -88,7 +88,7 @@ public class CareFeedingTests
         CareWorld.BowlsInCages();
         Sink sink = CareWorld.Buy<Sink>(ItemID.Building_WashingLevel1);
         Package package = OfficeWorld.Buy(game, ItemID.Accessories_WaterBottle);
-        package.Use();
+        CareWorld.Click(package);
         TestGame.RunSeconds(1f);
         TestGame.Find<InteractWithPackageUI>().GetComponentsInChildren<ComputerItemPanel>().Single(p => p.Id == ItemID.Accessories_WaterBottle).Button.onClick.Invoke();
         TestGame.RunSeconds(1f);

@@ -53,7 +53,7 @@ public class CareTakeInTests
         MyAnimalsDataBase animals = Boot.Resolve<MyAnimalsDataBase>();
         CatDogCarrier carrier = null;
         Assert.True(TestGame.RunSecondsUntil(() => (carrier = Object.FindObjectOfType<CatDogCarrier>()) != null, 10f));
-        carrier.Use();
+        CareWorld.Click(carrier);
         TestGame.RunSeconds(1f);
         Assert.Equal(0, animals.GetAnimalsCount());
         for (int i = 0; i < 2; i++)
@@ -61,7 +61,7 @@ public class CareTakeInTests
             CatDogCarrier previous = i == 0 ? null : carrier;
             Assert.True(TestGame.RunSecondsUntil(() => (carrier = Object.FindObjectOfType<CatDogCarrier>()) != null && carrier != previous
                 && !(bool)Prefabs.GetField(carrier, "_locked"), 90f));
-            carrier.Use();
+            CareWorld.Click(carrier);
             TestGame.RunSeconds(3f);
             AnimalInfo cat = animals.GetAnimals()[i].AnimalInfo;
             Assert.Same(cat.Interaction, player.HeldInteractable());

@@ -100,21 +100,11 @@ internal static class CareWorld
         }
     }
 
-    /// <summary>What PlayerFocus does when its ray enters the target: it is focused, and the held item shows what it can do with it.</summary>
-    public static void Aim(Interactable target)
-    {
-        PlayerHandle player = Boot.Resolve<PlayerHandle>();
-        Prefabs.SetField(player.GetPlayerFocus(), "_focusedInteractable", target);
-        if (player.IsHolding())
-        {
-            player.HeldInteractable().ShowInteractInfoWithOtherObject(target);
-        }
-        else
-        {
-            target.ShowInfo();
-            target.OnFocus();
-        }
-    }
+    /// <summary>
+    /// PlayerFocus's own steps as its ray enters the target (the focus it had left, the target focused and, with
+    /// something held, what that can do with it shown); the ray's next frames, hitting nothing, leave it so.
+    /// </summary>
+    public static void Aim(Interactable target) => Ray(target, "OnInteractableEnter");
 
     /// <summary>
     /// Aims at the target, the ray hitting its object for the frame of the click (the next frame's ray, hitting
@@ -122,10 +112,17 @@ internal static class CareWorld
     /// </summary>
     public static void Click(Interactable target)
     {
-        Aim(target);
-        Prefabs.SetField(Boot.Resolve<PlayerHandle>().GetPlayerFocus(), "_focusedObject", target.gameObject);
+        Ray(target, "CheckForNewEnteredObject");
         InputSystemDriver.Tap(Interact);
         Boot.RunFrames(3);
+    }
+
+    /// <summary>PlayerFocus's ray on the target: it leaves what it was on (CheckForOnOverExit), then enters by the step given.</summary>
+    private static void Ray(Interactable target, string enter)
+    {
+        PlayerFocus focus = Boot.Resolve<PlayerHandle>().GetPlayerFocus();
+        focus.SendMessage("CheckForOnOverExit", target.gameObject);
+        focus.SendMessage(enter, target.gameObject);
     }
 
     /// <summary>Aims at the target and presses the secondary button (to pick it up, or to put what is held on it).</summary>
@@ -169,14 +166,10 @@ internal static class CareWorld
         return reached;
     }
 
-    /// <summary>The player looks away from what they aim at: the next frame's ray, hitting nothing, loses it.</summary>
+    /// <summary>The player looks away from what they aim at: PlayerFocus's own exit as its ray leaves it.</summary>
     public static void LookAway()
     {
-        PlayerFocus focus = Boot.Resolve<PlayerHandle>().GetPlayerFocus();
-        if (focus.FocusedInteractable() != null)
-        {
-            Prefabs.SetField(focus, "_focusedObject", focus.FocusedInteractable().gameObject);
-        }
+        Boot.Resolve<PlayerHandle>().GetPlayerFocus().SendMessage("OnInteractableExit", null);
         Boot.RunFrames(1);
     }
 

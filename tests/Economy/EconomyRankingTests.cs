@@ -33,7 +33,7 @@ public class EconomyRankingTests
 
             Assert.True(Boot.RunUntil(() => Object.FindObjectsOfType<Package>().Any(p => !p.Sending && p.GetBoughtItems().Any(i => i.Id == award)), Boot.StepFrameLimit));
             Package package = Object.FindObjectsOfType<Package>().Single(p => !p.Sending && p.GetBoughtItems().Count > 0);
-            package.Use();
+            CareWorld.Click(package);
             TestGame.RunSeconds(1f);
             TestGame.Find<InteractWithPackageUI>().GetComponentsInChildren<ComputerItemPanel>().Single(p => p.Id == award).Button.onClick.Invoke();
             Boot.RunFrames(2);

@@ -84,7 +84,7 @@ public class FlowMissionTests
         CatDogCarrier carrier = null;
         Assert.True(TestGame.RunSecondsUntil(() => (carrier = Object.FindObjectOfType<CatDogCarrier>()) != null && !(bool)Prefabs.GetField(carrier, "_locked"), 90f));
         Reached(3);
-        carrier.Use();
+        CareWorld.Click(carrier);
         Reached(4);
         AnimalInfo animal = Boot.Resolve<MyAnimalsDataBase>().GetTutorialAnimal();
         // Chance gives a new animal its starting needs (30 to 70 each), and from them its general status: here its best
@@ -262,7 +262,7 @@ public class FlowMissionTests
     private static Interactable Unpack(Package package, ItemID item)
     {
         Boot.Resolve<PlayerHandle>().transform.position = package.transform.position + Vector3.right;
-        package.Use();
+        CareWorld.Click(package);
         TestGame.RunSeconds(1f);
         TestGame.Find<InteractWithPackageUI>().GetComponentsInChildren<ComputerItemPanel>().Single(p => p.Id == item).Button.onClick.Invoke();
         TestGame.RunSeconds(1f);

@@ -30,7 +30,7 @@ public class HelpPopupsTests
         Close(welcome);
 
         Close(popups.Find("Shelter Popup").gameObject);
-        Object.FindObjectOfType<ComputerManager>().Use();
+        CareWorld.Click(Object.FindObjectOfType<ComputerManager>());
         Close(popups.Find("Computer Popup").gameObject);
 
         Transform encyclopedia = TestGame.Find<ComputerEncycopedia>().transform;

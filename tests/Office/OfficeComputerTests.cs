@@ -152,7 +152,7 @@ public class OfficeComputerTests
         Package package = OfficeWorld.Buy(game, ItemID.Other_Tablet);
         Assert.Equal(start - 500, funds.AvailableFunds);
         // The interact click on the package in the player's focus opens it; its window lists the tablet.
-        package.Use();
+        CareWorld.Click(package);
         TestGame.RunSeconds(1f);
         InteractWithPackageUI window = TestGame.Find<InteractWithPackageUI>();
         window.GetComponentsInChildren<ComputerItemPanel>().Single(p => p.Id == ItemID.Other_Tablet).Button.onClick.Invoke();

@@ -26,7 +26,7 @@ public class OfficeEquipmentTests
         ItemID[] bought = Enumerable.Repeat(ItemID.Other_GritBag, 9).Concat(Enumerable.Repeat(ItemID.Other_PoopBag, 9))
             .Concat(Enumerable.Repeat(ItemID.Other_TrashBin, 3)).ToArray();
         Package package = OfficeWorld.Buy(game, bought);
-        package.Use();
+        CareWorld.Click(package);
         TestGame.RunSeconds(1f);
         InteractWithPackageUI window = TestGame.Find<InteractWithPackageUI>();
         Button takeAll = OfficeWorld.Button("Equip All Button", window);

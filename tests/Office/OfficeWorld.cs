@@ -25,13 +25,13 @@ internal static class OfficeWorld
     }
 
     /// <summary>
-    /// Sits down at the computer (the main shelter's unless another is given), as clicking it in the player's focus
-    /// does, and closes the help popup that brings.
+    /// Sits down at the computer (the main shelter's unless another is given) by clicking it in the player's focus, and
+    /// closes the help popup that brings.
     /// </summary>
     public static ComputerManager LogIn(ComputerManager computer = null)
     {
         computer = computer ?? TestGame.Find<ComputerManager>();
-        computer.Use();
+        CareWorld.Click(computer);
         TestGame.DismissPopups();
         return computer;
     }

@@ -24,7 +24,7 @@ public class ShelterHorseGateTests
         GateToShelter toMain = HorseArea().Gate.GetComponentInChildren<GateToShelter>(true);
         Assert.True(toHorses.gameObject.activeSelf);
 
-        toHorses.Use();
+        CareWorld.Click(toHorses);
         TestGame.RunSeconds(1f);
         Assert.Empty(moves);
         Assert.True(TestGame.RunSecondsUntil(() => moves.Count == 1, 3f));
@@ -33,7 +33,7 @@ public class ShelterHorseGateTests
         Assert.True(Vector3.Distance(HorseArea().Gate.PlayersPoint.position, player.transform.position) < 0.01f);
         Assert.Contains(actions, a => a.Action == PlayerAction.TravelledToHorseShelter);
 
-        toMain.Use();
+        CareWorld.Click(toMain);
         Assert.True(TestGame.RunSecondsUntil(() => moves.Count == 2, 3f));
         Assert.Equal(ShelterName.Main, moves[1].ShelterName);
         Assert.Equal(ShelterName.Main, player.LocationChecker.ShelterName);

@@ -48,7 +48,7 @@ public class ShelterHorsesTests
             HorseCarrier previous = carrier;
             Assert.True(TestGame.RunSecondsUntil(() => (carrier = Object.FindObjectOfType<HorseCarrier>()) != null && carrier != previous
                 && !(bool)Prefabs.GetField(carrier, "_locked"), 90f));
-            carrier.Use();
+            CareWorld.Click(carrier);
             Assert.True(TestGame.RunSecondsUntil(() => actions.Count(a => a.Action == PlayerAction.AnimalReleased) == horses.Count + 1, 10f));
             AnimalInfo horse = TestGame.Draws(animals.GetAnimals().Last().AnimalInfo);
             Assert.Equal((name, AnimalType.Horse), (horse.Name, horse.Type));

@@ -73,7 +73,7 @@ internal static class ShelterWorld
     /// <summary>The player goes through the main shelter's gate to the horse shelter (the Horses add-on owned).</summary>
     public static void ToHorseShelter()
     {
-        Boot.Resolve<ExpandSystemController>().GetExpandArea(ShelterName.Main).Gate.GetComponentInChildren<GateToShelter>().Use();
+        CareWorld.Click(Boot.Resolve<ExpandSystemController>().GetExpandArea(ShelterName.Main).Gate.GetComponentInChildren<GateToShelter>());
         TestGame.RunSeconds(3f);
     }
 
