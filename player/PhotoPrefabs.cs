@@ -234,24 +234,29 @@ namespace Player
             Button cancel = Prefabs.Button(photos.gameObject, "Photos Cancel Button", photos.CancelSend);
             cancel.gameObject.SetActive(false);
             Prefabs.SetField(photos, "_cancelButton", cancel.gameObject);
+            // The preview hears, while its panel is hidden, that another screen waits for a photo; the panel is shown as
+            // a photo is opened.
             PhotoPreviewScreen preview = Prefabs.Child<PhotoPreviewScreen>(computer, "Photo Preview");
-            preview.gameObject.SetActive(false);
+            GameObject panel = Prefabs.Hidden(preview.gameObject, "Panel");
             Prefabs.SetField(photos, "_previewScreen", preview);
-            Prefabs.SetField(photos, "_previewScreenObj", preview.gameObject);
+            Prefabs.SetField(photos, "_previewScreenObj", panel);
+            Prefabs.SetField(preview, "_image", Prefabs.Child<Image>(panel, "Photo"));
+            Prefabs.SetField(preview, "_typeOfAnimal", Prefabs.Child<TextMeshProUGUI>(panel, "Type Of Animal"));
+            Prefabs.SetField(preview, "_animalName", Prefabs.Child<TextMeshProUGUI>(panel, "Animal Name"));
             Prefabs.SetField(preview, "_printer", printer);
             Prefabs.SetField(preview, "_editPhotoScreen", EditScreen(computer));
             Prefabs.SetField(preview, "_sharePhotoScreen", ShareScreen(computer));
             Prefabs.SetField(preview, "_orderFrameScreen", FrameOrderScreen(computer));
-            Button upload = Prefabs.Button(preview.gameObject, "Upload Photo Button", preview.SendImage);
+            Button upload = Prefabs.Button(panel, "Upload Photo Button", preview.SendImage);
             upload.gameObject.SetActive(false);
             Prefabs.SetField(preview, "_uploadButton", upload.gameObject);
             Prefabs.SetField(preview, "_buttonsToDisableWhileSelectingPhoto", new List<GameObject>
             {
-                Prefabs.Button(preview.gameObject, "Print Photo Button", preview.Print).gameObject,
-                Prefabs.Button(preview.gameObject, "Edit Photo Button", preview.EditPhoto).gameObject,
-                Prefabs.Button(preview.gameObject, "Share Photo Button", preview.SharePhoto).gameObject,
-                Prefabs.Button(preview.gameObject, "Order Frame Button", preview.OrderPicture).gameObject,
-                Prefabs.Button(preview.gameObject, "Delete Photo Button", preview.Delete).gameObject
+                Prefabs.Button(panel, "Print Photo Button", preview.Print).gameObject,
+                Prefabs.Button(panel, "Edit Photo Button", preview.EditPhoto).gameObject,
+                Prefabs.Button(panel, "Share Photo Button", preview.SharePhoto).gameObject,
+                Prefabs.Button(panel, "Order Frame Button", preview.OrderPicture).gameObject,
+                Prefabs.Button(panel, "Delete Photo Button", preview.Delete).gameObject
             });
         }
 

@@ -147,8 +147,8 @@ public class AnimalPhotoUI : MonoBehaviour
         if (panel == null) { return; }
 
         // Button interactability is set before the panel is activated or hidden, so hidden panels
-        // also leave their buttons disabled.
-        var buttons = panel.GetComponentsInChildren<Button>();
+        // also leave their buttons disabled (a hidden panel's buttons are found too, to be enabled).
+        var buttons = panel.GetComponentsInChildren<Button>(true);
         if (buttons == null) { return; }
 
         foreach (var button in buttons)

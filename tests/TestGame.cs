@@ -168,7 +168,7 @@ internal sealed class TestGame : IDisposable
 
     /// <summary>
     /// Answers the open confirmation dialog (the one NotificationController showed for a CreateNotificationEvent; it
-    /// pauses the game) through its OK or Cancel button, as the player does; a frame runs before (it shows) and after
+    /// pauses the game) through its OK or Cancel button, as the player does; a frame runs before (it shows), two after
     /// (it is gone and the game runs again).
     /// </summary>
     public static void Answer(bool positive)
@@ -180,8 +180,7 @@ internal sealed class TestGame : IDisposable
             throw new InvalidOperationException($"{open.Length} dialogs are open, expected one");
         }
         GameObject button = (GameObject)Prefabs.GetField(open[0], positive ? "_positiveButton" : "_negativeButton");
-        button.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-        Boot.RunFrames(1);
+        OfficeWorld.Click(button.GetComponent<UnityEngine.UI.Button>());
     }
 
     /// <summary>Runs game time in frames of a tenth of a second.</summary>

@@ -92,8 +92,7 @@ internal static class AddOnsWorld
     public static void OpenPhoto(PhotoInfo photo)
     {
         ImagePanel entry = Object.FindObjectsOfType<ImagePanel>().Single(p => p.Photo == photo);
-        entry.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-        Boot.RunFrames(2);
+        OfficeWorld.Click(entry.GetComponent<UnityEngine.UI.Button>());
     }
 
     /// <summary>
@@ -108,7 +107,7 @@ internal static class AddOnsWorld
         CareWorld.Click(package);
         TestGame.RunSeconds(1f);
         ComputerItemPanel entry = Object.FindObjectsOfType<ComputerItemPanel>().Single(p => p.Id == item);
-        entry.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        OfficeWorld.Click(entry.GetComponent<UnityEngine.UI.Button>());
         TestGame.RunSeconds(1f);
         return Assert.IsAssignableFrom<T>(player.HeldInteractable());
     }

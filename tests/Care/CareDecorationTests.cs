@@ -26,13 +26,10 @@ public class CareDecorationTests
         Assert.Same(rex.Interaction, station.CurrAnimal);
         CareWorld.Click(station);
         Button next = station.transform.Find("Photo UI/Canvas/Panel/Animal Decorations/Head/Next").GetComponent<Button>();
-        Assert.True(next.gameObject.activeInHierarchy);
-        next.onClick.Invoke();
-        Boot.RunFrames(2);
+        OfficeWorld.Click(next);
         Assert.NotNull(Hat(rex));
         Assert.All(new[] { max, others[0], others[1] }, dog => Assert.Null(Hat(dog)));
-        station.transform.Find("Photo UI/Canvas/Panel/Exit/Exit Button").GetComponent<Button>().onClick.Invoke();
-        Boot.RunFrames(2);
+        OfficeWorld.Click(station.transform.Find("Photo UI/Canvas/Panel/Exit/Exit Button").GetComponent<Button>());
 
         CareWorld.Take(rex.Interaction);
         Assert.Null(station.CurrAnimal);

@@ -54,7 +54,7 @@ internal static class CareWorld
             SetPetNamePanel naming = computer.GetComponentInChildren<SetPetNamePanel>(true);
             Assert.True(naming.gameObject.activeSelf);
             naming.GetComponentInChildren<TMPro.TMP_InputField>().text = name;
-            naming.transform.Find("Apply Button").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            OfficeWorld.Click(naming.transform.Find("Apply Button").GetComponent<UnityEngine.UI.Button>());
             TestGame.RunSeconds(1f);
             Assert.False(naming.gameObject.activeSelf);
         }

@@ -174,6 +174,8 @@ public class FlowMissionTests
         OfficeWorld.Click("Put Up Ad Button");
         Reached(23);
         OfficeWorld.Click("Choose Photo Button");
+        // The ad's window closes (its hide clip) as the gallery opens.
+        TestGame.RunSeconds(0.5f);
         AddOnsWorld.OpenPhoto(Boot.Resolve<PhotosDatabase>().GetPhotos().Single());
         OfficeWorld.Click("Upload Photo Button");
         TestGame.RunSeconds(1f);
@@ -240,13 +242,11 @@ public class FlowMissionTests
         {
             OfficeWorld.Click(tab);
             Boot.RunFrames(1);
-            Object.FindObjectsOfType<ComputerItemPanel>().Single(p => p.Id == id).Button.onClick.Invoke();
+            OfficeWorld.Click(Object.FindObjectsOfType<ComputerItemPanel>().Single(p => p.Id == id).Button);
             OfficeWorld.Click("Buy Button");
             OfficeWorld.Click("Back To Shop Button");
         }
-        OfficeWorld.Click("Cart Button");
-        OfficeWorld.Click("Order Button");
-        OfficeWorld.Click("Place Order Button");
+        OfficeWorld.PlaceOrder();
         OfficeWorld.Click("Exit On Click Canvas");
     }
 

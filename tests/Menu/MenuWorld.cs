@@ -12,8 +12,13 @@ internal static class MenuWorld
         return go.GetComponent<T>();
     }
 
-    /// <summary>Clicks the shown Button at that path.</summary>
-    public static void Click(string path) => Get<Button>(path).onClick.Invoke();
+    /// <summary>Clicks the shown Button at that path (refused unless it is interactable).</summary>
+    public static void Click(string path)
+    {
+        Button button = Get<Button>(path);
+        Xunit.Assert.True(button.IsInteractable(), path + " is not interactable");
+        button.onClick.Invoke();
+    }
 
     /// <summary>Opens the settings panel by its button (the main menu's, or in a game the pause menu's, which Escape opens); then a frame.</summary>
     public static void OpenSettings()

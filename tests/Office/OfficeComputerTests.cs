@@ -87,8 +87,8 @@ public class OfficeComputerTests
 
     /// <summary>
     /// The job: the inbox's own buttons. A bill's e-mail, opened from the list, has an answer: paying it pays the bill.
-    /// Opening another e-mail (a grant's: nothing to answer) marks the one left as read; mark as read closes it, and an
-    /// answer with no e-mail open does nothing. The read tab lists the read ones; an e-mail opened there is deleted.
+    /// Opening another e-mail (a grant's: nothing to answer) marks the one left as read; mark as read closes it, its answer
+    /// buttons hidden. The read tab lists the read ones; an e-mail opened there is deleted.
     /// </summary>
     [Fact]
     public void OfficeTheInboxOpensMarksAnswersAndDeletesEmails()
@@ -118,8 +118,7 @@ public class OfficeComputerTests
         Assert.False(OfficeWorld.Button("Answer Button").gameObject.activeSelf);
         OfficeWorld.Click("Mark As Read Button");
         Assert.True(grant.Read);
-        OfficeWorld.Click("Positive Answer Button");
-        Assert.Single(answers);
+        Assert.False(OfficeWorld.Button("Positive Answer Button").IsActive());
 
         OfficeWorld.Click("Read Tab");
         OfficeWorld.Open(grant);

@@ -18,9 +18,13 @@ internal static class OfficeWorld
     }
 
     /// <summary>Clicks the Button of that name (see Button), then runs two frames.</summary>
-    public static void Click(string button, Component owner = null)
+    public static void Click(string button, Component owner = null) => Click(Button(button, owner));
+
+    /// <summary>Clicks a Button, refused unless it is shown (active in the hierarchy) and interactable; then runs two frames.</summary>
+    public static void Click(Button button)
     {
-        Button(button, owner).onClick.Invoke();
+        Xunit.Assert.True(button.IsActive() && button.IsInteractable(), button.name + " is hidden or not interactable");
+        button.onClick.Invoke();
         Boot.RunFrames(2);
     }
 
@@ -40,7 +44,7 @@ internal static class OfficeWorld
     public static void Open(Email email)
     {
         Boot.RunFrames(1);
-        UnityEngine.Object.FindObjectsOfType<ComputerEmailPanel>().Single(p => p.EmailInfo == email).GetComponent<Button>().onClick.Invoke();
+        Click(UnityEngine.Object.FindObjectsOfType<ComputerEmailPanel>().Single(p => p.EmailInfo == email).GetComponent<Button>());
     }
 
     /// <summary>The newest e-mail whose topic key ends so.</summary>
@@ -71,6 +75,17 @@ internal static class OfficeWorld
         }
     }
 
+    /// <summary>In the shop: the cart opened by its button (unless it still shows from an order before), its order, then place order.</summary>
+    public static void PlaceOrder()
+    {
+        if (!Button("Order Button").IsActive())
+        {
+            Click("Cart Button");
+        }
+        Click("Order Button");
+        Click("Place Order Button");
+    }
+
     /// <summary>
     /// Buys "Other" items at the computer as its buttons do (the shop's icon; for each item its Other tab, the item's
     /// entry, the product screen's plus for each more of it, buy and back to the shop; the cart's order and place
@@ -85,7 +100,7 @@ internal static class OfficeWorld
         {
             Click("Other Tab");
             Boot.RunFrames(1);
-            UnityEngine.Object.FindObjectsOfType<ComputerItemPanel>().Single(p => p.Id == item.Key).Button.onClick.Invoke();
+            Click(UnityEngine.Object.FindObjectsOfType<ComputerItemPanel>().Single(p => p.Id == item.Key).Button);
             for (int i = 1; i < item.Count(); i++)
             {
                 Click("Plus Button");
@@ -93,9 +108,7 @@ internal static class OfficeWorld
             Click("Buy Button");
             Click("Back To Shop Button");
         }
-        Click("Cart Button");
-        Click("Order Button");
-        Click("Place Order Button");
+        PlaceOrder();
         Click("Exit On Click Canvas");
         Xunit.Assert.True(Boot.RunUntil(() => actions.Any(a => a.Action == PlayerAction.DroneCame), Boot.StepFrameLimit));
         return UnityEngine.Object.FindObjectsOfType<Package>().Single(p => !p.Sending);
