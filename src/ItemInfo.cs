@@ -202,6 +202,12 @@ public class ItemInfo : MonoBehaviour
         }
 
         var info = _saveLoadScript.PassSaveInfo();
+        // A script with nothing to save passes no info, which is saved as such.
+        if (info == null)
+        {
+            return null;
+        }
+
         // Disabled is stored as 0 or 1 rather than a bool: 1 when the GameObject is inactive.
         info.Disabled = gameObject.activeSelf ? 0 : 1;
         return info;

@@ -114,7 +114,8 @@ public class HelpSavesTests
 
     /// <summary>
     /// Saving (as the pause menu's save does) and loading through the main menu's load panel bring back the funds, the
-    /// bill owed, the e-mails and the placed items (the new game's cat enclosure, rebuilt from the save, and only it).
+    /// bill owed, the e-mails and the placed items (the new game's cat enclosure, rebuilt from the save, and only it), and
+    /// the poop on the floor: a cat's (three droppings) and one of a single dropping.
     /// </summary>
     [Fact]
     public void HelpSavedGameLoadedFromTheMenuBringsBackFundsBillsEmailsAndPlacedItems()
@@ -131,6 +132,10 @@ public class HelpSavesTests
         int fundsSaved = funds.AvailableFunds, owed = funds.Remittance;
         Boot.Console("send_email");
         int emails = Boot.Resolve<EmailsDatabase>().GetEmailsList().Count;
+        AnimalInfo tom = TestGame.Draws(game.Spawn(AnimalType.Cat, "Tom", new Vector3(-2f, 0f, 4f), needs: 90f));
+        tom.InternalState.SetState(5f, AnimalNeedType.Bladder);
+        game.Place<Poop>(ItemID.Other_Poop, new Vector3(0f, 0f, -2f));
+        Assert.True(TestGame.RunSecondsUntil(() => Droppings().SequenceEqual(new[] { 1, 3 }), 90f));
         Assert.NotNull(Boot.Save("flow"));
         Assert.True(File.Exists(Path.Combine(game.DataPath, "Saves", "flow.smile")));
 
@@ -143,8 +148,12 @@ public class HelpSavesTests
         Assert.Contains(Boot.Resolve<EmailsDatabase>().GetEmailsList()[0].TopicParameters, p => p.Value == "Azor");
         ItemID[] buildings = Object.FindObjectsOfType<Building>().Select(b => b.GetComponent<ItemInfo>().ID).ToArray();
         Assert.Equal(new[] { ItemID.Building_CatCagesLevel1 }, buildings);
+        Assert.Equal(new[] { 1, 3 }, Droppings());
         game.AssertNoExceptions();
     }
+
+    /// <summary>The droppings of each poop in the scene (its pile and the ones on it), fewest first.</summary>
+    private static int[] Droppings() => Object.FindObjectsOfType<Poop>().Select(p => p.GetComponentsInChildren<Knife.HDRPOutline.Core.OutlineObject>().Length).OrderBy(n => n).ToArray();
 
     /// <summary>
     /// Saving over a file first copies it to SavesBackup (the copy beside it in Saves is removed after a good save);
