@@ -62,7 +62,8 @@ public class FlowScenesTests
     /// <summary>
     /// The horses add-on gate: not owned by default, so a save is no horse save and lists only the base game; once
     /// Steam says it is owned, a save is a horse save that names it; without it again, the menu's load panel marks
-    /// that save incompatible and its Load button does nothing, while the plain save still loads.
+    /// that save incompatible, its entry showing the Horses mark, and its Load button does nothing, while the plain save
+    /// still loads.
     /// </summary>
     [Fact]
     public void FlowHorseAddOnGateDecidesHorseSavesAndWhatTheMenuLoads()
@@ -94,6 +95,8 @@ public class FlowScenesTests
             SaveFilePanel[] files = panel.GetComponentsInChildren<SaveFilePanel>();
             Assert.True(files.Single(f => f.SaveFileName == "horses").NotCompatible);
             Assert.False(files.Single(f => f.SaveFileName == "plain").NotCompatible);
+            Assert.True(files.Single(f => f.SaveFileName == "horses").transform.Find("DLC Blockade/Horses").gameObject.activeInHierarchy);
+            Assert.False(files.Single(f => f.SaveFileName == "plain").transform.Find("DLC Blockade").gameObject.activeSelf);
 
             Assert.True(MainMenuScene.SelectSave(panel, "horses"));
             MainMenuScene.ClickLoad(panel);
@@ -103,6 +106,7 @@ public class FlowScenesTests
             Assert.True(Boot.LoadGame("plain"));
             Assert.Equal("Main", SceneManager.GetActiveScene().name);
             Assert.Empty(game.Exceptions);
+            Assert.Empty(game.Errors);
         }
     }
 }
