@@ -106,6 +106,8 @@ namespace Player
         private bool _animatorEnabled;
         private readonly List<Coroutine> _defaultClips = new List<Coroutine>();
         private readonly Dictionary<string, bool> _bools = new Dictionary<string, bool>();
+        /// <summary>The trigger clips playing now.</summary>
+        private readonly HashSet<Clip> _playing = new HashSet<Clip>();
 
         private void Update()
         {
@@ -151,8 +153,12 @@ namespace Player
             {
                 if (!string.IsNullOrEmpty(clip.Trigger) && _animator.GetBool(clip.Trigger))
                 {
+                    // The state is not entered again from itself: a trigger set while its clip plays is used up.
                     _animator.ResetTrigger(clip.Trigger);
-                    StartCoroutine(Play(clip));
+                    if (_playing.Add(clip))
+                    {
+                        StartCoroutine(Play(clip));
+                    }
                 }
                 else if (!string.IsNullOrEmpty(clip.Bool) && changed.Contains(clip.Bool) && _animator.GetBool(clip.Bool) == clip.Value)
                 {
@@ -193,6 +199,13 @@ namespace Player
                     gameObject.SendMessage(clip.Events[i], clip.Arguments[i]);
                 }
             }
+            _playing.Remove(clip);
+        }
+
+        private void OnDisable()
+        {
+            // Deactivating the GameObject stops its clips.
+            _playing.Clear();
         }
     }
 }

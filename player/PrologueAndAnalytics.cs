@@ -35,8 +35,9 @@ namespace Player
 
         /// <summary>
         /// The thank-you popup (shown, it pauses the game): what it shows when playing as a dog or a cat, its play-again
-        /// and menu buttons, the loading screen with its bar and text. It is the popup system's last popup, a final one
-        /// (the exit key does not close it), queued by the prologue's end (PlayerAction.PrologueFinished).
+        /// and menu buttons, its wishlist, Discord and survey links, the loading screen with its bar and text. It is the
+        /// popup system's last popup, a final one (the exit key does not close it), queued by the prologue's end
+        /// (PlayerAction.PrologueFinished).
         /// </summary>
         private static ThankYouPopup ThankYouPopup(Scenes.SceneKit scene)
         {
@@ -47,6 +48,9 @@ namespace Player
             Prefabs.Button(root, "Play Again As Cat Button", popup.PlayAgainAsCat);
             Prefabs.Button(root, "Play Again As Dog Button", popup.PlayAgainAsDog);
             Prefabs.Button(root, "Main Menu Button", popup.GoToMainMenu);
+            Prefabs.Button(root, "Wishlist Button", popup.Whishlist);
+            Prefabs.Button(root, "Discord Button", popup.Discord);
+            Prefabs.Button(root, "Survey Button", popup.Survey);
             GameObject loading = Prefabs.Child<Transform>(root, "Loading Screen").gameObject;
             Prefabs.SetField(popup, "_sceneLoadingScreen", loading);
             Prefabs.SetField(popup, "_progressSlider", Prefabs.Child<Slider>(loading, "Progress"));

@@ -9,8 +9,8 @@ namespace Player
     /// <summary>
     /// More of the scenes' objects that run jobs: the settings' key rebinding (KeybindingsSystem with a rebind button
     /// for each action a player can rebind here), the music player (music, short jingles, ambience), the HUD's pieces,
-    /// the clouds, the shadow quality, the scene loader's screens, the buildings' interiors and the monitor wall. What
-    /// is art or scene data gets placeholders.
+    /// the clouds, the shadow quality, the scene loader's screens, the buildings' interiors, the monitor wall and the
+    /// shelter's sign. What is art or scene data gets placeholders.
     /// </summary>
     public static class SceneJobs
     {
@@ -24,6 +24,15 @@ namespace Player
             scene.Add(typeof(ShadowManager), typeof(SceneLoader));
             InteriorDisablers();
             scene.Add<MonitorWall>("Monitor Wall");
+            ShelterSign(scene);
+        }
+
+        /// <summary>The shelter's sign board: its text shows the shelter's name (SignController).</summary>
+        public static SignController ShelterSign(Scenes.SceneKit scene)
+        {
+            SignController sign = scene.Add<SignController>("Shelter Sign");
+            Prefabs.SetField(sign, "text", Prefabs.Child<TextMeshProUGUI>(sign.gameObject, "Text"));
+            return sign;
         }
 
         /// <summary>

@@ -43,16 +43,20 @@ namespace Player
         }
 
         /// <summary>
-        /// The gameplay customisation window: the cheat toggles, the four multiplier sliders (steps 1..40 stand for
-        /// 0.1..4) with their labels, the preset buttons, Save and Cancel. Easy halves the needs' decay and the prices
-        /// and gives half as much again in grants; Hard doubles the decay, halves the grants and raises the prices by
-        /// half; both keep the missions and popups on.
+        /// The gameplay customisation window: the cheat toggles, the preset buttons, Save and Cancel, and the advanced
+        /// panel with the four multiplier sliders (steps 1..40 stand for 0.1..4) and their labels, which the Advanced
+        /// button shows (the window shows that button in the full edition's main menu only). Easy halves the needs'
+        /// decay and the prices and gives half as much again in grants; Hard doubles the decay, halves the grants and
+        /// raises the prices by half; both keep the missions and popups on.
         /// </summary>
         private static GameplayCustomizationWindow CustomizationWindow(GameObject settings)
         {
             GameplayCustomizationWindow window = Prefabs.Child<GameplayCustomizationWindow>(settings, "Gameplay Customization");
             GameObject root = window.gameObject;
-            Prefabs.SetField(window, "_advancedButton", Prefabs.Child<Button>(root, "Advanced Button"));
+            GameObject advanced = Prefabs.Hidden(root, "Advanced");
+            Button advancedButton = Prefabs.Button(root, "Advanced Button", () => advanced.SetActive(true));
+            advancedButton.gameObject.SetActive(false);
+            Prefabs.SetField(window, "_advancedButton", advancedButton);
             Prefabs.SetField(window, "_achievementIcon", Prefabs.Child<Transform>(root, "Achievements Off Icon").gameObject);
             foreach (string field in new[] { "_infiniteMoney", "_maxReputation", "_showMissions", "_popups" })
             {
@@ -60,7 +64,7 @@ namespace Player
             }
             foreach (string field in new[] { "_needChange", "_baseGrants", "_bonusGrants", "_price" })
             {
-                Slider slider = Prefabs.Child<Slider>(root, field.TrimStart('_'));
+                Slider slider = Prefabs.Child<Slider>(advanced, field.TrimStart('_'));
                 slider.minValue = 1f;
                 slider.maxValue = 40f;
                 Prefabs.SetField(window, field, slider);

@@ -325,7 +325,8 @@ public class GameplayCustomizationWindow : MonoBehaviour
         _bonusGrants.SetValueWithoutNotify(difficultyLevel.BonusGrantsMultiplier * 10);
         _price.SetValueWithoutNotify(difficultyLevel.PriceMultiplier * 10);
 
-        // Controls were set without notify, so the model is read back here by hand.
+        // Controls were set without notify, so the labels and the model are refreshed here by hand.
+        RefreshSliderValues();
         ReadDataFromWindowTo(ref _currentDifficulty);
         CheckForEnabledAchievements();
     }

@@ -67,15 +67,15 @@ internal sealed class TestGame : IDisposable
     /// <summary>
     /// Boots to the shelter with a new game from the menu; closePopups closes the welcome popups (they pause the game).
     /// tutorial: false starts a free game, as the player does by turning the introduction missions off in the gameplay
-    /// settings before the new game: the mission controller then lifts every tutorial lock (DisableMissionsInGame on
-    /// the settings' refresh) and turns itself off.
+    /// customisation window before the new game (MenuWorld.TurnMissionsOff): the mission controller then lifts every
+    /// tutorial lock (DisableMissionsInGame on the settings' refresh) and turns itself off.
     /// </summary>
     public static TestGame New(AnimalType animal = AnimalType.Cat, string dataPath = null, bool closePopups = false, bool tutorial = true, params DLCName[] owned)
     {
         TestGame game = Menu(dataPath, owned);
         if (!tutorial)
         {
-            Boot.Resolve<GameplaySettings>().ShowIntroductionMissions = false;
+            MenuWorld.TurnMissionsOff();
         }
         if (!Boot.NewGame(animal))
         {

@@ -8,9 +8,10 @@ public class HelpPopupsTests
 {
     /// <summary>
     /// Job: the help popups and the encyclopedia. A new game shows the welcome popup (paged by its forward button and
-    /// its thumbnails), then the new game's popup; entering the computer shows the computer's. Each closed popup's
-    /// article then opens from its category button in the computer's encyclopedia and pages on; an article whose popup
-    /// has not been shown stays locked, one no popup tells of opens, and the horses' (an add-on not owned) is hidden.
+    /// its thumbnails), then the new game's popup; entering the computer shows the computer's (Close clicked again while
+    /// a popup hides closes that one only). Each closed popup's article then opens from its category button in the
+    /// computer's encyclopedia and pages on; an article whose popup has not been shown stays locked, one no popup tells
+    /// of opens, and the horses' (an add-on not owned) is hidden.
     /// </summary>
     [Fact]
     public void HelpPopupsShowOnTheGamesActionsAndUnlockTheirArticles()
@@ -55,11 +56,14 @@ public class HelpPopupsTests
         game.AssertNoExceptions();
     }
 
-    /// <summary>Waits for the popup to show, clicks its Close and waits for its hide clip to end.</summary>
+    /// <summary>Waits for the popup to show, clicks its Close twice (the second while its hide clip plays) and waits for the clip to end.</summary>
     private static void Close(GameObject popup)
     {
         Assert.True(Boot.RunUntil(() => popup.activeSelf, 300), popup.name + " did not show");
-        popup.transform.Find("Close").GetComponent<PopupCloser>().OnPointerClick(null);
+        PopupCloser close = popup.transform.Find("Close").GetComponent<PopupCloser>();
+        close.OnPointerClick(null);
+        Boot.RunFrames(3);
+        close.OnPointerClick(null);
         Assert.True(Boot.RunUntil(() => !popup.activeSelf, 300), popup.name + " did not close");
     }
 }

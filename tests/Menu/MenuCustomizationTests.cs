@@ -1,4 +1,5 @@
 using Player;
+using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -8,10 +9,11 @@ public class MenuCustomizationTests
     private const string Window = "Settings/Content/Gameplay Customization/";
 
     /// <summary>
-    /// Job: the gameplay customisation window before a new game. Easy and Hard put their presets on the sliders (Easy
-    /// turns achievements off, Hard keeps them); with infinite money ticked too, Save sets the game's difficulty, which
-    /// the new game's window shows (infinite money can't be unticked there), whose funds are the fixed infinite balance,
-    /// and which is saved with the game and comes back with it at the next start.
+    /// Job: the gameplay customisation window before a new game. Its Advanced button shows the sliders; Easy and Hard
+    /// put their presets on them and their labels (Easy turns achievements off, Hard keeps them); with infinite money
+    /// ticked too, Save sets the game's difficulty, whose funds are the fixed infinite balance (the new game's window
+    /// shows no Advanced button, and infinite money can't be unticked there), and which is saved with the game and
+    /// comes back with it at the next start.
     /// </summary>
     [Fact]
     public void MenuCustomizationPresetGoesIntoTheGameAndItsSave()
@@ -21,18 +23,24 @@ public class MenuCustomizationTests
         {
             dataPath = game.DataPath;
             MenuWorld.OpenSettings();
-            Slider price = MenuWorld.Get<Slider>(Window + "price");
+            Assert.Null(GameObject.Find(Window + "Advanced/price"));
+            MenuWorld.Click(Window + "Advanced Button");
+            Slider price = MenuWorld.Get<Slider>(Window + "Advanced/price");
+            TextMeshProUGUI priceLabel = MenuWorld.Get<TextMeshProUGUI>(Window + "Advanced/price/Value");
             GameObject noAchievements = (GameObject)Prefabs.GetField(TestGame.Find<GameplayCustomizationWindow>(), "_achievementIcon");
             Assert.Equal(10f, price.value);
+            Assert.Equal("1", priceLabel.text);
 
             MenuWorld.Click(Window + "Easy Button");
             Assert.Equal(5f, price.value);
-            Assert.Equal(15f, MenuWorld.Get<Slider>(Window + "baseGrants").value);
+            Assert.Equal("0.5", priceLabel.text);
+            Assert.Equal("1.5", MenuWorld.Get<TextMeshProUGUI>(Window + "Advanced/baseGrants/Value").text);
             Assert.True(noAchievements.activeSelf);
 
             MenuWorld.Click(Window + "Hard Button");
             Assert.Equal(15f, price.value);
-            Assert.Equal(20f, MenuWorld.Get<Slider>(Window + "needChange").value);
+            Assert.Equal("1.5", priceLabel.text);
+            Assert.Equal("2", MenuWorld.Get<TextMeshProUGUI>(Window + "Advanced/needChange/Value").text);
             Assert.False(noAchievements.activeSelf);
             ShelterWorld.Click(MenuWorld.Get<Toggle>(Window + "infiniteMoney"));
             ShelterWorld.Click(MenuWorld.Get<Toggle>(Window + "showMissions"));
@@ -42,7 +50,7 @@ public class MenuCustomizationTests
             Assert.True(Boot.NewGame(AnimalType.Cat));
             TestGame.DismissPopups();
             MenuWorld.OpenSettings();
-            Assert.Equal(15f, MenuWorld.Get<Slider>(Window + "price").value);
+            Assert.Null(GameObject.Find(Window + "Advanced Button"));
             Toggle infiniteMoney = MenuWorld.Get<Toggle>(Window + "infiniteMoney");
             Assert.True(infiniteMoney.isOn && !infiniteMoney.interactable);
             MenuWorld.CloseSettings();

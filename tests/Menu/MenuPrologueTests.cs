@@ -8,12 +8,15 @@ using Xunit;
 
 public class MenuPrologueTests
 {
+    private const string Window = "Settings/Content/Gameplay Customization/";
+
     /// <summary>
     /// Job: the prologue and the thank-you popup. The data's edition is the full game, where the Prologue turns itself
-    /// off: the end of the prologue's last mission locks nothing and shows no popup. In the prologue edition it locks
+    /// off: the end of the prologue's last mission locks nothing and shows no popup. In the prologue edition (whose
+    /// gameplay customisation shows no Advanced button, and whose Hard preset keeps the default difficulty) it locks
     /// everything but its listed items, and the thank-you popup, the popup system's final one, shows: it pauses the game
-    /// and the exit key leaves it open; Play Again As Dog starts a new game with a dog, whose prologue ends the same way,
-    /// and Main Menu goes back to the menu.
+    /// and the exit key leaves it open; its links open their pages; Play Again As Dog starts a new game with a dog,
+    /// whose prologue ends the same way, and Main Menu goes back to the menu.
     /// </summary>
     [Fact]
     public void MenuPrologueEndsInItsEditionWithTheThankYouPopup()
@@ -34,6 +37,12 @@ public class MenuPrologueTests
         {
             // What the prologue edition's data holds.
             Prefabs.SetField(Boot.Resolve<GameplaySettings>(), "_gameType", GameType.Prologue);
+            MenuWorld.OpenSettings();
+            Assert.Null(GameObject.Find(Window + "Advanced Button"));
+            MenuWorld.Click(Window + "Hard Button");
+            MenuWorld.Click(Window + "Save Button");
+            Assert.Equal(1f, Boot.Resolve<GameDifficulty>().PriceMultiplier);
+            MenuWorld.CloseSettings();
             Assert.True(Boot.NewGame(AnimalType.Cat));
             TestGame.DismissPopups();
             Assert.True(TestGame.Find<Prologue>().enabled);
@@ -49,6 +58,12 @@ public class MenuPrologueTests
             InputSystemDriver.Tap("<Keyboard>/escape");
             Boot.RunFrames(30);
             Assert.True(popup.gameObject.activeSelf);
+            int opened = Application.OpenedUrls.Count;
+            MenuWorld.Click("Thank You Popup/Wishlist Button");
+            MenuWorld.Click("Thank You Popup/Discord Button");
+            MenuWorld.Click("Thank You Popup/Survey Button");
+            Assert.Equal(new[] { "https://store.example/app/wishlist", "https://chat.example/invite", "https://survey.example/form" },
+                Application.OpenedUrls.Skip(opened));
             MenuWorld.Click("Thank You Popup/Play Again As Dog Button");
             Assert.True(Boot.RunUntil(() => TestGame.Find<ThankYouPopup>() != popup && TestGame.Find<OnStartGame>() != null, Boot.StepFrameLimit));
             TestGame.DismissPopups();

@@ -7,9 +7,9 @@ using Xunit;
 public class MenuShelterNameTests
 {
     /// <summary>
-    /// Job: naming the shelter in the menu before a new game. The last name typed is the new shelter's; an emptied
-    /// field falls back to the default name; the name is saved with the game and comes back with it at the next start
-    /// (whose menu field starts from the default again).
+    /// Job: naming the shelter in the menu before a new game. The last name typed is the new shelter's, and its sign
+    /// shows it; an emptied field falls back to the default name; the name is saved with the game and comes back with
+    /// it at the next start (whose menu field starts from the default again).
     /// </summary>
     [Fact]
     public void MenuShelterNameTypedBeforeANewGameNamesTheShelter()
@@ -27,10 +27,11 @@ public class MenuShelterNameTests
             field.text = "Paws Place";
 
             // A free game (no tutorial, which locks saving), as TestGame.New starts one.
-            Boot.Resolve<GameplaySettings>().ShowIntroductionMissions = false;
+            MenuWorld.TurnMissionsOff();
             Assert.True(Boot.NewGame(AnimalType.Dog));
             TestGame.DismissPopups();
             Assert.Equal("Paws Place", TestGame.Find<ShelterNameController>().AnimalShelterName);
+            Assert.Equal("Paws Place", Sign());
             Assert.NotNull(Boot.Save("named"));
             game.AssertNoExceptions();
         }
@@ -41,14 +42,15 @@ public class MenuShelterNameTests
             Assert.True(Boot.LoadGame("named"));
             Boot.RunFrames(2);
             Assert.Equal("Paws Place", TestGame.Find<ShelterNameController>().AnimalShelterName);
+            Assert.Equal("Paws Place", Sign());
             game.AssertNoExceptions();
         }
     }
 
     /// <summary>
     /// Job: renaming the shelter on the computer's name screen as the player does (Change Name opens the panel with
-    /// the current name, Apply sends the typed one): the screen and the shelter take the new name, and an empty name is
-    /// ignored (the panel closes anyway).
+    /// the current name, Apply sends the typed one): the screen, the shelter and its sign take the new name, and an
+    /// empty name is ignored (the panel closes anyway).
     /// </summary>
     [Fact]
     public void MenuRenamingTheShelterOnTheComputer()
@@ -63,12 +65,14 @@ public class MenuShelterNameTests
         Assert.False(((GameObject)Prefabs.GetField(screen, "_changeNamePanel")).activeSelf);
         Assert.Equal("Whisker Haven", Label(screen).text);
         Assert.Equal("Whisker Haven", TestGame.Find<ShelterNameController>().AnimalShelterName);
+        Assert.Equal("Whisker Haven", Sign());
 
         Rename(screen, "");
         Boot.RunFrames(1);
         Assert.False(((GameObject)Prefabs.GetField(screen, "_changeNamePanel")).activeSelf);
         Assert.Equal("Whisker Haven", Label(screen).text);
         Assert.Equal("Whisker Haven", TestGame.Find<ShelterNameController>().AnimalShelterName);
+        Assert.Equal("Whisker Haven", Sign());
         game.AssertNoExceptions();
     }
 
@@ -83,6 +87,9 @@ public class MenuShelterNameTests
         field.text = name;
         panel.transform.Find("Apply Button").GetComponent<Button>().onClick.Invoke();
     }
+
+    /// <summary>The name the shelter's sign shows.</summary>
+    private static string Sign() => MenuWorld.Get<TextMeshProUGUI>("Shelter Sign/Text").text;
 
     private static TextMeshProUGUI Label(ComputerChangeShelterNameController screen) => (TextMeshProUGUI)Prefabs.GetField(screen, "_shelterName");
 }

@@ -27,6 +27,18 @@ internal static class MenuWorld
         Player.Boot.RunFrames(1);
     }
 
+    /// <summary>
+    /// Turns the introduction missions off before a new game as the player does: the settings opened, the gameplay
+    /// customisation window's missions toggle unticked, its Save, the settings closed.
+    /// </summary>
+    public static void TurnMissionsOff()
+    {
+        OpenSettings();
+        ShelterWorld.Click(Get<Toggle>("Settings/Content/Gameplay Customization/showMissions"));
+        Click("Settings/Content/Gameplay Customization/Save Button");
+        CloseSettings();
+    }
+
     /// <summary>Closes the settings panel by its Cancel (its Hide clip closes it) and, in a game, resumes it.</summary>
     public static void CloseSettings()
     {
