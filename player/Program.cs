@@ -10,7 +10,7 @@ namespace Player
     ///   --load NAME          load the save NAME from the main menu's load panel
     ///   --frames N           frames to run once there (default 60)
     ///   --save NAME          then save the game under NAME through the pause menu, as the player does
-    ///   --goto horse|park    then ride the mounted horse to the horse map, or walk a dog on a leash to the park
+    ///   --goto horse|park    then ride the mounted horse to the horse map, or walk the dog on the player's leash to the park
     ///   --quiet              keep the game's log off the console (the developer console still answers)
     /// Then each line of standard input is typed into the game's developer console (in the Main scene) and what the
     /// console prints goes to standard output; the program ends with the input, or when the game quits.

@@ -1,7 +1,5 @@
-using Game.Databases.Upgrades;
 using UnityEngine;
 using UnityEngine.UI;
-using Zenject;
 using Object = UnityEngine.Object;
 
 namespace Player
@@ -30,7 +28,7 @@ namespace Player
             return ThroughZone(zone, horse);
         }
 
-        /// <summary>The dog on a leash, or else the shelter's first dog put on one (a leash's use on a dog ends in its Bind).</summary>
+        /// <summary>The dog the player has on the leash (the zone's bound animal); none, and the game does not go.</summary>
         public static string WalkToPark()
         {
             GoToPark go = Object.FindObjectOfType<GoToPark>();
@@ -42,16 +40,7 @@ namespace Player
             AnimalInfo dog = (AnimalInfo)Prefabs.GetField(zone, "_animalBound");
             if (dog == null)
             {
-                AdoptedAnimalInfo first = Boot.Resolve<MyAnimalsDataBase>().GetAnimals().Find(a => a.AnimalInfo.Type == AnimalType.Dog);
-                if (first == null)
-                {
-                    return "No dog in the shelter to take to the park";
-                }
-                dog = first.AnimalInfo;
-                GameObject leash = Boot.Resolve<DiContainer>().InstantiatePrefab(Boot.Resolve<ItemsFiles>().GetPrefab(ItemID.Accesories_Leash),
-                    dog.transform.position, Quaternion.identity, null);
-                Boot.RunFrames(1);
-                leash.GetComponent<Leash>().Bind(dog);
+                return "No dog is on the leash: the game walks to the park only with the dog the player has on one";
             }
             return ThroughZone(zone, dog);
         }

@@ -1,10 +1,10 @@
 using System.Linq;
+using Game.Databases.Upgrades;
 using Player;
 using Player.Scenes;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
-using Zenject;
 
 public class FlowScenesTests
 {
@@ -33,28 +33,33 @@ public class FlowScenesTests
     }
 
     /// <summary>
-    /// Job: `--goto park`. With no dog the trip is refused; with saving locked the park zone's OK gives a notice instead
-    /// and the trip is refused; then the shelter's dog, put on a leash and walked into the zone, goes to the park, and
-    /// GoToPark hands the park the shelter's photos.
+    /// Job: `--goto park`. With two dogs and neither on the leash the trip is refused; the player puts the second on the
+    /// leash, and while the leash comes up into the hand (saving locked) the park zone's OK gives a notice instead and
+    /// the trip is refused; once it is in the hand, that dog, walked into the zone, goes to the park, and GoToPark hands
+    /// the park the shelter's photos.
     /// </summary>
     [Fact]
-    public void FlowGoToParkWalksADogOnALeashThere()
+    public void FlowGoToParkWalksTheDogOnTheLeashThere()
     {
         using TestGame game = ShelterWorld.NewGame();
+        game.Spawn(AnimalType.Dog, "Rex", new Vector3(20f, 0f, 20f));
+        AnimalInfo max = game.Spawn(AnimalType.Dog, "Max", new Vector3(24f, 0f, 20f));
         Assert.False(Boot.GoTo(SceneName.Park));
-        Assert.StartsWith("No dog", game.Errors.Last());
+        Assert.StartsWith("No dog is on the leash", game.Errors.Last());
 
-        AnimalInfo rex = game.Spawn(AnimalType.Dog, "Rex", new Vector3(20f, 0f, 20f));
-        SignalBus signals = Boot.Resolve<SignalBus>();
-        signals.Fire(new ToggleBlockSaveGameEvent { Lock = true, Reason = BlockSavingReason.HoldingAnimal });
+        PlayerHandle player = Boot.Resolve<PlayerHandle>();
+        player.transform.position = max.transform.position + new Vector3(1.5f, 0f, 0f);
+        CareWorld.Take(game.Place<Leash>(ItemID.Accesories_Leash, player.transform.position + Vector3.right));
+        CareWorld.Click(max.Interaction);
+        TestGame.RunSeconds(1f);
         Assert.False(Boot.GoTo(SceneName.Park));
         Assert.StartsWith("Saving is locked", game.Errors.Last());
         Assert.Equal("Main", SceneManager.GetActiveScene().name);
 
-        signals.Fire(new ToggleBlockSaveGameEvent { Lock = false, Reason = BlockSavingReason.HoldingAnimal });
+        Assert.True(TestGame.RunSecondsUntil(() => !Boot.Resolve<GameplaySettings>().BlockedSave.Locked, 10f));
         Assert.True(Boot.GoTo(SceneName.Park));
         ParkManager park = Boot.Resolve<ParkManager>();
-        Assert.Equal(rex.Key, park.SaveData.ParkSaveInfo.AnimalTakenIntoPark.Key);
+        Assert.Equal(max.Key, park.SaveData.ParkSaveInfo.AnimalTakenIntoPark.Key);
         Assert.NotNull(park.PhotoSaveDatas);
         game.AssertNoExceptions();
     }
