@@ -15,12 +15,14 @@ public class AddOnsKittensAndPuppiesTests
 
     /// <summary>
     /// Without the kittens and puppies add-on the build menu offers none of its buildings and furniture; with it, all. A kitten is
-    /// put in its cage (whose door opens on a click and shuts once the player has gone); a puppy at hygiene 40 put on
-    /// the washing shelf stays there and is cleaned with the tissue above 95 (the player is credited with it). The
-    /// tissue refuses a cat.
+    /// put in its cage (whose door opens on a click and shuts once the player has gone). Job: the puppies' patting and
+    /// washing shelf. The puppies' building and the washing shelf are bought in build mode, the shelf set down in the
+    /// building; two puppies, each in a playpen, are patted (by their own patting action: the pet is passed), then each at
+    /// hygiene 40 put on the shelf stays there and is cleaned with the tissue above 95 (the player is credited with it)
+    /// and taken off it again. The tissue refuses a cat.
     /// </summary>
     [Fact]
-    public void AddOnsKittenCagedAndPuppyCleanedOnTheShelf()
+    public void AddOnsKittenCagedAndPuppiesPattedAndCleanedOnTheShelf()
     {
         Assert.Equal(new bool[7], AddOnsWorld.BuyEntriesShown(Furniture));
         Assert.Equal(Enumerable.Repeat(true, 7), AddOnsWorld.BuyEntriesShown(Furniture, DLCName.KittensAndPuppies));
@@ -28,9 +30,8 @@ public class AddOnsKittensAndPuppiesTests
         using TestGame game = ShelterWorld.NewGame(owned: DLCName.KittensAndPuppies);
         PlayerHandle player = Boot.Resolve<PlayerHandle>();
         List<PassActionEvent> actions = game.Record<PassActionEvent>();
+        List<AnimalPetEvent> pets = game.Record<AnimalPetEvent>();
         AnimalInfo mia = game.Spawn(AnimalType.Kitten, "Mia", new Vector3(1f, 0f, 1f));
-        AnimalInfo bo = game.Spawn(AnimalType.Puppy, "Bo", new Vector3(-1f, 0f, 1f), needs: 40f);
-        AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", new Vector3(0f, 0f, 2f), needs: 40f);
 
         CageFurniture cage = game.Place<CageFurniture>(ItemID.Furniture_KittenCage, new Vector3(2f, 0f, 2f));
         KittensDoor door = cage.GetComponentInChildren<KittensDoor>();
@@ -46,26 +47,48 @@ public class AddOnsKittensAndPuppiesTests
         TestGame.RunSeconds(2.5f);
         Assert.Equal(0f, door.transform.localPosition.y, 0.01f);
 
-        WashingPuppyShelf shelf = game.Place<WashingPuppyShelf>(ItemID.Furniture_ShelfPuppyWashing, new Vector3(-4f, 0f, -3f));
-        CareWorld.Take(bo.Interaction);
-        CareWorld.Click(shelf);
-        TestGame.RunSeconds(1f);
-        Assert.True(shelf.AnimalOnTable());
-        Assert.Contains(actions, a => a.Action == PlayerAction.AnimalOnSurgeryTable);
+        Building puppies = CareWorld.Buy<Building>(ItemID.Building_PuppyBuildinglvl1);
+        WashingPuppyShelf shelf = CareWorld.Buy<WashingPuppyShelf>(ItemID.Furniture_ShelfPuppyWashing, puppies);
+        Assert.Same(puppies, shelf.GetComponent<Furniture>().BuildingWeAreIn);
+        Cage[] pens = puppies.GetComponentsInChildren<Cage>();
+        AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", shelf.transform.position + Vector3.right, needs: 40f);
+        PuppiesTissue tissue = game.Place<PuppiesTissue>(ItemID.Higiene_CleaningTissue, shelf.transform.position + Vector3.back);
+        for (int i = 0; i < 2; i++)
+        {
+            AnimalInfo puppy = TestGame.Draws(game.Spawn(AnimalType.Puppy, i == 0 ? "Bo" : "Lu", pens[i].transform.position + Vector3.back, needs: 40f));
+            CareWorld.Take(puppy.Interaction);
+            CareWorld.PutInto(puppy.Interaction, pens[i]);
+            player.transform.position = puppy.transform.position + Vector3.back;
+            bool patted = false;
+            Assert.True(CareWorld.Hold(puppy.Interaction, () => (patted |= puppy.AnimalAI.CurrentAction is PuppyPattingAction) && pets.Count == i + 1, 5f));
+            Assert.Same(puppy, pets[i].Animal);
 
-        PuppiesTissue tissue = game.Place<PuppiesTissue>(ItemID.Higiene_CleaningTissue, player.transform.position + Vector3.right);
-        CareWorld.Take(tissue);
-        CareWorld.Click(tom.Interaction);
-        TestGame.RunSeconds(1f);
-        Assert.False(player.UsableMode);
-        CareWorld.Click(bo.Interaction);
-        TestGame.RunSeconds(1f);
-        Assert.True(player.UsableMode);
-        Assert.True(AddOnsWorld.Rub(() => bo.InternalState.Hygiene > 95f, 20f));
-        AddOnsWorld.StepAway(player);
-        Assert.False(player.UsableMode);
-        Assert.Contains(actions, a => a.Action == PlayerAction.CleanedPuppyKitten);
-        Assert.True(shelf.AnimalOnTable());
+            CareWorld.Take(puppy.Interaction);
+            player.transform.position = shelf.transform.position + 1.5f * Vector3.back;
+            CareWorld.Click(shelf);
+            TestGame.RunSeconds(1f);
+            Assert.True(shelf.AnimalOnTable());
+            CareWorld.Take(tissue);
+            if (i == 0)
+            {
+                CareWorld.Click(tom.Interaction);
+                TestGame.RunSeconds(1f);
+                Assert.False(player.UsableMode);
+            }
+            CareWorld.Click(puppy.Interaction);
+            TestGame.RunSeconds(1f);
+            Assert.True(player.UsableMode);
+            Assert.True(AddOnsWorld.Rub(() => puppy.InternalState.Hygiene > 95f, 20f));
+            AddOnsWorld.StepAway(player);
+            Assert.False(player.UsableMode);
+            Assert.Equal(i + 1, actions.Count(a => a.Action == PlayerAction.CleanedPuppyKitten));
+            Assert.True(shelf.AnimalOnTable());
+            CareWorld.Drop();
+            CareWorld.Take(puppy.Interaction);
+            Assert.False(shelf.AnimalOnTable());
+            CareWorld.PutInto(puppy.Interaction, pens[i]);
+        }
+        Assert.Equal(2, actions.Count(a => a.Action == PlayerAction.AnimalOnSurgeryTable));
         Assert.InRange(tom.InternalState.Hygiene, 35f, 40f);
         game.AssertNoExceptions();
     }
