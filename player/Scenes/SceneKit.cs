@@ -60,7 +60,7 @@ namespace Player.Scenes
             return camera;
         }
 
-        /// <summary>The EventSystem and the main camera (tagged MainCamera, with HDRP data).</summary>
+        /// <summary>The EventSystem and the main camera (tagged MainCamera, with HDRP data and the Cinemachine brain).</summary>
         public static Camera AddCamera()
         {
             new GameObject("EventSystem").AddComponent<EventSystem>();
@@ -68,6 +68,7 @@ namespace Player.Scenes
             camera.tag = "MainCamera";
             camera.AddComponent<HDAdditionalCameraData>();
             camera.AddComponent<AudioListener>();
+            camera.AddComponent<Cinemachine.CinemachineBrain>();
             return camera.AddComponent<Camera>();
         }
 

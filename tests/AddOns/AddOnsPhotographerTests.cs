@@ -30,7 +30,6 @@ public class AddOnsPhotographerTests
         PlayerHandle player = Boot.Resolve<PlayerHandle>();
         List<CameraPutOnTripodEvent> putOn = game.Record<CameraPutOnTripodEvent>();
         List<CameraTakenFromTripodEvent> takenOff = game.Record<CameraTakenFromTripodEvent>();
-        ShelterWorld.AimMainCameraDown();
         ComputerManager computer = ShelterWorld.EnterBuildMode();
         ShelterWorld.Click(ShelterWorld.OpenBuyEntry(ItemID.Building_PhotographerLvl1));
         ShelterWorld.LeftClick();

@@ -67,7 +67,6 @@ internal static class CareWorld
     /// </summary>
     public static T Buy<T>(ItemID item, Building into = null) where T : Component
     {
-        ShelterWorld.AimMainCameraDown();
         ComputerManager computer = ShelterWorld.EnterBuildMode();
         ShelterWorld.Click(ShelterWorld.OpenBuyEntry(item));
         Placeable piece = Object.FindObjectsOfType<Placeable>().Single(p => p.IsBeingDragged);

@@ -28,7 +28,6 @@ public class ShelterBuildMenuTests
         CategoryObject main = ShelterWorld.Part<CategoryObject>(menu, "Panel/Categories");
         CategoryObject buildings = ShelterWorld.Part<CategoryObject>(menu, "Panel/Buildings");
         Button back = ShelterWorld.Part<Button>(menu, "Panel/Back Button");
-        ShelterWorld.AimMainCameraDown();
 
         Assert.False(main.gameObject.activeInHierarchy);
         ShelterWorld.EnterBuildMode();
@@ -48,6 +47,7 @@ public class ShelterBuildMenuTests
         ShelterWorld.Click(ShelterWorld.Part<Button>(buildings, "Content/Buy Building_CatCagesLevel1"));
         ShelterWorld.LeftClick();
         Building cats = shelter.Modules.OfType<Building>().Last();
+        AssertUnderTheCursor(cats);
         Assert.Equal(before - 660, funds.AvailableFunds);
         Assert.Equal(Prefabs.EnclosureCages, cats.GetComponentsInChildren<CageFurniture>().Length);
 
@@ -71,9 +71,27 @@ public class ShelterBuildMenuTests
         ShelterWorld.Click(ShelterWorld.Part<Toggle>(states, "Unfurnished Toggle"));
         Assert.False(buildMode.FurnishedBuildings);
         Assert.False(ShelterWorld.Part<Toggle>(states, "Furnished Toggle").isOn);
+        // The view is panned (W), turned (the middle button held, the mouse moved) and zoomed out (the wheel).
+        Vector3 seen = Camera.main.transform.position;
+        InputSystemDriver.Press("<Keyboard>/w");
+        TestGame.RunSeconds(1f);
+        InputSystemDriver.Release("<Keyboard>/w");
+        Assert.True(Camera.main.transform.position.z < seen.z - 1f);
+        Quaternion turned = Camera.main.transform.rotation;
+        InputSystemDriver.Press("<Mouse>/middleButton");
+        InputSystemDriver.Move("<Mouse>/delta", new Vector2(20f, 10f));
+        Boot.RunFrames(2);
+        InputSystemDriver.Release("<Mouse>/middleButton");
+        Assert.True(Quaternion.Angle(turned, Camera.main.transform.rotation) > 5f);
+        float height = Camera.main.transform.position.y;
+        InputSystemDriver.Move("<Mouse>/scroll", new Vector2(0f, -1f));
+        Boot.RunFrames(10);
+        InputSystemDriver.Move("<Mouse>/scroll", Vector2.zero);
+        Assert.True(Camera.main.transform.position.y > height);
         ShelterWorld.Click(dogs);
         ShelterWorld.LeftClick();
         Building shell = shelter.Modules.OfType<Building>().Last();
+        AssertUnderTheCursor(shell);
         Assert.Equal(200, funds.AvailableFunds);
         Assert.Empty(shell.GetComponentsInChildren<CageFurniture>());
         Assert.Equal(buildingsBefore + 2, shelter.Modules.Count(m => m is Building));
@@ -95,7 +113,14 @@ public class ShelterBuildMenuTests
         ShelterWorld.LeaveBuildMode();
         Assert.False(buildMode.BuildModeEnabled);
         Assert.False(main.gameObject.activeInHierarchy);
+        Assert.Equal(Boot.Resolve<PlayerInfo>().CinemachineVirtualCamera.transform.position, Camera.main.transform.position);
         game.AssertNoExceptions();
+    }
+
+    /// <summary>A piece bought in build mode stands where the cursor (which has not moved from the screen's corner) meets the ground.</summary>
+    private static void AssertUnderTheCursor(Placeable piece)
+    {
+        Assert.True(((Vector2)Camera.main.WorldToScreenPoint(piece.transform.position)).magnitude < 1f);
     }
 
     /// <summary>
@@ -110,7 +135,6 @@ public class ShelterBuildMenuTests
         using TestGame game = ShelterWorld.NewGame(AnimalType.Dog);
         ShelterDatabase shelter = Boot.Resolve<ShelterDatabase>();
         FundsManager funds = Boot.Resolve<FundsManager>();
-        ShelterWorld.AimMainCameraDown();
         ShelterWorld.EnterBuildMode();
         ShelterWorld.Click(ShelterWorld.Part<Toggle>(TestGame.Find<ToggleBuildModeStateButtons>(), "Unfurnished Toggle"));
         ShelterWorld.Click(ShelterWorld.OpenBuyEntry(ItemID.Building_DogCagesLevel1));

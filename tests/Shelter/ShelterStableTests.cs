@@ -25,8 +25,6 @@ public class ShelterStableTests
         ShelterWorld.EnterBuildMode(ShelterWorld.HorseComputer());
         Assert.Equal(ShelterName.Horses, buildMode.CurrentShelter);
         Transform buildings = ShelterWorld.OpenBuyEntry(ItemID.Building_CatCagesLevel1).transform.parent;
-        // The build-mode view over the horse shelter.
-        Camera.main.transform.SetPositionAndRotation(ExpandPrefabs.HorseAreaPosition + new Vector3(50f, 10f, 20f), Quaternion.Euler(90, 0, 0));
 
         ShelterWorld.Click(buildings.Find("Buy " + ItemID.Building_CatCagesLevel1).GetComponent<Button>());
         Assert.False(buildMode.IsDragging);

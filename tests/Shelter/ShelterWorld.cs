@@ -35,13 +35,6 @@ internal static class ShelterWorld
     /// <summary>The T on the object at the path under root (names joined by '/').</summary>
     public static T Part<T>(Component root, string path) where T : Component => root.transform.Find(path).GetComponent<T>();
 
-    /// <summary>The build-mode view: the main camera above the ground, looking down.</summary>
-    public static void AimMainCameraDown()
-    {
-        Camera.main.transform.position = new Vector3(0, 10, 0);
-        Camera.main.transform.rotation = Quaternion.Euler(90, 0, 0);
-    }
-
     /// <summary>
     /// The player sits at the computer (the main shelter's unless another is given), unless already there, and clicks
     /// its build mode icon, closing the help popups that come up.
