@@ -23,7 +23,8 @@ namespace Player
             bool cat = type == AnimalType.Cat, dog = type == AnimalType.Dog, puppy = type == AnimalType.Puppy;
             List<Type> actions = type == AnimalType.Horse
                 ? new List<Type> { typeof(HorseWalkRandomly), typeof(HorseEatGrass), typeof(NeighAction), typeof(LieDown), typeof(RollInMud),
-                    typeof(LookAtPlayerFromBoxAction), typeof(BiteOtherHorseAction), typeof(HorseLaunchAction), typeof(LieDownWithOtherHorseAction) }
+                    typeof(LookAtPlayerFromBoxAction), typeof(BiteOtherHorseAction), typeof(HorseLaunchAction), typeof(LieDownWithOtherHorseAction),
+                    typeof(RunUpToPlayerAction), typeof(ChaseOtherHorseAction), typeof(RubHeadAgainstOtherHorse) }
                 : new List<Type> { typeof(AnimalWalkRandomly), typeof(AnimalRunRandomly), typeof(AnimalSleepRandomly), typeof(LookTowardPlayer), typeof(AnimalAngryOnPlayer) };
             actions.AddRange(puppy ? new[] { typeof(PuppyScratch), typeof(PuppySneeze), typeof(PuppyStretching), typeof(PuppyPlayingWithTailAction) }
                 : type != AnimalType.Horse ? new[] { typeof(Stretching), typeof(TailPlayAction) } : new Type[0]);
@@ -67,6 +68,9 @@ namespace Player
                 // It launches at the other horse from in front of it, as far as a head is rubbed from (RubHeadAgainstOtherHorse).
                 Prefabs.SetField(idle.GetComponentInChildren<HorseLaunchAction>(), "_forwardMod", 3f);
                 Child(idle.GetComponentInChildren<HorseLaunchAction>().transform, typeof(OtherHorseLaunchingAtMe));
+                // In the horse run: the chased horse runs about as long as a head is rubbed (RubHeadAgainstOtherHorse).
+                Prefabs.SetField(Child(idle.GetComponentInChildren<ChaseOtherHorseAction>().transform, typeof(IsBeingChasedByHorseAction)),
+                    "_minMaxActionTime", new Vector2(4f, 6f));
                 Prefabs.SetField(idle.GetComponentInChildren<LieDownWithOtherHorseAction>(), "_lieDownAction", idle.GetComponentInChildren<LieDown>());
                 Prefabs.SetField(ai, "_lookAtPlayerFromBoxObject", idle.GetComponentInChildren<LookAtPlayerFromBoxAction>().gameObject);
             }
@@ -82,7 +86,7 @@ namespace Player
             // Meowing makes its mouth sound.
             clips.AddState("Meow", (0.2f, nameof(AnimalBehaviourController.MounthSound)));
             foreach (string state in new[] { "Stretching", "TailPlay", "Angry", "Meow", "Puke", "Scratch End", "PlayWithDog", "Growling", "JumpOnAnimal",
-                "Scratch", "Sneeze", "PlayWithTail", "Idle Launch 1", "Idle Launch 2" })
+                "Scratch", "Sneeze", "PlayWithTail", "Idle Launch 1", "Idle Launch 2", "RubHeadThisHorse", "RubHeadOtherHorse" })
             {
                 ends.Add(state, 1f);
             }

@@ -15,8 +15,8 @@ namespace Player
         /// <summary>
         /// The main category (shown when the Buildings button sets that build mode state) and its two categories, the
         /// buildings (the cage enclosures, the washing and healing buildings, the kittens' and puppies' buildings and the
-        /// stable furnished, with their shells as the unfurnished choice; the runs) and the furniture and modules the data
-        /// lists.
+        /// stable furnished, with their shells as the unfurnished choice; the runs, the horse run too) and the furniture and
+        /// modules the data lists.
         /// </summary>
         public static void Categories(BuildModeCategoryManager menu, RectTransform panel)
         {
@@ -35,7 +35,7 @@ namespace Player
             }
             foreach (ItemID id in new[] { ItemID.Building_CatCagesLevel1, ItemID.Building_DogCagesLevel1, ItemID.Building_CatRunLevel1, ItemID.Building_DogRunLevel1,
                 ItemID.Building_Stablelvl1, ItemID.Building_WashingLevel1, ItemID.Building_HealingLevel1, ItemID.Building_KittensBuildinglvl1,
-                ItemID.Building_PuppyBuildinglvl1 })
+                ItemID.Building_PuppyBuildinglvl1, ItemID.Building_HorseFreeRunlvl1 })
             {
                 BuyButton(buildings, Prefabs.Building(id, null, true), Resources.Load<GameObject>("Prefabs/" + id).GetComponent<Placeable>());
             }

@@ -122,8 +122,8 @@ namespace Player
         }
 
         /// <summary>
-        /// A trough (built outside in build mode, an accessory to the animals' queries): its furniture part and two
-        /// slots, children each with the point a horse stands at.
+        /// A trough (built in the horse run in build mode, an accessory to the animals' queries): its furniture part and
+        /// two slots, children each with the point a horse stands at.
         /// </summary>
         private static T Trough<T, TSlot>(ItemID id, InteractableTypes interactable, out List<TSlot> slots) where T : Interactable where TSlot : MonoBehaviour
         {
@@ -132,7 +132,7 @@ namespace Player
             root.GetComponent<BoxCollider>().size = new Vector3(2f, 1f, 0.8f);
             Furniture furniture = root.AddComponent<Furniture>();
             Prefabs.SetField(furniture, "_info", root.GetComponent<ItemInfo>());
-            Prefabs.SetField(furniture, "_compatibleBuildings", new[] { ItemID.Outside });
+            Prefabs.SetField(furniture, "_compatibleBuildings", new[] { ItemID.Building_HorseFreeRunlvl1 });
             Prefabs.SetField(furniture, "_modelHolder", root.transform.Find("Model"));
             slots = new List<TSlot>();
             for (int i = 0; i < 2; i++)

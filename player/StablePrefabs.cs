@@ -6,7 +6,8 @@ namespace Player
     /// <summary>
     /// The horse shelter's stable (the Horses add-on's), composed as Prefabs composes the cat and dog enclosures: the
     /// stable building (a Stable location) with its horse boxes (cages of the HorseStall function, each a HorseBox
-    /// location with its styling set), and what the horse shelter starts with: its stable and its computer.
+    /// location with its styling set), the horse run (composed as the cat and dog runs), and what the horse shelter
+    /// starts with: its stable and its computer.
     /// </summary>
     public static class StablePrefabs
     {
@@ -16,8 +17,7 @@ namespace Player
         /// </summary>
         public static void Stable(Building stable, bool withBoxes)
         {
-            Prefabs.SetField(stable.Info, "destinedDestinedShelter", DestinedShelter.HorseShelter);
-            Prefabs.SetField(stable.Info, "<DLC>k__BackingField", DLCName.Horses);
+            HorseBuilding(stable);
             Location location = stable.Locations[0];
             location.ThisLocation = LocationType.Stable;
             for (int i = 0; withBoxes && i < StableBoxes; i++)
@@ -25,6 +25,22 @@ namespace Player
                 CageFurniture box = Prefabs.Cage(ItemID.Furniture_HorseBoxlvl1, location.ItemsParent);
                 box.transform.localPosition = new Vector3(-2f + 4f * i, 0f, 2f);
             }
+        }
+
+        /// <summary>
+        /// What makes a building the horse run: the add-on's, for the horse shelter, a HorseRun location, where a led horse
+        /// is let off, the troughs stand and the horses play.
+        /// </summary>
+        public static void Run(Building run)
+        {
+            HorseBuilding(run);
+            run.Locations[0].ThisLocation = LocationType.HorseRun;
+        }
+
+        private static void HorseBuilding(Building building)
+        {
+            Prefabs.SetField(building.Info, "destinedDestinedShelter", DestinedShelter.HorseShelter);
+            Prefabs.SetField(building.Info, "<DLC>k__BackingField", DLCName.Horses);
         }
 
         /// <summary>How many horse boxes a stable holds.</summary>

@@ -20,8 +20,9 @@ public class RunUpToPlayerAction : MonoBehaviour, IUsableByAnimal
 
     public bool CanDoAction(AnimalAI animalAi)
     {
-        // Never queued again while it is already running or waiting.
-        if (animalAi.IsActuallyDoingOrWaitingFor(this))
+        // Never started again while it is already running (queued, it is asked again as it starts; AddAction and the
+        // idle draw refuse a second one).
+        if (animalAi.CurrentAction == this)
             return false;
 
         // Horse and player must share a location object; the null check after it rejects the case

@@ -61,13 +61,13 @@ internal static class CareWorld
     }
 
     /// <summary>
-    /// The player buys a piece at the main shelter's computer in build mode and places it where the pointer is, a piece
-    /// of furniture in the building given (dragged over its body, what physics would report); then leaves build mode
-    /// and the computer. Returns the piece's T.
+    /// The player buys a piece at the main shelter's computer (or the one given) in build mode and places it where the
+    /// pointer is, a piece of furniture in the building given (dragged over its body, what physics would report); then
+    /// leaves build mode and the computer. Returns the piece's T.
     /// </summary>
-    public static T Buy<T>(ItemID item, Building into = null) where T : Component
+    public static T Buy<T>(ItemID item, Building into = null, ComputerManager at = null) where T : Component
     {
-        ComputerManager computer = ShelterWorld.EnterBuildMode();
+        ComputerManager computer = ShelterWorld.EnterBuildMode(at);
         ShelterWorld.Click(ShelterWorld.OpenBuyEntry(item));
         Placeable piece = Object.FindObjectsOfType<Placeable>().Single(p => p.IsBeingDragged);
         if (into != null)

@@ -75,22 +75,22 @@ internal static class ShelterWorld
         Object.FindObjectsOfType<ComputerManager>().Single(c => c.GetItemInfo().LocationChecker.ShelterName == ShelterName.Horses);
 
     /// <summary>
-    /// The player leads the horse on its lead into a box and lets it off there: the horse walks after the player into
-    /// the box, its location checker enters the box's place (what physics reports), and the lead is used on the horse.
+    /// The player leads the horse on its lead into a place (a box, the horse run's area) and lets it off there: the horse
+    /// walks after the player into the place, its location checker enters it (what physics reports), and the lead is
+    /// used on the horse.
     /// </summary>
-    public static void LeadInto(AnimalInfo horse, Cage box)
+    public static void LeadInto(AnimalInfo horse, Component place)
     {
-        Boot.Resolve<PlayerHandle>().transform.position = box.transform.position;
-        Xunit.Assert.True(TestGame.RunSecondsUntil(() => Vector3.Distance(horse.transform.position, box.transform.position) < 3f, 30f));
-        horse.LocationChecker.SendMessage("OnTriggerEnter", box.GetComponent<Collider>());
+        Boot.Resolve<PlayerHandle>().transform.position = place.transform.position;
+        Xunit.Assert.True(TestGame.RunSecondsUntil(() => Vector3.Distance(horse.transform.position, place.transform.position) < 3f, 30f));
+        horse.LocationChecker.SendMessage("OnTriggerEnter", place.GetComponent<Collider>());
         CareWorld.Click(horse.Interaction);
     }
 
-    /// <summary>An item made to stand in a box: its location checker enters the box's place (what physics reports).</summary>
-    public static void SetInto(Interactable item, Cage box)
+    /// <summary>An item standing in a place (a box, the horse run's area): its location checker enters it (what physics reports).</summary>
+    public static void SetInto(Interactable item, Component place)
     {
-        item.transform.position = box.transform.position + new Vector3(0.5f, 0f, 0.5f);
-        item.GetItemInfo().LocationChecker.SendMessage("OnTriggerEnter", box.GetComponent<Collider>());
+        item.GetItemInfo().LocationChecker.SendMessage("OnTriggerEnter", place.GetComponent<Collider>());
         Boot.RunFrames(1);
     }
 
