@@ -58,13 +58,13 @@ internal static class AddOnsWorld
         Object.Destroy(rays);
     }
 
-    /// <summary>What the camera's rays hit while it is aimed: the animal, after the camera's own look each frame.</summary>
+    /// <summary>What the camera's rays hit while it is aimed: the animal's collider, found by the camera's own step after its look each frame.</summary>
     private sealed class Rays : MonoBehaviour
     {
         public CameraInfo Camera;
         public AnimalInfo Animal;
 
-        private void Update() => Prefabs.SetField(Camera, "_visibleAnimalInfo", Animal);
+        private void Update() => Camera.SendMessage("FoundAnimal", new RaycastHit { collider = Animal.GetComponentInChildren<Collider>() });
     }
 
     /// <summary>The user's home (whose pictures folder an exported photo goes to) is a test's folder while this lives.</summary>
