@@ -123,6 +123,10 @@ public class HelpSavesTests
         using TestGame game = ShelterWorld.NewGame();
         FundsManager funds = Boot.Resolve<FundsManager>();
         Assert.True(OfficeWorld.RunGameTimeUntil(() => funds.Remittance > 0));
+        AnimalInfo tom = TestGame.Draws(game.Spawn(AnimalType.Cat, "Tom", new Vector3(-2f, 0f, 4f), needs: 90f));
+        tom.InternalState.SetState(5f, AnimalNeedType.Bladder);
+        game.Place<Poop>(ItemID.Other_Poop, new Vector3(0f, 0f, -2f));
+        Assert.True(TestGame.RunSecondsUntil(() => Droppings().SequenceEqual(new[] { 1, 3 }), 90f));
         // The idle player is away from the keyboard, which holds back a grant that falls due: the player moves, so one
         // due comes in now rather than just after the load.
         InputSystemDriver.Press("<Keyboard>/w");
@@ -132,10 +136,6 @@ public class HelpSavesTests
         int fundsSaved = funds.AvailableFunds, owed = funds.Remittance;
         Boot.Console("send_email");
         int emails = Boot.Resolve<EmailsDatabase>().GetEmailsList().Count;
-        AnimalInfo tom = TestGame.Draws(game.Spawn(AnimalType.Cat, "Tom", new Vector3(-2f, 0f, 4f), needs: 90f));
-        tom.InternalState.SetState(5f, AnimalNeedType.Bladder);
-        game.Place<Poop>(ItemID.Other_Poop, new Vector3(0f, 0f, -2f));
-        Assert.True(TestGame.RunSecondsUntil(() => Droppings().SequenceEqual(new[] { 1, 3 }), 90f));
         Assert.NotNull(Boot.Save("flow"));
         Assert.True(File.Exists(Path.Combine(game.DataPath, "Saves", "flow.smile")));
 
