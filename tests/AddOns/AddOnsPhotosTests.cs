@@ -85,7 +85,7 @@ public class AddOnsPhotosTests
         OfficeWorld.Click("Place Frame Order Button", computer);
         Assert.Equal(before - 50, funds.AvailableFunds);
         OfficeWorld.Click("Exit On Click Canvas");
-        Photo frame = AddOnsWorld.Unpack<Photo>(game, player, ItemID.PictureFrame2);
+        Photo frame = AddOnsWorld.Unpack<Photo>(ItemID.PictureFrame2);
         Assert.Equal(tomPhoto.Key, frame.GetPhotoKey());
 
         // Saved with the game (once the frame taken out is in the player's hands: saving is locked until then) and

@@ -99,17 +99,10 @@ internal static class AddOnsWorld
     /// The courier's drone drops the package with the ordered item in the yard; the player opens it and clicks the
     /// item's entry, which takes the item out into the player's hands.
     /// </summary>
-    public static T Unpack<T>(TestGame game, PlayerHandle player, ItemID item) where T : Interactable
+    public static T Unpack<T>(ItemID item) where T : Interactable
     {
         Assert.True(Boot.RunUntil(() => Object.FindObjectsOfType<Package>().Any(p => !p.Sending), Boot.StepFrameLimit));
-        Package package = Object.FindObjectsOfType<Package>().Single(p => !p.Sending);
-        player.transform.position = package.transform.position + new Vector3(1f, 0f, 0f);
-        CareWorld.Click(package);
-        TestGame.RunSeconds(1f);
-        ComputerItemPanel entry = Object.FindObjectsOfType<ComputerItemPanel>().Single(p => p.Id == item);
-        OfficeWorld.Click(entry.GetComponent<UnityEngine.UI.Button>());
-        TestGame.RunSeconds(1f);
-        return Assert.IsAssignableFrom<T>(player.HeldInteractable());
+        return Assert.IsAssignableFrom<T>(CareWorld.Unpack(Object.FindObjectsOfType<Package>().Single(p => !p.Sending), item));
     }
 
     /// <summary>The player steps more than 3 m away for a frame (which ends the use of a tool) and back.</summary>

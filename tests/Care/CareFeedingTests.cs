@@ -88,11 +88,7 @@ public class CareFeedingTests
         CareWorld.BowlsInCages();
         Sink sink = CareWorld.Buy<Sink>(ItemID.Building_WashingLevel1);
         Package package = OfficeWorld.Buy(game, ItemID.Accessories_WaterBottle);
-        CareWorld.Click(package);
-        TestGame.RunSeconds(1f);
-        TestGame.Find<InteractWithPackageUI>().GetComponentsInChildren<ComputerItemPanel>().Single(p => p.Id == ItemID.Accessories_WaterBottle).Button.onClick.Invoke();
-        TestGame.RunSeconds(1f);
-        WaterBottle bottle = Assert.IsType<WaterBottle>(player.HeldInteractable());
+        WaterBottle bottle = Assert.IsType<WaterBottle>(CareWorld.Unpack(package, ItemID.Accessories_WaterBottle));
         WaterBowl bowl = game.Place<WaterBowl>(ItemID.Accessories_WaterBowl, player.transform.position + new Vector3(0f, 0f, 2f));
         CareWorld.Hold(bowl, () => false, 2f);
         Assert.Equal((400, 1600), (bowl.GetAmount(), bottle.WaterAmount));

@@ -172,6 +172,21 @@ internal static class CareWorld
         Boot.RunFrames(1);
     }
 
+    /// <summary>
+    /// The player steps up to the package, opens it (the interact click in the focus) and clicks the item's entry in its
+    /// window: the item comes into the player's hands.
+    /// </summary>
+    public static Interactable Unpack(Package package, ItemID item)
+    {
+        PlayerHandle player = Boot.Resolve<PlayerHandle>();
+        player.transform.position = package.transform.position + Vector3.right;
+        Click(package);
+        TestGame.RunSeconds(1f);
+        OfficeWorld.Click(TestGame.Find<InteractWithPackageUI>().GetComponentsInChildren<ComputerItemPanel>().Single(p => p.Id == item).Button);
+        TestGame.RunSeconds(1f);
+        return player.HeldInteractable();
+    }
+
     /// <summary>The player looks away and presses the secondary button: they set down what they hold where they stand.</summary>
     public static void Drop()
     {

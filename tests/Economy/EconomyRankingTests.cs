@@ -33,11 +33,7 @@ public class EconomyRankingTests
 
             Assert.True(Boot.RunUntil(() => Object.FindObjectsOfType<Package>().Any(p => !p.Sending && p.GetBoughtItems().Any(i => i.Id == award)), Boot.StepFrameLimit));
             Package package = Object.FindObjectsOfType<Package>().Single(p => !p.Sending && p.GetBoughtItems().Count > 0);
-            CareWorld.Click(package);
-            TestGame.RunSeconds(1f);
-            TestGame.Find<InteractWithPackageUI>().GetComponentsInChildren<ComputerItemPanel>().Single(p => p.Id == award).Button.onClick.Invoke();
-            Boot.RunFrames(2);
-            Assert.Equal(award, hand.HeldInteractable().GetItemID());
+            Assert.Equal(award, CareWorld.Unpack(package, award).GetItemID());
             Assert.Empty(package.GetBoughtItems());
             InputSystemDriver.Tap("<Keyboard>/5");
             Boot.RunFrames(2);

@@ -103,10 +103,10 @@ public class FlowMissionTests
         CloseDescription();
         Package package = Delivered(null);
         Reached(10);
-        Interactable food = Unpack(package, cat ? ItemID.Food_Cat_Food_lvl1 : ItemID.Food_Dog_Food_lvl1);
+        Interactable food = CareWorld.Unpack(package, cat ? ItemID.Food_Cat_Food_lvl1 : ItemID.Food_Dog_Food_lvl1);
         CareWorld.Drop();
         Reached(11);
-        Unpack(package, ItemID.Accessories_WaterBottle);
+        CareWorld.Unpack(package, ItemID.Accessories_WaterBottle);
         CareWorld.Drop();
         Reached(12);
         CareWorld.Take(food);
@@ -153,7 +153,7 @@ public class FlowMissionTests
         Order((ItemID.Accessories_Camera, "Other Tab"));
         package = Delivered(package);
         Reached(19);
-        CameraInfo camera = (CameraInfo)Unpack(package, ItemID.Accessories_Camera);
+        CameraInfo camera = (CameraInfo)CareWorld.Unpack(package, ItemID.Accessories_Camera);
         Reached(20);
         player.transform.position = animal.transform.position + Vector3.back * 1.5f;
         AddOnsWorld.Shoot(camera, animal);
@@ -256,16 +256,5 @@ public class FlowMissionTests
         Package package = null;
         Assert.True(TestGame.RunSecondsUntil(() => (package = Object.FindObjectsOfType<Package>().FirstOrDefault(p => !p.Sending && p != before)) != null, 60f));
         return package;
-    }
-
-    /// <summary>The player opens the package and clicks the item's entry: the item comes into the player's hands.</summary>
-    private static Interactable Unpack(Package package, ItemID item)
-    {
-        Boot.Resolve<PlayerHandle>().transform.position = package.transform.position + Vector3.right;
-        CareWorld.Click(package);
-        TestGame.RunSeconds(1f);
-        TestGame.Find<InteractWithPackageUI>().GetComponentsInChildren<ComputerItemPanel>().Single(p => p.Id == item).Button.onClick.Invoke();
-        TestGame.RunSeconds(1f);
-        return Boot.Resolve<PlayerHandle>().HeldInteractable();
     }
 }
