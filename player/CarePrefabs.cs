@@ -26,7 +26,7 @@ namespace Player
 
         /// <summary>A care item's root (Prefabs.Item): its ItemInfo, a body to pick up, a sound, the T on it.</summary>
         public static T Item<T>(ItemID id, ItemType type, InteractableTypes interactable, Transform parent = null) where T : Interactable
-            => Prefabs.Item<T>(id, type, interactable, new Vector3(0.4f, 0.15f, 0.4f), sound: true, checker: false, parent: parent);
+            => Prefabs.Item<T>(id, type, interactable, new Vector3(0.4f, 0.15f, 0.4f), sound: true, parent: parent);
 
         /// <summary>
         /// The food bowl: bought empty (a bowl holds one food type, and a pack pours only into an empty bowl or one of

@@ -155,7 +155,9 @@ namespace Player
                 {
                     return null;
                 }
-                if (concrete.Assembly == s_gameAssembly && owner != null && owner.root.GetComponentInChildren(concrete, true) is Component own && !s_placeholders.Contains(own))
+                // A location checker tells where its own object stands, so it is looked for only under that object.
+                Transform scope = typeof(LocationChecker).IsAssignableFrom(concrete) ? owner : owner?.root;
+                if (concrete.Assembly == s_gameAssembly && owner != null && scope.GetComponentInChildren(concrete, true) is Component own && !s_placeholders.Contains(own))
                 {
                     // A prefab's or object's parts refer to one another (an animal's AnimalInfo...).
                     return own;

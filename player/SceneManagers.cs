@@ -89,7 +89,10 @@ namespace Player
             GameOverSummary summary = scene.Add<GameOverSummary>("Game Over Summary");
             GameObject root = summary.gameObject;
             Prefabs.UnscaledAnimator(summary);
-            Prefabs.Button(root, "Main Menu Button", summary.GoToMainMenu);
+            // Its content is shown by its Show clip.
+            GameObject content = Prefabs.Hidden(root, "Content");
+            root.AddComponent<AnimatorClips>().AddActive("Show", content, true);
+            Prefabs.Button(content, "Main Menu Button", summary.GoToMainMenu);
             GameObject loading = Prefabs.Child<Transform>(root, "Loading Screen").gameObject;
             Prefabs.SetField(summary, "_sceneLoadingScreen", loading);
             Prefabs.SetField(summary, "_progressSlider", Prefabs.Child<Slider>(loading, "Progress"));
@@ -105,8 +108,10 @@ namespace Player
         public static AnimalTakenAwaySummary AnimalTakenAwaySummary(Scenes.SceneKit scene)
         {
             AnimalTakenAwaySummary summary = scene.Add<AnimalTakenAwaySummary>("Animal Taken Away Summary");
-            GameObject root = summary.gameObject;
             Prefabs.UnscaledAnimator(summary);
+            // Its content is shown by its Show clip and hidden by its Hide clip.
+            GameObject root = Prefabs.Hidden(summary.gameObject, "Content");
+            summary.gameObject.AddComponent<AnimatorClips>().AddActive("Show", root, true).AddActive("Hide", root, false);
             Localize animalLabel = Prefabs.Child<Localize>(root, "Animal Label");
             Prefabs.SetField(summary, "_animalLocalize", animalLabel);
             Prefabs.SetField(summary, "_animalParams", animalLabel.gameObject.AddComponent<LocalizationParamsManager>());

@@ -189,7 +189,7 @@ namespace Player
             // Its door opens and the cat held by the player goes in (EnableAnimal with no animal inside puts it in).
             carrierObject.AddComponent<AnimatorClips>()
                 .Add("Open", (1f, nameof(CatDogCarrier.EnableAnimal)), (1.5f, nameof(CatDogCarrier.FinishAnimation)));
-            Prefabs.SetField(carrier, "_playerPoint", Prefabs.Child<Transform>(carrierObject, "Player Point"));
+            Prefabs.SetField(carrier, "_playerPoint", Prefabs.PlayerPoint(carrierObject));
             Prefabs.SetField(carrier, "_possibleAnimalTypes", new List<AnimalType> { AnimalType.Cat, AnimalType.Kitten, AnimalType.Puppy });
             carrier.VehicleObject = root;
             Prefabs.SetField(vehicle, "_carrer", carrier);

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Rigidbody (Unity engine): keeps its values; forces change the kept velocity, and each fixed
-// step moves a non-kinematic body by its velocity (no gravity, drag or collisions).
+// step moves a non-kinematic body by its velocity, gravity pulling one that uses it down to the ground (the plane y = 0;
+// no drag or other collisions).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -13,15 +14,34 @@ namespace UnityEngine
             s_bodies.Add(this);
         }
 
-        /// <summary>The physics step after the FixedUpdates: each non-kinematic body of an active object in a scene moves by its velocity.</summary>
+        /// <summary>
+        /// The physics step after the FixedUpdates: each non-kinematic body of an active object in a scene moves by its
+        /// velocity, which gravity speeds downwards while it is above the ground.
+        /// </summary>
         internal static void Simulate(float step)
         {
             s_bodies.RemoveAll(b => b._destroyed);
             foreach (Rigidbody body in s_bodies.ToArray())
             {
-                if (!body.isKinematic && body.velocity != Vector3.zero && body._gameObject._scene != null && body._gameObject.activeInHierarchy)
+                if (body.isKinematic || body._gameObject._scene == null || !body._gameObject.activeInHierarchy)
                 {
-                    body.transform.position += body.velocity * step;
+                    continue;
+                }
+                Vector3 position = body.transform.position;
+                if (body.useGravity && position.y > 0f)
+                {
+                    body.velocity += Physics.gravity * step;
+                }
+                if (body.velocity != Vector3.zero)
+                {
+                    Vector3 moved = position + body.velocity * step;
+                    if (body.useGravity && position.y >= 0f && moved.y < 0f)
+                    {
+                        // It lands on the ground and stops falling.
+                        moved.y = 0f;
+                        body.velocity = new Vector3(body.velocity.x, 0f, body.velocity.z);
+                    }
+                    body.transform.position = moved;
                 }
             }
         }
