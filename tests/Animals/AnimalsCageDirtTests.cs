@@ -2,6 +2,7 @@ using System.Linq;
 using Game.Databases.Upgrades;
 using Player;
 using UnityEngine;
+using UnityEngine.InputSystem;
 using Xunit;
 
 public class AnimalsCageDirtTests
@@ -9,7 +10,9 @@ public class AnimalsCageDirtTests
     /// <summary>
     /// A cat put into a cage of the starting enclosure poops there: once the poop's location checker finds the cage (a
     /// trigger the physics stand-in does not fire), the cage holds an excrement and gets dirt on its floor (DirtInCage),
-    /// while a cage with nothing dirty in it stays clean.
+    /// while a cage with nothing dirty in it stays clean. A broom bought at the shop sweeps the floor clean (the button
+    /// held on it, the mouse moved about); the sweep ends as the button is let go, and, begun again, as the player walks
+    /// off; then the player sets the broom down.
     /// </summary>
     [Fact]
     public void AnimalsCageFloorGetsDirtyWhileACatsPoopIsInIt()
@@ -30,6 +33,38 @@ public class AnimalsCageDirtTests
         Assert.True(dirty.Dirt.GetSplatMapArray().Sum() > 0f);
         Assert.False(clean.HasExcrementInside());
         Assert.All(clean.Dirt.GetSplatMapArray(), value => Assert.Equal(0f, value));
+
+        PlayerHandle player = Boot.Resolve<PlayerHandle>();
+        Assert.IsType<Broom>(CareWorld.Unpack(OfficeWorld.Buy(game, ItemID.CleaningTools_Broom), ItemID.CleaningTools_Broom));
+        player.transform.position = dirty.Dirt.transform.position + Vector3.back;
+        float dirt = dirty.Dirt.GetSplatMapArray().Sum();
+        Sweep(dirty.Dirt);
+        Assert.True(dirty.Dirt.GetSplatMapArray().Sum() < dirt - 1f);
+        // Let go, the sweep ends; begun again, it ends as the player walks off (over 3 m).
+        InputSystemDriver.Release(CareWorld.Interact);
+        Boot.RunFrames(3);
+        Assert.False(player.UsableMode);
+        Sweep(dirty.Dirt);
+        player.transform.position += new Vector3(4f, 0f, 0f);
+        Boot.RunFrames(3);
+        Assert.False(player.UsableMode);
+        InputSystemDriver.Release(CareWorld.Interact);
+        CareWorld.Drop();
+        Assert.Null(player.HeldInteractable());
         game.AssertNoExceptions();
+    }
+
+    /// <summary>The player, holding the broom, aims at the floor, holds the button down and moves the mouse about: the broom sweeps.</summary>
+    private static void Sweep(DirtInCage floor)
+    {
+        CareWorld.Aim(floor);
+        InputSystemDriver.Press(CareWorld.Interact);
+        Boot.RunFrames(2);
+        Assert.True(Boot.Resolve<PlayerHandle>().UsableMode);
+        for (int i = 0; i < 60; i++)
+        {
+            InputSystemDriver.Move("<Mouse>/delta", new Vector2(i % 20 < 10 ? 20f : -20f, 0f));
+            Boot.RunFrames(1);
+        }
     }
 }

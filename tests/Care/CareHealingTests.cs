@@ -8,9 +8,9 @@ using Xunit;
 public class CareHealingTests
 {
     /// <summary>
-    /// A cat with a tick is put on the surgery table (of a healing building bought in build mode). Pills given to it (the wrong medicine for a tick) cost it 5
-    /// health and cure nothing. With the tweezers aimed at the tick and the mouse dragged, the tick comes out: the cat
-    /// is cured, and its health comes back.
+    /// A cat with a tick is put on the surgery table (of a healing building bought in build mode) by a click with the
+    /// cat in hand. Pills given to it (the wrong medicine for a tick) cost it 5 health and cure nothing. With the
+    /// tweezers aimed at the tick and the mouse dragged, the tick comes out: the cat is cured, and its health comes back.
     /// </summary>
     [Fact]
     public void CareTickPulledOutOnTheSurgeryTableAfterTheWrongPills()
@@ -22,7 +22,7 @@ public class CareHealingTests
         SurgeryTable table = CareWorld.Buy<SurgeryTable>(ItemID.Building_HealingLevel1);
 
         CareWorld.Take(tom.Interaction);
-        CareWorld.ClickSecondary(table);
+        CareWorld.Click(table);
         TestGame.RunSeconds(2f);
         Assert.Same(tom.Interaction, table.CurrAnimal);
         Assert.True(tom.Interaction.IsOnModule(ModuleFunctionType.Surgery));

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Game.Databases.Upgrades;
 using Player;
 using UnityEngine;
@@ -94,6 +95,61 @@ public class CareToysTests
         Boot.RunFrames(2);
         Assert.True(tom.InternalState.Fun > before + 5f);
         Assert.Same(laser, tom.AnimalAI.CurrentAction);
+        game.AssertNoExceptions();
+    }
+
+    /// <summary>
+    /// Only the player's own pet is put on a pillow or into a hut by hand. With a pillow and a cats' hut bought at the
+    /// shop and set down by the player, Kit, a shelter cat, in hand, is refused by both (a click on each leaves her in
+    /// the player's hands). Tom, adopted by the player in the adoption app, is put on the pillow by a click with him in
+    /// hand and lies down there; taken off it (the pillow clicked), he is put into the hut by a click.
+    /// </summary>
+    [Fact]
+    public void CareOwnCatPutOnThePillowAndIntoTheHutByHand()
+    {
+        using TestGame game = ShelterWorld.NewGame();
+        PlayerHandle player = Boot.Resolve<PlayerHandle>();
+        AnimalInfo tom = TestGame.Draws(game.Spawn(AnimalType.Cat, "Tom", new Vector3(0f, 0f, 3f), needs: 90f));
+        AnimalInfo kit = TestGame.Draws(game.Spawn(AnimalType.Cat, "Kit", new Vector3(2f, 0f, 3f), needs: 90f));
+        Package package = OfficeWorld.Buy(game, "Decorations Tab", ItemID.Decoration_Pillow, ItemID.Decoration_Cat_Hut1Pink);
+        // Each is taken out of the package, carried up to the cats and set down.
+        T SetDownBy<T>(ItemID id, Vector3 at) where T : Interactable
+        {
+            T item = Assert.IsType<T>(CareWorld.Unpack(package, id));
+            player.transform.position = at;
+            Assert.True(TestGame.RunSecondsUntil(() => Vector3.Distance(item.transform.position, at) < 2f, 10f));
+            CareWorld.Drop();
+            return item;
+        }
+        Pillow pillow = SetDownBy<Pillow>(ItemID.Decoration_Pillow, new Vector3(-3f, 0f, 1f));
+        AnimalHut hut = SetDownBy<AnimalHut>(ItemID.Decoration_Cat_Hut1Pink, new Vector3(4f, 0f, 1f));
+
+        OfficeWorld.LogIn();
+        OfficeWorld.Click("Adoption Icon");
+        OfficeWorld.Click(Object.FindObjectsOfType<OwnedAnimalComputerPanel>().Single(p => p.AdoptedAnimal.AnimalInfo == tom).GetComponent<UnityEngine.UI.Button>());
+        OfficeWorld.Click("Adopt By Player Button");
+        OfficeWorld.Click("Exit On Click Canvas");
+        Assert.True(tom.PlayerOwnAdoptionInfo.IsAdopted);
+
+        CareWorld.Take(kit.Interaction);
+        foreach (Interactable place in new Interactable[] { pillow, hut })
+        {
+            CareWorld.Click(place);
+            TestGame.RunSeconds(1f);
+            Assert.Same(kit.Interaction, player.HeldInteractable());
+        }
+        CareWorld.PutInto(kit.Interaction, CareWorld.Cages(ModuleFunctionType.CatCage)[0]);
+        Assert.Null(player.HeldInteractable());
+        CareWorld.Take(tom.Interaction);
+        CareWorld.Click(pillow);
+        Assert.True(TestGame.RunSecondsUntil(() => tom.AnimalBehaviourController.Animation.IsInState("Pillow Mid"), 15f));
+        Assert.Null(player.HeldInteractable());
+        CareWorld.Click(pillow);
+        Assert.True(TestGame.RunSecondsUntil(() => tom.AnimalAI.CurrentAction != (IUsableByAnimal)pillow, 15f));
+        CareWorld.Take(tom.Interaction);
+        CareWorld.Click(hut);
+        Assert.True(TestGame.RunSecondsUntil(() => tom.AnimalAI.CurrentAction == (IUsableByAnimal)hut && tom.AnimalAI.ActionIndex == 3, 15f));
+        Assert.Null(player.HeldInteractable());
         game.AssertNoExceptions();
     }
 

@@ -86,19 +86,22 @@ internal static class OfficeWorld
         Click("Place Order Button");
     }
 
+    /// <summary>Buys "Other" items at the computer (see the Buy with a tab).</summary>
+    public static Package Buy(TestGame game, params ItemID[] ids) => Buy(game, "Other Tab", ids);
+
     /// <summary>
-    /// Buys "Other" items at the computer as its buttons do (the shop's icon; for each item its Other tab, the item's
-    /// entry, the product screen's plus for each more of it, buy and back to the shop; the cart's order and place
+    /// Buys items of a tab of the shop at the computer as its buttons do (the shop's icon; for each item its tab, the
+    /// item's entry, the product screen's plus for each more of it, buy and back to the shop; the cart's order and place
     /// order), leaves the computer and waits for the courier's drone to drop the package.
     /// </summary>
-    public static Package Buy(TestGame game, params ItemID[] ids)
+    public static Package Buy(TestGame game, string tab, params ItemID[] ids)
     {
         List<PassActionEvent> actions = game.Record<PassActionEvent>();
         LogIn();
         Click("Shop Icon");
         foreach (IGrouping<ItemID, ItemID> item in ids.GroupBy(id => id))
         {
-            Click("Other Tab");
+            Click(tab);
             Boot.RunFrames(1);
             Click(UnityEngine.Object.FindObjectsOfType<ComputerItemPanel>().Single(p => p.Id == item.Key).Button);
             for (int i = 1; i < item.Count(); i++)
