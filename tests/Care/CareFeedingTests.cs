@@ -8,25 +8,36 @@ using Xunit;
 public class CareFeedingTests
 {
     /// <summary>
-    /// Feeding with the automatic dispensers and snacks, each item placed as the game spawns one. A pack of cat
-    /// food aimed at the water dispenser pours nothing; aimed at the food dispenser it pours into the tank while the
-    /// interaction is held, and the tank refills the dispenser's bowl. Two hungry, thirsty cats eat from the food
-    /// dispenser and drink from the water dispenser (full as bought). Carried into their cages, each is given a snack
-    /// (a cookie, a bone) from the hand, aimed at it, which feeds it 20 points.
+    /// Feeding with the automatic dispensers and snacks. The two dispensers and a pack of cat food are bought at the
+    /// computer's shop; the player takes the water bowl out of the second cage of the starting enclosure and sets each
+    /// dispenser down in the cage in its place. The pack aimed at the water dispenser pours nothing; aimed at the food
+    /// dispenser it pours into the tank while the interaction is held, and the tank refills the dispenser's bowl. A
+    /// hungry, thirsty cat carried into the cage eats from the food dispenser and drinks from the water dispenser (full
+    /// as bought). Carried on into the first cage, it is given a cookie, and another cat carried into the third a bone,
+    /// from the hand, aimed at it, which feeds it 20 points.
     /// </summary>
     [Fact]
-    public void CareDispensersFeedTwoCatsAndSnacksAreGivenFromTheHand()
+    public void CareDispensersSetDownInACageFeedItsCatAndSnacksAreGivenFromTheHand()
     {
         using TestGame game = ShelterWorld.NewGame();
         Boot.Console("difficulty NeedChange 0.1");
         CareWorld.BowlsInCages();
         PlayerHandle player = Boot.Resolve<PlayerHandle>();
         List<PassActionEvent> actions = game.Record<PassActionEvent>();
-        AutomaticFoodDispenser food = game.Place<AutomaticFoodDispenser>(ItemID.Accessories_Auto_FoodDispenser, new Vector3(-1f, 0f, 2f));
-        AutomaticWaterDispenser water = game.Place<AutomaticWaterDispenser>(ItemID.Accessories_Auto_WaterDispenser, new Vector3(1f, 0f, 2f));
-        FoodInfo pack = game.Place<FoodInfo>(ItemID.Food_Cat_Food_lvl1, player.transform.position + Vector3.right);
+        Cage[] cages = CareWorld.Cages(ModuleFunctionType.CatCage);
+        WaterBowl bowl = cages[1].GetComponentInChildren<WaterBowl>();
+        CareWorld.Take(bowl);
+        CareWorld.InHand();
+        CareWorld.PutInto(bowl, cages[1].GetComponentInParent<Building>());
+        Package package = OfficeWorld.Buy(game, ItemID.Accessories_Auto_FoodDispenser, ItemID.Accessories_Auto_WaterDispenser, ItemID.Food_Cat_Food_lvl1);
+        // Each is set down from the cage's front: the food dispenser on the left, the water dispenser on the right.
+        AutomaticFoodDispenser food = Assert.IsType<AutomaticFoodDispenser>(CareWorld.Unpack(package, ItemID.Accessories_Auto_FoodDispenser));
+        CareWorld.PutInto(food, cages[1], new Vector3(-0.8f, 0f, -0.8f));
+        AutomaticWaterDispenser water = Assert.IsType<AutomaticWaterDispenser>(CareWorld.Unpack(package, ItemID.Accessories_Auto_WaterDispenser));
+        CareWorld.PutInto(water, cages[1], new Vector3(0.2f, 0f, -0.8f));
 
-        CareWorld.Take(pack);
+        FoodInfo pack = Assert.IsType<FoodInfo>(CareWorld.Unpack(package, ItemID.Food_Cat_Food_lvl1));
+        player.transform.position = food.transform.position + new Vector3(0.5f, 0f, -1f);
         CareWorld.Hold(water, () => false, 1f);
         Assert.Equal(800f, pack.GetCurrentUsagesLeft());
         CareWorld.Hold(food, () => false, 12f);
@@ -39,27 +50,19 @@ public class CareFeedingTests
         CareWorld.Drop();
 
         AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", new Vector3(-1f, 0f, 4f), needs: 90f);
-        AnimalInfo kit = game.Spawn(AnimalType.Cat, "Kit", new Vector3(1f, 0f, 4f), needs: 90f);
-        foreach (AnimalInfo cat in new[] { tom, kit })
-        {
-            cat.InternalState.SetState(50f, AnimalNeedType.Hunger);
-            cat.InternalState.SetState(50f, AnimalNeedType.Thirst);
-        }
-        // Each cat eats and drinks until full (99), one need after the other.
-        HashSet<string> full = new HashSet<string>();
-        Assert.True(TestGame.RunSecondsUntil(() =>
-        {
-            foreach (AnimalInfo cat in new[] { tom, kit })
-            {
-                if (cat.InternalState.Hunger > 98f) full.Add(cat.Name + " fed");
-                if (cat.InternalState.Thirst > 98f) full.Add(cat.Name + " watered");
-            }
-            return full.Count == 4;
-        }, 90f));
-        Assert.InRange(400 - (int)Prefabs.GetField(water, "_water"), 90, 110);
+        CareWorld.Take(tom.Interaction);
+        CareWorld.InHand();
+        CareWorld.PutInto(tom.Interaction, cages[1]);
+        tom.InternalState.SetState(50f, AnimalNeedType.Hunger);
+        tom.InternalState.SetState(50f, AnimalNeedType.Thirst);
+        // It eats and drinks until full (99), one need after the other (the first may fall back a little meanwhile).
+        bool fed = false, watered = false;
+        Assert.True(TestGame.RunSecondsUntil(() => (fed |= tom.InternalState.Hunger > 98f) & (watered |= tom.InternalState.Thirst > 98f), 90f));
+        Assert.InRange(poured - food.GetAmount() - (int)Prefabs.GetField(food, "_foodAmount"), 45, 55);
+        Assert.InRange(400 - (int)Prefabs.GetField(water, "_water"), 45, 55);
 
-        Cage[] cages = CareWorld.Cages(ModuleFunctionType.CatCage);
-        foreach ((ItemID id, AnimalInfo cat, Cage cage) in new[] { (ItemID.Food_Cookie, tom, cages[0]), (ItemID.Food_Bone, kit, cages[1]) })
+        AnimalInfo kit = game.Spawn(AnimalType.Cat, "Kit", new Vector3(1f, 0f, 4f), needs: 90f);
+        foreach ((ItemID id, AnimalInfo cat, Cage cage) in new[] { (ItemID.Food_Cookie, tom, cages[0]), (ItemID.Food_Bone, kit, cages[2]) })
         {
             CareWorld.Take(cat.Interaction);
             CareWorld.PutInto(cat.Interaction, cage);
@@ -75,9 +78,9 @@ public class CareFeedingTests
     }
 
     /// <summary>
-    /// The water bottle, bought at the computer's shop and taken out of its package: held on the full water bowl it
-    /// pours nothing (the bowl is filled). Two thirsty cats drink from the bowl; the bottle held on it pours until it is
-    /// full again. Put into the sink, the bottle is filled up.
+    /// The water bottle and a water bowl, bought at the computer's shop and taken out of their package, the bowl set down
+    /// by the player: the bottle held on the full bowl pours nothing (the bowl is filled). Two thirsty cats drink from the
+    /// bowl; the bottle held on it pours until it is full again. Put into the sink, the bottle is filled up.
     /// </summary>
     [Fact]
     public void CareWaterBottleRefillsTheBowlTwoCatsDrankFrom()
@@ -87,9 +90,10 @@ public class CareFeedingTests
         PlayerHandle player = Boot.Resolve<PlayerHandle>();
         CareWorld.BowlsInCages();
         Sink sink = CareWorld.Buy<Sink>(ItemID.Building_WashingLevel1);
-        Package package = OfficeWorld.Buy(game, ItemID.Accessories_WaterBottle);
+        Package package = OfficeWorld.Buy(game, ItemID.Accessories_WaterBottle, ItemID.Accessories_WaterBowl);
+        WaterBowl bowl = Assert.IsType<WaterBowl>(CareWorld.Unpack(package, ItemID.Accessories_WaterBowl));
+        CareWorld.Drop();
         WaterBottle bottle = Assert.IsType<WaterBottle>(CareWorld.Unpack(package, ItemID.Accessories_WaterBottle));
-        WaterBowl bowl = game.Place<WaterBowl>(ItemID.Accessories_WaterBowl, player.transform.position + new Vector3(0f, 0f, 2f));
         CareWorld.Hold(bowl, () => false, 2f);
         Assert.Equal((400, 1600), (bowl.GetAmount(), bottle.WaterAmount));
         CareWorld.Drop();
@@ -121,22 +125,29 @@ public class CareFeedingTests
     }
 
     /// <summary>
-    /// Bowls filled from the food packs the player holds over them: a bowl stays closed to animals until 2 s after the
-    /// last pour. A hungry cat passes the nearer bowl of dog food for the one of cat food, eats until its hunger reaches
-    /// 99, leaves the rest and frees the bowl.
+    /// A cat carried into the third cage of the starting enclosure eats and drinks from that cage's own bowls. A food
+    /// bowl and packs of dog and cat food are bought at the shop; the bowl is set down in the cage, the dog food poured
+    /// into it and the cat food into the cage's own bowl, each pack held over its bowl: a bowl stays closed to animals
+    /// until 2 s after the last pour. The hungry cat passes the dog food for its cage's cat food, eats until its hunger
+    /// reaches 99, leaves the rest and frees the bowl; thirsty, it drinks from the cage's water bowl.
     /// </summary>
     [Fact]
-    public void CareCatEatsOnlyCatFoodUntilFull()
+    public void CareCatInTheThirdCageEatsOnlyCatFoodAndDrinksFromItsBowls()
     {
         using TestGame game = ShelterWorld.NewGame();
         Boot.Console("difficulty NeedChange 0.1");
+        CareWorld.BowlsInCages();
         PlayerHandle player = Boot.Resolve<PlayerHandle>();
-        AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", new Vector3(0f, 0f, 5f), needs: 90f);
-        FoodBowl dogFood = game.Place<FoodBowl>(ItemID.Accessories_FoodBowl, new Vector3(1f, 0f, 3f));
-        FoodBowl catFood = game.Place<FoodBowl>(ItemID.Accessories_FoodBowl, new Vector3(-3f, 0f, 3f));
+        Cage cage = CareWorld.Cages(ModuleFunctionType.CatCage)[2];
+        FoodBowl catFood = cage.GetComponentInChildren<FoodBowl>();
+        WaterBowl water = cage.GetComponentInChildren<WaterBowl>();
+        Package package = OfficeWorld.Buy(game, ItemID.Accessories_FoodBowl, ItemID.Food_Dog_Food_lvl1, ItemID.Food_Cat_Food_lvl1);
+        FoodBowl dogFood = Assert.IsType<FoodBowl>(CareWorld.Unpack(package, ItemID.Accessories_FoodBowl));
+        CareWorld.PutInto(dogFood, cage, new Vector3(0f, 0f, -0.6f));
         foreach ((ItemID food, FoodBowl bowl) in new[] { (ItemID.Food_Dog_Food_lvl1, dogFood), (ItemID.Food_Cat_Food_lvl1, catFood) })
         {
-            CareWorld.Take(game.Place<FoodInfo>(food, player.transform.position + Vector3.right));
+            CareWorld.Unpack(package, food);
+            player.transform.position = bowl.transform.position + Vector3.back;
             CareWorld.Hold(bowl, () => false, 10f);
             Assert.True(bowl.UnableToUse);
             TestGame.RunSeconds(1.7f);
@@ -148,6 +159,10 @@ public class CareFeedingTests
         int poured = catFood.GetAmount(), dogPoured = dogFood.GetAmount();
         Assert.True(poured > 80, "poured " + poured);
 
+        AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", new Vector3(0f, 0f, 5f), needs: 90f);
+        CareWorld.Take(tom.Interaction);
+        CareWorld.InHand();
+        CareWorld.PutInto(tom.Interaction, cage);
         tom.InternalState.SetState(40f, AnimalNeedType.Hunger);
         Assert.True(TestGame.RunSecondsUntil(() => catFood.GetAnimal() == tom, 30f));
         Assert.True(TestGame.RunSecondsUntil(() => catFood.GetAnimal() == null, 60f));
@@ -155,6 +170,9 @@ public class CareFeedingTests
         Assert.InRange(catFood.GetAmount(), poured - 62, poured - 55);
         Assert.Equal(dogPoured, dogFood.GetAmount());
         Assert.False(catFood.InUse || catFood.CurrentlyUsed || catFood.UnableToUse);
+        tom.InternalState.SetState(50f, AnimalNeedType.Thirst);
+        Assert.True(TestGame.RunSecondsUntil(() => tom.InternalState.Thirst > 98f, 60f));
+        Assert.InRange(400 - water.GetAmount(), 45, 55);
         game.AssertNoExceptions();
     }
 }

@@ -142,6 +142,18 @@ internal static class CareWorld
     }
 
     /// <summary>
+    /// Runs until what the player took has travelled to the hand (a few seconds), which carries it from then on: where
+    /// the player walks with it, it is set down.
+    /// </summary>
+    public static Interactable InHand()
+    {
+        PlayerHandle player = Boot.Resolve<PlayerHandle>();
+        Interactable held = player.HeldInteractable();
+        Assert.True(TestGame.RunSecondsUntil(() => Vector3.Distance(held.transform.position, player.GetHoldPosition()) < 0.01f, 10f));
+        return held;
+    }
+
+    /// <summary>
     /// Aims at a point on the target: the player steps so that the focus point (where the ray meets the target) lies
     /// on it.
     /// </summary>
@@ -174,7 +186,7 @@ internal static class CareWorld
 
     /// <summary>
     /// The player steps up to the package, opens it (the interact click in the focus) and clicks the item's entry in its
-    /// window: the item comes into the player's hands.
+    /// window: the item comes into the player's hands (see InHand).
     /// </summary>
     public static Interactable Unpack(Package package, ItemID item)
     {
@@ -184,7 +196,7 @@ internal static class CareWorld
         TestGame.RunSeconds(1f);
         OfficeWorld.Click(TestGame.Find<InteractWithPackageUI>().GetComponentsInChildren<ComputerItemPanel>().Single(p => p.Id == item).Button);
         TestGame.RunSeconds(1f);
-        return player.HeldInteractable();
+        return InHand();
     }
 
     /// <summary>The player looks away and presses the secondary button: they set down what they hold where they stand.</summary>
@@ -196,13 +208,14 @@ internal static class CareWorld
     }
 
     /// <summary>
-    /// The player walks with what they hold into a place (a cage, a building) and sets it down there: its location
-    /// checker leaves the trigger it was in and enters the place's (what physics would report).
+    /// The player walks with what they hold into a place (a cage, a building), to its middle or the step given from it,
+    /// and sets it down there: its location checker leaves the trigger it was in and enters the place's (what physics
+    /// would report).
     /// </summary>
-    public static void PutInto(Interactable held, Component place)
+    public static void PutInto(Interactable held, Component place, Vector3 step = default)
     {
         Location location = place.GetComponentInChildren<Location>();
-        Boot.Resolve<PlayerHandle>().transform.position = location.transform.position;
+        Boot.Resolve<PlayerHandle>().transform.position = location.transform.position + step;
         LocationChecker checker = held.GetComponentInChildren<LocationChecker>();
         if (checker.Location != null)
         {

@@ -30,6 +30,7 @@ public class HelpSoundTests
         AnimalInfo dog = TestGame.Draws(game.Spawn(AnimalType.Dog, "Rex", new Vector3(1f, 0f, 4f)));
 
         CareWorld.Take(cat.Interaction);
+        CareWorld.InHand();
         CareWorld.PutInto(cat.Interaction, CareWorld.Cages(ModuleFunctionType.CatCage)[0]);
         CareWorld.Hold(cat.Interaction, () => false, 1f);
         CareWorld.Take(game.Place<SnackInfo>(ItemID.Food_Cookie, player.transform.position + Vector3.right));

@@ -87,9 +87,9 @@ internal static class OfficeWorld
     }
 
     /// <summary>
-    /// Buys "Other" items at the computer as its buttons do (the shop's icon; for each item its Other tab, the item's
-    /// entry, the product screen's plus for each more of it, buy and back to the shop; the cart's order and place
-    /// order), leaves the computer and waits for the courier's drone to drop the package.
+    /// Buys "Other" items and food at the computer as its buttons do (the shop's icon; for each item its Food or Other
+    /// tab, the item's entry, the product screen's plus for each more of it, buy and back to the shop; the cart's order
+    /// and place order), leaves the computer and waits for the courier's drone to drop the package.
     /// </summary>
     public static Package Buy(TestGame game, params ItemID[] ids)
     {
@@ -98,7 +98,7 @@ internal static class OfficeWorld
         Click("Shop Icon");
         foreach (IGrouping<ItemID, ItemID> item in ids.GroupBy(id => id))
         {
-            Click("Other Tab");
+            Click(Boot.Resolve<ItemsFiles>().GetPrefab(item.Key).GetComponent<ItemInfo>().Type == ItemType.Food ? "Food Tab" : "Other Tab");
             Boot.RunFrames(1);
             Click(UnityEngine.Object.FindObjectsOfType<ComputerItemPanel>().Single(p => p.Id == item.Key).Button);
             for (int i = 1; i < item.Count(); i++)
