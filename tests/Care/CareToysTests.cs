@@ -111,7 +111,7 @@ public class CareToysTests
         PlayerHandle player = Boot.Resolve<PlayerHandle>();
         AnimalInfo tom = TestGame.Draws(game.Spawn(AnimalType.Cat, "Tom", new Vector3(0f, 0f, 3f), needs: 90f));
         AnimalInfo kit = TestGame.Draws(game.Spawn(AnimalType.Cat, "Kit", new Vector3(2f, 0f, 3f), needs: 90f));
-        Package package = OfficeWorld.Buy(game, "Decorations Tab", ItemID.Decoration_Pillow, ItemID.Decoration_Cat_Hut1Pink);
+        Package package = OfficeWorld.Buy(game, ItemID.Decoration_Pillow, ItemID.Decoration_Cat_Hut1Pink);
         // Each is taken out of the package, carried up to the cats and set down.
         T SetDownBy<T>(ItemID id, Vector3 at) where T : Interactable
         {
