@@ -140,8 +140,8 @@ internal sealed class TestGame : IDisposable
     }
 
     /// <summary>
-    /// Runs frames, closing each popup that opens as the player does (its hide animation then reports HidingDone),
-    /// until none is showing or queued.
+    /// Runs frames, closing each popup that opens as the player does, by a click on its shown Close (its hide animation
+    /// then reports HidingDone), until none is showing or queued.
     /// </summary>
     public static void DismissPopups(int maxFrames = 300)
     {
@@ -155,7 +155,9 @@ internal sealed class TestGame : IDisposable
             {
                 if (current != closed)
                 {
-                    popups.Close();
+                    Transform close = ((GameObject)Prefabs.GetField(current, "Panel")).transform.Find("Close");
+                    Xunit.Assert.True(close.gameObject.activeInHierarchy, close.parent.name + "'s Close is hidden");
+                    close.GetComponent<PopupCloser>().OnPointerClick(null);
                     closed = current;
                 }
             }

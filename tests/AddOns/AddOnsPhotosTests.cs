@@ -81,7 +81,7 @@ public class AddOnsPhotosTests
         int before = funds.AvailableFunds;
         AddOnsWorld.OpenPhoto(tomPhoto);
         OfficeWorld.Click("Order Frame Button", computer);
-        Object.FindObjectsOfType<FramePanel>().Single(f => f.FrameId == ItemID.PictureFrame2).GetComponent<Button>().onClick.Invoke();
+        OfficeWorld.Click(Object.FindObjectsOfType<FramePanel>().Single(f => f.FrameId == ItemID.PictureFrame2).GetComponent<Button>());
         OfficeWorld.Click("Place Frame Order Button", computer);
         Assert.Equal(before - 50, funds.AvailableFunds);
         OfficeWorld.Click("Exit On Click Canvas");
@@ -129,7 +129,7 @@ public class AddOnsPhotosTests
 
         OfficeWorld.Click("Place Frame Order Button", computer);
         Assert.Empty(messages);
-        Object.FindObjectsOfType<FramePanel>().Single(f => f.FrameId == ItemID.PictureFrame1).GetComponent<Button>().onClick.Invoke();
+        OfficeWorld.Click(Object.FindObjectsOfType<FramePanel>().Single(f => f.FrameId == ItemID.PictureFrame1).GetComponent<Button>());
         funds.Buy(funds.AvailableFunds - 49);
         OfficeWorld.Click("Place Frame Order Button", computer);
         Assert.True(Assert.Single(messages).ItsError);

@@ -3,6 +3,7 @@ using System.Linq;
 using Game.Databases.Upgrades;
 using Player;
 using UnityEngine;
+using UnityEngine.InputSystem;
 using UnityEngine.UI;
 using Xunit;
 using Zenject;
@@ -93,9 +94,11 @@ public class AnimalsAdoptionTests
         Assert.False(gate.IsOpened());
         Assert.Equal(0f, Time.timeScale);
 
-        summary.Close();
+        InputSystemDriver.Tap("<Keyboard>/escape");
+        Boot.RunFrames(2);
         Assert.True(TestGame.RunSecondsUntil(() => !(bool)Prefabs.GetField(summary, "_animating"), 30f));
-        summary.Close();
+        InputSystemDriver.Tap("<Keyboard>/escape");
+        Boot.RunFrames(2);
         Assert.True(TestGame.RunSecondsUntil(() => tom == null && Object.FindObjectOfType<Vehicle>() == null, 15f));
         Assert.Equal(new[] { 130 }, reputation.ConvertAll(r => r.ReputationChange));
         Assert.InRange(funds.AvailableFunds - fundsBefore, Mathf.RoundToInt(settings.FundsMin * 1.3f), Mathf.RoundToInt(settings.FundsMax * 1.3f));
@@ -228,8 +231,7 @@ public class AnimalsAdoptionTests
 
     private static void Click(Component entry)
     {
-        entry.GetComponent<Button>().onClick.Invoke();
-        Boot.RunFrames(2);
+        OfficeWorld.Click(entry.GetComponent<Button>());
     }
 
     /// <summary>Tom, a cat at the top general status, which its status needs some seconds to show.</summary>

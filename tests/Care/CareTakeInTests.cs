@@ -35,12 +35,12 @@ public class CareTakeInTests
 
         float timer = offered[2].Timer;
         int before = funds.AvailableFunds;
-        ExtendButton(third).onClick.Invoke();
+        OfficeWorld.Click(ExtendButton(third));
         TestGame.Answer(true);
         Assert.Equal(before - settings.AnimalTimeExtensionCost, funds.AvailableFunds);
         Assert.InRange(offered[2].Timer, timer + settings.AnimalTimeExtensionDuration - 5f, timer + settings.AnimalTimeExtensionDuration);
         funds.Buy(funds.AvailableFunds - settings.AnimalTimeExtensionCost + 1);
-        ExtendButton(third).onClick.Invoke();
+        OfficeWorld.Click(ExtendButton(third));
         Assert.Equal(TestGame.TranslationKey<string>("CannotAffordTitle"), dialogs.Last().TitleKey);
         TestGame.Answer(true);
         Assert.Equal(settings.AnimalTimeExtensionCost - 1, funds.AvailableFunds);

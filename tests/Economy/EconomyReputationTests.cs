@@ -11,7 +11,10 @@ public class EconomyReputationTests
     /// <summary>
     /// The console's make_me_famous gives both shelters 500 reputation, which lifts them to level 1. A change of
     /// reputation (ChangeReputationEvent, as an adoption's summary fires it) changes only the named shelter; a level is
-    /// reached exactly at its threshold and lost below it; reputation falling to zero shuts the shelter down.
+    /// reached exactly at its threshold and lost below it. A neglected cat whose general status runs out is taken away:
+    /// the main shelter loses 10 reputation and the taken-away summary comes up, its Close hidden before and after (once
+    /// clicked). Reputation falling to zero shuts the shelter down: the game-over summary's Main Menu button, hidden
+    /// until then, comes up and takes the player to the main menu.
     /// </summary>
     [Fact]
     public void EconomyReputationChangesPerShelterLevelsAndShutDown()
@@ -20,6 +23,9 @@ public class EconomyReputationTests
         ReputationManager reputation = Boot.Resolve<ReputationManager>();
         List<ShelterShutDown> shutDowns = game.Record<ShelterShutDown>();
         List<RefreshShelterReputationEvent> refreshed = game.Record<RefreshShelterReputationEvent>();
+        UnityEngine.UI.Button mainMenu = OfficeWorld.Button("Main Menu Button", TestGame.Find<GameOverSummary>());
+        UnityEngine.UI.Button close = OfficeWorld.Button("Close Button", TestGame.Find<AnimalTakenAwaySummary>());
+        Assert.False(mainMenu.IsActive() || close.IsActive());
         Assert.Equal(0, reputation.GetReputationLevel(ShelterName.Main));
 
         Assert.Contains("You got 500 reputation.", Boot.Console("make_me_famous"));
@@ -42,9 +48,20 @@ public class EconomyReputationTests
         Assert.Equal(1, reputation.GetReputationLevel(ShelterName.Main));
         Assert.Empty(shutDowns);
 
-        game.Signals.Fire(new ChangeReputationEvent { ReputationChange = -1499, ShelterName = ShelterName.Main });
+        // A tick of the general status with every need empty takes the last point.
+        game.Spawn(AnimalType.Cat, "Tom", needs: 0f).InternalState.SetState(1f, AnimalNeedType.GeneralStatus);
+        Assert.True(TestGame.RunSecondsUntil(close.IsActive, 20f));
+        Assert.Equal(1489f, Amount(ShelterName.Main));
+        OfficeWorld.Click(close);
+        TestGame.RunSeconds(1f);
+        Assert.False(close.IsActive());
+
+        game.Signals.Fire(new ChangeReputationEvent { ReputationChange = -1489, ShelterName = ShelterName.Main });
         Assert.Equal(0f, Amount(ShelterName.Main));
         Assert.Single(shutDowns);
+        Assert.True(TestGame.RunSecondsUntil(mainMenu.IsActive, 2f));
+        OfficeWorld.Click(mainMenu);
+        Assert.True(Boot.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Main Menu", 200));
         game.AssertNoExceptions();
     }
 }

@@ -40,14 +40,14 @@ public class EconomyShopTests
         Assert.DoesNotContain(Entries(), e => e.Id == ItemID.Food_Cat_Food_lvl1);
         OfficeWorld.Click("None Filter");
         Boot.RunFrames(1);
-        Entries().Single(e => e.Id == ItemID.Food_Cat_Food_lvl1).Button.onClick.Invoke();
+        OfficeWorld.Click(Entries().Single(e => e.Id == ItemID.Food_Cat_Food_lvl1).Button);
         OfficeWorld.Click("Plus Button");
         OfficeWorld.Click("Plus Button");
         OfficeWorld.Click("Buy Button");
         OfficeWorld.Click("Back To Shop Button");
         OfficeWorld.Click("Hygiene Tab");
         Boot.RunFrames(1);
-        Entries().Single(e => e.Id == ItemID.Higiene_Brush).Button.onClick.Invoke();
+        OfficeWorld.Click(Entries().Single(e => e.Id == ItemID.Higiene_Brush).Button);
         TMP_InputField amount = OfficeWorld.Button("Buy Button").transform.parent.Find("Amount Field").GetComponent<TMP_InputField>();
         foreach (string typed in new[] { "12", "2" })
         {

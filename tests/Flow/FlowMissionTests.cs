@@ -170,7 +170,7 @@ public class FlowMissionTests
         Assert.True(TestGame.RunSecondsUntil(() => animal.InternalState.GeneralStatusLevel >= 4, 20f));
         OfficeWorld.LogIn();
         OfficeWorld.Click("Adoption Icon");
-        Object.FindObjectsOfType<OwnedAnimalComputerPanel>().Single(p => p.AdoptedAnimal.AnimalInfo == animal).GetComponent<Button>().onClick.Invoke();
+        OfficeWorld.Click(Object.FindObjectsOfType<OwnedAnimalComputerPanel>().Single(p => p.AdoptedAnimal.AnimalInfo == animal).GetComponent<Button>());
         OfficeWorld.Click("Put Up Ad Button");
         Reached(23);
         OfficeWorld.Click("Choose Photo Button");
@@ -183,9 +183,8 @@ public class FlowMissionTests
         Reached(24);
         TestGame.RunSeconds(1f);
         Human human = Boot.Resolve<HumansDatabase>().Humans.Single(h => h.Animal == animal);
-        Object.FindObjectsOfType<HumanPanel>().Single(p => p.Human == human).GetComponent<Button>().onClick.Invoke();
-        Boot.RunFrames(2);
-        Object.FindObjectsOfType<OwnedAnimalComputerPanel>().Single(p => p.AdoptedAnimal.AnimalInfo == animal).GetComponent<Button>().onClick.Invoke();
+        OfficeWorld.Click(Object.FindObjectsOfType<HumanPanel>().Single(p => p.Human == human).GetComponent<Button>());
+        OfficeWorld.Click(Object.FindObjectsOfType<OwnedAnimalComputerPanel>().Single(p => p.AdoptedAnimal.AnimalInfo == animal).GetComponent<Button>());
         OfficeWorld.Click("Match Button");
         TestGame.Answer(true);
         Reached(25);
@@ -211,9 +210,11 @@ public class FlowMissionTests
         Reached(28, 20f);
         AdoptionSummary summary = TestGame.Find<AdoptionSummary>();
         Assert.True(TestGame.RunSecondsUntil(() => (bool)Prefabs.GetField(summary, "_shown"), 15f));
-        summary.Close();
+        InputSystemDriver.Tap("<Keyboard>/escape");
+        Boot.RunFrames(2);
         Assert.True(TestGame.RunSecondsUntil(() => !(bool)Prefabs.GetField(summary, "_animating"), 30f));
-        summary.Close();
+        InputSystemDriver.Tap("<Keyboard>/escape");
+        Boot.RunFrames(2);
         Assert.True(TestGame.RunSecondsUntil(() => actions.Exists(a => a.Action == PlayerAction.TutorialFinished), 15f));
         Assert.False(Boot.Resolve<GameplaySettings>().DuringTutorial);
         game.AssertNoExceptions();

@@ -53,7 +53,7 @@ public class HelpConsoleTests
         Assert.Contains("Functions/SendEmail", paths);
         Assert.Contains("Functions/GenerateHorse", paths);
         funds = Boot.Resolve<FundsManager>().AvailableFunds;
-        functions[System.Array.IndexOf(paths, "Functions/FreeMoney")].onClick.Invoke();
+        OfficeWorld.Click(functions[System.Array.IndexOf(paths, "Functions/FreeMoney")]);
         Assert.Equal(funds + 150000, Boot.Resolve<FundsManager>().AvailableFunds);
         game.AssertNoExceptions();
     }

@@ -22,11 +22,11 @@ public class HelpPopupsTests
         Assert.True(Boot.RunUntil(() => welcome.activeSelf, 100));
         Boot.RunFrames(1);
         Button forward = welcome.transform.Find("Forward Button").GetComponent<Button>();
-        forward.onClick.Invoke();
-        forward.onClick.Invoke();
+        OfficeWorld.Click(forward);
+        OfficeWorld.Click(forward);
         Assert.True(welcome.transform.Find("Page 3").gameObject.activeSelf);
         Assert.False(forward.interactable);
-        welcome.transform.Find("Thumbnails/Thumbnail 1").GetComponent<Button>().onClick.Invoke();
+        OfficeWorld.Click(welcome.transform.Find("Thumbnails/Thumbnail 1").GetComponent<Button>());
         Assert.True(forward.interactable);
         Close(welcome);
 
@@ -36,7 +36,7 @@ public class HelpPopupsTests
 
         Transform encyclopedia = TestGame.Find<ComputerEncycopedia>().transform;
         TMP_Text pages = encyclopedia.Find("Pages").GetComponent<TMP_Text>();
-        encyclopedia.parent.Find("Encyclopedia Button").GetComponent<Button>().onClick.Invoke();
+        OfficeWorld.Click(encyclopedia.parent.Find("Encyclopedia Button").GetComponent<Button>());
         ShelterWorld.Click(ShelterWorld.Part<Button>(encyclopedia, "Categories/Shelter"));
         Assert.True(encyclopedia.Find("Articles/Shelter/Page 1").gameObject.activeInHierarchy);
         Assert.Equal("1/2", pages.text);

@@ -33,11 +33,11 @@ public class HelpSavesTests
         {
             if (!panel.gameObject.activeSelf)
             {
-                pause.Find("Buttons/Save As Button").GetComponent<Button>().onClick.Invoke();
+                MenuWorld.Click("Pause Menu/Buttons/Save As Button");
                 Boot.RunFrames(1);
             }
             fileName.text = name;
-            panel.Find("Save Button").GetComponent<Button>().onClick.Invoke();
+            MenuWorld.Click("Pause Menu/Save Game Panel/Save Button");
             if (name == "")
             {
                 TestGame.Answer(true);
@@ -62,11 +62,11 @@ public class HelpSavesTests
         Assert.Contains(game.Errors, e => e.StartsWith("Couldn't load save file broken.smile"));
         Button delete = load.transform.Find("Delete Button").GetComponent<Button>();
         Assert.True(MainMenuScene.SelectSave(load, "first"));
-        delete.onClick.Invoke();
+        OfficeWorld.Click(delete);
         TestGame.Answer(true);
         Assert.False(File.Exists(Path.Combine(saves, "first.smile")));
         Assert.True(MainMenuScene.SelectSave(load, "second"));
-        delete.onClick.Invoke();
+        OfficeWorld.Click(delete);
         TestGame.Answer(false);
         Assert.True(File.Exists(Path.Combine(saves, "second.smile")));
         Assert.Equal(new[] { "second" }, load.GetComponentsInChildren<SaveFilePanel>().Select(p => p.SaveFileName));

@@ -25,7 +25,7 @@ public class HelpWindowTests
         Assert.Equal(0f, Time.timeScale);
         Assert.True(Boot.Resolve<GameTimeController>().PausedByThis(pause.GetComponent<PauseMenu>()));
         Assert.Equal(ActionMap.UI, Boot.Resolve<InputData>().ActionMap);
-        pause.Find("Buttons/Help Button").GetComponent<Button>().onClick.Invoke();
+        MenuWorld.Click("Pause Menu/Buttons/Help Button");
         Boot.RunFrames(1);
         Transform help = pause.Find("Help Window");
         Assert.True(help.gameObject.activeInHierarchy);
@@ -33,7 +33,7 @@ public class HelpWindowTests
         int opened = Application.OpenedUrls.Count;
         foreach (string button in new[] { "Logs Button", "Discord Button", "Email Button" })
         {
-            help.Find(button).GetComponent<Button>().onClick.Invoke();
+            MenuWorld.Click("Pause Menu/Help Window/" + button);
         }
         Assert.Equal("file://" + game.DataPath, Application.OpenedUrls[opened]);
         Assert.StartsWith("https://discord", Application.OpenedUrls[opened + 1]);
@@ -41,10 +41,10 @@ public class HelpWindowTests
 
         Transform player = TestGame.Find<PlayerInfo>().transform;
         player.position = Vector3.zero;
-        help.Find("Reset Position Button").GetComponent<Button>().onClick.Invoke();
+        MenuWorld.Click("Pause Menu/Help Window/Reset Position Button");
         Assert.Equal(new Vector3(45.5f, 0.828f, -16.5f), player.position);
 
-        help.Find("Bug Report Button").GetComponent<Button>().onClick.Invoke();
+        MenuWorld.Click("Pause Menu/Help Window/Bug Report Button");
         Assert.Equal(Vector3.zero, pause.localScale);
         Boot.RunFrames(2);
         Assert.Single(reports);

@@ -74,7 +74,7 @@ public class MenuNoticesTests
             MenuWorld.OpenSettings();
             Button optOut = MenuWorld.Get<Button>("Settings/Content/Analytics Opt Out/Opt Out Button");
             Assert.True(optOut.interactable);
-            optOut.onClick.Invoke();
+            MenuWorld.Click("Settings/Content/Analytics Opt Out/Opt Out Button");
             MenuWorld.Click("Settings/Content/Analytics Opt Out/Are You Sure Panel/Yes Button");
             Assert.False(optOut.interactable);
             Assert.True(Service.OptedOut);

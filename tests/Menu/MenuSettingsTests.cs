@@ -35,13 +35,13 @@ public class MenuSettingsTests
 
             RebindButton interact = TestGame.Find<KeybindingsSystem>().GetComponentsInChildren<RebindButton>().First(b => b.Action.name == "Interact");
             List<CreateNotificationEvent> notices = game.Record<CreateNotificationEvent>();
-            interact.Button.onClick.Invoke();
+            OfficeWorld.Click(interact.Button);
             InputSystemDriver.Tap("<Keyboard>/c");
             Boot.RunFrames(30);
             Assert.Equal(TestGame.TranslationKey<string>("KeyIsTaken"), Assert.Single(notices).NotificationKey);
             TestGame.Answer(true);
             Assert.Equal("<Mouse>/leftButton", interact.Action.bindings[0].effectivePath);
-            interact.Button.onClick.Invoke();
+            OfficeWorld.Click(interact.Button);
             InputSystemDriver.Tap("<Keyboard>/e");
             Boot.RunFrames(30);
             Assert.Equal("<Keyboard>/e", interact.Action.bindings[0].effectivePath);

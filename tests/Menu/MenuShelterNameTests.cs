@@ -1,7 +1,6 @@
 using Player;
 using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class MenuShelterNameTests
@@ -48,15 +47,15 @@ public class MenuShelterNameTests
     }
 
     /// <summary>
-    /// Job: renaming the shelter on the computer's name screen as the player does (Change Name opens the panel with
-    /// the current name, Apply sends the typed one): the screen, the shelter and its sign take the new name, and an
-    /// empty name is ignored (the panel closes anyway).
+    /// Job: renaming the shelter on the computer's name screen as the player does (sat at the computer, whose screen
+    /// takes clicks only then; Change Name opens the panel with the current name, Apply sends the typed one): the
+    /// screen, the shelter and its sign take the new name, and an empty name is ignored (the panel closes anyway).
     /// </summary>
     [Fact]
     public void MenuRenamingTheShelterOnTheComputer()
     {
         using TestGame game = ShelterWorld.NewGame();
-        Boot.RunFrames(3);
+        OfficeWorld.LogIn();
         ComputerChangeShelterNameController screen = TestGame.Find<ComputerChangeShelterNameController>();
         Assert.Equal(TestGame.Find<ShelterNameController>().AnimalShelterName, Label(screen).text);
 
@@ -79,13 +78,13 @@ public class MenuShelterNameTests
     /// <summary>Clicks Change Name, checks the field holds the current name, types the new one and clicks Apply.</summary>
     private static void Rename(ComputerChangeShelterNameController screen, string name)
     {
-        screen.transform.Find("Change Name Button").GetComponent<Button>().onClick.Invoke();
+        OfficeWorld.Click("Change Name Button", screen);
         GameObject panel = (GameObject)Prefabs.GetField(screen, "_changeNamePanel");
         Assert.True(panel.activeSelf);
         TMP_InputField field = (TMP_InputField)Prefabs.GetField(screen, "_shelterNameInput");
         Assert.Equal(Label(screen).text, field.text);
         field.text = name;
-        panel.transform.Find("Apply Button").GetComponent<Button>().onClick.Invoke();
+        OfficeWorld.Click("Apply Button", panel.transform);
     }
 
     /// <summary>The name the shelter's sign shows.</summary>

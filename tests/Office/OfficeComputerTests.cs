@@ -35,7 +35,7 @@ public class OfficeComputerTests
         OfficeWorld.Click("Leaderboard Icon");
         Boot.RunFrames(1);
         Assert.True(Shown("Emails App") && Shown("Shelter Info Screen") && Shown("Leaderboard"));
-        TestGame.Find<Leaderboard>().GetComponentsInChildren<UnityEngine.UI.Button>().Single(b => b.name == "Close Button").onClick.Invoke();
+        OfficeWorld.Click("Close Button", TestGame.Find<Leaderboard>());
         TestGame.RunSeconds(0.5f);
         Assert.False(Shown("Leaderboard"));
         Assert.True(Shown("Emails App"));
@@ -151,11 +151,7 @@ public class OfficeComputerTests
         Package package = OfficeWorld.Buy(game, ItemID.Other_Tablet);
         Assert.Equal(start - 500, funds.AvailableFunds);
         // The interact click on the package in the player's focus opens it; its window lists the tablet.
-        CareWorld.Click(package);
-        TestGame.RunSeconds(1f);
-        InteractWithPackageUI window = TestGame.Find<InteractWithPackageUI>();
-        window.GetComponentsInChildren<ComputerItemPanel>().Single(p => p.Id == ItemID.Other_Tablet).Button.onClick.Invoke();
-        Boot.RunFrames(2);
+        CareWorld.Unpack(package, ItemID.Other_Tablet);
         Assert.True(Boot.Resolve<ShelterDatabase>().TabletAvailable);
         TestGame.Answer(true);
 
@@ -164,7 +160,7 @@ public class OfficeComputerTests
         GameObject toggle = (GameObject)Prefabs.GetField(hud, "_toggleTabletViewButton");
         Assert.True(toggle.activeSelf);
         Assert.Equal(1f, Time.timeScale);
-        toggle.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        OfficeWorld.Click(toggle.GetComponent<UnityEngine.UI.Button>());
         Assert.Equal(0f, Time.timeScale);
         InputSystemDriver.Tap("<Keyboard>/h");
         Boot.RunFrames(2);

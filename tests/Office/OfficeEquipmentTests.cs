@@ -30,8 +30,7 @@ public class OfficeEquipmentTests
         TestGame.RunSeconds(1f);
         InteractWithPackageUI window = TestGame.Find<InteractWithPackageUI>();
         Button takeAll = OfficeWorld.Button("Equip All Button", window);
-        Assert.True(takeAll.interactable);
-        takeAll.onClick.Invoke();
+        OfficeWorld.Click(takeAll);
         TestGame.RunSeconds(1f);
 
         Assert.Empty(package.GetBoughtItems());

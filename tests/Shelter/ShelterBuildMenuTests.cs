@@ -14,7 +14,8 @@ public class ShelterBuildMenuTests
     /// shows that category's buy buttons (and the back button); a furnished cat enclosure is bought and placed for its
     /// price with its cages and their bowls, and moved for nothing. With too little money for a furnished dog enclosure its button is
     /// refused, so the player turns the unfurnished toggle on, which makes the dog enclosure a cheaper shell to buy. The
-    /// demolish toggle then sells the shell back for 80 %; the back button returns to the categories; Escape leaves.
+    /// demolish toggle then sells the shell back for 80 %; the back button returns to the categories; Escape leaves, the
+    /// player standing a metre before the computer, facing it.
     /// </summary>
     [Fact]
     public void ShelterBuildMenuBuysTwoEnclosuresThroughItsCategoriesAndToggles()
@@ -30,7 +31,7 @@ public class ShelterBuildMenuTests
         Button back = ShelterWorld.Part<Button>(menu, "Panel/Back Button");
 
         Assert.False(main.gameObject.activeInHierarchy);
-        ShelterWorld.EnterBuildMode();
+        ComputerManager computer = ShelterWorld.EnterBuildMode();
         Assert.False(main.Content.gameObject.activeInHierarchy);
         ShelterWorld.Click(ShelterWorld.Part<Button>(menu, "Panel/Buildings Mode Button"));
         TestGame.RunSeconds(0.5f);
@@ -114,6 +115,11 @@ public class ShelterBuildMenuTests
         Assert.False(buildMode.BuildModeEnabled);
         Assert.False(main.gameObject.activeInHierarchy);
         Assert.Equal(Boot.Resolve<PlayerInfo>().CinemachineVirtualCamera.transform.position, Camera.main.transform.position);
+        Transform player = Boot.Resolve<PlayerHandle>().transform;
+        Vector3 toComputer = computer.transform.position - player.position;
+        toComputer.y = 0f;
+        Assert.InRange(toComputer.magnitude, 0.9f, 1.1f);
+        Assert.True(Vector3.Dot(player.forward, toComputer.normalized) > 0.99f);
         game.AssertNoExceptions();
     }
 
