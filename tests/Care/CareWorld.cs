@@ -143,13 +143,13 @@ internal static class CareWorld
 
     /// <summary>
     /// Runs until what the player took has travelled to the hand (a few seconds), which carries it from then on: where
-    /// the player walks with it, it is set down.
+    /// the player walks with it, it is set down. Null if the player holds nothing (an item used as it is taken: the tablet).
     /// </summary>
     public static Interactable InHand()
     {
         PlayerHandle player = Boot.Resolve<PlayerHandle>();
         Interactable held = player.HeldInteractable();
-        Assert.True(TestGame.RunSecondsUntil(() => Vector3.Distance(held.transform.position, player.GetHoldPosition()) < 0.01f, 10f));
+        Assert.True(held == null || TestGame.RunSecondsUntil(() => Vector3.Distance(held.transform.position, player.GetHoldPosition()) < 0.01f, 10f));
         return held;
     }
 
