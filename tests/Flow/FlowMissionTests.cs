@@ -137,7 +137,7 @@ public class FlowMissionTests
         else
         {
             InputSystemDriver.Tap(CareWorld.Interact);
-            // The ball lands beside the dog (the physics stand-in has no ground to stop it).
+            // The ball lands beside the dog (the physics stand-in has no drag and no wall to stop it).
             Boot.RunFrames(1);
             toy.GetComponent<Rigidbody>().velocity = Vector3.zero;
             toy.transform.position = animal.transform.position + new Vector3(0.5f, 0f, 0.5f);
