@@ -117,7 +117,7 @@ public class CareToysTests
         {
             T item = Assert.IsType<T>(CareWorld.Unpack(package, id));
             player.transform.position = at;
-            Assert.True(TestGame.RunSecondsUntil(() => Vector3.Distance(item.transform.position, at) < 2f, 10f));
+            CareWorld.InHand();
             CareWorld.Drop();
             return item;
         }
