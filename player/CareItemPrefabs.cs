@@ -237,12 +237,16 @@ namespace Player
         }
 
         /// <summary>
-        /// The ball (thrown for a dog to fetch): its squeak, one colour (a blank material) on its one LOD's renderer.
+        /// The ball (thrown for a dog to fetch): its squeak, one colour (a blank material) on its one LOD's renderer; its
+        /// body's mass and drag make the throw's impulse (800 ahead, 600 up) one of a few metres a second.
         /// </summary>
         public static BallToy Ball()
         {
             BallToy ball = HeldToy<BallToy>(ItemID.Toys_Ball, AnimalCraving.PlayBall);
             GameObject root = ball.gameObject;
+            Rigidbody body = root.GetComponent<Rigidbody>();
+            body.mass = 150f;
+            body.drag = 0.5f;
             MeshRenderer model = Prefabs.Child<MeshRenderer>(root, "Model");
             LODGroup lod = root.AddComponent<LODGroup>();
             lod.SetLODs(new[] { new LOD(0f, new Renderer[] { model }) });

@@ -29,8 +29,8 @@ namespace Player
             => Prefabs.Item<T>(id, type, interactable, new Vector3(0.4f, 0.15f, 0.4f), sound: true, parent: parent);
 
         /// <summary>
-        /// The food bowl: bought empty (a bowl holds one food type, and a pack pours only into an empty bowl or one of
-        /// its own food); its food mesh grows as it fills.
+        /// The food bowl: bought empty (a bowl holds one food type: a pack poured into a bowl of another food empties it
+        /// and fills it anew); its food mesh grows as it fills.
         /// </summary>
         public static FoodBowl FoodBowl(Transform parent = null) => FoodBowl<FoodBowl>(ItemID.Accessories_FoodBowl, parent);
 

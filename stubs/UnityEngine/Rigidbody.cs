@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Rigidbody (Unity engine): keeps its values; forces change the kept velocity, and each fixed
-// step moves a non-kinematic body by its velocity, gravity pulling one that uses it down to the ground (the plane y = 0;
-// no drag or other collisions).
+// step moves a non-kinematic body by its velocity, slowed by its drag, gravity pulling one that uses it down to the
+// ground (the plane y = 0), where friction slows it until it rests (no other collisions).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -9,6 +9,9 @@ namespace UnityEngine
     {
         private static readonly List<Rigidbody> s_bodies = new List<Rigidbody>();
 
+        /// <summary>The ground's friction (the engine's default material's): a body on it slows by this times gravity.</summary>
+        private const float GroundFriction = 0.6f;
+
         public Rigidbody()
         {
             s_bodies.Add(this);
@@ -16,7 +19,8 @@ namespace UnityEngine
 
         /// <summary>
         /// The physics step after the FixedUpdates: each non-kinematic body of an active object in a scene moves by its
-        /// velocity, which gravity speeds downwards while it is above the ground.
+        /// velocity, which its drag slows, gravity speeds downwards while it is above the ground and friction slows while it
+        /// lies on it.
         /// </summary>
         internal static void Simulate(float step)
         {
@@ -31,6 +35,13 @@ namespace UnityEngine
                 if (body.useGravity && position.y > 0f)
                 {
                     body.velocity += Physics.gravity * step;
+                }
+                body.velocity *= Mathf.Clamp01(1f - body.drag * step);
+                if (body.useGravity && position.y <= 0f)
+                {
+                    Vector3 along = new Vector3(body.velocity.x, 0f, body.velocity.z);
+                    float speed = Mathf.Max(along.magnitude - GroundFriction * Physics.gravity.magnitude * step, 0f);
+                    body.velocity = new Vector3(0f, body.velocity.y, 0f) + along.normalized * speed;
                 }
                 if (body.velocity != Vector3.zero)
                 {
@@ -51,6 +62,7 @@ namespace UnityEngine
         public bool useGravity { get; set; } = true;
         public bool freezeRotation { get; set; }
         public float mass { get; set; } = 1f;
+        public float drag { get; set; }
         public CollisionDetectionMode collisionDetectionMode { get; set; }
 
         public Vector3 position

@@ -71,9 +71,9 @@ public class CareToysTests
         InputSystemDriver.Tap(CareWorld.Interact);
         Boot.RunFrames(1);
         Assert.Contains(actions, a => a.Action == PlayerAction.ThrowBall);
-        // It lands a few metres ahead (the physics stand-in has no gravity or ground to stop it).
-        ball.GetComponent<Rigidbody>().velocity = Vector3.zero;
-        ball.transform.position = player.transform.position + new Vector3(0f, 0f, 5f);
+        // It lands a few metres off and comes to rest.
+        Assert.True(TestGame.RunSecondsUntil(() => ball.GetComponent<Rigidbody>().velocity == Vector3.zero, 5f));
+        Assert.InRange(Vector3.Distance(ball.transform.position, player.transform.position), 2f, 15f);
         Assert.True(TestGame.RunSecondsUntil(() => ball.transform.parent == rex.Mouth, 15f));
         Assert.True(TestGame.RunSecondsUntil(() => ball.transform.parent != rex.Mouth && ball.Pickable && rex.AnimalAI.ActionIndex == 0, 15f));
         Assert.True(Vector3.Distance(rex.transform.position, player.transform.position) < 4f);

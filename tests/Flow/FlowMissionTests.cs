@@ -137,11 +137,8 @@ public class FlowMissionTests
         else
         {
             InputSystemDriver.Tap(CareWorld.Interact);
-            // The ball lands beside the dog (the physics stand-in has no drag and no wall to stop it).
-            Boot.RunFrames(1);
-            toy.GetComponent<Rigidbody>().velocity = Vector3.zero;
-            toy.transform.position = animal.transform.position + new Vector3(0.5f, 0f, 0.5f);
-            Reached(17, 15f);
+            // The thrown ball lands and comes to rest; the dog fetches it.
+            Reached(17, 20f);
             Assert.True(TestGame.RunSecondsUntil(() => toy.Pickable && animal.AnimalAI.ActionIndex == 0, 15f));
         }
         Boot.RunFrames(2);
