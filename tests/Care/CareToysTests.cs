@@ -72,7 +72,7 @@ public class CareToysTests
         Boot.RunFrames(1);
         Assert.Contains(actions, a => a.Action == PlayerAction.ThrowBall);
         // It lands a few metres off and comes to rest.
-        Assert.True(TestGame.RunSecondsUntil(() => ball.GetComponent<Rigidbody>().velocity == Vector3.zero, 5f));
+        Assert.True(TestGame.RunSecondsUntil(() => ball.Rb.velocity == Vector3.zero, 5f));
         Assert.InRange(Vector3.Distance(ball.transform.position, player.transform.position), 2f, 15f);
         Assert.True(TestGame.RunSecondsUntil(() => ball.transform.parent == rex.Mouth, 15f));
         Assert.True(TestGame.RunSecondsUntil(() => ball.transform.parent != rex.Mouth && ball.Pickable && rex.AnimalAI.ActionIndex == 0, 15f));
