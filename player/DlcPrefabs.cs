@@ -173,6 +173,8 @@ namespace Player
             Prefabs.SetField(saddle, "_bobbingAnimationCurve", AnimationCurve.Linear(0f, 1f, 1f, 1f));
             Prefabs.SetField(saddle, "_cameraRotationXClamp", new Vector2(-30f, 30f));
             Prefabs.SetField(saddle, "_cameraRotationYClamp", new Vector2(-60f, 60f));
+            // The rider's look turns the riding camera by this once a frame: a pixel moved, about a tenth of a degree at 60 frames a second.
+            Prefabs.SetField(saddle, "_cameraRotationSpeed", 0.002f);
 
             SaddleUI ui = Prefabs.Child<SaddleUI>(root, "Saddle UI");
             ui.gameObject.SetActive(false);

@@ -3,6 +3,7 @@ using System.Linq;
 using Game.Databases.Upgrades;
 using Player;
 using UnityEngine;
+using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;
 using Xunit;
 using Zenject;
@@ -10,7 +11,8 @@ using Zenject;
 public class DlcHorsesTests
 {
     /// <summary>
-    /// The horse yard trip: the saddled horse enjoys being ridden (its fun rises), at home and on the map. Riding it (the
+    /// The horse yard trip: the saddled horse enjoys being ridden (its fun rises), at home and on the map. The rider's
+    /// mouse turns the riding camera, a fraction of a degree a pixel, up to its clamp. Riding it (the
     /// saddle's Mount) into the shelter's horse-yard zone asks (once) to move; the OK saves and loads the horse map, where
     /// HorseSpawner puts that horse at its spawn point saddled and mounted; riding into the map's back-home zone asks to
     /// go back, and the OK brings the horse home with the fun it had from the ride, where it stood before.
@@ -23,10 +25,22 @@ public class DlcHorsesTests
         List<CreateNotificationEvent> prompts = game.Record<CreateNotificationEvent>();
         AnimalInfo horse = game.Spawn(AnimalType.Horse, "Storm", new Vector3(30f, 0f, 30f));
         string key = horse.Key;
-        game.Mount(horse);
+        Saddle saddle = game.Mount(horse);
         horse.InternalState.SetState(30f, AnimalNeedType.Fun);
         TestGame.RunSeconds(3f);
         Assert.InRange(horse.InternalState.Fun, 34f, 36f);
+        Transform view = ((GameObject)Prefabs.GetField(saddle, "_camera")).transform;
+        Boot.RunFrames(30);
+        for (int frame = 1; frame <= 40; frame++)
+        {
+            InputSystemDriver.Move("<Mouse>/delta", new Vector2(20f, 0f));
+            Boot.RunFrames(1);
+            if (frame == 10)
+            {
+                Assert.InRange(view.localEulerAngles.y, 10f, 50f);
+            }
+        }
+        Assert.Equal(60f, view.localEulerAngles.y, 0.01f);
         Vector3 leftFrom = DlcWorld.LeaveThroughZone(horse, DlcPrefabs.HorseYardZone, prompts, "Move to horse yard", "Free Run Horse Map");
 
         AnimalInfo ridden = Assert.Single(Object.FindObjectsOfType<AnimalInfo>());

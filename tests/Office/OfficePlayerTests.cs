@@ -1,3 +1,4 @@
+using Cinemachine;
 using System.Collections.Generic;
 using System.Linq;
 using Game.Databases.Upgrades;
@@ -10,7 +11,8 @@ public class OfficePlayerTests
 {
     /// <summary>
     /// The job: holding W walks the player forward and Shift makes it a run, farther in the same time; let go, the
-    /// player stops. An item picked up and dropped with the right mouse button is projected (its hologram) and put
+    /// player stops. The mouse looks around: moved right it turns the player right, moved up it raises the view, by
+    /// a tenth of a degree a pixel. An item picked up and dropped with the right mouse button is projected (its hologram) and put
     /// down where it was projected.
     /// </summary>
     [Fact]
@@ -34,6 +36,24 @@ public class OfficePlayerTests
             return Vector3.Dot(player.position - start, player.forward);
         }
 
+        Transform eye = player.GetComponentInChildren<CinemachineVirtualCamera>().transform;
+        float Look(Vector2 pixels)
+        {
+            float yaw = player.eulerAngles.y;
+            float pitch = eye.localEulerAngles.x;
+            for (int frame = 0; frame < 10; frame++)
+            {
+                InputSystemDriver.Move("<Mouse>/delta", pixels);
+                Boot.RunFrames(1);
+            }
+            Boot.RunFrames(5);
+            float turned = pixels.x != 0f ? player.eulerAngles.y - yaw : eye.localEulerAngles.x - pitch;
+            return (turned + 540f) % 360f - 180f;
+        }
+
+        Boot.RunFrames(30);
+        Assert.InRange(Look(new Vector2(20f, 0f)), 10f, 100f);
+        Assert.InRange(Look(new Vector2(0f, 5f)), -20f, -1f);
         float walked = Walk("<Keyboard>/w");
         Assert.InRange(walked, 2f, 5f);
         Vector3 stopped = player.position;
