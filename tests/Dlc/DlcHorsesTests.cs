@@ -30,7 +30,7 @@ public class DlcHorsesTests
         TestGame.RunSeconds(3f);
         Assert.InRange(horse.InternalState.Fun, 34f, 36f);
         Transform view = ((GameObject)Prefabs.GetField(saddle, "_camera")).transform;
-        Boot.RunFrames(30);
+        Boot.RunFrames(30); // the smoothed frame time settles on the frames below
         for (int frame = 1; frame <= 40; frame++)
         {
             InputSystemDriver.Move("<Mouse>/delta", new Vector2(20f, 0f));

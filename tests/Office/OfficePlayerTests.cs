@@ -12,8 +12,8 @@ public class OfficePlayerTests
     /// <summary>
     /// The job: holding W walks the player forward and Shift makes it a run, farther in the same time; let go, the
     /// player stops. The mouse looks around: moved right it turns the player right, moved up it raises the view, by
-    /// a tenth of a degree a pixel. An item picked up and dropped with the right mouse button is projected (its hologram) and put
-    /// down where it was projected.
+    /// a tenth of a degree a pixel. An item picked up and dropped with the right mouse button is projected (its
+    /// hologram) and put down where it was projected.
     /// </summary>
     [Fact]
     public void OfficeThePlayerWalksRunsAndDropsWhatItHolds()
@@ -51,6 +51,7 @@ public class OfficePlayerTests
             return (turned + 540f) % 360f - 180f;
         }
 
+        // Frames of 1/60 s, so the smoothed frame time the look is divided by is that of the frames that move the mouse.
         Boot.RunFrames(30);
         Assert.InRange(Look(new Vector2(20f, 0f)), 10f, 100f);
         Assert.InRange(Look(new Vector2(0f, 5f)), -20f, -1f);
