@@ -61,10 +61,6 @@ public class AnimalsCageDirtTests
         InputSystemDriver.Press(CareWorld.Interact);
         Boot.RunFrames(2);
         Assert.True(Boot.Resolve<PlayerHandle>().UsableMode);
-        for (int i = 0; i < 60; i++)
-        {
-            InputSystemDriver.Move("<Mouse>/delta", new Vector2(i % 20 < 10 ? 20f : -20f, 0f));
-            Boot.RunFrames(1);
-        }
+        AddOnsWorld.Rub(() => false, 1f);
     }
 }
