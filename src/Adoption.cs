@@ -162,6 +162,11 @@ public class Adoption : MonoBehaviour
     /// </summary>
     private void LoadGame()
     {
+        CancelInvoke("StartDriving");
+        CancelInvoke("OnGateOpened");
+        CancelInvoke("Go");
+        CancelInvoke("TryAddActionToanimal");
+        CancelInvoke("TryAddActionToHorse");
         _duringAdoption = false;
 
         if (_vehicle != null)
@@ -396,6 +401,12 @@ public class Adoption : MonoBehaviour
     {
         // Nothing happens if the leash holds no animal.
         if (!leash.Leash.GetAnimal())
+            return;
+
+        if (!_animalTypes.Contains(leash.Leash.GetAnimal().Type))
+            return;
+
+        if (_vehicle == null)
             return;
 
         if (leash.Leash.GetAnimal() != _vehicle.Human.Animal)
