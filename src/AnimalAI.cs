@@ -382,14 +382,14 @@ public class AnimalAI : MonoBehaviour
             return;
         }
 
-        if (_actions.Count > 0 & enable)
+        if (_actions.Count > 0 & !enable)
         {
             StopAnimaInteraction(new StopAnimalInteractionEvent() { AnimalInfo = AnimalInfo });
             Debug.LogError("Can not disable the agent, animal first has to finish it's actions (call StopAnimalInteractionEvent first) and check that the status is 'free'");
             return;
         }
 
-        if (enable)
+        if (!enable)
         {
             _aiEnabled = false;
         }
