@@ -376,6 +376,8 @@ public class AnimalAnimationController : MonoBehaviour
         _previousRotation = transform.rotation;
 
         deltaRotation.ToAngleAxis(out float angle, out Vector3 axis);
+        if (angle > 180f)
+            angle -= 360f;
 
         _angularVelocity = (angle * axis);
 
