@@ -68,9 +68,8 @@ public class AnimalCustomRigController : MonoBehaviour
         }
         else
         {
-            // _sadRotation is added to the current euler angles every frame, so the offset builds
-            // up over frames.
-            _toRotate.localRotation = Quaternion.Euler(_toRotate.localRotation.eulerAngles + _sadRotation);
+            // _sadRotation sets the local rotation directly each frame, so the pose holds steady.
+            _toRotate.localRotation = Quaternion.Euler(_sadRotation);
             _headBone.rotation = Quaternion.Slerp(_headBone.rotation, _toRotateForBone.rotation, _sadTempValue);
         }
 
