@@ -47,7 +47,7 @@ public class AnimalDataBasePointsOnSkin : MonoBehaviour
 
     public SkinPoint GetRandomTransform()
     {
-        if (_allTransforms.Count == 0) return null;
+        if (_availableTransforms.Count == 0) return null;
         int id = Random.Range(0, _availableTransforms.Count);
         return GetSkinPointOfID(id);
     }
