@@ -334,10 +334,11 @@ public class AnimalDecoration : MonoBehaviour
             data.DecorationsIndexes = -1;
         }
 
-        // This branch returns before SaveDecoration and before the DLC icon update.
+        // This branch returns before the DLC icon update.
         if (data.DecorationsIndexes == -1)
         {
             RemoveDecoration(decorationType);
+            SaveDecoration();
             return;
         }
         GameObject dec = decorationList[data.DecorationsIndexes].Prefab;
