@@ -23,7 +23,7 @@ public class AnimalEquipment : MonoBehaviour
             return false;
 
         RemoveEquipmentPart(toRemove);
-        return false;
+        return true;
     }
     public Interactable GetInteractableOfType(InteractableTypes interactableType)
     {
