@@ -49,8 +49,9 @@ public class AnimalHut : Interactable, IUsableByAnimal
         AnimalInteraction newAnimal = _player.HeldInteractable() as AnimalInteraction;
         if (newAnimal == null) return;
 
-        // Clears the bored timer so CanDoAction accepts the queued action.
+        // Clears the bored timer and the cooldown so CanDoAction accepts the queued action.
         _timer = 0f;
+        _coolDownTimer = 0f;
         StartCoroutine(PutAnimalToHut(newAnimal));
     }
 
@@ -104,6 +105,7 @@ public class AnimalHut : Interactable, IUsableByAnimal
     {
         // A positive timer means an animal is already resting here.
         if (_timer > 0) return false;
+        if (_coolDownTimer > 0) return false;
         if (!_animalTypes.Contains(animalAi.AnimalInfo.Type)) return false;
         if (_walkInPoint == null) return false;
         return true;
@@ -162,7 +164,7 @@ public class AnimalHut : Interactable, IUsableByAnimal
             case 2:
                 // Keeps calling until the pose reaches its middle state; the animal stays on this
                 // step meanwhile.
-                if (InteractWithHut(animalAi)) return false;
+                if (!InteractWithHut(animalAi)) return false;
                 animalAi.ActionIndex++;
                 break;
             case 3:
@@ -214,7 +216,8 @@ public class AnimalHut : Interactable, IUsableByAnimal
     {
         AnimalBehaviourController animalBehaviour = animalAi.Behaviour;
         if (animalBehaviour.InTransition() ||
-            animalBehaviour.Animation.IsInState("Pillow Out"))
+            animalBehaviour.Animation.IsInState("Pillow Out") ||
+            animalBehaviour.Animation.IsInState("Cat Hut Up Out"))
             return;
 
         animalAi.transform.Rotate(Vector3.up, 180);
