@@ -330,12 +330,12 @@ public class AnimalShaderController : MonoBehaviour
 
     public void SoapOnPoint(Vector3 worldPoint, float brushStrength = 1, float brushSize = 100)
     {
-        DrawWorld(worldPoint, ref _firstSplatMap, _soapChannel, brushSize, brushStrength);
+        DrawWorld(worldPoint, ref _secondSplatMap, _soapChannel, brushSize, brushStrength);
     }
 
     public void WashOffOnPoint(Vector2 texturePoint, float brushStrength = 1, float brushSize = 100)
     {
-        DrawOnTexture(texturePoint, ref _firstSplatMap, _soapChannel, brushSize, -brushStrength, includeDeltaTime: true);
+        DrawOnTexture(texturePoint, ref _secondSplatMap, _soapChannel, brushSize, -brushStrength, includeDeltaTime: true);
     }
 
     public void MakeDryOnPoint(Vector2 texturePoint, float brushStrength = 1, float brushSize = 100)
@@ -361,7 +361,7 @@ public class AnimalShaderController : MonoBehaviour
         // Input is in percent and clamped, e.g. 150 gives 1 and 40 gives 0.4.
         percent = Mathf.Clamp(percent / 100f, 0, 1);
 
-        _textureDatabase.Lerp(ref _firstSplatMap, pureWhite, pureBlack, percent, _wetChannel);
+        _textureDatabase.Lerp(ref _firstSplatMap, pureBlack, pureWhite, percent, _wetChannel);
     }
 
     public void MakeFuther()
