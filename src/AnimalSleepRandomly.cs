@@ -125,8 +125,9 @@ public class AnimalSleepRandomly : MonoBehaviour, IUsableByAnimal
             {
                 animalBehaviour.Animation.Animator.Play("LieToIdle", 0, 0);
             }
+            return false;
         }
-        return false;
+        return !animalBehaviour.Animation.Animator.GetCurrentAnimatorStateInfo(0).IsName("LieToIdle");
     }
 
     public void FinishWithAction()
