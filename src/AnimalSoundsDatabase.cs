@@ -46,7 +46,7 @@ public class AnimalSoundsDatabase
 
     /// <summary>
     /// Falls back to the default sounds when the animal type or sound type has no entry, or its ID
-    /// array is null.
+    /// array is null or empty.
     /// </summary>
     public SoundID GetAnimalSoundIDBySoundType(AnimalType animalType, AnimalSoundType soundType)
     {
@@ -56,11 +56,10 @@ public class AnimalSoundsDatabase
             return GetDefaultAnimalSoundIDBySoundType(soundType);
         //check if animal type is in database. If not - use default
         var animalSound = _animalSoundsDictionary[animalType].Find(x => x.AnimalSoundType == soundType);
-        if (animalSound.SoundTypeID == null)
+        if (animalSound.SoundTypeID == null || animalSound.SoundTypeID.Length == 0)
             return GetDefaultAnimalSoundIDBySoundType(soundType);
 
-        // An empty, non-null ID array reaches Random.Range(0, 0), which returns 0 and makes the
-        // index out of range.
+        // The array is non-empty here, so Random.Range yields a valid index.
         return animalSound.SoundTypeID[UnityEngine.Random.Range(0, animalSound.SoundTypeID.Length)];
     } 
 
@@ -116,11 +115,10 @@ public class AnimalSoundsDatabase
             return SoundID.UNASSIGNED;
         
         var sounds = _defaultAnimalSoundsDictionary[soundType];
-        if (sounds == null)
+        if (sounds == null || sounds.Count == 0)
             return SoundID.UNASSIGNED;
         
-        // A sound type whose default list is empty gives Random.Range(0, 0), so index 0 is out of
-        // range.
+        // The list is non-empty here, so Random.Range yields a valid index.
         return sounds[UnityEngine.Random.Range(0, sounds.Count)];
     }   
 }
