@@ -283,6 +283,7 @@ public class AnimalStatuses : MonoBehaviour
             // is cleared.
             ShowStatuses(false);
             ResetAllTriggers();
+            _animalParameters.OnTraitsChanged -= SetTraits;
             _animalParameters = null;
             _animator.SetTrigger("Hide tip");
             _panelState = PanelState.TipHidden;
