@@ -69,8 +69,8 @@ public class AnimalStatusesPassive : MonoBehaviour
         }
         
         if (_cageOccupied != null && _cageEmpty != null) {
-            _cageOccupied.SetActive(false);
-            _cageEmpty.SetActive(true);
+            _cageOccupied.SetActive(_animalParameters != null);
+            _cageEmpty.SetActive(_animalParameters == null);
         }
     }
     
