@@ -162,8 +162,9 @@ public class AnimalWalkRandomly : MonoBehaviour, IUsableByAnimal
             {
                 animalBehaviour.Sit(false);
             }
+            return false;
         }
-        return false;
+        return !animalBehaviour.Animation.Animator.GetCurrentAnimatorStateInfo(0).IsName("SitToIdle");
     }
 
     public void FinishWithAction()
