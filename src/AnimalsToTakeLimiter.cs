@@ -55,14 +55,14 @@ public class AnimalsToTakeLimiter : MonoBehaviour
 	
 	private void LoadGame()
 	{
-		// The saved counter replaces the limit, not the taken count, so the count restarts from
+		// The saved counter holds the remaining limit, so the taken count restarts from
 		// zero after a load.
 		_maxAnimalsToTake = _saveLoadManager.SaveData.PrologueSaveCounter.Counter;
 	}
 
 	private void SaveGame()
 	{
-		_saveLoadManager.SaveData.PrologueSaveCounter.Counter = _maxAnimalsToTake;
+		_saveLoadManager.SaveData.PrologueSaveCounter.Counter = _maxAnimalsToTake - _takenAnimalsCounter;
 	}
 	
 	#endregion

@@ -18,7 +18,7 @@ public class FundsSaveInfo
 public class PrologueSaveCounter
 {
     /// <summary>
-    /// AnimalsToTakeLimiter stores its limit here, not the number of animals taken.
+    /// AnimalsToTakeLimiter stores its remaining limit here, not the number of animals taken.
     /// </summary>
     public int Counter;
 }
