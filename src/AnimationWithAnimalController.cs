@@ -72,6 +72,7 @@ public class AnimationWithAnimalController : MonoBehaviour
         _cameraHandler.transform.rotation = _mainCamera.transform.rotation;
         _cameraHandler.gameObject.SetActive(true);
 
+        var oldAnimationParent = animationObject ? animationObject.transform.parent : null;
         _currentSequence = newAnimation.StartAnimation(animal, animation, animationObject, _playerInfo, _cameraHandler);
 
         // A null sequence counts as handled, but no end callback runs, so the handler camera stays
@@ -90,12 +91,12 @@ public class AnimationWithAnimalController : MonoBehaviour
 
         return true;
 
-        // The parent is read when the sequence completes, not when it starts, so any reparenting
-        // the animation does on its own is what gets restored.
+        // The parent is read before the animation starts, so any reparenting the animation does
+        // is undone when it completes.
         void EndAnimation()
         {
             this.EndAnimation(animation, animationObject ? animationObject.transform : null,
-                animationObject ? animationObject.transform.parent : null);
+                oldAnimationParent);
         }
     }
 
