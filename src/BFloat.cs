@@ -46,7 +46,7 @@ public struct BFloat : System.IEquatable<BFloat>, System.IFormattable
         {
             format = "F1";
         }
-        return string.Format("{0})",_value.ToString(format, formatProvider));
+        return string.Format("{0}",_value.ToString(format, formatProvider));
     }
     
     public override int GetHashCode()
