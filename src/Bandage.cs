@@ -234,6 +234,7 @@ public class Bandage : Interactable
 
         TooltipsHandler.HideAdditionalInfo();
         _bandaging = false;
+        _speed = 0;
         _player.LockInteractions();
 
         _healingCamera.SwitchToMainCamera(); 
