@@ -217,7 +217,9 @@ public class BaseBridle : Interactable, ISaveLoad
         var pair = horse.BridleAndReinsDatabase.GetBridleAndReinsByBodyType(horse.GetCurrentIDs().BodyType, _type);
         if (pair == null) return;
         _meshFilter.sharedMesh = pair.BridleMesh;
-        _meshRenderer.materials[0] = pair.BridleMaterial;
+        var materials = _meshRenderer.materials;
+        materials[0] = pair.BridleMaterial;
+        _meshRenderer.materials = materials;
     }
 
     private void FinishedPuttingOnBridle(AnimalInfo animal)
