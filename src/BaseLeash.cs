@@ -128,8 +128,10 @@ public class BaseLeash: Interactable, ISaveLoad
         // An agent off the mesh is moved to the nearest point on the allowed area within 10 units.
         if (!animalAi.Behaviour.GetAgent().isOnNavMesh)
         {
-            NavMesh.SamplePosition(Animal.transform.position, out var hit, 10f, navMeshLayer);
-            animalAi.Behaviour.transform.position = hit.position;
+            if (NavMesh.SamplePosition(Animal.transform.position, out var hit, 10f, navMeshLayer))
+            {
+                animalAi.Behaviour.transform.position = hit.position;
+            }
         }
     }
 
@@ -163,11 +165,14 @@ public class BaseLeash: Interactable, ISaveLoad
 
     public virtual void OnUnbound()
     {
-        _signalBus.Fire<AnimalUnboundFromLeashEvent>(new AnimalUnboundFromLeashEvent(){AnimalInfo = Animal.AnimalInfo});
+        if (Animal != null)
+        {
+            _signalBus.Fire<AnimalUnboundFromLeashEvent>(new AnimalUnboundFromLeashEvent(){AnimalInfo = Animal.AnimalInfo});
 
-        // Resets impatience and the walkable area mask when the leash releases the animal.
-        Animal.AnimalInfo.InternalState.SetState(0f, AnimalNeedType.Impatience);
-        Animal.Behaviour.GetAgent().areaMask = 1 << NavMesh.GetAreaFromName(Constants.NavMeshWalkableLayer);
+            // Resets impatience and the walkable area mask when the leash releases the animal.
+            Animal.AnimalInfo.InternalState.SetState(0f, AnimalNeedType.Impatience);
+            Animal.Behaviour.GetAgent().areaMask = 1 << NavMesh.GetAreaFromName(Constants.NavMeshWalkableLayer);
+        }
 
         Animal = null;
         UnableToUse = false;
@@ -262,9 +267,11 @@ public class BaseLeash: Interactable, ISaveLoad
             Animal.AnimalInfo.AnimalEquipment?.TryRemoveEquipmentPart(this);
         }
 
-        // Animal is dereferenced again here and in OnUnbound, so this path expects Animal to be
-        // set.
-        Animal.EnableAI(true);
+        // Animal is re-enabled here when set; OnUnbound also handles a missing Animal.
+        if (Animal)
+        {
+            Animal.EnableAI(true);
+        }
         OnUnbound();
     }
 
