@@ -165,7 +165,11 @@ public class BubbleManager : MonoBehaviour
                 myBubbles[i].velocity = Vector3.zero;
                 continue;
             }
-            if (_washedBubbles[id])
+            if (_washedBubbles[id] && !_bones[id])
+            {
+                myBubbles[i].velocity += Vector3.down * _fallingSpeed * Time.deltaTime;
+            }
+            else if (_washedBubbles[id])
             {
                 Vector3 dir = myBubbles[i].position - _bones[id].position;
                 // Push strength falls off with squared distance from the bone: 0.1 units away
