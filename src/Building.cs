@@ -145,17 +145,17 @@ public class Building : Placeable
 
         _signalBus.Fire(new PlaceableDragEvent() { IsBeingDragged = true, Placable = this });
 
+        // for some reason Locations is null from the very first moment
+        if (Locations == null || Locations.Count == 0)
+        {
+            Locations = GetComponentsInChildren<Location>().ToList();
+        }
+
         // In an unfurnished build, every child item except furniture flagged StayOnNotFurnished is
         // destroyed before locations are inspected.
         if (!_buildMode.FurnishedBuildings)
         {
             CleanUpModelHolder();
-        }
-
-        // for some reason Locations is null from the very first moment
-        if (Locations == null || Locations.Count == 0)
-        {
-            Locations = GetComponentsInChildren<Location>().ToList();
         }
 
         foreach (Location location in Locations)
@@ -234,7 +234,7 @@ public class Building : Placeable
             }
             else
             {
-				if (location.ItemsParent.GetChild(i).TryGetComponent(out Interactable interactable))
+				if (location.ItemsParent.GetChild(i).TryGetComponent(out Interactable interactable) && interactable.HasItemInfo())
                     print(interactable.GetItemInfo().LocationChecker.CanBeAssignedAsChild);
 				Destroy(location.ItemsParent.GetChild(i).gameObject);
             }
@@ -342,9 +342,10 @@ public class Building : Placeable
 
     private void ChangeFloorLayer()
     {
-        // Lookup by path depends on the object name being unique, since GameObject.Find searches
-        // the whole scene.
-        GameObject floor = GameObject.Find(name + "/Model/Floor");
+        // Lookup by path is relative to this building, so other buildings with the same name
+        // are not matched.
+        Transform floorTransform = transform.Find("Model/Floor");
+        GameObject floor = floorTransform != null ? floorTransform.gameObject : null;
 
         if (floor == null)
         {
