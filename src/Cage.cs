@@ -332,6 +332,7 @@ public class Cage : MonoBehaviour, IRegisterItem
         tex2D.Apply();
         var color = tex2D.GetPixelBilinear(hit.textureCoord.x, hit.textureCoord.y);
         RenderTexture.active = null;
+        Destroy(tex2D);
 
         // The green channel holds the dirt amount; with CountReversedColor a low green value means
         // dirty.
