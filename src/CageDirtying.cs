@@ -14,12 +14,18 @@ public class CageDirtying : MonoBehaviour
     void Start()
     {
         _locationChecker = GetComponentInChildren<LocationChecker>();
+    }
+
+    private void OnEnable()
+    {
         // Polls once a second, starting after one second, instead of every frame.
         InvokeRepeating(nameof(CheckForCage),1,1);
     }
 
     private void OnDisable()
     {
+        CancelInvoke(nameof(CheckForCage));
+
         if(cageDirtiness == null)
             return;
 
