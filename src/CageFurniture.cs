@@ -73,10 +73,11 @@ public class CageFurniture : Furniture, ISaveLoad
         {
             var tuple = _decorations[i].EnableRandomObjects(false);
             var randomIndexes = tuple.Item1;
-            // A group that returns no indexes is left out of the counts, which shifts later groups
-            // against _decorations when loading.
+            // A group that returns no indexes is saved with a count of zero, so later groups stay
+            // aligned with _decorations when loading.
             if (randomIndexes == null)
             {
+                lengths.Add(0);
                 continue;
             }
 
