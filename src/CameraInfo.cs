@@ -697,14 +697,13 @@ public class CameraInfo : Interactable
         var ray = _camera.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0));
         if (Physics.Raycast(ray, out var hit, 3, _layerMask, QueryTriggerInteraction.Ignore))
         {
-            var animalInfo = hit.transform.gameObject.GetComponent<AnimalInfo>();
+            var animalInfo = TryGetAnimalInfo(hit);
             var obj = animalInfo.DiseasesController.GetDiseaseOfType(Diseases.Skin) as DiseaseSkin;
             if (obj == null)
             {
                 return;
             }
 
-            skinDiseaseDetect = new SkinDiseaseDetect();
             var t = obj.GetSkinPointTransform(); 
             // The hit must lie within about 0.245 units of the skin point, because 0.245 squared
             // is about 0.06.
@@ -715,6 +714,7 @@ public class CameraInfo : Interactable
             
             Debug.Log(Vector3.Dot(this.transform.position - t.position, t.forward));
                 
+            skinDiseaseDetect = new SkinDiseaseDetect();
             skinDiseaseDetect.animalName = animalInfo.Name;
             skinDiseaseDetect.animalType = animalInfo.Type;
         }
