@@ -9,6 +9,7 @@ using DG.Tweening;
 public class CatDogCarrier : BaseCarrier
 {
     private const float _waitForCatTime = 3f;
+    private AnimalInfo _placedAnimalInfo;
 
     /// <summary>
     /// base.Use returns early while locked, but TryPutCatInside checks the lock itself as well.
@@ -90,6 +91,7 @@ public class CatDogCarrier : BaseCarrier
         
         _signalBus.Fire(new BlockPlayerEvent(false, this));
        
+        _placedAnimalInfo = animalInfo;
         StartCoroutine(CatInside());
     }
 
@@ -223,12 +225,12 @@ public class CatDogCarrier : BaseCarrier
     }
 
     /// <summary>
-    /// AnimalInVehicleEvent fires 3 s after the put-back starts. By then _animalInfo may be null.
+    /// AnimalInVehicleEvent fires 3 s after the put-back starts, with the animal put inside.
     /// </summary>
     IEnumerator CatInside()
     {
         yield return new WaitForSeconds(_waitForCatTime);
         
-        _signalBus.Fire(new AnimalInVehicleEvent(_animalInfo));
+        _signalBus.Fire(new AnimalInVehicleEvent(_placedAnimalInfo));
     }
 }
