@@ -49,8 +49,8 @@ public class CatInteractWithDog : MonoBehaviour, IUsableByAnimal {
         }
 
         // GoToPoint returning false is treated as still travelling; a new point is picked next
-        // frame after arrival or failure.
-        if (!animalBehaviour.GoToPoint(animalBehaviour.SafeDistance, true, _randomPoint, true)) {
+        // frame after arrival.
+        if (animalBehaviour.GoToPoint(animalBehaviour.SafeDistance, true, _randomPoint, true)) {
             _randomizeNextPoint = true;
             return false;
         }
