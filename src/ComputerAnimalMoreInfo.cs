@@ -57,6 +57,12 @@ public class ComputerAnimalMoreInfo : MonoBehaviour
     private void OnEnable()
     {
         RefreshAdvertisedTXT();
+        if (_animal != null)
+        {
+            _animal.Parameters.OnTraitsChanged -= RefreshPanels;
+            _animal.Parameters.OnTraitsChanged += RefreshPanels;
+            RefreshPanels();
+        }
         _signalBus.Subscribe<SaveSettingsEvent>(RefreshSettings);
         _signalBus.Subscribe<AdsUpdatedEvent>(RefreshAdvertisedTXT);
     }
@@ -66,6 +72,10 @@ public class ComputerAnimalMoreInfo : MonoBehaviour
         // TryUnsubscribe does not throw if the subscription is missing.
         _signalBus.TryUnsubscribe<SaveSettingsEvent>(RefreshSettings);
         _signalBus.TryUnsubscribe<AdsUpdatedEvent>(RefreshAdvertisedTXT);
+        if (_animal != null)
+        {
+            _animal.Parameters.OnTraitsChanged -= RefreshPanels;
+        }
     }
 
     public void RefreshSettings()
@@ -129,7 +139,10 @@ public class ComputerAnimalMoreInfo : MonoBehaviour
         RefreshPanels();
         // Subscribed after the first rebuild, so trait changes redraw the lists while this animal
         // is shown.
-        animal.Parameters.OnTraitsChanged += RefreshPanels;
+        if (isActiveAndEnabled)
+        {
+            animal.Parameters.OnTraitsChanged += RefreshPanels;
+        }
 
         _iconBackground.sprite = _animalFiles.GetAnimalIconBackground(animal.Type);
         _icon.sprite = animal.Icon;
