@@ -32,6 +32,7 @@ public class ComputerEditPhoto : MonoBehaviour
     private int _greenValue;
     private int _blueValue;
     private float _grayScaleValue;
+    private Texture2D _previewTexture;
 
     private void Start()
     {
@@ -124,6 +125,7 @@ public class ComputerEditPhoto : MonoBehaviour
 
         Color32[] photo = _photoInfo.photo.GetPixels32();
         Color32[] photoEffect = effect.GetPixels32();
+        Destroy(effect);
         //nadanie efektu, ale tak jakby zrobienie koloru zdjêcia jasniejszym/ciemniejszym zale¿nie od jasnoœci koloru efektu
         for (int i = 0; i < photo.Length; i++) {
             int tempR = photo[i].r;
@@ -189,6 +191,8 @@ public class ComputerEditPhoto : MonoBehaviour
 
         newTexture.SetPixels32(photo);
         newTexture.Apply();
+        if (_previewTexture != null) Destroy(_previewTexture);
+        _previewTexture = newTexture;
         _photoPreview.sprite = Sprite.Create(newTexture,
             new Rect(0, 0, newTexture.width, newTexture.height), new Vector2(0.5f, 0.5f));
     }
@@ -281,6 +285,8 @@ public class ComputerEditPhoto : MonoBehaviour
 
             newTexture.SetPixels32(photo);
             newTexture.Apply();
+            if (_previewTexture != null) Destroy(_previewTexture);
+            _previewTexture = newTexture;
             _photoPreview.sprite = Sprite.Create(newTexture,
                 new Rect(0, 0, newTexture.width, newTexture.height),
                 new Vector2(0.5f, 0.5f));
@@ -298,6 +304,9 @@ public class ComputerEditPhoto : MonoBehaviour
         Texture2D result = new Texture2D(targetX, targetY);
         result.ReadPixels(new Rect(0, 0, targetX, targetY), 0, 0);
         result.Apply();
+        RenderTexture.active = null;
+        rt.Release();
+        Destroy(rt);
         return result;
     }
     
@@ -311,6 +320,7 @@ public class ComputerEditPhoto : MonoBehaviour
             Key = Guid.NewGuid().ToString()
         };
         _photosDatabase.AddPhoto(newPhotoInfo);
+        if (_photoPreview.sprite.texture == _previewTexture) _previewTexture = null;
         _signalBus.Fire(new SendComputerMessageEvent { Message = TranslationKeys.PhotoSaved });
     }
 
