@@ -558,6 +558,8 @@ public class ComputerEmailsList : MonoBehaviour
             AnswerTo = _enteredEmail.Answer.AnswerTo
         });
 
+        _signalBus.Fire<PassActionEvent>(new PassActionEvent { Action = PlayerAction.AnswerEmail });
+
         HideAnswerScreen();
 
         if (_enteredEmail.DoNotBlockAnswer) return;
