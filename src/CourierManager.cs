@@ -70,8 +70,11 @@ public class CourierManager : MonoBehaviour
         }
         // Drone size follows the cart's weight even when specific items are passed in.
         _isOrderHeavy = _boughtStuff.GetTotalWeight() == ItemWeight.Heavy;
-        // The cart is emptied in both cases, including when only specific items were ordered.
-        _boughtStuff.GetDictionary().Clear();
+        // The cart is emptied only when its own contents were ordered.
+        if (items == null)
+        {
+            _boughtStuff.GetDictionary().Clear();
+        }
         // Deferred through Invoke so the retry loop in WaitForNexDrone can reschedule itself.
         Invoke(nameof(WaitForNexDrone), 0);
 
