@@ -136,12 +136,18 @@ public class DebugManager : MonoBehaviour
                     return;
                 }
 
-                // Indexes consoleCommand[1] with no length check, so a bare command name with no
-                // argument throws IndexOutOfRangeException.
+                // A bare command name with no argument is reported as a wrong parameter.
                 if (_commandList[i] is DebugCommand<string> debugS)
                 {
                     AddToConsoleLog("> " + _consoleInput.text);
-                    debugS.Invoke(consoleCommand[1]);
+                    if (consoleCommand.Length > 1)
+                    {
+                        debugS.Invoke(consoleCommand[1]);
+                    }
+                    else
+                    {
+                        AddToConsoleLog("Wrong parameter");
+                    }
                     ResetInputField();
                     return;
                 }
@@ -407,7 +413,7 @@ public class DebugManager : MonoBehaviour
                 }
                 // Spawned through the DI container so the prefab's [Inject] members are filled. It
                 // appears 2 units in front of the player with default rotation and no parent.
-                _diContainer.InstantiatePrefab(item, _player.transform.position + _player.transform.forward * 2f, default(Quaternion), null);
+                _diContainer.InstantiatePrefab(item, _player.transform.position + _player.transform.forward * 2f, Quaternion.identity, null);
             }
         );
 

@@ -5,9 +5,9 @@ using Xunit;
 public class MenuConsoleLanguageTests
 {
     /// <summary>
-    /// Job: the developer console's change_language, by name or by code; an unknown language is refused. A bare
-    /// change_language throws in the game's own code: the exception is logged and the console goes on. The console
-    /// stores nothing: the next start is in the settings' language.
+    /// Job: the developer console's change_language, by name or by code; an unknown language is refused, and so is
+    /// a bare change_language, and the console goes on. The console stores nothing: the next start is in the settings'
+    /// language.
     /// </summary>
     [Fact]
     public void MenuConsoleChangesTheLanguageAndGoesOnAfterAnError()
@@ -21,11 +21,10 @@ public class MenuConsoleLanguageTests
             Assert.Contains("is no supported", Boot.Console("change_language Klingon"));
             Assert.Equal("Polish", LocalizationManager.CurrentLanguage);
             Assert.Contains("Changed to language: Russian (RU)", Boot.Console("change_language ru"));
-            game.AssertNoExceptions();
 
-            Assert.Equal("> change_language\n", Boot.Console("change_language"));
-            Assert.Contains("IndexOutOfRangeException", Assert.Single(game.Exceptions));
+            Assert.Equal("> change_language\nWrong parameter\n", Boot.Console("change_language"));
             Assert.Contains("Changed to language: Polish", Boot.Console("change_language Polish"));
+            game.AssertNoExceptions();
         }
 
         using (TestGame game = TestGame.Menu(dataPath))
