@@ -144,7 +144,7 @@ public class DirtInCage : InteractableGround, ISaveLoad
         AskForPercent();
         TooltipsHandler.SetProgressBar(_progressBarState, _player.UsableMode, true);
 
-        if (IsCorrectBroom(broomToHold))
+        if (HoldCorrectBroom())
         {
             TooltipsHandler.UseMyTarget();
             TooltipsHandler.ShowCursor(_cleaningCursor);
