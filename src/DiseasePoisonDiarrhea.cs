@@ -28,6 +28,7 @@ public class DiseasePoisonDiarrhea : Disease {
 
 	protected override void Heal() {
 		Destroy(_diarrheaEffect);
+		Destroy(_diarrheaParent.gameObject);
 		
 		CancelInvoke("TimeToRelease");
 		
