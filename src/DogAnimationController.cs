@@ -14,7 +14,7 @@ public class DogAnimationController : AnimalAnimationController
     {
         // The int Range excludes its max, so only walk types 0 and 1 are chosen.
         _currentWalkType = (DogWalkType)Random.Range(0, 2);
-        _animator.SetFloat(_walkTypeKey, (int)_currentWalkType);
+        _animator.SetInteger(_walkTypeKey, (int)_currentWalkType);
     }
 
     private readonly string _cleanEars = "CleanEars";
