@@ -163,6 +163,10 @@ public class Dryer : Interactable
             {
                 (InteractionOfType(InteractableTypes.Animal)).ActionForbidden = false;
             }
+            else
+            {
+                (InteractionOfType(InteractableTypes.Animal)).ActionForbidden = true;
+            }
 
             interactable.OnEnterCrossInteraction();
 
