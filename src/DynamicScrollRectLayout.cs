@@ -30,8 +30,11 @@ public class DynamicScrollRectLayout : MonoBehaviour
             return;
         }
         _scrollRect.viewport.gameObject.SetActive(true);
-        // Uses the absolute world y of the last child as the content height.
-        var y = _layout.GetChild(_layout.childCount - 1).position.y;
+        // Uses the bottom edge of the last child, measured in the layout's local space from its top, as the content height.
+        var lastChild = (RectTransform)_layout.GetChild(_layout.childCount - 1);
+        var corners = new Vector3[4];
+        lastChild.GetWorldCorners(corners);
+        var y = _layout.rect.yMax - _layout.InverseTransformPoint(corners[0]).y;
         y = Mathf.Abs(y);
         print(y);
         

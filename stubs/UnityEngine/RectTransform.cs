@@ -70,6 +70,15 @@ namespace UnityEngine
             }
         }
 
+        public void GetWorldCorners(Vector3[] fourCornersArray)
+        {
+            Rect r = rect;
+            fourCornersArray[0] = TransformPoint(new Vector3(r.xMin, r.yMin, 0f));
+            fourCornersArray[1] = TransformPoint(new Vector3(r.xMin, r.yMax, 0f));
+            fourCornersArray[2] = TransformPoint(new Vector3(r.xMax, r.yMax, 0f));
+            fourCornersArray[3] = TransformPoint(new Vector3(r.xMax, r.yMin, 0f));
+        }
+
         public void SetSizeWithCurrentAnchors(Axis axis, float size)
         {
             int i = (int)axis;
