@@ -103,7 +103,7 @@ public class EQSlot : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
 
         // Hiding fires the signal before deactivating the object, so listeners still see it
         // active.
-        if (hide)
+        if (hide && (ItemID == ItemID.UNASSIGNED || interactable.GetItemID() == ItemID))
         {
             _signalBus.Fire(new ObjectHiddenInEQ() { Interactable = interactable });
             interactable.ObjectHiddenToEQ();
@@ -123,8 +123,7 @@ public class EQSlot : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
         //If trying to equip a different item, return false
         if (interactable.GetItemID() != ItemID)
         {
-            // Returns false even when hide was true, so the item may already be hidden and
-            // deactivated without being stored here.
+            // Returns false even when hide was true; the item was left visible and active.
             return false;
         }
 
@@ -400,6 +399,7 @@ public class EQSlot : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
         _percentageAmountImage.gameObject.SetActive(true);
 
         // StartCoroutine is only valid on an active object; OnEnable restarts the refresh later.
+        if (_isRefreshing) StopRefreshingPercentageAmount();
         if (!_isRefreshing && gameObject.activeSelf && gameObject.activeInHierarchy)
             StartCoroutine(KeepRefreshingPercentageAmount());
     }
@@ -477,7 +477,7 @@ public class EQSlot : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
 
         int maxStack = Interactables[0].GetItemInfo().AvailableStackAmount;
 
-        return false;
+        return Interactables.Count < maxStack;
     }
 
     public void SaveData(int id)
