@@ -473,6 +473,7 @@ public class FoodBowl : Interactable, IUsableByAnimal, ISaveLoad
         }
         
         CancelInvoke(nameof(CanNowHealAnimal));
+        _healAnimal = false;
         
         LookAtTarget = LookingAtTarget.Randomly;
         TargetToLookAt = null;
