@@ -122,6 +122,13 @@ public class FoodInfo : Interactable, ISaveLoad, ILimitedUsageItem
                     
                     // The bowl is cached while the same target stays focused, so GetComponent runs
                     // only on the first frame.
+                    if (_foodBowl && _foodBowl.gameObject != focusedObject.gameObject)
+                    {
+                        StopFillingFoodBowl();
+                        _foodBowl.OnEndFocus();
+                        _foodBowl = null;
+                    }
+
                     if (!_foodBowl) _foodBowl = focusedObject.GetComponent<FoodBowl>();
 
                     UpdatePosAndRot = false;
@@ -155,7 +162,10 @@ public class FoodInfo : Interactable, ISaveLoad, ILimitedUsageItem
         if (!canFillFocused)
         {
             if(_foodBowl)
+            {
+                StopFillingFoodBowl();
                 _foodBowl.OnEndFocus();
+            }
             
             _foodBowl = null;
             transform.DOComplete(true);
