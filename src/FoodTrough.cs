@@ -86,6 +86,7 @@ public class FoodTrough : FoodBowl, ISaveLoad
     public override void Fill(int value)
     {
         base.Fill(value);
+        HandleToggle();
     }
 
     public override void LoadInfo(SaveLoadInfo saveLoadInfo)
