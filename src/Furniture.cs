@@ -256,6 +256,7 @@ public class Furniture : Placeable
             break;
         }
 
+        _interactablesPlacedDown.RemoveAll(x => x == null);
         foreach (Interactable interactable in _interactablesPlacedDown)
         {
             interactable.StartDragWhilePlacedOnFurniture();
