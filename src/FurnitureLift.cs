@@ -27,9 +27,14 @@ public class FurnitureLift : MonoBehaviour
                 _furnitureSegments[index].SegmentObject.transform.localRotation.eulerAngles.y + (_furnitureSegments[index].RotateY),
                 _furnitureSegments[index].SegmentObject.transform.localRotation.eulerAngles.z);
 
-            // Uses raw euler y (0 to 360) with no wrap, unlike the x checks below; the limit uses
+            // Maps euler y above 180 to negative, like the x checks below; the limit uses
             // HasMaxAngleY.
-            if (_furnitureSegments[index].SegmentObject.transform.localRotation.eulerAngles.y + _furnitureSegments[index].RotateY > _furnitureSegments[index].maxAngleY
+            float currentAngleY = _furnitureSegments[index].SegmentObject.transform.localRotation.eulerAngles.y;
+            if (currentAngleY > 180)
+            {
+                currentAngleY -= 360;
+            }
+            if (currentAngleY + _furnitureSegments[index].RotateY > _furnitureSegments[index].maxAngleY
                 && _furnitureSegments[index].HasMaxAngleY)
             {
                 return;
@@ -48,7 +53,12 @@ public class FurnitureLift : MonoBehaviour
                 _furnitureSegments[index].SegmentObject.transform.localRotation.eulerAngles.z);
 
             // Also gated by HasMaxAngleY; there is no separate min flag.
-            if (_furnitureSegments[index].SegmentObject.transform.localRotation.eulerAngles.y - _furnitureSegments[index].RotateY < _furnitureSegments[index].minAngleY 
+            float currentAngleY = _furnitureSegments[index].SegmentObject.transform.localRotation.eulerAngles.y;
+            if (currentAngleY > 180)
+            {
+                currentAngleY -= 360;
+            }
+            if (currentAngleY - _furnitureSegments[index].RotateY < _furnitureSegments[index].minAngleY 
                 && _furnitureSegments[index].HasMaxAngleY)
             {
                 return;
@@ -156,27 +166,42 @@ public class FurnitureLift : MonoBehaviour
         }
     }
     /// <summary>
-    /// Each Lift reads the shared _currentLift updated by the previous segment, so later segments
-    /// move further.
+    /// Each Lift or Lower starts from the _currentLift held before the call, so segments move
+    /// together.
     /// </summary>
     public void LiftAll()
     {
         if (_furnitureSegments.Count == 0)
             return;
+        float startLift = _currentLift;
+        float endLift = startLift;
         for (int i = 0; i < _furnitureSegments.Count; i++)
         {
+            if (!_furnitureSegments[i].IsLiftable)
+                continue;
+            _currentLift = startLift;
             Lift(i);
+            endLift = Mathf.Max(endLift, _currentLift);
         }
+        _currentLift = endLift;
     }
     public void LowerAll()
     {
 
         if (_furnitureSegments.Count == 0)
             return;
+        float startLift = _currentLift;
+        float endLift = startLift;
         for (int i = 0; i < _furnitureSegments.Count; i++)
         {
-            Lower(i);
+            if (_furnitureSegments[i].IsLiftable)
+            {
+                _currentLift = startLift;
+                Lower(i);
+                endLift = Mathf.Min(endLift, _currentLift);
+            }
         }
+        _currentLift = endLift;
     }
 
 }
