@@ -284,6 +284,9 @@ public class GardenHose : Interactable
             // A particle that hit is killed so it is not counted on the next step.
             particleArray[particleIndex].remainingLifetime = 0f;
         }
+
+        // Update particles
+        _water.SetParticles(particleArray, count);
     }
 
     public override bool AbleToDrop()
