@@ -163,6 +163,7 @@ public abstract class GivableToAnimal : Interactable, IAnimatable
 
     private void UnlockPlayer()
     {
+        CancelInvoke(nameof(WaitedTooLong));
         _player.UnlockInteractions();
         _signalBus.Fire<ToggleFocusEvent>(new ToggleFocusEvent { Enable = true });
         _signalBus.Fire<LockToolTipsEvent>(new LockToolTipsEvent { Locked = false });
@@ -182,6 +183,8 @@ public abstract class GivableToAnimal : Interactable, IAnimatable
     void WaitedTooLong()
     {
         WaitedTooLong(_animal);
+        _animal = null;
+        _shouldRotateToTarget = false;
     }
 
     [ContextMenu("Break action")]
