@@ -219,6 +219,7 @@ public class HUDAnimalWarnings : MonoBehaviour
         {
             _badConditionIcon.SetActive(false);
             _badConditionNumber.text = "";
+            _lastBadConditionNumber = 0;
 
             _signalBus.Fire(new HUDAlertStateChanged(this, false));
 
