@@ -114,6 +114,13 @@ public class HoldPosition : MonoBehaviour
             return;
         }
 
+        if (_blockMaterialApplied) {
+            if (_heldInteractable.MyRenderer) {
+                _heldInteractable.MyRenderer.materials = _oldMaterials;
+            }
+            _blockMaterialApplied = false;
+        }
+
         _holdLocalPosition = Vector3.zero;
         _heldInteractable = null;
 
