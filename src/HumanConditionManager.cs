@@ -125,7 +125,8 @@ public class HumanConditionManager
             if (theMostDesirableCondition == null ||  !userDesiredConditions.ContainsKey(theMostDesirableCondition.Value))
             {
                 var availableHumanConditions = mutualyExclusiveConditionDatabase.Conditions
-                    .Where(x => GetConditionByEnum(x).AnimalType.Contains(requestedType)).ToList();
+                    .Where(x => GetConditionByEnum(x).AnimalType.Contains(requestedType)
+                                && (!userDesiredConditions.ContainsKey(x) || userDesiredConditions[x] >= 0)).ToList();
                 if (availableHumanConditions.Count != 0)
                 {
                     humanRealConditions.Add(availableHumanConditions[Random.Range(0, availableHumanConditions.Count)]);
