@@ -173,7 +173,7 @@ public class HumansDatabase : MonoBehaviour
                     GenerateConditionsAccordingToPerks(ref human);
                 }
 
-                for (var j = 0; j < toLoad.Condition.Length; j++)
+                for (var j = 0; j < (toLoad.Condition?.Length ?? 0); j++)
                 {
                     human.Condition.Add((HumanCondition)toLoad.Condition[j]);
                 }
@@ -238,7 +238,7 @@ public class HumansDatabase : MonoBehaviour
 
                 if (ad.Animal == null)
                 {
-                    return;
+                    continue;
                 }
 
                 _adWithAnimals.Add(ad);
@@ -785,12 +785,13 @@ public class HumansDatabase : MonoBehaviour
 
                 var index = Random.Range(0, positivesFromAnimal.Count);
                 var perk = positivesFromAnimal[index];
-                if (allPositive.Contains(perk) == true)
+                if (allPositive.Contains(perk) == false)
                 {
                     break;
                 }
 
                 human.PositivePerks.Add(perk);
+                allPositive.Remove(perk);
                 // Perks listed in CantBeAddedIfPresent are removed from both pools, so conflicting
                 // traits are never picked later. The perk itself is skipped.
                 foreach (var cant in perk.CantBeAddedIfPresent)
@@ -1152,7 +1153,7 @@ public class HumansDatabase : MonoBehaviour
     private float RandomTime(int attractiveness)
     {
         float newTimer =
-            _difficultySetting.GetDifficulty(0).AnswerDelayAccordingToAttractivity(attractiveness / 100);
+            _difficultySetting.GetDifficulty(0).AnswerDelayAccordingToAttractivity(attractiveness / 100f);
         if (_gameplaySettings.IsPrologue)
         {
             // The prologue ignores difficulty and uses 3 to 35 seconds.
