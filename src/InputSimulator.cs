@@ -137,6 +137,7 @@ public class InputSimulator : MonoBehaviour
         }
 
         _recordedPlayerStates.Clear();
+        _recordedActions.Clear();
 
         _isRecordingActions = true;
 
@@ -191,7 +192,7 @@ public class InputSimulator : MonoBehaviour
             }
 
             // Recurses on the same queue, draining one state per pass until EndPlayback at empty.
-            _recordingPlayerStatesCoroutine = StartCoroutine("DoRecordedPlayerStates", playerStates);
+            _currentCoroutine = StartCoroutine("DoRecordedPlayerStates", playerStates);
         }
 
     private void MovePlayerSmoothlyTo(Vector3 pos)
@@ -347,6 +348,7 @@ public class InputSimulator : MonoBehaviour
                 _startPlayerPosition, 
                 _startPlayerRotation);
             
+            StartPlayback(_recordedPlayerStates.Count);
             _currentCoroutine = StartCoroutine(DoRecordedPlayerStates(new Queue<PlayerState>(_recordedPlayerStates)));
         }
         else
