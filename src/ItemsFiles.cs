@@ -50,12 +50,12 @@ public class ItemsFiles
         // straight to a prefab index.
         foreach (GameObject item in _itemsPrefabs)
         {
-            // A prefab without ItemInfo is skipped, which shifts every later ID against its prefab
+            // A prefab without ItemInfo gets a placeholder ID so later IDs keep their prefab
             // index in GetPrefab.
-            if (item.GetComponent<ItemInfo>() == null) { Debug.LogError(item.gameObject.name + " need iteminfo"); continue; }
+            if (item.GetComponent<ItemInfo>() == null) { Debug.LogError(item.gameObject.name + " need iteminfo"); _itemsIds.Add(default(ItemID)); continue; }
             // A duplicate ID is logged but still added, so GetPrefab returns the first prefab
             // carrying that ID.
-            if (_itemsIds.Contains(item.GetComponent<ItemInfo>().ID))
+            if (_itemsIds.Contains(item.GetComponent<ItemInfo>().ID) && GetPrefab(item.GetComponent<ItemInfo>().ID) != null)
             {
                 Debug.LogException(new System.Exception(string.Format("<b>{0}</b> tries to add already existing ID: <b>{1}</b> to the item database that was already added by <b>{2}</b>.", item.GetComponent<ItemInfo>().name, item.GetComponent<ItemInfo>().ID, GetPrefab(item.GetComponent<ItemInfo>().ID).name)));
             }
@@ -104,7 +104,7 @@ public class ItemsFiles
 
         for (int i = 0; i < ItemsIDs.Count; i++)
         {
-            if (_itemsIds[i] == id) { return _itemsPrefabs[i]; }
+            if (_itemsIds[i] == id && _itemsPrefabs[i].GetComponent<ItemInfo>() != null) { return _itemsPrefabs[i]; }
         }
 
         Debug.LogError(string.Format("Can't find {0} in item database", id));
