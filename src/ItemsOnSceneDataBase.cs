@@ -414,8 +414,7 @@ public class ItemsOnSceneDataBase : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns the first qualifying bowl whose squared distance does not exceed the current bound,
-    /// not the nearest one; the bound is never lowered from Infinity.
+    /// Returns the nearest qualifying bowl in the animal's location, or null if none qualifies.
     /// </summary>
     public IUsableByAnimal GetClosestFoodBowl(AnimalType animalType, Vector3 pos, ItemType type, NavMeshAgent agent, LocationChecker animalLocation)
     {
@@ -426,6 +425,7 @@ public class ItemsOnSceneDataBase : MonoBehaviour
         List<ItemID> ID = FoodBowls(animalType);
         List<FoodType> foodType = FoodTypes(animalType);
         float dist = Mathf.Infinity;
+        IUsableByAnimal usable = null;
         foreach (ItemOnScene item in _items[type])
         {
             if(!ID.Contains(item.Id))
@@ -457,10 +457,11 @@ public class ItemsOnSceneDataBase : MonoBehaviour
             agent.CalculatePath(item.Transform.position, canReachPoint);
             if (canReachPoint.status != NavMeshPathStatus.PathPartial && !item.Action.UnableToUse && !item.Action.CurrentlyUsed)
             {
-                return item.Action;
+                usable = item.Action;
+                dist = (pos - item.Transform.position).sqrMagnitude;
             }
         }
-        return null;
+        return usable;
     }
 
     /// <summary>
