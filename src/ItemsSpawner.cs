@@ -50,12 +50,12 @@ public class ItemsSpawner : MonoBehaviour
     // copy.
     DestroyChildrens();
 
-    // Integer division keeps only full rows: with 45 items and 20 per row, 2 rows and 40 items are
-    // spawned and the last 5 are left out. Fewer than 20 items spawns nothing.
-    int rows = list.Count / _objectsInRow;
+    // Rounds up so a partial last row is included: with 45 items and 20 per row, 3 rows are laid
+    // out and the last row holds the remaining 5 items.
+    int rows = (list.Count + _objectsInRow - 1) / _objectsInRow;
     for (int r = 0; r < rows; r++)
     {
-      for (int c = 0; c < _objectsInRow; c++)
+      for (int c = 0; c < _objectsInRow && r * _objectsInRow + c < list.Count; c++)
       {
         GameObject obj = Instantiate(itemsFiles.GetPrefab(list[r * _objectsInRow + c].Id), transform.position + new Vector3(c * _offset.x, 0, r * _offset.y), Quaternion.identity, transform);
       }
