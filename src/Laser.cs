@@ -216,7 +216,7 @@ public class Laser : Interactable, IUsableByAnimal
                 // Hides the beam while the hit animal faces the laser: a dot product above 0.6
                 // between its forward and the direction to the laser means the dot would land on
                 // its face.
-                var animalDir = transform.position - hit.collider.gameObject.transform.position;
+                var animalDir = (transform.position - hit.collider.gameObject.transform.position).normalized;
                 var dotResult = Vector3.Dot(hit.collider.gameObject.transform.forward, animalDir);
                 print(dotResult);
                 if (dotResult > 0.6f)
