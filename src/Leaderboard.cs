@@ -34,7 +34,7 @@ public class Leaderboard : MonoBehaviour
 
     private void RefreshPanels(RefreshLeaderBoardEvent myEvent)
     {
-        RefreshPanels(myEvent.Infos);
+        RefreshPanels(_leaderboardManager.WholeList(_computerManager ? _computerManager.GetItemInfo().LocationChecker.ShelterName : ShelterName.Main));
     }
 
     public void RefreshPanels(List<LeaderboardShelterInfo> infos)
