@@ -112,9 +112,8 @@ public class LeaderboardManager : MonoBehaviour
             return;
 
         shelter.CurrentLeague = _leaderboardBase.ClampedLeagueID(league);
-        // The event carries no shelter name, so displays filtering by shelter compare against the
-        // default value.
-        _signalBus.Fire(new RefreshLeagueEvent(){League = shelter.CurrentLeague});
+        // The event carries the shelter name so displays filtering by shelter update the right one.
+        _signalBus.Fire(new RefreshLeagueEvent(){League = shelter.CurrentLeague, ShelterName = shelterType});
     }
 
     private void ShelterNameChanged(ShelterNameUpdatedEvent myEvent)
