@@ -44,6 +44,7 @@ public class Leash : BaseLeash
     private Vector3 _collarScale    = new Vector3( 0.010f,    0.01000114f, 0.010f);
     
     private Vector3 _targetPos;
+    private bool _hasTargetPos;
 
     #endregion
     #region UPDATE
@@ -151,9 +152,8 @@ public class Leash : BaseLeash
         }
 
         // A new point within _distToChooseNewPoint of the last target is ignored, so small player
-        // moves don't re-path the animal every frame. _targetPos is never assigned here, so this
-        // compares against whatever value the field holds.
-        if (Vector3.Distance(targetPos, _targetPos) < _distToChooseNewPoint)
+        // moves don't re-path the animal every frame. _targetPos holds the last point returned.
+        if (_hasTargetPos && Vector3.Distance(targetPos, _targetPos) < _distToChooseNewPoint)
         {
             return _targetPos;
         }
@@ -162,10 +162,14 @@ public class Leash : BaseLeash
         if (!NavMesh.SamplePosition(targetPos, out var navMeshHit, 10,
             1 << NavMesh.GetAreaFromName("Walkable")))
         {
+            _targetPos = targetPos;
+            _hasTargetPos = true;
             return targetPos;
         }
         else
         {
+            _targetPos = navMeshHit.position;
+            _hasTargetPos = true;
             return navMeshHit.position;
         }
     }
