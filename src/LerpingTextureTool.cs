@@ -61,7 +61,7 @@ public class LerpingTextureTool : MonoBehaviour
 
     // The material is copied once and reused, so the shared breed material is never edited and
     // later calls don't pile up new materials.
-    if (_mat == null)
+    if (_mat == null || _skinnedRenderer.sharedMaterial != _mat)
     {
       _mat = new Material(animalTextures.GetMaterialOfBreedsVariation(_breed));
       _skinnedRenderer.sharedMaterial = _mat;
@@ -93,7 +93,7 @@ public class LerpingTextureTool : MonoBehaviour
 
     TextureDatabase animalTextures = _gameSettings.AnimalTexturesAndMasks;
 
-    if (_mat == null)
+    if (_mat == null || _skinnedRenderer.sharedMaterial != _mat)
     {
       _mat = new Material(animalTextures.GetMaterialOfBreedsVariation(_breed));
       _skinnedRenderer.sharedMaterial = _mat;
@@ -124,6 +124,7 @@ public class LerpingTextureTool : MonoBehaviour
       {
         DestroyImmediate(_skinnedRenderer.gameObject);
       }
+      _skinnedRenderer = null;
     }
 
     GameObject model = animal.GetComponent<AnimalShaderController>().Rig.transform.parent.gameObject;
