@@ -314,7 +314,7 @@ public class LitterBox : Interactable, ISaveLoad, IUsableByAnimal
     {
         // Reports a completed interaction only when this call fills the box from below full; later
         // additions at full do not report again.
-        if (_gritAmount != _maxGritAmount && _gritAmount + amount > _maxGritAmount)
+        if (_gritAmount < _maxGritAmount && _gritAmount + amount >= _maxGritAmount)
         {
             _signalBus.Fire(new PassActionEvent() { Action = PlayerAction.InteractionFullyCompleted });
         }
