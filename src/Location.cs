@@ -101,7 +101,7 @@ public class Location : MonoBehaviour
                     if (actualItem != null)
                     {
                         _funds.Refund(Mathf.RoundToInt(actualItem.Cost));
-                        Destroy(el.Interactable);
+                        Destroy(el.GameObjectRoot);
                     }
                 }
             }
