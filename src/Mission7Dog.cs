@@ -176,7 +176,7 @@ public class Mission7Dog : IMission
 
     /// <summary>
     /// Locks the dog buildings and opens the cat, washing and healing buildings. The buy button
-    /// highlight goes on the cat run.
+    /// highlight goes on the cat cage.
     /// </summary>
     void OnStartBuyBuildingMission()
     {
@@ -210,9 +210,9 @@ public class Mission7Dog : IMission
             Lock = false
         });
 
-        // The highlight is put on the cat run, yet the step completes when a CatCage module
+        // The highlight is put on the cat cage, and the step completes when a CatCage module
         // exists.
-        _signalBus.Fire(new ToggleHighlightBuyButtonEvent(ItemID.Building_CatRunLevel1, true));
+        _signalBus.Fire(new ToggleHighlightBuyButtonEvent(ItemID.Building_CatCagesLevel1, true));
 
         _signalBus.Fire(new ToggleModulesEvent()
         {
