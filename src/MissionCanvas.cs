@@ -101,6 +101,7 @@ public class MissionCanvas : MonoBehaviour
             // A non-empty text opens the big panel and pauses as requested; empty text unpauses
             // and closes it.
             _signalBus.Fire(new PauseEvent() { PauseGame = myEvent.PauseGame, caller = this});
+            CancelInvoke(nameof(DisableBigTask));
             _bigTaskObj.SetActive(true);
             _bigTaskTextAnimator.SetTrigger(Showing);
             _bigTaskText.text = TranslationKeys.Translate(myEvent.BigText);
@@ -133,9 +134,8 @@ public class MissionCanvas : MonoBehaviour
 
         _taskText = myEvent.SmallText;
 
-        // HideAndShow hides the panel and shows it again after 0.7 s; while _animating is set,
-        // later updates do not rebuild the text until UpdateText runs, for example on a localize
-        // or input-icon event.
+        // HideAndShow hides the panel and shows it again with the text rebuilt after 0.7 s; while
+        // _animating is set, later updates wait for that instead of rebuilding the text.
         if (myEvent.HideAndShow)
         {
             _animating = true;
@@ -161,6 +161,7 @@ public class MissionCanvas : MonoBehaviour
     private void ShowTaskText()
     {
         _tasksAnimator.SetBool(Showing, true);
+        UpdateText();
     }
     
     private void MissionPassed(MissionNotificationEvent myEvent)
