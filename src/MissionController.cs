@@ -148,6 +148,7 @@ public class MissionController : MonoBehaviour
         // Drops any pending chain step so a timer from the previous session cannot start a mission
         // over the loaded state.
         CancelInvoke("GetNextMission");
+        CancelInvoke("SetTaskDelayed");
         _mission = null;
         _actualGroup = -1;
         _missionSave = _saveLoad.SaveData.MissionSave;
@@ -685,6 +686,7 @@ public class MissionController : MonoBehaviour
 
     private void EndMission()
     {
+        if (_mission == null) return;
         if (_mission != null)
             _logger.Log(LogType.Log, "Mission Controller", this, "ENDING mission: \"" + _mission.ToString() + "\"", "", "EndMission", 502);
 
@@ -701,7 +703,8 @@ public class MissionController : MonoBehaviour
 
     private void GetNextMission()
     {
-        // While missions are toggled to paused, this pending step is dropped rather than retried.
+        // While missions are toggled to paused, this pending step is dropped and scheduled again
+        // when missions resume.
         if (_paused) return;
         if (_mission != null) return;
         if (_actualMissions == null) return; //Modding in other mission types..
@@ -723,6 +726,8 @@ public class MissionController : MonoBehaviour
     private void ToggleMissions(ToggleMissionsEvent myEvent)
     {
         _paused = myEvent.Pause;
+        if (!_paused && _mission == null && _actualMissions != null && !IsInvoking("GetNextMission"))
+            Invoke("GetNextMission", 2f);
     }
 
     /// <summary>
