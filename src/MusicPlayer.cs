@@ -190,8 +190,9 @@ public class MusicPlayer : MonoBehaviour
                 _isUndampingAmbience = false;
             }
 
-            // Skips starting a new fade when the ambience is already at or below the damped level.
-            if (_ambience.volume > _targetDampedVolume)
+            // Skips starting a new fade when a damp fade is already running or the ambience is
+            // already at or below the damped level.
+            if (!_isDampingAmbience && _ambience.volume > _targetDampedVolume)
             {
                 _dampingAmbienceCoroutine = StartCoroutine(DampAmbience());
             }
@@ -208,9 +209,9 @@ public class MusicPlayer : MonoBehaviour
                 _isDampingAmbience = false;
             }
 
-            // Skips starting a new fade when the volume is already back at the level read in
-            // Start.
-            if (_ambience.volume < _startAmbienceVolume)
+            // Skips starting a new fade when an undamp fade is already running or the volume is
+            // already back at the level read in Start.
+            if (!_isUndampingAmbience && _ambience.volume < _startAmbienceVolume)
             {
                 _undampingAmbienceCoroutine = StartCoroutine(UndampAmbience());
             }
