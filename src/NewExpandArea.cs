@@ -17,7 +17,7 @@ public class NewExpandArea : MonoBehaviour
     [SerializeField] public Vector2Int _gridSize;
     [SerializeField] private List<int> _additionalTicketsEveryLevel = new List<int>();
     [SerializeField] private Vector2 _parcellSize;
-    [SerializeField][HideInInspector] public List<ParcellInfo> DefaultParcells { get; private set; } = new List<ParcellInfo>();
+    [field: SerializeField][field: HideInInspector] public List<ParcellInfo> DefaultParcells { get; private set; } = new List<ParcellInfo>();
     [field: SerializeField][field: HideInInspector] public List<ParcellInfo> CurrParcells { get; private set; } = new List<ParcellInfo>();
     [SerializeField][HideInInspector] private Transform _parcellsParent;
 
