@@ -249,7 +249,7 @@ public class Pillow : Interactable, IUsableByAnimal
 
         Animal = null;
 
-        Pickable = false;
+        Pickable = true;
         Clickable = true;
 
 
