@@ -715,13 +715,14 @@ public class Placeable : MonoBehaviour, IInitializable, IBuildModeSelectable
 
     public virtual void ProcessCollisions(Collider other, bool entered)
     {
-        // Only Room and Wall colliders count as overlaps; everything else is ignored.
-        if (!other.gameObject.CompareTag(Tags.Room) && !other.gameObject.CompareTag(Tags.Wall)) { return; }
+        // Only Room and Wall colliders count as overlaps; snap points are handled separately and
+        // everything else is ignored.
+        if (!other.gameObject.CompareTag(Tags.Room) && !other.gameObject.CompareTag(Tags.Wall) && !other.gameObject.CompareTag(Tags.Snapping)) { return; }
         // Colliders belonging to this object's own hierarchy are treated as exits, so they never
         // stay in the overlap list.
         if (other.transform.IsChildOf(transform)) entered = false;
         if (other.gameObject == gameObject) return;
-        if (other.gameObject.CompareTag(Tags.Snapping)) return;
+        if (other.gameObject.CompareTag(Tags.Snapping) && !_snappable) return;
         if (entered)
         {
             if (!_objectsOverlapping.Contains(other.gameObject) && !other.gameObject.CompareTag(Tags.Snapping))
