@@ -40,6 +40,7 @@ public class PlayerCollisionWithAnimal : MonoBehaviour
         if (!bounds) return;
         
         if (!_colidingAnimals.Contains(bounds)) return;
+        if (bounds.MyCollider != other) return;
         
         _colidingAnimals.Remove(bounds);
     }
