@@ -748,9 +748,10 @@ public class PlayerHandle : MonoBehaviour
 
             if (FocusedInteractable().AbleToProject && FocusedInteractable().PlaceCollider != null)
             {
-                // PlaceCollider.center is a local offset, not a world position, yet it is passed
-                // here as the move target.
-                _usableModeCenter.DOMove(FocusedInteractable().PlaceCollider.center, 2);
+                // PlaceCollider.center is a local offset, so it is converted to a world position
+                // before being used as the move target.
+                _usableModeCenter.DOMove(
+                    FocusedInteractable().PlaceCollider.transform.TransformPoint(FocusedInteractable().PlaceCollider.center), 2);
                 return;
             }
 
@@ -903,10 +904,10 @@ public class PlayerHandle : MonoBehaviour
                 }
             }
         }
-        else if (interactable.GetItemInfo() != null)
+        else if (interactable.GetItemInfo() != null && interactable.GetItemInfo().LocationChecker != null)
         {
-            // This branch assumes an item always has a LocationChecker. The usable-mode logger
-            // checks it for null first.
+            // This branch requires the item to have a LocationChecker, like the usable-mode
+            // logger.
             if (interactable.GetItemInfo().LocationChecker.ObjectOfLocation != null)
             {
                 msg = $"Player {action} with object \"{interactable.GetItemID()}\" (name: \"{interactable.GetItemInfo().name}\") {action}" +
@@ -1068,7 +1069,7 @@ public class PlayerHandle : MonoBehaviour
     /// </summary>
     public void KillDropping()
     {
-        _droppingInteractable.DOKill();
+        if (_droppingInteractable != null) _droppingInteractable.transform.DOKill();
     }
 
     public Interactable HeldInteractable()
