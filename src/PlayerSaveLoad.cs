@@ -50,8 +50,8 @@ public class PlayerSaveLoad : MonoBehaviour
         transform.rotation = _saveLoadManager.SaveData.PlayerRotation.Quaternion;
         _fpsCamera.transform.localRotation = _saveLoadManager.SaveData.PlayerCamRotation.Quaternion;
         _mainCamera.transform.localRotation = _saveLoadManager.SaveData.PlayerCamRotation.Quaternion;
-        // The shelter name comes from the final position, so a reset lands in the driveway's
-        // shelter.
+        // The shelter name comes from the current position; the computer reset updates it again
+        // after its move.
         _playerInfo.LocationChecker.ShelterName = _expandSystem.GetShelterNameFromPosition(transform.position);
         
         // The hold point is forced into place after the position change so held items do not trail
@@ -71,5 +71,7 @@ public class PlayerSaveLoad : MonoBehaviour
         }
         
         transform.position = computerManager.PlayerPoint.position;
+        _playerInfo.LocationChecker.ShelterName = _expandSystem.GetShelterNameFromPosition(transform.position);
+        _wrongPositionAntyBug.SetNewShelter(_playerInfo.LocationChecker.ShelterName);
     }
 }
