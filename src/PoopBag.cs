@@ -125,9 +125,9 @@ public class PoopBag : PoopCleaner
                 interactable.OnEnterNoInteraction();
             }
 
-            // Runs in both branches, so a clean litter box always forbids the action and a dirty
-            // one allows it, even with a full bag.
-            interaction.ActionForbidden = litterBox.IsClean();
+            // Runs in both branches, so a clean litter box or a full bag forbids the action and a
+            // dirty one allows it otherwise.
+            interaction.ActionForbidden = IsFull() || litterBox.IsClean();
         }
 
         base.ShowInteractInfoWithOtherObject(interactable);
