@@ -10,9 +10,9 @@ public class PostProcessingController : MonoBehaviour
 
     public Volume GetCurrentVolume()
     {
-        // Lowest priority wins here because the list is sorted ascending and First is taken; falls
+        // Highest priority wins here because the list is sorted descending and First is taken; falls
         // back to _mainVolume when none is active.
-        var volumes = _volumes.Where(volume => volume.isActiveAndEnabled).OrderBy(volume => volume.priority).ToList();
+        var volumes = _volumes.Where(volume => volume.isActiveAndEnabled).OrderByDescending(volume => volume.priority).ToList();
         if (volumes.Count == 0) return _mainVolume;
         return volumes.First();
     }
