@@ -68,8 +68,8 @@ public class Prologue : MonoBehaviour
     {
         foreach (ItemID moduleToShow in _modulesToShowInBuildMode)
         {
-            // Modules are shown through the same shop show or hide event as shop items.
-            _signalBus.Fire(new ShowHideItemsByIDInShopEvent(){ID = moduleToShow, Show = true});    
+            // Modules are unlocked through the same module toggle event that locked them.
+            _signalBus.Fire(new ToggleModulesEvent(){Lock = false, ID = moduleToShow});    
         }
     }
 }

@@ -47,9 +47,12 @@ public class MenuPrologueTests
             TestGame.DismissPopups();
             Assert.True(TestGame.Find<Prologue>().enabled);
             List<ShowHideItemsByIDInShopEvent> shown = game.Record<ShowHideItemsByIDInShopEvent>();
+            List<ToggleModulesEvent> modules = game.Record<ToggleModulesEvent>();
             EndLastPrologueMission<Mission7Cat>();
-            Assert.Equal(new[] { ItemID.LOCK_EVERYTHING, ItemID.Food_Cat_Food_lvl1, ItemID.Food_Dog_Food_lvl1, ItemID.Building_CatCagesLevel1, ItemID.Building_DogCagesLevel1 },
+            Assert.Equal(new[] { ItemID.LOCK_EVERYTHING, ItemID.Food_Cat_Food_lvl1, ItemID.Food_Dog_Food_lvl1 },
                 shown.Select(e => e.ID).SkipWhile(id => id == ItemID.UNLOCK_EVERYTHING).ToArray());
+            Assert.Equal(new[] { ItemID.Building_CatCagesLevel1, ItemID.Building_DogCagesLevel1 },
+                modules.SkipWhile(e => e.ID != ItemID.LOCK_EVERYTHING).Where(e => !e.Lock).Select(e => e.ID).Take(2));
 
             ThankYouPopup popup = TestGame.Find<ThankYouPopup>();
             Assert.True(Boot.RunUntil(() => popup.gameObject.activeSelf, 60));
