@@ -248,6 +248,7 @@ public class Razor : Interactable
          }
       }
 
+      Destroy(tmp);
       // Two samples of green 1.0 give 2 * 2 * 4 / 12 ≈ 1.33, so the result can exceed 1.
       return whiteColor * 2 * 4 / 12;
    }
