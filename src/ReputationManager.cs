@@ -81,6 +81,7 @@ public class ReputationManager : MonoBehaviour
         
         if (_maxReputationEnabled)
         {
+            _maxReputationEnabled = false;
             EnableMaxReputation();
             return;
         }
@@ -176,16 +177,17 @@ public class ReputationManager : MonoBehaviour
 
         // Level is rebuilt from zero each call; it stays 0 when amount is under 300, and then Min
         // is 0 and Max is the first threshold.
+        var previousLevel = reputation.ReputationLevel;
         reputation.ReputationLevel = 0;
         StatusLevel current = null;
         StatusLevel next = null;
 
         // ReputationLevels is shared by both shelters, so each level's Active state holds
-        // whichever shelter was evaluated last; the level-up event fires when a level changes from
-        // inactive to active.
+        // whichever shelter was evaluated last; the level-up event fires when a level above the
+        // shelter's previous level becomes active.
         for (int i = 0; i < ReputationLevels.Count; i++)
         {
-            bool wasActiveBeforeUpdate = !ReputationLevels[i].Active;
+            bool wasActiveBeforeUpdate = ReputationLevels[i].Level > previousLevel;
             ReputationLevels[i].Update(Reputations.Find(x => x.ShelterName == shelterName).ReputationAmount);
             if (ReputationLevels[i].Active)
             {
