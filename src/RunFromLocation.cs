@@ -23,8 +23,8 @@ public class RunFromLocation : AnimalRunRandomly
         SetDoor(null);
         base.OnStartAction(animalAi);
         animalAi.IsFleeing = true;
-        // The agent may walk only on the door-connection area, so the path is limited to passages.
-        animalAi.Behaviour.GetAgent().areaMask = 1 << NavMesh.GetAreaFromName(Constants.NavMeshDoorConnectionLayer);
+        // The door-connection area is added to the agent's walkable areas, so the path may use passages.
+        animalAi.Behaviour.GetAgent().areaMask |= 1 << NavMesh.GetAreaFromName(Constants.NavMeshDoorConnectionLayer);
     }
 
     protected override Vector3 RandomPosition(AnimalInfo animal)
