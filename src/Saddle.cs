@@ -382,8 +382,10 @@ public class Saddle : Interactable, IUsableByAnimal, ISaveLoad
 	    if (Animal.Behaviour.GetAgent().enabled)
 		Animal.Behaviour.ToggleAgent(false);
 
-	    Animal.Behaviour.ManualAccelerationHandling = true;
-	    Animal.transform.position = _horseCenterPoint.transform.position;
+	    Animal.Behaviour.ManualAccelerationHandling = false;
+
+	    if (_horseCenterPoint != null)
+		Animal.transform.position = _horseCenterPoint.transform.position;
 
 	    if (_horseCenterPoint != null)
 		Animal.Behaviour.GetAgent().nextPosition = _horseCenterPoint.transform.position;
@@ -394,7 +396,8 @@ public class Saddle : Interactable, IUsableByAnimal, ISaveLoad
 	    Animal.AnimalInfo.AnimalBehaviourController.ToggleAgent(true);
 	    Animal.EnableAI(true);
 
-	    Animal.transform.position = _horseCenterPoint.transform.position;
+	    if (_horseCenterPoint != null)
+		Animal.transform.position = _horseCenterPoint.transform.position;
 	}
 
 	_velocity = Vector3.zero;
@@ -585,12 +588,11 @@ public class Saddle : Interactable, IUsableByAnimal, ISaveLoad
 
 	movePosition = movePosition + _velocity * Time.deltaTime;
 
-	// Snaps the ground height from a ray below the center point. When nothing is hit, hit.point is
-	// zero and Y becomes 0.
-	Physics.Raycast(_horseCenterPoint.transform.position + Vector3.up * 0.5f, Vector3.down,
-			 out RaycastHit hit, 5f, _verticalRaycastMask);
-
-	movePosition.y = hit.point.y;
+	// Snaps the ground height from a ray below the center point. When nothing is hit, the current
+	// height is kept.
+	if (Physics.Raycast(_horseCenterPoint.transform.position + Vector3.up * 0.5f, Vector3.down,
+			 out RaycastHit hit, 5f, _verticalRaycastMask))
+	    movePosition.y = hit.point.y;
 
 	// Below 0.15 speed the position is not written, which keeps the horse from drifting while it
 	// stands.
@@ -828,7 +830,7 @@ public class Saddle : Interactable, IUsableByAnimal, ISaveLoad
     private void HandleRotationInput()
     {
 	if (_input.HorizontalMovement != 0 || _mouseInputX != 0)
-	    RotatePointAroundHorse(_input.HorizontalMovement);
+	    RotatePointAroundHorse(_input.HorizontalMovement != 0 ? _input.HorizontalMovement : _mouseInputX);
 	else
 	{
 	    if (!_movePoint)
@@ -946,9 +948,9 @@ public class Saddle : Interactable, IUsableByAnimal, ISaveLoad
 	    Vector3 currentRot = Animal.transform.rotation.eulerAngles;
 	    pos = Vector3.Lerp(startPos, endPosition, timer / duration);
 
-	    // Sets Y from the curve times the fence height, not added to the start height. The arc is
-	    // therefore measured from world zero.
-	    pos.y = _jumpCurve.Evaluate(timer / duration) * fence.JumpHeight;
+	    // Sets Y to the start height plus the curve times the fence height, so the arc is
+	    // measured from the take-off ground.
+	    pos.y = startPos.y + _jumpCurve.Evaluate(timer / duration) * fence.JumpHeight;
 	    currentRot.x = _verticalRotationCurve.Evaluate(timer / duration) * _maxRotation;
 
 	    Animal.transform.position = pos;
@@ -1331,7 +1333,7 @@ public class Saddle : Interactable, IUsableByAnimal, ISaveLoad
 	else if (NavMesh.SamplePosition(info.transform.position - info.transform.right * 0.65f, out NavMeshHit hit1, 1f, navmeshFilter))
 	    playerPos = hit1.position;
 	else
-	    playerPos = -info.transform.forward * (info.AnimalBehaviourController.SafeDistance + 0.35f);
+	    playerPos = info.transform.position - info.transform.forward * (info.AnimalBehaviourController.SafeDistance + 0.35f);
 
 	info.Interaction.TryToBindToCage();
 	info.Interaction.TryToBindToWashingModule();
