@@ -89,7 +89,7 @@ public class SalivaCollecter : Interactable, IAnimatable
     /// </summary>
     private void CheckIsFree()
     {
-        if (_animal.gameObject == null)
+        if (_animal == null)
         {
             _signalBus.Fire(new BlockPlayerEvent(false, this, true));
             return;
