@@ -58,7 +58,8 @@ public class SaveLoadGameManager
                 SaveData.IsHorseSave = true;
 
             SaveGameplaySetting();
-            SetupLoadFilePath(Path.Combine(this._filePath, fileName + ".smile"));
+            if (!string.IsNullOrEmpty(fileName))
+                SetupLoadFilePath(Path.Combine(this._filePath, fileName + ".smile"));
                 
             try
             {
@@ -69,6 +70,7 @@ public class SaveLoadGameManager
             {
                 UnityEngine.Debug.LogError($"Saving failed in the events stage {e}"); 
                 _signalBus.Fire(new SendNotificationEvent(TranslationKeys.ErrorDuringSaveGame));
+                _isGameBeingSaved = false;
                 return null;
             }
 
@@ -190,6 +192,7 @@ public class SaveLoadGameManager
             {
                 sr.Close();
             }
+            _isGameBeingSaved = false;
             if (File.Exists(Path.Combine(_filePath, fileName + "_copy.smile")) && !copySaveExistBeforeSaving)
             {
                 //removing currupted save, and retriving copy
@@ -250,7 +253,7 @@ public class SaveLoadGameManager
         _signalBus.Fire(new SaveGameEvent());
         if (File.Exists(FilePathToloadOnStart))
         {
-            File.Copy(FilePathToloadOnStart, Path.Combine(_filePath, "_copy.smile"));
+            File.Copy(FilePathToloadOnStart, Path.Combine(_filePath, "_copy.smile"), true);
         }
         StreamWriter sr = null;
         try
