@@ -23,6 +23,7 @@ public static class Screenshot
 
     RenderTexture.active = renderTexture;
     screenshot.ReadPixels(new Rect(0, 0, width, height), 0, 0);
+    screenshot.Apply();
     RenderTexture.active = null;
     // The camera's target is cleared again, or it would go on drawing off screen.
     mainCamera.targetTexture = null;
@@ -35,7 +36,9 @@ public static class Screenshot
   public static Sprite TakeSpriteScreenshot()
   {
     // Makes a copy of the screenshot for the sprite.
-    Texture2D screenShot = Object.Instantiate(TakeScreenshot());
+    Texture2D original = TakeScreenshot();
+    Texture2D screenShot = Object.Instantiate(original);
+    Object.Destroy(original);
     return Sprite.Create(screenShot, new Rect(0, 0, screenShot.width, screenShot.height), new Vector2(0.5f, 0.5f));
   }
 }
