@@ -105,7 +105,7 @@ public class ShopaholicAchievement : MonoBehaviour
 
     private void Load()
     {
-        // Replaces the whole progress object with the saved one.
-        _save = _saveLoadGameManager.SaveData.ShopaholicSave;
+        // Replaces the whole progress object with the saved one, or starts fresh if none was saved.
+        _save = _saveLoadGameManager.SaveData.ShopaholicSave ?? new ShopaholicAchievementSave();
     }
 }
