@@ -96,9 +96,10 @@ public class SoundIndicator : MonoBehaviour
             }
             else
             {
-                // Projection mirrors points behind the camera, so negating them makes the arrow
-                // point to the correct side.
-                indicatorPosition *= -1;
+                // Projection mirrors points behind the camera, so negating them about the screen
+                // centre makes the arrow point to the correct side.
+                Vector3 canvasCenter = new Vector3(_canvasRect.rect.width * 0.5f, _canvasRect.rect.height * 0.5f, 0) * _canvasRect.localScale.x;
+                indicatorPosition = canvasCenter * 2 - indicatorPosition;
                 indicatorPosition = OutOfRangeIndicatorPosition(indicatorPosition);
                 ShowAndRotateSoundIndicator(true, indicatorPosition);
             }
