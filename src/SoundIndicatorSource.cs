@@ -85,9 +85,8 @@ public class SoundIndicatorSource
     
     public void RefreshIndicator()
     {
-        // Extends the deadline by one lifespan from the current deadline, not from now; a 5s sound
-        // refreshed twice lives until start + 15s.
-        _activationTime += LifeSpan;
+        // Restarts the lifespan from now; a 5s sound refreshed at any moment lives until that moment + 5s.
+        _activationTime = Time.time;
     }
 
     public void ActivateIndicator()
