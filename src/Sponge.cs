@@ -110,9 +110,9 @@ public class Sponge : Interactable
         // Keeps running after leaving usable mode until the volume has faded to zero.
         if (!InUsableMode && _actualVolume <= 0) return;
         
-        // Focus-point movement per frame scaled by frame time; at speed 2
+        // Focus-point movement per frame divided by frame time; at speed 2
         // (_soundFadeSpeedByPlayerSpeed) volume and pitch reach their maximum.
-        float speed = Vector3.Magnitude(_player.FocusedPoint() - _lastAudioPos) * Time.smoothDeltaTime * 20;
+        float speed = Vector3.Magnitude(_player.FocusedPoint() - _lastAudioPos) * 20 / Time.smoothDeltaTime;
         
         float targetVolume = Mathf.Lerp(0, _volumeTarget, speed / _soundFadeSpeedByPlayerSpeed);
 
