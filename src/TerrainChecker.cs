@@ -20,8 +20,8 @@ public class TerrainChecker
 
         // Converts world X into alphamap columns: on a 100-unit-wide terrain with a 512 alphamap,
         // a point 25 units in gives round(0.25 * 512) = 128.
-        var mapX = Mathf.RoundToInt(((position.x - terrainPosition.x) / terrainData.size.x) * terrainData.alphamapWidth);
-        var mapZ = Mathf.RoundToInt(((position.z - terrainPosition.z) / terrainData.size.z) * terrainData.alphamapHeight);
+        var mapX = Mathf.Clamp(Mathf.RoundToInt(((position.x - terrainPosition.x) / terrainData.size.x) * terrainData.alphamapWidth), 0, terrainData.alphamapWidth - 1);
+        var mapZ = Mathf.Clamp(Mathf.RoundToInt(((position.z - terrainPosition.z) / terrainData.size.z) * terrainData.alphamapHeight), 0, terrainData.alphamapHeight - 1);
 
         float[,,] splatMapData = terrainData.GetAlphamaps(mapX, mapZ, 1, 1);
 
@@ -79,6 +79,11 @@ public class TerrainChecker
     {
         var currentMaskTexture = material.GetTexture("_LayerMaskMap") as Texture2D;
 
+        if (currentMaskTexture == null)
+        {
+            return TerrainType.Default;
+        }
+
         // GetPixelBilinear needs CPU-readable pixels, so an unreadable mask falls back to Default
         // before any sampling.
         if (!currentMaskTexture.isReadable)
@@ -99,9 +104,9 @@ public class TerrainChecker
             colorMapNameValue.Add(GetBaseColorMapNameAndColorValue(material, color, i));
         }
 
-        // Sorting is ascending by mask value, so the weakest matching layer is checked and
+        // Sorting is descending by mask value, so the strongest matching layer is checked and
         // returned first.
-        IOrderedEnumerable<(string, float)> listSorted = colorMapNameValue.OrderBy(a => a.Item2);
+        IOrderedEnumerable<(string, float)> listSorted = colorMapNameValue.OrderByDescending(a => a.Item2);
 
         if (debugging)
         {
@@ -153,7 +158,7 @@ public class TerrainChecker
         float colorVal;
 
         // A missing material or map yields a zero weight under a placeholder name, which sorts
-        // first but only wins if that placeholder name matches a TerrainType.
+        // last but only wins if that placeholder name matches a TerrainType.
         if (material == null || material.GetTexture($"_BaseColorMap{colorMapNumber}") == null)
         {
             return ("Material is NULL", 0);
