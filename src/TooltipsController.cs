@@ -48,12 +48,15 @@ public class TooltipsController : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs on the physics step, so the anchor and the V check update at the fixed rate, not every
-    /// frame.
+    /// Runs on the physics step, so the anchor updates at the fixed rate, not every frame.
     /// </summary>
     private void FixedUpdate()
     {
         UpdateCursorPosition();
+    }
+
+    private void Update()
+    {
         ChangeMode();
     }
 
