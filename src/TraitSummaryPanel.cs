@@ -49,6 +49,7 @@ public class TraitSummaryPanel : MonoBehaviour
     
     public void InitializeCondition(HumanCondition condition, TraitMatchState matchState = TraitMatchState.Neutral)
     {
+        _state = matchState;
         _descprition.SetTerm(TranslationKeys.PeoplePrefix + condition.ToString() + TranslationKeys.DescriptionSuffix);
         _name.SetTerm(TranslationKeys.PeoplePrefix + condition.ToString());
         
