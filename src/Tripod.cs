@@ -149,11 +149,9 @@ public class Tripod : Interactable
 
     public override void OnPickUp()
     {
-        // Only a tripod with a camera runs base pickup and hides its camera; an empty tripod skips
-        // base OnPickUp.
-        if (_cameraInfo == null)
-            return;
-        _cameraInfo.Camera.gameObject.SetActive(false);
+        // A tripod with a camera hides its camera; base pickup runs in every case.
+        if (_cameraInfo != null)
+            _cameraInfo.Camera.gameObject.SetActive(false);
         base.OnPickUp();
     }
 }
