@@ -71,15 +71,28 @@ public class TutorialArrow : MonoBehaviour
     {
         // Re-applied every frame so the arrow model stays on the configured layer and keeps its
         // outline even if something else changes them.
-        if(_arrowModel.layer != (int) _arrowLayer)
+        int layerIndex = LayerIndex(_arrowLayer);
+        if(_arrowModel.layer != layerIndex)
         {
-            _arrowModel.layer = (int)_arrowLayer;
+            _arrowModel.layer = layerIndex;
         }
 
         if (!_outline.enabled)
         {
             _outline.enabled = true;
         }
+    }
+
+    private static int LayerIndex(LayerMask mask)
+    {
+        int index = 0;
+        uint value = (uint)mask.value;
+        while (value > 1)
+        {
+            value >>= 1;
+            index++;
+        }
+        return index;
     }
 
     private void KeepArrowUp()
@@ -113,6 +126,7 @@ public class TutorialArrow : MonoBehaviour
     {
         if (isOn)
         {
+            CancelInvoke(nameof(Hide));
             _content.SetActive(true);
         }
         else
