@@ -31,7 +31,7 @@ public class UnityTerrainTreesModificator : MonoBehaviour
 			{
 				// tree.position is normalised 0..1, so it is scaled by the terrain size; for
 				// example 0.5 on a 1000 wide terrain gives 500.
-				Vector3 position = Vector3.Scale(tree.position, data.size) + Terrain.activeTerrain.transform.position;
+				Vector3 position = Vector3.Scale(tree.position, data.size) + Terrain.transform.position;
 				var newInstance = Instantiate(Modification, position, Quaternion.identity, Parent.transform);
 				// Width is applied to both X and Z to match how terrain trees are scaled.
 				newInstance.transform.localScale = new Vector3(tree.widthScale, tree.heightScale, tree.widthScale );
