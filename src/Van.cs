@@ -157,7 +157,7 @@ public class Van : MonoBehaviour
 		// left.
 		if (_playerIsNear)
 		{
-			Invoke("GoAway", 1f);
+			Invoke("DestroyCarrier", 1f);
 			return;
 		}
 		_takeInController.GoAway();
