@@ -151,8 +151,11 @@ public class WarehouseManager : MonoBehaviour
 	{
 		foreach (var item in _mySlots)
 		{
-			// Slots with no items are never touched here, so an empty slot keeps its current
-			// active state under any filter.
+			// Slots with no items are shown again once the filter is cleared; under any other
+			// filter an empty slot keeps its current active state.
+			if (item.Interactables.Count == 0 && _currentFilter == ShopCategory.None)
+			{ item.gameObject.SetActive(true); }
+
 			if(item.Interactables.Count != 0)
 			{
 				if (_currentFilter == ShopCategory.None)
