@@ -134,6 +134,7 @@ public class WaterBottle : Interactable, ISaveLoad, ILimitedUsageItem
             {
                 if (_waterBowl)
                 {
+                    StopFillingWaterBowl();
                     _waterBowl.OnEndFocus();
                 }
                 _waterBowl = null;
@@ -183,6 +184,7 @@ public class WaterBottle : Interactable, ISaveLoad, ILimitedUsageItem
         {
             if (_waterBowl)
             {
+                StopFillingWaterBowl();
                 _waterBowl.OnEndFocus();
             }
             _waterBowl = null;
