@@ -179,6 +179,7 @@ public class WateringTrough : Interactable, ISaveLoad, IUsableByAnimal
             // Clamped so the last step cannot overshoot the maximum.
             _waterAmount = Mathf.Clamp(_waterAmount + _amountOfFill, 0, _maxWaterAmount);
             HandleWaterVisualization();
+            HandleToggle();
             yield return null;
         }
         
