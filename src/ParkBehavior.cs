@@ -78,7 +78,7 @@ public class ParkBehavior : MonoBehaviour
             // Tree positions are stored normalised from 0 to 1 across the terrain, so they are
             // scaled by the terrain size and offset to world space. For example, (0.5, 0, 0.25) on
             // a 200×50×400 terrain at the origin gives (100, 0, 100).
-            _treesPositions[i] = Vector3.Scale(_terrainData.treeInstances[i].position, _terrainData.size) + Terrain.activeTerrain.transform.position;
+            _treesPositions[i] = Vector3.Scale(_terrainData.treeInstances[i].position, _terrainData.size) + _parkTerrain.transform.position;
         }
     }
 }
