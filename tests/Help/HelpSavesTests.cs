@@ -184,6 +184,21 @@ public class HelpSavesTests
     }
 
     /// <summary>
+    /// A save the file system refuses (a name with a slash, whose folder does not exist) writes nothing, and the next
+    /// save is written.
+    /// </summary>
+    [Fact]
+    public void HelpAFailedSaveDoesNotStopTheNextOne()
+    {
+        using TestGame game = ShelterWorld.NewGame();
+        string saves = Path.Combine(game.DataPath, "Saves");
+        Boot.Save("12/05");
+        Assert.False(File.Exists(Path.Combine(saves, "12", "05.smile")));
+        Boot.Save("next");
+        Assert.True(File.Exists(Path.Combine(saves, "next.smile")));
+    }
+
+    /// <summary>
     /// Autosave: with "1 min" picked in the settings' autosave list and applied, a minute of play writes Auto_save; while
     /// saving is blocked (the player holds an animal) the timer stands still and nothing is written.
     /// </summary>
