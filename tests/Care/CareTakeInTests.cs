@@ -15,7 +15,8 @@ public class CareTakeInTests
     /// for its cost (confirmed in the dialog); with too little money left the extension is refused with the can't-afford
     /// dialog. The van brings the cats one after the other: each carrier stays locked until the van has come in, then
     /// lifted out of it the cat, named and with the needs it came with, is put into a free cat cage, and only then is the
-    /// next one let out; the van then leaves. With two of the four cages taken the third cat still finds room.
+    /// next one let out; the van then leaves, its carrier with it though the player stood at it. With two of the four
+    /// cages taken the third cat still finds room.
     /// </summary>
     [Fact]
     public void CareTwoCatsTakenInFromTheComputerGoIntoCages()
@@ -73,7 +74,15 @@ public class CareTakeInTests
         }
         Assert.Equal(new[] { "Mittens", "Tiger" }, animals.GetAnimals().Select(a => a.AnimalInfo.Name));
         Assert.Equal(2, actions.Count(a => a.Action == PlayerAction.AnimalReleased));
+        // The player stands at the van as it drives off (what physics reports), then steps away: the carrier goes with it.
+        Collider body = player.gameObject.AddComponent<CapsuleCollider>();
+        Assert.True(TestGame.RunSecondsUntil(() => (bool)Prefabs.GetField(van, "_goingAway"), 30f));
+        Van vehicle = (Van)Prefabs.GetField(van, "_van");
+        vehicle.SendMessage("OnTriggerEnter", body);
+        TestGame.RunSeconds(4f);
+        vehicle.SendMessage("OnTriggerExit", body);
         Assert.True(TestGame.RunSecondsUntil(() => !van.DuringTakeIn, 30f));
+        Assert.True(TestGame.RunSecondsUntil(() => Object.FindObjectOfType<CatDogCarrier>() == null, 5f));
 
         CareWorld.OpenTakeIn(computer);
         CareWorld.TakeIn(computer, offered[2]);
