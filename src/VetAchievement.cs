@@ -79,6 +79,6 @@ public class VetAchievement : MonoBehaviour
 
     private void Load()
     {
-        _save = _saveLoadGameManager.SaveData.VetAchievementSave;
+        _save = _saveLoadGameManager.SaveData.VetAchievementSave ?? new VetAchievementSave();
     }
 }
