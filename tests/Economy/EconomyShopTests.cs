@@ -84,4 +84,22 @@ public class EconomyShopTests
             package.GetBoughtItems().Select(i => (i.Id, i.Amount)).OrderBy(i => i.Id.ToString()));
         game.AssertNoExceptions();
     }
+
+    /// <summary>
+    /// A save without the Shopaholic progress (made before the achievement came in) loads, and a purchase after it
+    /// still counts toward the achievement and is saved.
+    /// </summary>
+    [Fact]
+    public void EconomyPurchaseCountsForShopaholicAfterASaveWithoutItsProgress()
+    {
+        using TestGame game = ShelterWorld.NewGame();
+        SaveData old = Boot.Save("old");
+        old.ShopaholicSave = null;
+        Boot.Resolve<SaveLoadGameManager>().SaveDataGame(old, "old");
+        TestGame.ReloadFromMenu("old");
+
+        game.Signals.Fire(new PassActionEvent { Action = PlayerAction.Buy, ItemType = ItemType.Food });
+        Assert.True(Boot.Save("new").ShopaholicSave.Food);
+        game.AssertNoExceptions();
+    }
 }
