@@ -37,6 +37,8 @@ public class FlowMissionTests
 
         Assert.Contains("> skip_mission", Boot.Console("skip_mission"));
         Assert.Equal(0, Progress().MissionIndex);
+        // Skipped again between missions, with none running.
+        Assert.Contains("> skip_mission", Boot.Console("skip_mission"));
         TestGame.DismissPopups();
         Boot.RunFrames(200);
         save = Progress();
