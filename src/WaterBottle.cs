@@ -151,6 +151,12 @@ public class WaterBottle : Interactable, ISaveLoad, ILimitedUsageItem
                 return;
             }
 
+            if (_waterBowl && _waterBowl.gameObject != _player.FocusedInteractable().gameObject)
+            {
+                StopFillingWaterBowl();
+                _waterBowl.OnEndFocus();
+                _waterBowl = null;
+            }
             if (!_waterBowl)
             {
                 _waterBowl = _player.FocusedInteractable().GetComponent<WaterBowl>();
