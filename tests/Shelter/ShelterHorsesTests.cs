@@ -119,6 +119,11 @@ public class ShelterHorsesTests
         }, 90f), string.Join(", ", fed));
         Assert.InRange(food.FoodAmount, 250, 290);
         Assert.InRange(water.WaterAmount, 350, 390);
+        // Eaten empty, the feed trough is filled again: a hungry horse eats there once more.
+        food.DecreaseFoodAmount(food.FoodAmount);
+        food.Fill(100);
+        SetNeeds(horses[0], AnimalNeedType.Hunger);
+        Assert.True(TestGame.RunSecondsUntil(() => horses[0].InternalState.Hunger >= 99f, 90f), $"hunger {horses[0].InternalState.Hunger}");
         // Once they stand, the player steps into the run (what physics reports), to the corner farthest from the horses:
         // they run up to the player.
         Assert.True(TestGame.RunSecondsUntil(() => horses.All(horse => horse.AnimalAI.IsCurrentActionNull()), 30f));
