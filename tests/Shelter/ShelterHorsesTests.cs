@@ -17,7 +17,7 @@ public class ShelterHorsesTests
     /// icon) and cannot be picked, so the take-in button takes nothing in. The hungry horse eats the hay the console
     /// made, set down in its box. The horse run is bought at the horse computer in build mode, with a feed and a watering
     /// trough set in it; each horse, led out of its box by its halter, stays on the lead where the player tries to let it
-    /// off outside, and is let off in the run, where both eat and drink at the troughs, then run up to the player. Every
+    /// off outside, and is let off in the run, where both eat and drink at the troughs, then run up to the player; the watering trough, drunk empty and refilled, is open to them again. Every
     /// other horse item comes from the console.
     /// </summary>
     [Fact]
@@ -143,6 +143,12 @@ public class ShelterHorsesTests
         {
             Assert.DoesNotContain("not found", Boot.Console("spawn_item " + id));
         }
+
+        // Drunk empty, the watering trough hides its slots; the player refills it, and it is open to the horses again.
+        water.DecreaseWaterAmount(water.WaterAmount);
+        CareWorld.Click(water);
+        Assert.True(TestGame.RunSecondsUntil(() => water.WaterAmount == (int)Prefabs.GetField(water, "_maxWaterAmount"), 30f));
+        Assert.All(water.GetComponentsInChildren<WateringTroughSlot>(), slot => Assert.False(slot.UnableToUse));
         Boot.RunFrames(2);
         game.AssertNoExceptions();
     }
