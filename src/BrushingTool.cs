@@ -119,7 +119,7 @@ public class BrushingTool : Interactable
         if (!_brushing) return;
 
         float playerSpeed =
-            Vector3.Magnitude(_player.FocusedPoint() - _lastAudioPos) * Time.smoothDeltaTime * 20;
+            Vector3.Magnitude(_player.FocusedPoint() - _lastAudioPos) * 20 / Time.smoothDeltaTime;
         float newVolumeTarget = Mathf.Lerp(0, _volumeTarget, playerSpeed / _soundFadeSpeedByPlayerSpeed);
         float newPitch = Mathf.Lerp(_pitchMin, _pitchMax, playerSpeed / _soundFadeSpeedByPlayerSpeed);
 
