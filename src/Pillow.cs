@@ -48,8 +48,10 @@ public class Pillow : Interactable, IUsableByAnimal
 
     public bool CanDoAction(AnimalAI animalAi)
     {
-        // Refuses while a nap timer is still running; the cooldown timer is not checked here.
+        // Refuses while a nap timer or the cooldown after the last nap is still running.
         if (_timer > 0)
+            return false;
+        if (_coolDownTimer > 0)
             return false;
 
         return true;
@@ -72,6 +74,7 @@ public class Pillow : Interactable, IUsableByAnimal
         }
 
         _timer = 0;
+        _coolDownTimer = 0;
 
         var newAnimal = _player.HeldInteractable() as AnimalInteraction;
         if (newAnimal == null)
