@@ -71,6 +71,7 @@ public class PetAnimalsAchievement : MonoBehaviour
     {
         // The list is cleared first so entries from a previous session are not merged in.
         _animalsPet.Clear();
+        if (_saveLoadGameManager.SaveData.PetAnimalsSave == null) return;
         foreach(string key in _saveLoadGameManager.SaveData.PetAnimalsSave.AnimalKeys)
         {
             _animalsPet.Add(key);

@@ -62,6 +62,7 @@ public class UsingLaserAchievement : MonoBehaviour
         // Cleared first so that a repeated load replaces the list instead of appending to it.
         _catsPlayedWith.Clear();
 
+        if (_saveLoadGameManager.SaveData.CatsPlayedWithLaserSave == null) return;
         foreach (string key in _saveLoadGameManager.SaveData.CatsPlayedWithLaserSave.AnimalKeys)
         {
             _catsPlayedWith.Add(key);
