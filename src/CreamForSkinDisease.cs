@@ -37,7 +37,7 @@ public class CreamForSkinDisease : Interactable
     private AnimalInfo _animal;
     private AudioSource _audioSource;
     private Vector2 _uvPos = Vector2.zero;
-    private bool _lockRefreshingRazorModelPos;
+    private bool _lockRefreshingCreamModelPos;
     private bool _inCuttingDist;
 
     protected override void InitializeAtAwake()
@@ -100,13 +100,13 @@ public class CreamForSkinDisease : Interactable
         if (!InUsableMode)
             return;
 
-        if (_lockRefreshingRazorModelPos)
+        if (_lockRefreshingCreamModelPos)
             return;
 
         // Tilted 20 degrees so the tube faces the skin at an angle; placed 0.05 units off the
         // surface and pulled 0.1 units back toward the player.
-        Quaternion qtest = Quaternion.LookRotation(-_diseasePoint.forward);
-        _creamModel.transform.rotation = qtest * Quaternion.Euler(-20f, 0f, 0f);
+        Quaternion lookRotation = Quaternion.LookRotation(-_diseasePoint.forward);
+        _creamModel.transform.rotation = lookRotation * Quaternion.Euler(-20f, 0f, 0f);
         _creamModel.transform.position = _player.FocusedPoint() + _diseasePoint.forward * _closestDistanceToTarget + _player.transform.rotation * new Vector3(0, 0, -0.1f);
 
         // Leaving the 0.16 radius drops the tool out of usable mode automatically.
@@ -246,7 +246,7 @@ public class CreamForSkinDisease : Interactable
         _audioSource.Play();
         // Locks position refresh and exit while the 0.1 s entry tween runs; the tween callback
         // clears the lock.
-        _lockRefreshingRazorModelPos = true;
+        _lockRefreshingCreamModelPos = true;
         _creamModel.SetActive(true);
         // Detached so the model can be placed in world space near the wound rather than following
         // the player's hand.
@@ -266,7 +266,7 @@ public class CreamForSkinDisease : Interactable
         s.AppendCallback(() =>
         {
             _player.GetPlayerFocus().UnlockMovingMouseInUsableMode();
-            _lockRefreshingRazorModelPos = false;
+            _lockRefreshingCreamModelPos = false;
         });
     }
 
@@ -274,7 +274,7 @@ public class CreamForSkinDisease : Interactable
     {
         // Ignored while a tween holds the lock, so an exit during the entry or return animation is
         // skipped.
-        if (_lockRefreshingRazorModelPos)
+        if (_lockRefreshingCreamModelPos)
             return;
 
         base.OnExitUsableMode();
@@ -285,7 +285,7 @@ public class CreamForSkinDisease : Interactable
         _skin.ApplyMedicine();
         _skin.AllowAbsorbing();
         // Stays locked after exit; the next entry's tween callback clears it.
-        _lockRefreshingRazorModelPos = true;
+        _lockRefreshingCreamModelPos = true;
         _healingManager.SwitchToMainCamera();
         // Reparented before tweening back so the local start pose is relative to the tool again.
         _creamModel.transform.parent = transform;
