@@ -35,7 +35,7 @@ public class CatPuke : MonoBehaviour, IUsableByAnimal
   {
     // Hard cap of _maxTime seconds (15 by default) so the action ends even if the animator never
     // leaves the Puke state.
-    if ((double) this._timer >= (double) this._maxTime)
+    if (this._timer >= this._maxTime)
     {
       this._timer = 0.0f;
       return true;
@@ -152,7 +152,7 @@ public class CatTreeAction : MonoBehaviour, IUsableByAnimal
         {
           // The approach direction is captured once after facing the tree; every later
           // ForceMoveToPoint reuses it, so it must be set before step 2.
-          this._directionToAnimal = (((Component) animalBehaviour).transform.position - this._catTreeObj.position).normalized;
+          this._directionToAnimal = (animalBehaviour.transform.position - this._catTreeObj.position).normalized;
           ++animalAi.ActionIndex;
           break;
         }
@@ -167,7 +167,7 @@ public class CatTreeAction : MonoBehaviour, IUsableByAnimal
         // Scratch loops until the random duration from OnStartAction elapses; that duration lies
         // between _scrachingTime.x and .y, e.g. 3 to 6 seconds.
         this._timer += Time.deltaTime;
-        if ((double) this._timer >= (double) this._randomMaxTime)
+        if (this._timer >= this._randomMaxTime)
         {
           ++animalAi.ActionIndex;
           break;
@@ -193,15 +193,15 @@ public class CatTreeAction : MonoBehaviour, IUsableByAnimal
     this._timer = 0.0f;
     if (this._catTreeObj == null)
       return;
-    ((Component) this._catTreeObj).gameObject.GetComponent<Interactable>().Pickable = true;
-    this._catTreeObj = (Transform) null;
+    this._catTreeObj.gameObject.GetComponent<Interactable>().Pickable = true;
+    this._catTreeObj = null;
   }
 
   public bool CanDoAction(AnimalAI animalAi)
   {
     // CanDoAction also reserves the tree, so a true result locks the found tree against pickup
     // until FinishWithAction.
-    Transform objTransform = this._itemsOnScene.GetClosestObjTransform(((Component) this).transform.position, ItemType.Accessorie, ItemID.Accesories_CatTree, animalAi.Behaviour.GetAgent(), animalAi.AnimalInfo.LocationChecker, false);
+    Transform objTransform = this._itemsOnScene.GetClosestObjTransform(this.transform.position, ItemType.Accessorie, ItemID.Accesories_CatTree, animalAi.Behaviour.GetAgent(), animalAi.AnimalInfo.LocationChecker, false);
     if (objTransform == null)
       return false;
     this.SetCatTreeTransform(objTransform);
@@ -219,7 +219,7 @@ public class CatTreeAction : MonoBehaviour, IUsableByAnimal
   public void SetCatTreeTransform(Transform catTree)
   {
     this._catTreeObj = catTree;
-    ((Component) this._catTreeObj).gameObject.GetComponent<Interactable>().Pickable = false;
+    this._catTreeObj.gameObject.GetComponent<Interactable>().Pickable = false;
   }
 }
 
@@ -316,7 +316,7 @@ public class FightWithOtherAnimal : MonoBehaviour, IUsableByAnimal
 
   public bool BreakAction(AnimalBehaviourController animalBehaviour, AnimalAI animalAi)
   {
-    Debug.Log((object) "BrakeFight");
+    Debug.Log("BrakeFight");
     // Stops the fight animation on both dogs when interrupted so neither stays in Growling or
     // JumpOnAnimal.
     if (this.Animal.Behaviour.Animation.Animator.GetCurrentAnimatorStateInfo(0).IsName("Growling") || this.Animal.Behaviour.Animation.Animator.GetCurrentAnimatorStateInfo(0).IsName("JumpOnAnimal"))
@@ -325,7 +325,7 @@ public class FightWithOtherAnimal : MonoBehaviour, IUsableByAnimal
       return true;
     if (this._foundAnimal.Behaviour.Animation.Animator.GetCurrentAnimatorStateInfo(0).IsName("Growling") || this._foundAnimal.Behaviour.Animation.Animator.GetCurrentAnimatorStateInfo(0).IsName("JumpOnAnimal"))
       this._foundAnimal.Behaviour.Animation.Animator.SetTrigger("StopFight");
-    this._foundAnimal = (AnimalAI) null;
+    this._foundAnimal = null;
     return true;
   }
 
@@ -338,9 +338,9 @@ public class FightWithOtherAnimal : MonoBehaviour, IUsableByAnimal
       return true;
     // Until the opponent's fighting action reaches the front of its queue, this dog just follows
     // it and waits.
-    if ((object) this._foundAnimal.GetActions()[0] != (object) this._dogFightingWithAnimalAction)
+    if (this._foundAnimal.GetActions()[0] != this._dogFightingWithAnimalAction)
     {
-      animalBehaviour.GoToTarget(1f, false, ((Component) this._foundAnimal).transform, true, true, -1f);
+      animalBehaviour.GoToTarget(1f, false, this._foundAnimal.transform, true, true, -1f);
       return false;
     }
     switch (this.Animal.ActionIndex)
@@ -350,7 +350,7 @@ public class FightWithOtherAnimal : MonoBehaviour, IUsableByAnimal
         this._foundAnimal.Behaviour.MakeMouthSoundRandomly(5f, 14f);
         // Step 0 finishes only when this dog faces the opponent and the opponent has walked in
         // front of this dog's mouth and turned back.
-        if (animalBehaviour.RotateToTarget(((Component) this._foundAnimal).transform, 0f, 0f) && this._foundAnimal.Behaviour.GoToPoint(0.5f, false, this.Animal.AnimalInfo.Mouth.position + ((Component) this.Animal).transform.forward, true, 0f) && this._foundAnimal.Behaviour.RotateToTarget(((Component) this).transform, 0f, 0f))
+        if (animalBehaviour.RotateToTarget(this._foundAnimal.transform, 0f, 0f) && this._foundAnimal.Behaviour.GoToPoint(0.5f, false, this.Animal.AnimalInfo.Mouth.position + this.Animal.transform.forward, true, 0f) && this._foundAnimal.Behaviour.RotateToTarget(this.transform, 0f, 0f))
         {
           ++this.Animal.ActionIndex;
           break;
@@ -360,9 +360,9 @@ public class FightWithOtherAnimal : MonoBehaviour, IUsableByAnimal
         this._timing += Time.deltaTime;
         // The opponent gets 5 seconds to reach the spot 1.5 units in front; after that the fight
         // is abandoned.
-        if ((double) this._timing >= 5.0)
+        if (this._timing >= 5.0)
           return true;
-        if (this._foundAnimal.Behaviour.ForceMoveToPointWithCkeck(((Component) this.Animal).transform.position + ((Component) this.Animal).transform.forward * 1.5f, 5f))
+        if (this._foundAnimal.Behaviour.ForceMoveToPointWithCkeck(this.Animal.transform.position + this.Animal.transform.forward * 1.5f, 5f))
         {
           animalBehaviour.Animation.Animator.Play("Growling", 0, 0f);
           this._foundAnimal.Behaviour.Animation.Animator.Play("Growling", 0, 0f);
@@ -371,8 +371,8 @@ public class FightWithOtherAnimal : MonoBehaviour, IUsableByAnimal
         }
         break;
       case 2:
-        animalBehaviour.RotateToTarget(((Component) this._foundAnimal).transform, 0f, 0f);
-        this._foundAnimal.Behaviour.RotateToTarget(((Component) this).transform, 0f, 0f);
+        animalBehaviour.RotateToTarget(this._foundAnimal.transform, 0f, 0f);
+        this._foundAnimal.Behaviour.RotateToTarget(this.transform, 0f, 0f);
         if (!animalBehaviour.Animation.Animator.GetCurrentAnimatorStateInfo(0).IsName("Growling") && !this._foundAnimal.Behaviour.Animation.Animator.GetCurrentAnimatorStateInfo(0).IsName("Growling"))
         {
           // From the jump on, the fight cannot be interrupted until FinishWithAction clears the
@@ -384,7 +384,7 @@ public class FightWithOtherAnimal : MonoBehaviour, IUsableByAnimal
           this.Invoke("ForceJumpOnAnimal", 0.2f);
           ++this.Animal.ActionIndex;
           // Smoke appears halfway between the two animals, and only one instance is kept.
-          Vector3 vector3 = (((Component) this).transform.position + ((Component) this._foundAnimal).transform.position) / 2f;
+          Vector3 vector3 = (this.transform.position + this._foundAnimal.transform.position) / 2f;
           if (this._spawnedSmoke == null)
           {
             this._spawnedSmoke = Object.Instantiate<ParticleSystem>(this._animalSettings.FightSmoke, vector3, new Quaternion());
@@ -394,8 +394,8 @@ public class FightWithOtherAnimal : MonoBehaviour, IUsableByAnimal
         }
         break;
       case 3:
-        animalBehaviour.RotateToTarget(((Component) this._foundAnimal).transform, 0f, 0f);
-        this._foundAnimal.Behaviour.RotateToTarget(((Component) this).transform, 0f, 0f);
+        animalBehaviour.RotateToTarget(this._foundAnimal.transform, 0f, 0f);
+        this._foundAnimal.Behaviour.RotateToTarget(this.transform, 0f, 0f);
         if (!animalBehaviour.Animation.Animator.GetCurrentAnimatorStateInfo(0).IsName("JumpOnAnimal") && !this._foundAnimal.Behaviour.Animation.Animator.GetCurrentAnimatorStateInfo(0).IsName("JumpOnAnimal"))
         {
           if (this._spawnedSmoke != null)
@@ -433,7 +433,7 @@ public class FightWithOtherAnimal : MonoBehaviour, IUsableByAnimal
     if (this._foundAnimal != null && (this._foundAnimal.Behaviour.Animation.Animator.GetCurrentAnimatorStateInfo(0).IsName("Growling") || this._foundAnimal.Behaviour.Animation.Animator.GetCurrentAnimatorStateInfo(0).IsName("JumpOnAnimal")))
       this._foundAnimal.Behaviour.Animation.Animator.SetTrigger("StopFight");
     this.CancelInvoke("ForceJumpOnAnimal");
-    this._foundAnimal = (AnimalAI) null;
+    this._foundAnimal = null;
   }
 
   public bool CanDoAction(AnimalAI animalAi)
@@ -473,7 +473,7 @@ public class FightWithOtherAnimal : MonoBehaviour, IUsableByAnimal
     });
     if (this._spawnedSmoke == null)
       return;
-    Object.Destroy((Object) ((Component) this._spawnedSmoke).gameObject);
+    Object.Destroy(this._spawnedSmoke.gameObject);
   }
 
   public void SetFoundAnimal(AnimalAI animalAi)
@@ -484,12 +484,12 @@ public class FightWithOtherAnimal : MonoBehaviour, IUsableByAnimal
 
   private AnimalInfo FindAnimalToFightWith(AnimalAI animalAi)
   {
-    AnimalInfo animalInfo = (AnimalInfo) null;
+    AnimalInfo animalInfo = null;
     float max = float.PositiveInfinity;
     foreach (AdoptedAnimalInfo animal in this._animalsDatabase.GetAnimals())
     {
       // Skips the animal the player is currently holding.
-      if (!(this._playerHandle.HeldInteractable() != null) || !(((Component) this._playerHandle.HeldInteractable()).gameObject == ((Component) animal.AnimalInfo).gameObject))
+      if (!(this._playerHandle.HeldInteractable() != null) || !(this._playerHandle.HeldInteractable().gameObject == animal.AnimalInfo.gameObject))
       {
         AnimalInfo animalInfo1 = animal.AnimalInfo;
         bool flag1 = animalInfo1.AnimalAI.AiEnabled;
@@ -510,7 +510,7 @@ public class FightWithOtherAnimal : MonoBehaviour, IUsableByAnimal
           if (!flag2)
           {
             // Squared distance is enough to find the nearest candidate and avoids a square root.
-            float num = (((Component) animalInfo1).gameObject.transform.position - ((Component) animalAi.AnimalInfo).gameObject.transform.position).sqrMagnitude;
+            float num = (animalInfo1.gameObject.transform.position - animalAi.AnimalInfo.gameObject.transform.position).sqrMagnitude;
             if ((double) num < (double) max)
             {
               max = num;
@@ -568,12 +568,12 @@ public class HorseEatGrass : MonoBehaviour, IUsableByAnimal
       this._randomPoint = new Vector3?(navMeshHit.position);
     }
     else
-      this._randomPoint = new Vector3?(this.Animal.AnimalInfo.LocationChecker.GetRandomPosInsideLocation(((Component) this.Animal).gameObject.transform.position.y));
+      this._randomPoint = new Vector3?(this.Animal.AnimalInfo.LocationChecker.GetRandomPosInsideLocation(this.Animal.gameObject.transform.position.y));
   }
 
   private void Timer()
   {
-    if ((double) this._timer <= 0.0)
+    if (this._timer <= 0.0)
       return;
     this._timer -= Time.deltaTime;
   }
@@ -613,7 +613,7 @@ public class HorseEatGrass : MonoBehaviour, IUsableByAnimal
         // Hunger is modified by _amountOfBite every frame while eating, so the total depends on
         // frame rate and eating time.
         animalAi.AnimalInfo.InternalState.ModifyStatus(this._amountOfBite, 0.0f, AnimalNeedType.Hunger, false);
-        if ((double) this._timer <= 0.0)
+        if (this._timer <= 0.0)
         {
           this.LookAtTarget = LookingAtTarget.Randomly;
           animalBehaviour.StopEatingDrinking();
@@ -637,7 +637,7 @@ public class HorseEatGrass : MonoBehaviour, IUsableByAnimal
   {
     this.LookAtTarget = LookingAtTarget.Randomly;
     this.UnableToUse = false;
-    this.Animal = (AnimalAI) null;
+    this.Animal = null;
   }
 
   public bool CanDoAction(AnimalAI animalAi) => true;
@@ -694,7 +694,7 @@ public class HorseWalkRandomly : MonoBehaviour, IUsableByAnimal
   {
     // Counts only while an animal is using this; once the random bored time passes, the action
     // marks itself unusable so the AI moves on.
-    if (!this.Animal || (double) (this._boringTimer += Time.deltaTime) <= (double) this._boredAfter)
+    if (!this.Animal || (this._boringTimer += Time.deltaTime) <= this._boredAfter)
       return;
     this.UnableToUse = true;
   }
@@ -717,14 +717,14 @@ public class HorseWalkRandomly : MonoBehaviour, IUsableByAnimal
     }
     else
     {
-      this._randomPoint = this.Animal.AnimalInfo.LocationChecker.GetRandomPosInsideLocation(((Component) this.Animal).gameObject.transform.position.y);
+      this._randomPoint = this.Animal.AnimalInfo.LocationChecker.GetRandomPosInsideLocation(this.Animal.gameObject.transform.position.y);
       this._boredAfter = Random.Range(this._boredTime.x, this._boredTime.y);
     }
   }
 
   private void Timer()
   {
-    if ((double) this._coolDownTimer <= 0.0)
+    if (this._coolDownTimer <= 0.0)
       return;
     this._coolDownTimer -= Time.deltaTime;
   }
@@ -736,10 +736,10 @@ public class HorseWalkRandomly : MonoBehaviour, IUsableByAnimal
     switch (this.Animal.ActionIndex)
     {
       case 0:
-        if ((double) this._coolDownTimer <= 0.0)
+        if (this._coolDownTimer <= 0.0)
         {
           this._waiting = false;
-          Debug.DrawLine(((Component) this.Animal).transform.position, this._randomPoint, Color.red);
+          Debug.DrawLine(this.Animal.transform.position, this._randomPoint, Color.red);
           if (animalBehaviour.GoToPoint(animalBehaviour.SafeDistance, false, this._randomPoint, true, 0f))
           {
             ++this.Animal.ActionIndex;
@@ -758,7 +758,7 @@ public class HorseWalkRandomly : MonoBehaviour, IUsableByAnimal
         }
         // Waits 7 to 14 whole seconds after arriving; int Random.Range excludes the upper bound
         // 15.
-        this._coolDownTimer = (float) Random.Range(7, 15);
+        this._coolDownTimer = Random.Range(7, 15);
         ++this.Animal.ActionIndex;
         break;
       case 2:
@@ -766,10 +766,10 @@ public class HorseWalkRandomly : MonoBehaviour, IUsableByAnimal
         animalBehaviour.MakeMouthSoundRandomly(5f, 14f);
         // _waiting makes the new destination get picked only once per cooldown, before going back
         // to step 0.
-        if ((double) this._coolDownTimer <= 0.0 && !this._waiting)
+        if (this._coolDownTimer <= 0.0 && !this._waiting)
         {
           this._waiting = true;
-          this._randomPoint = this.Animal.AnimalInfo.LocationChecker.GetRandomPosInsideLocation(((Component) this.Animal).gameObject.transform.position.y);
+          this._randomPoint = this.Animal.AnimalInfo.LocationChecker.GetRandomPosInsideLocation(this.Animal.gameObject.transform.position.y);
           this.Animal.ActionIndex = 0;
           break;
         }
@@ -783,7 +783,7 @@ public class HorseWalkRandomly : MonoBehaviour, IUsableByAnimal
     if (animalBehaviour.Animation.Animator.GetCurrentAnimatorStateInfo(0).IsName("Moving"))
     {
       // Moving to its own position stops a walking horse on the spot before the break completes.
-      animalBehaviour.GoToPoint(1f, false, ((Component) animalAi).transform.position, true, 0f);
+      animalBehaviour.GoToPoint(1f, false, animalAi.transform.position, true, 0f);
       return true;
     }
     ((HorseAnimationController) animalAi.Behaviour.Animation).Scratch(false);
@@ -794,6 +794,6 @@ public class HorseWalkRandomly : MonoBehaviour, IUsableByAnimal
   {
     this._boringTimer = 0.0f;
     this.UnableToUse = false;
-    this.Animal = (AnimalAI) null;
+    this.Animal = null;
   }
 }
