@@ -129,7 +129,7 @@ public class AnimalSound : MonoBehaviour
         {
             _signalBus.Fire(new ShowSoundIndicatorEvent
             {
-                Transform = ((Component) _animalInfo).gameObject.transform,
+                Transform = _animalInfo.gameObject.transform,
                 IndicatorType = indicatorType,
                 IndicatorImportance = IndicatorImportance.Normal,
                 LifeSpan = 5,

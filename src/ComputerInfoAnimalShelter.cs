@@ -198,7 +198,7 @@ public class ComputerInfoAnimalShelter : MonoBehaviour
         BuildingIconInfo info = GetMyIconInfo(function);
         // Functions without a configured icon are logged and shown no icon.
         if (info == null) return;
-        BuildingAvailableIcon icon = Instantiate(_buildingIconPrefab, _availableBuildingsLayout) as BuildingAvailableIcon;
+        BuildingAvailableIcon icon = Instantiate(_buildingIconPrefab, _availableBuildingsLayout);
         icon.Initialize(info.Icon, function);
 
         _buildingsAvailable.Add(icon);

@@ -409,7 +409,7 @@ public class ComputerShopList : MonoBehaviour
         for (int i = 0; i < _expandTickets.GetBoughtTicketIDs(shelterName).Count; i++)
         {
             // Bought ticket IDs are used as button indices and must lie in 0..4.
-            ticketButtons[(int)_expandTickets.GetBoughtTicketIDs(shelterName)[i]].SetAsBought();
+            ticketButtons[_expandTickets.GetBoughtTicketIDs(shelterName)[i]].SetAsBought();
         }
     }
 }

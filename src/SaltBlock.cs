@@ -132,7 +132,7 @@ public class SaltBlock : Interactable, IUsableByAnimal, ISaveLoad
     }
     private void HandleVisualization()
     {
-        transform.localScale = Vector3.one * (float)_amountOfFood / (float)_startAmountOfFood;
+        transform.localScale = Vector3.one * _amountOfFood / (float)_startAmountOfFood;
     }
     private void AdjustAnimalPosition(AnimalBehaviourController animalBehaviour, AnimalAI animalAi)
     {

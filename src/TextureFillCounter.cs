@@ -184,7 +184,7 @@ public class TextureFillCounter : MonoBehaviour
 
         if (_printDebug) 
         {
-            print("percent: " + (float)(channel / r));
+            print("percent: " + (channel / r));
             print("Only mask: " + r);
             print("Whole: " + channel);
         }
