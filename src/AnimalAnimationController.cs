@@ -52,7 +52,7 @@ public class AnimalAnimationController : MonoBehaviour
     protected readonly string _playToy = "PlayToy";
     protected readonly string _sadness = "Sadness";
     protected readonly string _playWithAnimalAnimationSelect = "PlayWithAnimal";
-    protected readonly string lp = "CleanEars";
+    protected readonly string _cleanEarsTrigger = "CleanEars";
 
     #endregion
 
@@ -282,7 +282,7 @@ public class AnimalAnimationController : MonoBehaviour
 
     public void PlayCleanEarsAnimation()
     {
-        _animator.SetTrigger(lp);
+        _animator.SetTrigger(_cleanEarsTrigger);
     }
 
     public void CancelAskForSnack()
