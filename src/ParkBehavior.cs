@@ -35,8 +35,7 @@ public class ParkBehavior : MonoBehaviour
     public Vector3 GetNearestTreePosition(Vector3 position)
     {
         var treesPositions = _treesPositions.OrderBy(x => Vector3.Magnitude(position - x));
-        var nrToPeeOn = treesPositions.First();
-        return nrToPeeOn;
+        return treesPositions.First();
     }
 
     public Vector3 GetNearestObjectToPeeOnPosition(Vector3 position)
@@ -60,15 +59,13 @@ public class ParkBehavior : MonoBehaviour
         objToPeeOnPositions.Add(GetNearestTreePosition(position));
 
         var pos = objToPeeOnPositions.OrderBy(x => Vector3.Magnitude(position - x));
-        var nrToPeeOn = pos.First();
-        return nrToPeeOn;
+        return pos.First();
     }
 
     public Vector3 GetNearestObjectToSniffPosition(Vector3 position)
     {
         var treesPositions = _treesPositions.OrderBy(x => Vector3.Magnitude(position - x));
-        var nrToSniff = treesPositions.First();
-        return nrToSniff;
+        return treesPositions.First();
     }
     
     private void InitTreesPositions()
