@@ -89,8 +89,8 @@ public class AnimalShaderController : MonoBehaviour
 
 		// Instanced copies keep each animal's buffers and textures apart from other animals
 		// sharing the same shaders.
-		_drawingWorldComputeShader = Instantiate(_computeShaders.DrawToWorldComputeShader) as ComputeShader;
-		_drawingTextureComputeShader = Instantiate(_computeShaders.DrawToTextureComputeShader) as ComputeShader;
+		_drawingWorldComputeShader = Instantiate(_computeShaders.DrawToWorldComputeShader);
+		_drawingTextureComputeShader = Instantiate(_computeShaders.DrawToTextureComputeShader);
 
 		// Order matters: the material must exist before the splat maps are attached to it and the
 		// counters read them.

@@ -216,7 +216,7 @@ public class SaveLoadGameManager
         if (fileName != null)
             message = message + " (File name: \"" + fileName + "\")";
         if (saveData != null)
-            message += string.Format(" (\"SaveData\" version: {0})", (object)saveData.Version);
+            message += string.Format(" (\"SaveData\" version: {0})", saveData.Version);
         _logger.Log(LogType.Log, "Save Load Game Manager", this, message, "", "SaveDataGame");
 
         _isGameBeingSaved = false;
@@ -337,7 +337,7 @@ public class SaveLoadGameManager
                 + ", DataStream closed.","", "LoadDataGame");
             
             if (saveData != null)
-                _logger.Log(LogType.Log, "Save Load Game Manager", this, string.Format("Loaded \"SaveData\" version: {0}", (object) saveData.Version), "", "LoadDataGame");
+                _logger.Log(LogType.Log, "Save Load Game Manager", this, string.Format("Loaded \"SaveData\" version: {0}", saveData.Version), "", "LoadDataGame");
                  
             return saveData;
         }
@@ -497,7 +497,7 @@ public class SaveLoadGameManager
                     if (saveData.Version != _actualVersion && saveData.Version < 7)//7 - horses
                     {
                         Debug.LogWarning(string.Format("Detected save file: {0} in version: {1}, current version: {2}. Skipping file.",
-                            (object) file.Name, (object) saveData.Version, (object) _actualVersion));
+                            file.Name, saveData.Version, _actualVersion));
                         saveFile.notCompatible = true;
                     }
 

@@ -239,7 +239,7 @@ public class Van : MonoBehaviour
 			_wheels[j].transform.position = new Vector3(_wheels[j].transform.position.x, _yOfWheels, _wheels[j].transform.position.z);
 			// Spin grows with the distance moved this frame: at 120 degrees per unit, a 0.5 unit
 			// move turns the wheel 60 degrees.
-			_wheels[j].Rotate(new Vector3(_speedOfWheelsRotation * (float)num * (_oldPos - base.transform.position).magnitude, 0f, 0f), Space.Self);
+			_wheels[j].Rotate(new Vector3(_speedOfWheelsRotation * num * (_oldPos - base.transform.position).magnitude, 0f, 0f), Space.Self);
 		}
 		_oldPos = base.transform.position;
 	}
