@@ -59,7 +59,7 @@ public class DoingPee : MonoBehaviour, IUsableByAnimal
 
         // After 2.5 s of peeing the bladder need is set to full (100).
         if (_timer >= 2.5f)
-            Animal.AnimalInfo.InternalState.SetState(100f, AnimalNeedType.Bladder);
+            Animal.AnimalInfo.InternalState.SetState(AnimalInternalState.MaxStateValue, AnimalNeedType.Bladder);
     }
 
     public bool BreakAction(AnimalBehaviourController animalBehaviour, AnimalAI animalAi)

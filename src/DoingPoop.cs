@@ -42,7 +42,7 @@ public class DoingPoop : MonoBehaviour, IUsableByAnimal
 
         // Poop also refills the Bladder need after 2.5 s, the same need DoingPee sets.
         if (_timer >= 2.5f)
-            Animal.AnimalInfo.InternalState.SetState(100f, AnimalNeedType.Bladder);
+            Animal.AnimalInfo.InternalState.SetState(AnimalInternalState.MaxStateValue, AnimalNeedType.Bladder);
     }
 
     public bool BreakAction(AnimalBehaviourController animalBehaviour, AnimalAI animalAi)

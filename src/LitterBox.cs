@@ -623,7 +623,7 @@ public class LitterBox : Interactable, ISaveLoad, IUsableByAnimal
                     {
                         if (!animalBehaviour.Animation.Animator.GetCurrentAnimatorStateInfo(0).IsName("JumpOutLitterBox"))
                         {
-                            animalBehaviour.Animal.InternalState.SetState(100, AnimalNeedType.Bladder);
+                            animalBehaviour.Animal.InternalState.SetState(AnimalInternalState.MaxStateValue, AnimalNeedType.Bladder);
                             return true;
                         }
                     }
@@ -665,7 +665,7 @@ public class LitterBox : Interactable, ISaveLoad, IUsableByAnimal
                 if (!animalBehaviour.Animation.Animator.GetCurrentAnimatorStateInfo(0).IsName("UseLitterBox"))
                 {
                     Defacate();
-                    animalBehaviour.Animal.InternalState.SetState(100, AnimalNeedType.Bladder);
+                    animalBehaviour.Animal.InternalState.SetState(AnimalInternalState.MaxStateValue, AnimalNeedType.Bladder);
                     return true;
                 }
 
@@ -716,7 +716,7 @@ public class LitterBox : Interactable, ISaveLoad, IUsableByAnimal
                     {
                         if (!animalBehaviour.Animation.Animator.GetCurrentAnimatorStateInfo(0).IsName("JumpOutLitterBox"))
                         {
-                            animalBehaviour.Animal.InternalState.SetState(100, AnimalNeedType.Bladder);
+                            animalBehaviour.Animal.InternalState.SetState(AnimalInternalState.MaxStateValue, AnimalNeedType.Bladder);
                             return true;
                         }
                     }
@@ -748,7 +748,7 @@ public class LitterBox : Interactable, ISaveLoad, IUsableByAnimal
                 if (!animalBehaviour.Animation.Animator.GetCurrentAnimatorStateInfo(0).IsName("UseLitterBox"))
                 {
                     Defacate();
-                    animalBehaviour.Animal.InternalState.SetState(100, AnimalNeedType.Bladder);
+                    animalBehaviour.Animal.InternalState.SetState(AnimalInternalState.MaxStateValue, AnimalNeedType.Bladder);
                     return true;
                 }
 

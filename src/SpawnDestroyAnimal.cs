@@ -38,7 +38,7 @@ public class SpawnDestroyAnimal
         myAnimal.gameObject.transform.eulerAngles = new Vector3(-90, 0, 0);
 
         // Health always starts full; the other needs come from the adoption entry.
-        myAnimal.InternalState.SetState(100, AnimalNeedType.Health);
+        myAnimal.InternalState.SetState(AnimalInternalState.MaxStateValue, AnimalNeedType.Health);
        
         myAnimal.InternalState.SetState(info.Hunger, AnimalNeedType.Hunger);
         myAnimal.InternalState.SetState(info.Cleanliness, AnimalNeedType.Hygiene);
