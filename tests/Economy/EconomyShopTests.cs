@@ -98,7 +98,9 @@ public class EconomyShopTests
         Boot.Resolve<SaveLoadGameManager>().SaveDataGame(old, "old");
         TestGame.ReloadFromMenu("old");
 
-        game.Signals.Fire(new PassActionEvent { Action = PlayerAction.Buy, ItemType = ItemType.Food });
+        OfficeWorld.Buy(game, ItemID.Food_Cat_Food_lvl1);
+        // Saving is blocked for the delivery, until the drone is gone.
+        Assert.True(TestGame.RunSecondsUntil(() => Object.FindObjectOfType<Drone>() == null, 30f));
         Assert.True(Boot.Save("new").ShopaholicSave.Food);
         game.AssertNoExceptions();
     }

@@ -17,8 +17,8 @@ public class ShelterHorsesTests
     /// icon) and cannot be picked, so the take-in button takes nothing in. The hungry horse eats the hay the console
     /// made, set down in its box. The horse run is bought at the horse computer in build mode, with a feed and a watering
     /// trough set in it; each horse, led out of its box by its halter, stays on the lead where the player tries to let it
-    /// off outside, and is let off in the run, where both eat and drink at the troughs, then run up to the player; the watering trough, drunk empty and refilled, is open to them again. Every
-    /// other horse item comes from the console.
+    /// off outside, and is let off in the run, where both eat and drink at the troughs, then run up to the player; each
+    /// trough, emptied and filled again, is open to them again. Every other horse item comes from the console.
     /// </summary>
     [Fact]
     public void ShelterHorsesTakenInComeByTheHorseVanIntoTheStablesBoxes()
