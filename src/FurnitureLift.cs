@@ -194,12 +194,11 @@ public class FurnitureLift : MonoBehaviour
         float endLift = startLift;
         for (int i = 0; i < _furnitureSegments.Count; i++)
         {
-            if (_furnitureSegments[i].IsLiftable)
-            {
-                _currentLift = startLift;
-                Lower(i);
-                endLift = Mathf.Min(endLift, _currentLift);
-            }
+            if (!_furnitureSegments[i].IsLiftable)
+                continue;
+            _currentLift = startLift;
+            Lower(i);
+            endLift = Mathf.Min(endLift, _currentLift);
         }
         _currentLift = endLift;
     }
