@@ -322,7 +322,7 @@ public class SaveLoadGameManager
         {
             FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read);
             filename = Path.GetFileName(filePath);
-            BinaryFormatter formatter = new BinaryFormatter();
+            BinaryFormatter formatter = new BinaryFormatter { Binder = new SaveDataBinder() };
             SaveData saveData = formatter.Deserialize(fs) as SaveData;
             fs.Close();
             
@@ -468,7 +468,7 @@ public class SaveLoadGameManager
                 Debug.LogError("Couldn't load save file " + file.Name + ", error: "+e);
                 continue;
             }
-            BinaryFormatter formatter = new BinaryFormatter();
+            BinaryFormatter formatter = new BinaryFormatter { Binder = new SaveDataBinder() };
             SaveData saveData;
             try
             {
