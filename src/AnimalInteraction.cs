@@ -681,7 +681,7 @@ public class AnimalInteraction : Interactable, IAnimatable
     }
 
     public void TurnOffCollider() {
-        _colliderController.ChangeToGeneralCollider();
+        _colliderController.TurnOffCollider();
     }
 
     private void SetStatus(PassStatusEvent myEvent)
