@@ -61,10 +61,10 @@ public class ComputerInfoAnimalShelter : MonoBehaviour
     {
         _signalBus.Subscribe<UpdateAccountStateEvent>(UpdateMoneyText);
         _signalBus.Subscribe<RefreshShelterReputationEvent>(UpdateReputationText);
-        // Fired before the cleanliness subscription, so any reply sent during this Fire is not
-        // received here.
-        _signalBus.Fire(new CountShelterCleanlinessEvent());
+        // Subscribed before the count is asked for, so the reply sent during this Fire is received
+        // here.
         _signalBus.Subscribe<RefreshShelterCleanlinessStatisticsEvent>(UpdateCleanlinessText);
+        _signalBus.Fire(new CountShelterCleanlinessEvent());
         _signalBus.Subscribe<ModuleBuildEvent>(SetBuildingsAvailableness);
         InitializeReputation();
 
