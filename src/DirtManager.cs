@@ -196,7 +196,7 @@ public class DirtManager : MonoBehaviour
             return; 
         }
 
-        _signalBus.Fire(new SendNotificationEvent(TranslationKeys.PrepareForCleanlinessInspection));
+        _signalBus.Fire(new SendNotificationEvent(TranslationKeys.ShelterBadMaintained));
         _signalBus.Fire(new SendEmailEvent(TranslationKeys.NotSuccededInspectionEmail));
         // Penalty scales with how far below the medium threshold the shelter is: 2 per star, level
         // 3, threshold 50 and cleanliness 25 give -2·3·25/50 = -3. This is integer division and
