@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Syrup starts the eat-from-hand animation but waits on the "Syrup" state, so the two must match
-/// in the animator.
+/// Syrup is given through the eat-from-hand animation and its state.
 /// </summary>
 public class GiveSyrupAction : AnimationAction, IUsableByAnimal
 {
@@ -13,6 +12,6 @@ public class GiveSyrupAction : AnimationAction, IUsableByAnimal
 
     protected override bool AnimationIsPlaying(AnimalAI animalAi)
     {
-        return animalAi.Behaviour.Animation.IsInState("Syrup");
+        return animalAi.Behaviour.Animation.IsInState("EatFromHand");
     }
 }
