@@ -95,12 +95,12 @@ public class PuppyPattingAction : MonoBehaviour, IUsableByAnimal
         Invoke(nameof(GetRandomNumberOfRun), 3f);
         
         Animal = animalAi;
+        // Picked for every puppy, so a trusting one that later rolls high flees to a spot in its
+        // location too.
+        _randomPoint = Animal.AnimalInfo.LocationChecker.GetRandomPosInsideLocation(Animal.gameObject.transform.position.y);
         
         if (animalAi.AnimalInfo.InternalState.GeneralStatusLevel < _animalSetting.MinTrusting)
         {
-            // _randomPoint is set only here; a trusting puppy that later rolls high flees toward
-            // whatever point it last held.
-            _randomPoint = Animal.AnimalInfo.LocationChecker.GetRandomPosInsideLocation(Animal.gameObject.transform.position.y);
             animalAi.Behaviour.PlayCry();
             return;
         }
