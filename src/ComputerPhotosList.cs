@@ -79,7 +79,7 @@ public class ComputerPhotosList : MonoBehaviour
         _backgroundImage.color = _backgroundNormalModeColor;
         _enableDeleteModeText.SetActive(true);
         _disableDeleteModeText.SetActive(false);
-        _signalBus.Subscribe<UpdateListOfPhotosEvent>(GeneratePanels);
+        _signalBus.Subscribe<UpdateListOfPhotosEvent>(RegeneratePanels);
         _signalBus.Subscribe<WaitingForImageComputerEvent>(SomethingWantImage);
         if (_sortingPanel != null)
             _sortingPanel.OnAlphabeticalOrderChange.AddListener(UpdateListBySortingOrders);
@@ -97,7 +97,7 @@ public class ComputerPhotosList : MonoBehaviour
 
     private void OnDisable()
     {
-        _signalBus.Unsubscribe<UpdateListOfPhotosEvent>(GeneratePanels);
+        _signalBus.Unsubscribe<UpdateListOfPhotosEvent>(RegeneratePanels);
         _signalBus.Unsubscribe<WaitingForImageComputerEvent>(SomethingWantImage);
         if (_sortingPanel != null)
             _sortingPanel.OnAlphabeticalOrderChange.RemoveListener(UpdateListBySortingOrders);
@@ -311,6 +311,16 @@ public class ComputerPhotosList : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Rebuilds the grid and applies the filter and sorting the controls show to the new panels.
+    /// </summary>
+    private void RegeneratePanels()
+    {
+        GeneratePanels();
+        UpdateListByFilter();
+        UpdateListBySortingOrders();
+    }
+
     private void ClearList()
     {
         if (_panels.Count == 0)
@@ -330,7 +340,7 @@ public class ComputerPhotosList : MonoBehaviour
         if (_deleteModeText.activeSelf)
         {
             _photos.SetVisibleInComputerByKey(photo.Key, false);
-            GeneratePanels();
+            RegeneratePanels();
         }
         else
         {
