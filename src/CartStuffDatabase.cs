@@ -134,12 +134,12 @@ public class CartStuffDatabase : MonoBehaviour
     }
 
     /// <summary>
-    /// Counts one per cart line, whatever its amount. Five lights carry into one medium and five
-    /// mediums into one heavy. Because mediums are checked before lights, a carry made on the fifth
-    /// light only rolls up on a later item. The result is Heavy once any heavy is counted and Light
+    /// Counts one per line of the given order (the cart when none is given), whatever its amount.
+    /// Five lights carry into one medium and five mediums into one heavy. Because mediums are
+    /// checked before lights, a carry made on the fifth light only rolls up on a later item. The result is Heavy once any heavy is counted and Light
     /// otherwise; Medium is never returned.
     /// </summary>
-    public ItemWeight GetTotalWeight()
+    public ItemWeight GetTotalWeight(Dictionary<ItemType, List<BoughtItem>> items = null)
     {
         var container = new Dictionary<ItemWeight, int>()
         {
@@ -148,7 +148,7 @@ public class CartStuffDatabase : MonoBehaviour
             {ItemWeight.Heavy, 0}
         };
         
-        foreach (var pair in _items)
+        foreach (var pair in items ?? _items)
         {
             foreach (var boughtItem in pair.Value)
             {

@@ -68,8 +68,6 @@ public class CourierManager : MonoBehaviour
         {
             _listOfItems.Add(new Dictionary<ItemType, List<BoughtItem>>(_boughtStuff.GetDictionary()));
         }
-        // Drone size follows the cart's weight even when specific items are passed in.
-        _isOrderHeavy = _boughtStuff.GetTotalWeight() == ItemWeight.Heavy;
         // The cart is emptied only when its own contents were ordered.
         if (items == null)
         {
@@ -119,6 +117,8 @@ public class CourierManager : MonoBehaviour
             return;
         }
         Placeable landingPad = GetLandingPad();
+        // Drone size follows the weight of the order it delivers.
+        _isOrderHeavy = _boughtStuff.GetTotalWeight(_listOfItems[0]) == ItemWeight.Heavy;
         Vector3 spawnPosition = landingPad == null ? _droneDefaultPosition : landingPad.transform.position;
         // Rotation always comes from the small prefab, even when the big drone is spawned.
         GameObject droneToSend = Instantiate(_isOrderHeavy? _itemsFile.BigDronePrefab : _itemsFile.SmallDronePrefab,
