@@ -143,6 +143,7 @@ public class DiagnosticSampler : Interactable, ISaveLoad
         var saveLoadInfo = new SaveLoadInfo
         {
             String_1 = _animalName,
+            String_2 = _animalsKey,
             Int_1 = (int)_animalType,
 
             IntArray_1 = new int[_diseasesInside.Count],
@@ -165,6 +166,7 @@ public class DiagnosticSampler : Interactable, ISaveLoad
     public void LoadInfo(SaveLoadInfo saveLoadInfo)
     {
         _animalName = saveLoadInfo.String_1;
+        _animalsKey = saveLoadInfo.String_2;
         _animalType = (AnimalType) saveLoadInfo.Int_1;
 
         // Appends to the lists, so loading into an already filled sampler duplicates entries.
