@@ -9,8 +9,8 @@ public class PlayerVisible : MonoBehaviour
 
 
     /// <summary>
-    /// The dot product is not normalised, so the threshold is in world units along forward: a
-    /// player 1 unit straight ahead gives 1 and passes 0.65.
+    /// The threshold is the cosine of the angle between forward and the direction to the player: 0.65
+    /// passes a player within about 49 degrees of straight ahead, at any distance.
     /// </summary>
     public bool IsPlayerVisible()
     {
@@ -24,6 +24,6 @@ public class PlayerVisible : MonoBehaviour
 
     private float CheckIfIsInFront()
     {
-        return Vector3.Dot(_player.gameObject.transform.position - transform.position, transform.forward); 
+        return Vector3.Dot((_player.gameObject.transform.position - transform.position).normalized, transform.forward); 
     }
 }
