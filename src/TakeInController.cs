@@ -144,7 +144,7 @@ public class TakeInController : MonoBehaviour
     
 
     /// <summary>
-    /// _goingAway is set even when no take-in is running, so later calls do nothing until Finished
+    /// _goingAway is set only while a take-in is running, so later calls do nothing until Finished
     /// resets it.
     /// </summary>
     public void GoAway()
@@ -154,12 +154,12 @@ public class TakeInController : MonoBehaviour
             return;
         }
 
-        _goingAway = true;
-
         if (!_duringTakeIn)
         {
             return;
         }
+
+        _goingAway = true;
 
         _animator.SetTrigger(_goAway);
 
