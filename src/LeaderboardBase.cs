@@ -41,8 +41,12 @@ public class LeaderboardBase : IInitializable
         return _leaderboardLeagues[level];
     }
 
+    /// <summary>
+    /// One past the last league marks a shelter that has won the last one, so that win is not
+    /// counted again; the league lookups map it back to the last league.
+    /// </summary>
     public int ClampedLeagueID(int level)
     {
-        return Mathf.Clamp(level, 0, _leaderboardLeagues.Count - 1);
+        return Mathf.Clamp(level, 0, _leaderboardLeagues.Count);
     }
 }
