@@ -522,12 +522,13 @@ public class Leash : BaseLeash
 
     public override void UnBind(bool force = false)
     {
-        if (Animal == null)
+        // A bound animal that has been destroyed is still unbound, so the leash state is cleared.
+        if (Animal == null && !_animalBound)
         {
             return;
         }
 
-        if (Animal.AnimalInfo.Type == AnimalType.Dog)
+        if (Animal != null && Animal.AnimalInfo.Type == AnimalType.Dog)
         {
             // A dog's collar is destroyed. A cat's suspenders belong to the cat, so they are only
             // hidden.
