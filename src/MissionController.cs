@@ -159,11 +159,13 @@ public class MissionController : MonoBehaviour
             return;
         }
 
-        // A save with no MissionType was written between missions. Only the mission index is
-        // restored, and GetNextMission then starts the mission after it.
-        if (_missionSave.MissionType == null)
+        // A save with no done tasks was written between missions. Only the mission index and its
+        // chain are restored, and GetNextMission then starts the mission after it.
+        if (_missionSave.DoneTasksIndex == null)
         {
             _missionIndex = _missionSave.MissionIndex;
+            if (Enum.TryParse(_missionSave.MissionType, out _missionType))
+                _actualMissions = _missionType == MissionType.CatMission ? _missionsList.CatMissions : _missionsList.DogMissions;
             // Invoke finds methods by their string name, so renaming GetNextMission, LoadMissions,
             // HideBigText or SetTaskDelayed breaks these timers without a compile error.
             Invoke("GetNextMission", 5f);
@@ -268,9 +270,9 @@ public class MissionController : MonoBehaviour
     {
         if (_mission == null)
         {
-            // Between missions, only the index is saved so a load resumes with the next mission in
-            // the chain.
-            _saveLoad.SaveData.MissionSave = new MissionSave { MissionIndex = _missionIndex };
+            // Between missions, only the index and the chain are saved so a load resumes with the
+            // next mission in the chain.
+            _saveLoad.SaveData.MissionSave = new MissionSave { MissionType = _missionType.ToString(), MissionIndex = _missionIndex };
             return;
         }
 
