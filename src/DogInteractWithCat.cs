@@ -40,7 +40,7 @@ public class DogInteractWithCat : MonoBehaviour, IUsableByAnimal {
             return true;
         }
 
-        // The chased target is chosen once and kept; FinishWithAction does not clear it.
+        // The chased target is chosen once and kept until FinishWithAction clears it.
         if (catToFollow == null) {
             catToFollow = GetCatInRange(animalAi);
         }
@@ -70,6 +70,7 @@ public class DogInteractWithCat : MonoBehaviour, IUsableByAnimal {
     }
 
     public void FinishWithAction() {
+        catToFollow = null;
     }
 
 
