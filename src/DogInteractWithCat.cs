@@ -32,6 +32,7 @@ public class DogInteractWithCat : MonoBehaviour, IUsableByAnimal {
     }
 
     public void OnStartAction(AnimalAI animalAi) {
+        catToFollow = null;
     }
 
     public bool DoActions(AnimalBehaviourController animalBehaviour, AnimalAI animalAi) {
@@ -40,7 +41,7 @@ public class DogInteractWithCat : MonoBehaviour, IUsableByAnimal {
             return true;
         }
 
-        // The chased target is chosen once and kept until FinishWithAction clears it.
+        // The chased target is chosen once and kept until the action starts again.
         if (catToFollow == null) {
             catToFollow = GetCatInRange(animalAi);
         }
@@ -70,7 +71,6 @@ public class DogInteractWithCat : MonoBehaviour, IUsableByAnimal {
     }
 
     public void FinishWithAction() {
-        catToFollow = null;
     }
 
 
