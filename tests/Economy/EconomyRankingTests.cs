@@ -12,7 +12,8 @@ public class EconomyRankingTests
     /// The job: a shelter first in its league's ranking moves up a league at its next change of reputation (as an
     /// adoption's summary fires it), and the courier's drone brings the league's prize in a package: the local ranking's
     /// award, then the regional's. Each package opened (the interact click on it in the player's focus), the award's
-    /// entry clicked puts the award into the player's hands.
+    /// entry clicked puts the award into the player's hands. The last league won, its prize comes once: later changes of
+    /// reputation do not bring it again.
     /// </summary>
     [Fact]
     public void EconomyMovingUpALeagueBringsItsPrize()
@@ -41,6 +42,14 @@ public class EconomyRankingTests
         }
         Assert.Contains(actions, a => a.Action == PlayerAction.FirstOnBronzeLeague);
         Assert.Contains(actions, a => a.Action == PlayerAction.FirstOnSilverLeague);
+
+        float reached = reputation.Reputations.Find(r => r.ShelterName == ShelterName.Main).ReputationAmount;
+        game.Signals.Fire(new ChangeReputationEvent { ReputationChange = (int)(15100 - reached), ShelterName = ShelterName.Main });
+        for (int i = 0; i < 3; i++)
+        {
+            game.Signals.Fire(new ChangeReputationEvent { ReputationChange = 100, ShelterName = ShelterName.Main });
+        }
+        Assert.Single(actions, a => a.Action == PlayerAction.FirstOnGoldLeague);
         game.AssertNoExceptions();
         Assert.DoesNotContain(game.Errors, e => e.Contains("item database"));
     }
