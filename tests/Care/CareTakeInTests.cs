@@ -91,9 +91,43 @@ public class CareTakeInTests
     }
 
     /// <summary>
-    /// Two cats carried into the cat enclosure's cages: the first is set down in a free cage and is that cage's. The
-    /// second can't be set down outside the shelter's buildings nor in the taken cage (it stays in the player's hands,
-    /// told the cage is taken), and goes into the next free one.
+    /// A go-away call that comes while no van is out (the van's delayed call or its clip's event, late) does not hold up
+    /// the next delivery: the van brings the cat through the opened gate, the cat lifted out of the carrier is set down
+    /// in a cage, and the van drives off with its carrier, the gate closing behind it.
+    /// </summary>
+    [Fact]
+    public void CareVanLeavesAfterAGoAwayCalledWhileNoneWasOut()
+    {
+        using TestGame game = ShelterWorld.NewGame();
+        PlayerHandle player = Boot.Resolve<PlayerHandle>();
+        TakeInController van = Object.FindObjectsOfType<TakeInController>().Single(t => t.TypesToTake.Contains(AnimalType.Cat));
+        Gate gate = Boot.Resolve<ExpandSystemController>().GetExpandArea(ShelterName.Main).Gate;
+        van.GoAway();
+
+        AnimalToTakeInfo offer = CareWorld.OfferHealthy(game, AnimalType.Cat);
+        ComputerManager computer = CareWorld.OpenTakeIn();
+        CareWorld.TakeIn(computer, offer, "Mittens");
+        InputSystemDriver.Tap("<Keyboard>/escape");
+        TestGame.RunSeconds(0.5f);
+        CatDogCarrier carrier = null;
+        Assert.True(TestGame.RunSecondsUntil(() => (carrier = Object.FindObjectOfType<CatDogCarrier>()) != null && !(bool)Prefabs.GetField(carrier, "_locked"), 90f));
+        Assert.True(gate.IsOpened());
+        CareWorld.Click(carrier);
+        TestGame.RunSeconds(3f);
+        CareWorld.PutInto(player.HeldInteractable(), CareWorld.Cages(ModuleFunctionType.CatCage)[0]);
+        Assert.Null(player.HeldInteractable());
+
+        Assert.True(TestGame.RunSecondsUntil(() => !van.DuringTakeIn, 30f));
+        Assert.False(gate.IsOpened());
+        Assert.Null(Object.FindObjectOfType<CatDogCarrier>());
+        game.AssertNoExceptions();
+    }
+
+    /// <summary>
+    /// Two cats carried into the cat enclosure's cages: the first is set down in a free cage and is that cage's; while
+    /// it is held its body collider is off, and set down it is on again. The second can't be set down outside the
+    /// shelter's buildings nor in the taken cage (it stays in the player's hands, told the cage is taken), and goes into
+    /// the next free one.
     /// </summary>
     [Fact]
     public void CareCatsPutIntoFreeCagesOnly()
@@ -104,9 +138,12 @@ public class CareTakeInTests
         AnimalInfo tom = game.Spawn(AnimalType.Cat, "Tom", new Vector3(0f, 0f, 3f), needs: 90f);
         AnimalInfo kit = game.Spawn(AnimalType.Cat, "Kit", new Vector3(1f, 0f, 3f), needs: 90f);
 
+        Collider body = (Collider)Prefabs.GetField(tom.GetComponent<AnimalColliderController>(), "_generalCollider");
         CareWorld.Take(tom.Interaction);
+        Assert.False(body.enabled);
         CareWorld.PutInto(tom.Interaction, cages[0]);
         Assert.Null(player.HeldInteractable());
+        Assert.True(body.enabled);
         Assert.Equal(new[] { tom }, cages[0].AssignedAnimals);
 
         List<SetTooltipEvent> tooltips = game.Record<SetTooltipEvent>();
