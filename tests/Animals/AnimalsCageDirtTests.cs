@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Game.Databases.Upgrades;
 using Player;
@@ -51,6 +52,30 @@ public class AnimalsCageDirtTests
         InputSystemDriver.Release(CareWorld.Interact);
         CareWorld.Drop();
         Assert.Null(player.HeldInteractable());
+        game.AssertNoExceptions();
+    }
+
+    /// <summary>
+    /// A cleanliness inspection of a dirty shelter (a poop on the floor; its cleanliness at or below the medium mark): it is
+    /// announced (the notice to prepare, the inspection e-mail) and then failed, which tells the player the shelter is
+    /// badly maintained and sends the failed inspection's e-mail. The timers stand in for the minutes before each.
+    /// </summary>
+    [Fact]
+    public void AnimalsAFailedInspectionTellsTheShelterIsBadlyMaintained()
+    {
+        using TestGame game = ShelterWorld.NewGame();
+        DirtManager dirt = Object.FindObjectOfType<DirtManager>();
+        game.Place<Poop>(ItemID.Other_Poop, new Vector3(0f, 0f, -2f));
+        List<SendNotificationEvent> notes = game.Record<SendNotificationEvent>();
+        List<SendEmailEvent> emails = game.Record<SendEmailEvent>();
+        List<RefreshShelterCleanlinessStatisticsEvent> counts = game.Record<RefreshShelterCleanlinessStatisticsEvent>();
+        Prefabs.SetField(dirt, "_controllTimer", 1f);
+        Prefabs.SetField(dirt, "_controllDelayTimer", 1f);
+        TestGame.RunSeconds(3f);
+
+        Assert.InRange(counts.Last().Percent, 0f, Boot.Resolve<GameplaySettings>().ShelterMediumMaintainPercent);
+        Assert.Equal(new[] { "PrepareForCleanlinessInspection", "ShelterBadMaintained" }.Select(TestGame.TranslationKey<string>), notes.Select(n => n.NotificationInfo.TranslationKey));
+        Assert.Equal(new[] { "InspectionEmail", "NotSuccededInspectionEmail" }.Select(k => TestGame.TranslationKey<EmailTranslationKeys>(k).Topic), emails.Select(e => e.Topic));
         game.AssertNoExceptions();
     }
 

@@ -47,6 +47,32 @@ public class FlowMissionTests
         Assert.Empty(game.Exceptions);
     }
 
+    /// <summary>
+    /// A game saved in the pause between two tutorial missions (the first skipped, the next not yet begun) and loaded in
+    /// a fresh start goes on with the chain: a few seconds after the load the next mission of the cat list begins.
+    /// </summary>
+    [Fact]
+    public void FlowAGameSavedBetweenMissionsGoesOnWithTheNextAfterLoading()
+    {
+        string dataPath;
+        using (TestGame game = TestGame.New(AnimalType.Cat, closePopups: true))
+        {
+            dataPath = game.DataPath;
+            Boot.Console("skip_mission");
+            Assert.NotNull(Boot.Save("between"));
+            Assert.Equal(-1, Task());
+            game.AssertNoExceptions();
+        }
+
+        using (TestGame game = TestGame.Load(dataPath, "between"))
+        {
+            Assert.True(TestGame.RunSecondsUntil(() => Task() >= 0, 10f), "No mission began after the load");
+            Assert.Equal(nameof(MissionType.CatMission), Progress().MissionType);
+            Assert.Equal(1, Progress().MissionIndex);
+            game.AssertNoExceptions();
+        }
+    }
+
     /// <summary>What a save would record of the missions (the tutorial locks saving itself), gathered as the game gathers a save.</summary>
     private static MissionSave Progress() => Boot.Resolve<SaveLoadGameManager>().GetSpecialSaveData().MissionSave;
 

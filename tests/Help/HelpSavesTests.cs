@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using Game.Databases.Upgrades;
 using Player;
 using Player.Scenes;
@@ -154,6 +156,41 @@ public class HelpSavesTests
 
     /// <summary>The droppings of each poop in the scene (its pile and the ones on it), fewest first.</summary>
     private static int[] Droppings() => Object.FindObjectsOfType<Poop>().Select(p => p.GetComponentsInChildren<Knife.HDRPOutline.Core.OutlineObject>().Length).OrderBy(n => n).ToArray();
+
+    /// <summary>
+    /// A file in the saves folder, named like a save, that holds an object of a type from outside the game: the main
+    /// menu's load panel does not build that object, reports the file corrupted and does not list it.
+    /// </summary>
+    [Fact]
+    public void HelpASaveHoldingAForeignTypeIsReportedCorruptedWithoutBuildingIt()
+    {
+        string dataPath = Directory.CreateTempSubdirectory().FullName;
+        Directory.CreateDirectory(Path.Combine(dataPath, "Saves"));
+        using (FileStream file = File.Create(Path.Combine(dataPath, "Saves", "foreign.smile")))
+        {
+            new BinaryFormatter().Serialize(file, new ForeignObject());
+        }
+        ForeignObject.Built = false;
+
+        using TestGame game = TestGame.Menu(dataPath);
+        List<SendNotificationEvent> notes = game.Record<SendNotificationEvent>();
+        MenuWorld.Click("Main Menu UI/Load Game Button");
+        Boot.RunFrames(1);
+        Assert.False(ForeignObject.Built);
+        Assert.Contains(notes, n => n.NotificationInfo.TranslationKey == TestGame.TranslationKey<string>("SaveFileCorrupted"));
+        Assert.Empty(TestGame.Find<SaveLoadGamePanel>().GetComponentsInChildren<SaveFilePanel>());
+        game.AssertNoExceptions();
+    }
+
+    /// <summary>A type from outside the game; building it from a file runs its own code, which sets Built.</summary>
+    [System.Serializable]
+    private sealed class ForeignObject
+    {
+        public static bool Built;
+
+        [OnDeserialized]
+        private void OnDeserialized(StreamingContext context) => Built = true;
+    }
 
     /// <summary>
     /// Saving over a file first copies it to SavesBackup (the copy beside it in Saves is removed after a good save);
