@@ -3,6 +3,7 @@ using System.Linq;
 using Game.Databases.Upgrades;
 using Player;
 using UnityEngine;
+using UnityEngine.InputSystem;
 using Xunit;
 
 public class AddOnsKittensAndPuppiesTests
@@ -138,6 +139,45 @@ public class AddOnsKittensAndPuppiesTests
             Assert.Equal(new[] { animal }, pen.AssignedAnimals);
         }
         Assert.Equal(new[] { "Mia", "Bo" }, Boot.Resolve<MyAnimalsDataBase>().GetAnimals().Select(a => a.AnimalInfo.Name));
+        game.AssertNoExceptions();
+    }
+
+    /// <summary>
+    /// A trusting puppy petted in its playpen that, 3 s on, rolls to run off (the roll made high: the stand-in for chance)
+    /// runs to a spot inside its playpen. The spot is drawn anywhere in the playpen and may lie within the puppy's stopping
+    /// distance, where it does not move, so the player pets it again, at most ten times, until it has run.
+    /// </summary>
+    [Fact]
+    public void AddOnsTrustingPuppyThatRunsOffWhilePettedRunsWithinItsPlaypen()
+    {
+        const string roll = "_theLikelihoodOfAbscondingBecauseOfHisPuppyAgeAndWillingnessToPlayRatherThanCaress";
+        using TestGame game = ShelterWorld.NewGame(owned: DLCName.KittensAndPuppies);
+        PlayerHandle player = Boot.Resolve<PlayerHandle>();
+        Cage pen = CareWorld.Buy<Building>(ItemID.Building_PuppyBuildinglvl1).GetComponentInChildren<Cage>();
+        AnimalInfo puppy = TestGame.Draws(game.Spawn(AnimalType.Puppy, "Bo", pen.transform.position + Vector3.back, needs: 90f));
+        CareWorld.Take(puppy.Interaction);
+        CareWorld.PutInto(puppy.Interaction, pen);
+        PuppyPattingAction patting = puppy.GetComponentInChildren<PuppyPattingAction>();
+        Vector3 from = puppy.transform.position;
+        for (int i = 0; i < 10 && puppy.transform.position == from; i++)
+        {
+            player.transform.position = from + Vector3.back;
+            CareWorld.Aim(puppy.Interaction);
+            InputSystemDriver.Press(CareWorld.Interact);
+            Assert.True(TestGame.RunSecondsUntil(() => puppy.AnimalAI.CurrentAction == patting, 1f));
+            Assert.True(TestGame.RunSecondsUntil(() => (float)Prefabs.GetField(patting, roll) != 0f || puppy.AnimalAI.CurrentAction != patting, 4f));
+            if (puppy.AnimalAI.CurrentAction == patting)
+            {
+                Prefabs.SetField(patting, roll, 0.95f);
+            }
+            Assert.True(TestGame.RunSecondsUntil(() => puppy.AnimalAI.CurrentAction != patting, 2f));
+            InputSystemDriver.Release(CareWorld.Interact);
+            Boot.RunFrames(3);
+        }
+        Vector3 at = puppy.transform.position;
+        UnityEngine.Bounds bounds = pen.GetComponentInChildren<Location>().GetComponent<Collider>().bounds;
+        Assert.True(at != from && at.x >= bounds.min.x && at.x <= bounds.max.x && at.z >= bounds.min.z && at.z <= bounds.max.z,
+            "from " + from + " to " + at + ", the playpen is " + bounds);
         game.AssertNoExceptions();
     }
 

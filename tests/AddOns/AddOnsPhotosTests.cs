@@ -138,4 +138,33 @@ public class AddOnsPhotosTests
         Assert.Null(Object.FindObjectOfType<Package>());
         game.AssertNoExceptions();
     }
+
+    /// <summary>
+    /// The gallery stays sorted when a photo is hidden: photos of Tom, Rex and Bella, taken in that order, show a-z (the
+    /// order its sorting panel shows); in delete mode a click on Rex's photo hides it, and the grid, rebuilt, still shows
+    /// Bella's before Tom's.
+    /// </summary>
+    [Fact]
+    public void AddOnsPhotoHiddenInDeleteModeLeavesTheGallerySorted()
+    {
+        using TestGame game = ShelterWorld.NewGame();
+        PlayerHandle player = Boot.Resolve<PlayerHandle>();
+        CameraInfo camera = game.Place<CameraInfo>(ItemID.Accessories_CameraNoPrint, player.transform.position + Vector3.right);
+        CareWorld.Take(camera);
+        foreach ((string name, float x) in new[] { ("Tom", 0f), ("Rex", 1f), ("Bella", -1f) })
+        {
+            AddOnsWorld.Shoot(camera, game.Spawn(AnimalType.Cat, name, new Vector3(x, 0f, 2f)));
+        }
+        AddOnsWorld.Lower();
+        CareWorld.Drop();
+        OfficeWorld.LogIn();
+        OfficeWorld.Click("Photos Icon");
+        ComputerPhotosList gallery = TestGame.Find<ComputerPhotosList>();
+        Assert.Equal(new[] { "Bella", "Rex", "Tom" }, gallery.GetComponentsInChildren<ImagePanel>().Select(p => p.Photo.Name));
+
+        OfficeWorld.Click("Photos Delete Mode Button");
+        AddOnsWorld.OpenPhoto(Boot.Resolve<PhotosDatabase>().GetPhotos().Single(p => p.Name == "Rex"));
+        Assert.Equal(new[] { "Bella", "Tom" }, gallery.GetComponentsInChildren<ImagePanel>().Select(p => p.Photo.Name));
+        game.AssertNoExceptions();
+    }
 }
