@@ -15,8 +15,9 @@ public class CareTakeInTests
     /// for its cost (confirmed in the dialog); with too little money left the extension is refused with the can't-afford
     /// dialog. The van brings the cats one after the other: each carrier stays locked until the van has come in, then
     /// lifted out of it the cat, named and with the needs it came with, is put into a free cat cage, and only then is the
-    /// next one let out; the van then leaves, its carrier with it though the player stood at it. With two of the four
-    /// cages taken the third cat still finds room.
+    /// next one let out; the van then leaves, its carrier with it though the player stood at it, and a go-away call that
+    /// came while no van was out (a late delayed call) holds none of this up. With two of the four cages taken the third
+    /// cat still finds room.
     /// </summary>
     [Fact]
     public void CareTwoCatsTakenInFromTheComputerGoIntoCages()
@@ -25,6 +26,7 @@ public class CareTakeInTests
         FundsManager funds = Boot.Resolve<FundsManager>();
         GameplaySettings settings = Boot.Resolve<GameplaySettings>();
         TakeInController van = Object.FindObjectsOfType<TakeInController>().Single(t => t.TypesToTake.Contains(AnimalType.Cat));
+        van.GoAway();
         List<CreateNotificationEvent> dialogs = game.Record<CreateNotificationEvent>();
         List<PassActionEvent> actions = game.Record<PassActionEvent>();
         AnimalToTakeInfo[] offered = { CareWorld.OfferHealthy(game, AnimalType.Cat), CareWorld.OfferHealthy(game, AnimalType.Cat), CareWorld.OfferHealthy(game, AnimalType.Cat) };
@@ -87,39 +89,6 @@ public class CareTakeInTests
         CareWorld.OpenTakeIn(computer);
         CareWorld.TakeIn(computer, offered[2]);
         Assert.True(computer.GetComponentInChildren<SetPetNamePanel>(true).gameObject.activeSelf);
-        game.AssertNoExceptions();
-    }
-
-    /// <summary>
-    /// A go-away call that comes while no van is out (the van's delayed call or its clip's event, late) does not hold up
-    /// the next delivery: the van brings the cat through the opened gate, the cat lifted out of the carrier is set down
-    /// in a cage, and the van drives off with its carrier, the gate closing behind it.
-    /// </summary>
-    [Fact]
-    public void CareVanLeavesAfterAGoAwayCalledWhileNoneWasOut()
-    {
-        using TestGame game = ShelterWorld.NewGame();
-        PlayerHandle player = Boot.Resolve<PlayerHandle>();
-        TakeInController van = Object.FindObjectsOfType<TakeInController>().Single(t => t.TypesToTake.Contains(AnimalType.Cat));
-        Gate gate = Boot.Resolve<ExpandSystemController>().GetExpandArea(ShelterName.Main).Gate;
-        van.GoAway();
-
-        AnimalToTakeInfo offer = CareWorld.OfferHealthy(game, AnimalType.Cat);
-        ComputerManager computer = CareWorld.OpenTakeIn();
-        CareWorld.TakeIn(computer, offer, "Mittens");
-        InputSystemDriver.Tap("<Keyboard>/escape");
-        TestGame.RunSeconds(0.5f);
-        CatDogCarrier carrier = null;
-        Assert.True(TestGame.RunSecondsUntil(() => (carrier = Object.FindObjectOfType<CatDogCarrier>()) != null && !(bool)Prefabs.GetField(carrier, "_locked"), 90f));
-        Assert.True(gate.IsOpened());
-        CareWorld.Click(carrier);
-        TestGame.RunSeconds(3f);
-        CareWorld.PutInto(player.HeldInteractable(), CareWorld.Cages(ModuleFunctionType.CatCage)[0]);
-        Assert.Null(player.HeldInteractable());
-
-        Assert.True(TestGame.RunSecondsUntil(() => !van.DuringTakeIn, 30f));
-        Assert.False(gate.IsOpened());
-        Assert.Null(Object.FindObjectOfType<CatDogCarrier>());
         game.AssertNoExceptions();
     }
 
