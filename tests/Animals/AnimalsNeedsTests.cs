@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using Player;
+using UnityEngine;
+using UnityEngine.AI;
 using UnityEngine.InputSystem;
 using Xunit;
 
@@ -73,6 +75,31 @@ public class AnimalsNeedsTests
         Boot.RunFrames(1);
         Assert.Equal(AnimalNeedState.Normal, changes.Last(c => c.Animal == cat && c.Need == AnimalNeedType.Hunger).NeedState);
         Assert.DoesNotContain(notes, n => n.NotificationInfo.TranslationKey == Hungry);
+        game.AssertNoExceptions();
+    }
+
+    /// <summary>
+    /// A dog chases a cat of its place within its reach (its idle chase, the only idle action it draws: a stand-in for
+    /// chance) and picks the cat each time it starts the chase: set on Tom beside it, it stops as Tom goes far off, and
+    /// when Kit comes up beside it, it goes for Kit the next time, not for Tom far away.
+    /// </summary>
+    [Fact]
+    public void AnimalsADogChasesTheCatWithinItsReachEachTimeItStartsTheChase()
+    {
+        using TestGame game = ShelterWorld.NewGame();
+        AnimalInfo tom = TestGame.Draws(game.Spawn(AnimalType.Cat, "Tom", new Vector3(0f, 0f, 3f), needs: 90f));
+        AnimalInfo kit = TestGame.Draws(game.Spawn(AnimalType.Cat, "Kit", new Vector3(10f, 0f, 3f), needs: 90f));
+        AnimalInfo rex = TestGame.Draws(game.Spawn(AnimalType.Dog, "Rex", new Vector3(0.5f, 0f, 3f), needs: 90f), typeof(DogInteractWithCat));
+        NavMeshAgent agent = rex.AnimalBehaviourController.GetAgent();
+        bool Chases(AnimalInfo cat) => rex.AnimalAI.CurrentAction is DogInteractWithCat
+            && Vector3.Distance(agent.destination, cat.transform.position) < 0.01f;
+        Assert.True(TestGame.RunSecondsUntil(() => Chases(tom), 10f));
+
+        // Tom runs off, out of Rex's reach: the chase ends. Then Kit comes up beside Rex (places: a stand-in for physics).
+        tom.transform.position = new Vector3(20f, 0f, 3f);
+        Assert.True(TestGame.RunSecondsUntil(() => rex.AnimalAI.CurrentAction == null, 1f));
+        kit.transform.position = new Vector3(0f, 0f, 3f);
+        Assert.True(TestGame.RunSecondsUntil(() => Chases(kit), 6f), "Rex does not go for Kit");
         game.AssertNoExceptions();
     }
 }
