@@ -136,8 +136,8 @@ public class CartStuffDatabase : MonoBehaviour
     /// <summary>
     /// Counts one per line of the given order (the cart when none is given), whatever its amount.
     /// Five lights carry into one medium and five mediums into one heavy. Because mediums are
-    /// checked before lights, a carry made on the fifth light only rolls up on a later item. The result is Heavy once any heavy is counted and Light
-    /// otherwise; Medium is never returned.
+    /// checked before lights, a carry made on the fifth light only rolls up on a later item. The
+    /// result is Heavy once any heavy is counted and Light otherwise; Medium is never returned.
     /// </summary>
     public ItemWeight GetTotalWeight(Dictionary<ItemType, List<BoughtItem>> items = null)
     {

@@ -9,7 +9,9 @@ public class CareLeashTests
 {
     /// <summary>
     /// The player takes the leash and clicks a dog: the dog is bound to it and follows the player who walks off,
-    /// keeping near. Another dog clicked meanwhile is not bound: the leash holds one.
+    /// keeping near. Another dog clicked meanwhile is not bound: the leash holds one. The dog on the leash taken out of
+    /// the game (destroyed) frees the leash: the hotbar, locked while a dog is on it, lets the player put the leash away
+    /// (key 2) and take it again (key 1), and the other dog clicked is bound.
     /// </summary>
     [Fact]
     public void CareLeashedDogFollowsThePlayer()
@@ -33,26 +35,6 @@ public class CareLeashTests
         TestGame.RunSeconds(1f);
         Assert.Single(bound);
         Assert.Same(rex, leash.GetAnimal());
-        game.AssertNoExceptions();
-    }
-
-    /// <summary>
-    /// A dog on the leash that is taken out of the game (destroyed) frees the leash: the hotbar, locked while a dog is
-    /// on it, lets the player put the leash away (key 2) and take it again (key 1), and another dog clicked is bound.
-    /// </summary>
-    [Fact]
-    public void CareLeashIsFreedWhenItsDogIsDestroyed()
-    {
-        using TestGame game = ShelterWorld.NewGame(AnimalType.Dog);
-        AnimalInfo rex = game.Spawn(AnimalType.Dog, "Rex", new Vector3(0f, 0f, 2f), needs: 90f);
-        AnimalInfo max = game.Spawn(AnimalType.Dog, "Max", new Vector3(2f, 0f, 2f), needs: 90f);
-        List<AnimalBoundToLeashEvent> bound = game.Record<AnimalBoundToLeashEvent>();
-        PlayerHandle player = Boot.Resolve<PlayerHandle>();
-        Leash leash = game.Place<Leash>(ItemID.Accesories_Leash, player.transform.position + Vector3.right);
-        CareWorld.Take(leash);
-        CareWorld.Click(rex.Interaction);
-        TestGame.RunSeconds(1f);
-        Assert.Same(rex, Assert.Single(bound).AnimalInfo);
 
         Object.Destroy(rex.gameObject);
         Boot.RunFrames(2);
